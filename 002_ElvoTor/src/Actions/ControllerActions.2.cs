@@ -1,0 +1,699 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Transactions;
+using System.Windows;
+using ElvoTor.Actions.Base;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.AuditTrails;
+using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Exceptions.CLIQApi;
+using ElvoTor.Exceptions.UI;
+using ElvoTor.Messages.Lockchart;
+using ElvoTor.Extensions;
+using ElvoTor.RemoteController.DataModel;
+using ElvoTor.RestUtils;
+using ElvoTor.Server.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Controllers;
+using ElvoTor.Types.GridView;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.Schedules;
+using ElvoTor.UIModel.Common;
+using ElvoTor.UIModel.Lockchart;
+using ElvoTor.UIModel.Validators.CommonValidationResult;
+using ElvoTor.UIModel.Validators.Controllers;
+using ElvoTor.UIModel.V2.Controllers;
+using ElvoTor.UIModel.V2.GridView;
+using ElvoTor.UIModel.V2.GridView.Filters.V3;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.KeySchedules;
+using ElvoTor.Utils.Ping;
+using ElvoTor.Utils.Security;
+using ElvoTor.Utils.Speakers;
+using ElvoTor.Views.Services;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Utils.Hexadecimal;
+
+using ElvoTor.RemoteController.DataContracts;
+using ElvoTor.RemoteController.DataContracts.V2;
+using ElvoTor.UIModel.V2.Controllers.Simulation;
+using ElvoTor.SentinelLicensing.Utils;
+
+namespace ElvoTor.Actions
+{
+    public partial class ControllerActions : ActionsBase, IControllerActions
+    {
+        /// <summary>
+        /// Returns false only when the REST call itself failed. A reply that arrived still returns
+        /// true, even if the lock reports it did not close.
+        /// </summary>
+        private async Task<bool> CheckControllerStatusResult(RestResult<ControllerStatus> result, Controller remoteController)
+        {
+            if (!result.ExecutionOK)
+            {
+                remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingError;
+
+                return false;
+            }
+
+            // A positive remaining delay means closing is still pending. The refresh mark is set
+            // and NextClosingTime is set to now plus that many milliseconds, for example 5000 ms
+            // gives now plus 5 seconds. When there is no delay, the mark is cleared and
+            // NextClosingTime is reset to DateTime.MinValue before the lock state is read.
+            if (result.Response.ClosingRemainingDelay > 0)
+            {
+                remoteController.ConnectionStatus = ControllerConnectionStatus.DelayedClosing;
+                remoteController.ConnectionStatusRefreshMark = true;
+                remoteController.NextClosingTime = DateTime.Now.AddMilliseconds(result.Response.ClosingRemainingDelay);
+            }
+            else
+            {
+                remoteController.ConnectionStatusRefreshMark = false;
+                remoteController.NextClosingTime = new DateTime();
+
+                if (result.Response.IsLocked)
+                {
+                    remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingOK;
+                }
+                else
+                {
+                    remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingError;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Only a reply with Success status adds the controller ID. The Signal call runs for every
+        /// completed ping, successful or not, so the countdown is decremented once per ping.
+        /// </summary>
+        private static void Ping_Process_OnCompleted(object sender, PingCompletedEventArgs e)
+        {
+            var pingCompletedEventArgs = e;
+            var remoteControllerID = (string) pingCompletedEventArgs.UserState;
+
+            if (pingCompletedEventArgs.Reply != null)
+            {
+                if (pingCompletedEventArgs.Reply.Status == IPStatus.Success)
+                {
+                    ca5b3a07bf302298f5ec5ff90a4273c16.Add(remoteControllerID);
+                }
+            }
+
+            var obsoleteBool = c47439516559788ee3165bfcf0aca1a84.Signal();
+        }
+
+        /// <summary>
+        /// Pings every CLIQConnectG2 controller with the controller ID as UserState, then passes
+        /// the list of responding IDs to SessionContext.Redis. The list and the CountdownEvent are
+        /// created anew on each run, before any ping is sent.
+        /// </summary>
+        private async Task<bool> UpdateControllerRealtimeConnectivity()
+        {
+            await Task.Run(() =>
+            {
+                try
+                {
+                    ca5b3a07bf302298f5ec5ff90a4273c16 = new List<string>();
+
+                    ISystemsService systemsService = ServiceLocator.Current.GetService<ISystemsService>();
+                    var remoteControllers = systemsService.GetRemoteControllersByType(ControllerType.CLIQConnectG2, false);
+
+                    var remoteControllerSize = remoteControllers.Count;
+
+                    c47439516559788ee3165bfcf0aca1a84 = new CountdownEvent(remoteControllerSize);
+
+                    for (var i = 0; i < remoteControllerSize; i++)
+                    {
+                        // Each ping's wait loop stops either when the countdown's CurrentCount
+                        // equals the controller count, or when this counter completes. The loop
+                        // polls every 50 ms.
+                        var counter = new EasyCounter(50);
+
+                        Action process = () =>
+                        {
+                            while (true)
+                            {
+                                if (c47439516559788ee3165bfcf0aca1a84.CurrentCount == remoteControllerSize)
+                                    break;
+
+                                Thread.Sleep(50);
+
+                                if (counter.IsCompleted() == true)
+                                    break;
+                            }
+                        };
+
+                        var remoteController = remoteControllers[i];
+                        var ping = ElvoTor.Utils.Ping.Ping.CreateGlobal(remoteController.DnsName,
+                            process, Ping_Process_OnCompleted);
+                        ping.Send(remoteController.ID);
+                    }
+
+                    SessionContext.Redis.BeginUpdateControllerRealtimeConnectivity(ca5b3a07bf302298f5ec5ff90a4273c16);
+                }
+                catch
+                {
+                }
+            });
+
+            return true;
+        }
+
+        private CLIQAPIFCode ConvertRemoteDeviceTypeToCLIQAPIFCode(Types.RemotePDs.RemotePDType remotePDType)
+        {
+            switch (remotePDType)
+            {
+                case ElvoTor.Types.RemotePDs.RemotePDType.WallPD:
+                    return CLIQAPIFCode.WallPD;
+                case Types.RemotePDs.RemotePDType.MobilePD:
+                    return CLIQAPIFCode.MobilePD;
+                default:
+                    return CLIQAPIFCode.Unknown;
+            }
+        }
+
+        /// <summary>
+        /// Orders jobs only by whether Is_ControllerJobsAware accepts them. An accepted job sorts
+        /// after a rejected one. Two accepted jobs compare equal, and so do two rejected jobs.
+        /// </summary>
+        private int Compare_ControllerJobsAndAccessJobs(Job remoteControllerJob, Job accessJob)
+        {
+            bool remoteControllerJobIsAccess = Is_ControllerJobsAware(remoteControllerJob);
+            bool accessJobIsAccess = Is_ControllerJobsAware(accessJob);
+
+            if ((remoteControllerJobIsAccess && accessJobIsAccess) || (!remoteControllerJobIsAccess && !accessJobIsAccess))
+                return 0;
+            if (remoteControllerJobIsAccess && !accessJobIsAccess)
+                return 1;
+
+            return -1;
+        }
+
+        /// <summary>
+        /// Accepts only these four Type and Reason pairs, the same ones GenerateCLIQAPIJobCommand
+        /// can build commands for.
+        /// </summary>
+        private bool Is_ControllerJobsAware(Job remoteControllerJob)
+        {
+            if (remoteControllerJob.Type == JobType.Authorizations)
+            {
+                if (remoteControllerJob.Reason == JobReason.SetCylinderPermissions)
+                {
+                    return true;
+                }
+            }
+
+            if (remoteControllerJob.Type == JobType.Validity)
+            {
+                if (remoteControllerJob.Reason == JobReason.UpdateValidity)
+                {
+                    return true;
+                }
+            }
+
+            if (remoteControllerJob.Type == JobType.Schedule)
+            {
+                if (remoteControllerJob.Reason == JobReason.UpdateSchedule)
+                {
+                    return true;
+                }
+            }
+
+            if (remoteControllerJob.Type == JobType.AuditTrail)
+            {
+                if (remoteControllerJob.Reason == JobReason.ReadAuditTrail)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        private bool Is_ControllerJobsAwareInJobList(List<Job> remoteControllerJobs)
+        {
+            var remoteControllerJobCount = remoteControllerJobs.Count;
+
+            for (var i = 0; i < remoteControllerJobCount; i++)
+            {
+                if (Is_ControllerJobsAware(remoteControllerJobs[i]))
+                    return true;
+            }
+
+            return false;
+        }
+
+        private async Task<LockControllerResult> RunLockControllerAction(byte lockControllerAction, string optionalParam)
+        {
+            LockControllerResult result = new LockControllerResult();
+            result.Exceptions = new CommonValidationException();
+
+            try
+            {
+                return result;
+            }
+            catch (CLIQAPIErrorException cliqApiErrorEx)
+            {
+                result.Exceptions.SystemExceptions.Add(cliqApiErrorEx);
+            }
+            catch (CLIQAPICommunicationException cliqApiCeEx)
+            {
+                result.Exceptions.SystemExceptions.Add(cliqApiCeEx);
+            }
+            catch (Exception ex)
+            {
+                result.Exceptions.SystemExceptions.Add(ex);
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Turns the key's Plus and Minus access on every cylinder of the system into fixed ON and
+        /// OFF: Plus becomes ON and Minus becomes OFF, in the first half of the value only. Both
+        /// sides, A and B, are changed. The key's pending access jobs are deleted first, inside the
+        /// same transaction. Any exception rolls the transaction back and returns false, and the
+        /// message is sent only after a commit.
+        /// </summary>
+        private bool OpenAccessRights(ElectronicKey dynamicKey)
+        {
+            try
+            {
+                IDynamicKeyJobsService dynamicKeyJobsService = ServiceLocator.Current.GetService<IDynamicKeyJobsService>();
+                IElectronicKeysService electronicKeysService = ServiceLocator.Current.GetService<IElectronicKeysService>();
+
+                using (var ts = DatabaseManager.GenerateTransactionScope())
+                {
+                    dynamicKeyJobsService.DeleteAccessesJobsByDynamicKey(dynamicKey.IDSystem, dynamicKey.ID);
+
+                    ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
+                    IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
+
+                    var cylinderAccesses = accessesService.GetAccessesByID(dynamicKey.IDSystem, AccessesKeyType.ElectronicKey, dynamicKey.ID);
+                    var cylinders = cylindersService.GetCylindersBySystem(dynamicKey.IDSystem);
+
+                    int cylindersSize = cylinders.Count;
+                    for (var i = 0; i < cylindersSize; i++)
+                    {
+                        Cylinder cylinder = (Cylinder)cylinders[i];
+                        AccessTypes accessTypes = cylinderAccesses.GetAccess(cylinder.AccessesIndex);
+
+                        for (var j = 1; j <= 2; j++)
+                        {
+                            AccessType currentAccessType = accessTypes.A;
+
+                            if (j == 2)
+                            {
+                                currentAccessType = accessTypes.B;
+                            }
+
+                            // Values whose first half is already ON or OFF are not in the switch,
+                            // so they stay unchanged.
+                            switch (currentAccessType)
+                            {
+                                case AccessType.Plus_ON:
+                                    currentAccessType = AccessType.ON_ON;
+                                    break;
+                                case AccessType.Plus_OFF:
+                                    currentAccessType = AccessType.ON_OFF;
+                                    break;
+                                case AccessType.Plus_Plus:
+                                    currentAccessType = AccessType.ON_Plus;
+                                    break;
+                                case AccessType.Plus_Minus:
+                                    currentAccessType = AccessType.ON_Minus;
+                                    break;
+                                case AccessType.Minus_ON:
+                                    currentAccessType = AccessType.OFF_ON;
+                                    break;
+                                case AccessType.Minus_OFF:
+                                    currentAccessType = AccessType.OFF_OFF;
+                                    break;
+                                case AccessType.Minus_Plus:
+                                    currentAccessType = AccessType.OFF_Plus;
+                                    break;
+                                case AccessType.Minus_Minus:
+                                    currentAccessType = AccessType.OFF_Minus;
+                                    break;
+                            }
+
+                            if (j == 1)
+                            {
+                                accessTypes.A = currentAccessType;
+                            }
+                            else
+                            {
+                                accessTypes.B = currentAccessType;
+                            }
+
+                            cylinderAccesses.SetAccess(cylinder.AccessesIndex, accessTypes);
+                        }
+
+                        accessesService.UpdateAccesses(cylinderAccesses);
+                    }
+
+                    // Without Complete, disposing the scope rolls back both the job deletion and
+                    // the access updates.
+                    ts.Complete();
+                }
+
+                MessageManager.Send(new DynamicKeyJobElementStatusChangedMessage(dynamicKey));
+
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Builds the commands for one job, starting at messageNumber, and advances messageNumber
+        /// by one for each command produced. A caller that chains several jobs must pass the same
+        /// variable on, so numbering stays consecutive across jobs. It returns null for any Type
+        /// and Reason pair that Is_ControllerJobsAware rejects, so the two methods must accept the
+        /// same four pairs.
+        /// </summary>
+        private List<byte[]> GenerateCLIQAPIJobCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
+        {
+            switch (dynamicKeyJob.Type)
+            {
+                case JobType.Authorizations:
+                    if (dynamicKeyJob.Reason == JobReason.SetCylinderPermissions)
+                    {
+                        return GenerateCLIQAPIAccessRightsCommand(dynamicKeyJob, deliveryTime, electronicKeySecret, ref messageNumber);
+                    }
+                    break;
+                case JobType.Validity:
+                    if (dynamicKeyJob.Reason == JobReason.UpdateValidity)
+                    {
+                        return GenerateCLIQAPIValidityCommand(dynamicKeyJob, deliveryTime, electronicKeySecret, ref messageNumber);
+                    }
+                    break;
+                case JobType.Schedule:
+                    if (dynamicKeyJob.Reason == JobReason.UpdateSchedule)
+                    {
+                        return GenerateCLIQAPIScheduleCommand(dynamicKeyJob, deliveryTime, electronicKeySecret, ref messageNumber);
+                    }
+                    break;
+                case JobType.AuditTrail:
+                    if (dynamicKeyJob.Reason == JobReason.ReadAuditTrail)
+                    {
+                        return GenerateCLIQAPIAuditTrailsCommand(dynamicKeyJob, deliveryTime, electronicKeySecret, ref messageNumber);
+                    }
+                    break;
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The stream always starts with a delete-LOAL command, then adds one add-to-LOAL command
+        /// per cylinder side. For example, three LOAL entries starting at messageNumber 10 use
+        /// numbers 10 to 13 and leave messageNumber at 14. The delete must come first, or the key
+        /// would keep its older entries alongside the new ones.
+        /// </summary>
+        private List<byte[]> GenerateCLIQAPIAccessRightsCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
+        {
+            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
+
+            List<byte[]> result = new List<byte[]>();
+
+            byte[] deleteLOALCommand = CLIQAPIRemotePDCommandGenerator.GenerateDeleteLOALCommand(deliveryTime, electronicKeySecret, messageNumber);
+
+            result.Add(deleteLOALCommand);
+
+            messageNumber = messageNumber + 1;
+
+            ILockchartActions lockchartActions = ServiceLocator.Current.GetService<ILockchartActions>();
+
+            List<LOALListItem> cylinderGridViewModelList1 = new List<LOALListItem>();
+            List<LOALListItem> cylinderGridViewModelList2 = new List<LOALListItem>();
+
+            var cylindersInLOAL = lockchartActions.GenerateDynamicKeyLOALList(dynamicKeyJob.ElectronicKey, ref cylinderGridViewModelList1, ref cylinderGridViewModelList2);
+
+            int cylindersInLOALSize = cylindersInLOAL.Count;
+
+            for (var i = 0; i < cylindersInLOALSize; i++)
+            {
+                // Group, user ID and group secret must all come from the same side. Side B takes
+                // the B values, and any other side value falls back to A.
+                var cliqGroupID = cylindersInLOAL[i].Cylinder.CLIQGroupA;
+
+                if (cylindersInLOAL[i].CylinderSide == LockchartAccessSide.B)
+                {
+                    cliqGroupID = cylindersInLOAL[i].Cylinder.CLIQGroupB;
+                }
+
+                var cliqUserID = cylindersInLOAL[i].Cylinder.CLIQUIDA;
+
+                if (cylindersInLOAL[i].CylinderSide == LockchartAccessSide.B)
+                {
+                    cliqUserID = cylindersInLOAL[i].Cylinder.CLIQUIDB;
+                }
+
+                ProtectedBytes cliqSystemSecret = null;
+
+                if (cylindersInLOAL[i].CylinderSide == LockchartAccessSide.B)
+                {
+                    cliqSystemSecret = cliqAPIProxy.Groups.GetGroupSID(ProgramContext.Current.System.CurrentSystem.ID, CLIQAPIFCode.NormalLock, cylindersInLOAL[i].Cylinder.CLIQGroupB);
+                }
+                else
+                {
+                    cliqSystemSecret = cliqAPIProxy.Groups.GetGroupSID(ProgramContext.Current.System.CurrentSystem.ID, CLIQAPIFCode.NormalLock, cylindersInLOAL[i].Cylinder.CLIQGroupA);
+                }
+
+                byte[] addToLOALCommand = CLIQAPIRemotePDCommandGenerator.GenerateAddCylToLOALCommand(deliveryTime, electronicKeySecret, messageNumber, cliqGroupID, cliqUserID, cliqSystemSecret);
+
+                result.Add(addToLOALCommand);
+
+                messageNumber = messageNumber + 1;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Sends one command carrying the key's ValidityMode, ValidityFrom and ValidityTo.
+        /// </summary>
+        private List<byte[]> GenerateCLIQAPIValidityCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
+        {
+            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
+
+            List<byte[]> result = new List<byte[]>();
+
+            var dynamicKey = dynamicKeyJob.ElectronicKey;
+
+            byte[] setKeyValidityCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyValidityCommand(deliveryTime, electronicKeySecret, messageNumber, dynamicKey.ValidityMode, dynamicKey.ValidityFrom, dynamicKey.ValidityTo);
+
+            result.Add(setKeyValidityCommand);
+
+            messageNumber = messageNumber + 1;
+
+            return result;
+        }
+
+        /// <summary>
+        /// The number of commands depends on the schedule type. A standard schedule on a key whose
+        /// firmware supports advanced schedules is converted and sent as advanced slots. Otherwise
+        /// a standard schedule goes out as a single command.
+        /// </summary>
+        private List<byte[]> GenerateCLIQAPIScheduleCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
+        {
+            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
+
+            List<byte[]> result = new List<byte[]>();
+
+            var dynamicKey = dynamicKeyJob.ElectronicKey;
+
+            var dynamicKeyScheduleMode = dynamicKeyJob.ElectronicKey.ScheduleMode;
+
+            KeyAdvancedSchedule advancedSchedule = null;
+
+            KeyStandardSchedule standardSchedule = null;
+
+            if (dynamicKeyScheduleMode == KeyScheduleMode.Standard)
+            {
+                var cliqFirmwareUtils = new CLIQFirmwareUtils();
+                // The result is true when the key supports advanced schedules. Despite the
+                // variable's name, it decides whether the standard schedule is simulated as
+                // advanced.
+                bool isKeyEnableStandardSchedule = cliqFirmwareUtils.SupportsAdvancedSchedule(dynamicKey.ASICVersion, dynamicKey.FirmwareVersion);
+
+                var originalKeyStandardSchedule = (KeyStandardSchedule)dynamicKey.ScheduleData;
+
+                if (isKeyEnableStandardSchedule == true)
+                {
+                    /* --------------------------------------------------- */
+                    /* O schedule standard sera simulado como advanced. */
+                    /* --------------------------------------------------- */
+
+                    KeyScheduleUtils keyScheduleUtils = new KeyScheduleUtils();
+                    advancedSchedule = keyScheduleUtils.SimulateKeyStandardScheduleForKeyAdvancedSchedule(originalKeyStandardSchedule);
+                }
+                else
+                {
+                    standardSchedule = (KeyStandardSchedule)dynamicKey.ScheduleData;
+                }
+            }
+            else
+            {
+                advancedSchedule = (KeyAdvancedSchedule)dynamicKey.ScheduleData;
+            }
+
+            if (advancedSchedule != null)
+            {
+                // Every slot from 1 up to ScheduleMaxSize is written. Real slots come first, then
+                // null slots fill the rest, so no slot left from an earlier schedule stays active.
+                // For example, 3 slots with ScheduleMaxSize 8 give commands for slots 1 to 3 with
+                // data and slots 4 to 8 with null slots, 8 messages in all.
+                int keyAdvancedScheduleSlotsCount = advancedSchedule.Slots.Count;
+                int deliveryCount = 0;
+
+                /* Envia os slots normais */
+                for (var i = 0; i < keyAdvancedScheduleSlotsCount; i++)
+                {
+                    deliveryCount = deliveryCount + 1;
+
+                    KeyAdvancedScheduleSlot keyAdvancedScheduleSlot = (KeyAdvancedScheduleSlot)advancedSchedule.Slots[i];
+
+                    // Slot numbers are 1-based. Convert.ToByte throws OverflowException above 255,
+                    // so a slot index of 255 or more fails the whole job.
+                    byte[] setKeyAdvancedScheduleSlotCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyAdvancedScheduleSlotCommand(deliveryTime, electronicKeySecret, messageNumber, keyAdvancedScheduleSlot, Convert.ToByte(i + 1));
+
+                    result.Add(setKeyAdvancedScheduleSlotCommand);
+
+                    messageNumber = messageNumber + 1;
+                }
+
+                /* Envia os Null */
+                var keyScheduleUtils2 = new KeyScheduleUtils();
+
+                var setKeyAdvancedScheduleSlotCommandSize = dynamicKey.ScheduleMaxSize;
+
+                // If the schedule has ScheduleMaxSize slots or more, this loop does not run and no
+                // null slots are added.
+                for (var j = keyAdvancedScheduleSlotsCount; j < setKeyAdvancedScheduleSlotCommandSize; j++)
+                {
+                    deliveryCount = deliveryCount + 1;
+
+                    KeyAdvancedScheduleSlot nullKeyAdvancedScheduleSlot = keyScheduleUtils2.CreateNullKeyAdvancedScheduleSlot();
+
+                    byte[] setKeyAdvancedScheduleSlotCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyAdvancedScheduleSlotCommand(deliveryTime, electronicKeySecret, messageNumber, nullKeyAdvancedScheduleSlot, Convert.ToByte(j + 1));
+
+                    result.Add(setKeyAdvancedScheduleSlotCommand);
+
+                    messageNumber = messageNumber + 1;
+                }
+            }
+            else
+            {
+                byte[] setKeyStandardScheduleCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyStandardScheduleCommand(deliveryTime, electronicKeySecret, messageNumber, standardSchedule);
+
+                result.Add(setKeyStandardScheduleCommand);
+
+                messageNumber = messageNumber + 1;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Sends one read-audit-trail command. The number of events to read comes from the job's
+        /// ExtraData, as deserialized by JobExtraDataAuditTrailFilter.
+        /// </summary>
+        private List<byte[]> GenerateCLIQAPIAuditTrailsCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
+        {
+            /* ------------------------------------------------------------- */
+            /* Utilizar o extra data do job para informar a */
+            /* quantidade de registros de acess trail */
+            /* ------------------------------------------------------------- */
+
+            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
+
+            List<byte[]> result = new List<byte[]>();
+
+            var dynamicKey = dynamicKeyJob.ElectronicKey;
+
+            JobExtraDataAuditTrailFilter jobExtraDataAuditTrailFilter = new JobExtraDataAuditTrailFilter();
+            jobExtraDataAuditTrailFilter.Deserialize(dynamicKeyJob.ExtraData);
+
+            byte[] readAuditTrailCommand = CLIQAPIRemotePDCommandGenerator.GenerateReadAuditTrailCommand(deliveryTime, electronicKeySecret, messageNumber, jobExtraDataAuditTrailFilter.NumberOfLastEvents);
+
+            result.Add(readAuditTrailCommand);
+
+            messageNumber = messageNumber + 1;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Every part is written as its hexadecimal text followed by "0d0a", the hex text of CR LF,
+        /// and the whole string is then returned as ASCII bytes. The result is hex text, not raw
+        /// bytes. For example, a two-byte message 0x1F 0xA0 becomes "1fa00d0a", which is 8 ASCII
+        /// bytes, assuming ByteArrayToHexadecimal writes lowercase digits. A null initial or
+        /// finalizing command, or a null or empty message list, is simply left out, so an all-null
+        /// call returns an empty array.
+        /// </summary>
+        private byte[] JoinByteVector(byte[] initialCommand, List<byte[]> messages, byte[] finalizingCommand)
+        {
+            HexadecimalUtils hexadecimalUtils = new HexadecimalUtils();
+
+            StringBuilder stringBuilder = new StringBuilder();
+
+            if (initialCommand != null)
+            {
+                var initialCommandString = hexadecimalUtils.ByteArrayToHexadecimal(initialCommand);
+
+                stringBuilder.Append(initialCommandString);
+                stringBuilder.Append("0d0a");
+            }
+
+            var messagesSize = 0;
+
+            if (messages != null)
+            {
+                messagesSize = messages.Count;
+            }
+
+            if (messagesSize > 0)
+            {
+                for (var i = 0; i < messagesSize; i++)
+                {
+                    var messageString = hexadecimalUtils.ByteArrayToHexadecimal(messages[i]);
+
+                    stringBuilder.Append(messageString);
+                    stringBuilder.Append("0d0a");
+                }
+            }
+
+            if (finalizingCommand != null)
+            {
+                var finalizingCommandString = hexadecimalUtils.ByteArrayToHexadecimal(finalizingCommand);
+
+                stringBuilder.Append(finalizingCommandString);
+                stringBuilder.Append("0d0a");
+            }
+
+            var toString = stringBuilder.ToString();
+
+            byte[] arr = System.Text.Encoding.ASCII.GetBytes(toString);
+
+            return arr;
+        }
+    }
+}

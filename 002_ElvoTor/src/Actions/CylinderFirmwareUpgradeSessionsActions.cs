@@ -1,0 +1,18 @@
+using ElvoTor.Actions.Base;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Models.Firmwares;
+
+namespace ElvoTor.Actions
+{
+    public class CylinderFirmwareUpgradeSessionsActions : ActionsBase, ICylinderFirmwareUpgradeSessionsActions
+    {
+        public CylinderFirmwareUpgradeSessionsActions()
+        {
+        }
+
+        public void ShowCylinderFirmwareUpgradeSessions()
+        {
+            ViewManager.ShowViewDialog<Views.Firmware.ViewUpgradeFirmwareSessionsCard>(ViewsIds.ViewUpgradeFirmwareSessionsCardId);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+
+namespace ElvoTor.BRISANIAApi.Utils.ImportExport
+{
+    public class CLIQAPIMemoryStream : System.IO.MemoryStream
+    {
+        public CLIQAPIMemoryStream()
+        {
+
+        }
+
+        public void WriteString(string value)
+        {
+            int length = value.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                WriteByte(Convert.ToByte(value[i]));
+            }
+        }
+
+        public void WriteBytes(byte[] values)
+        {
+            int length = values.Length;
+
+            for (int i = 0; i < length; i++)
+            {
+                WriteByte(values[i]);
+            }
+        }
+
+        public byte[] GetBytes(bool keepPosition)
+        {
+            long originalPosition = Position;
+
+            Position = 0;
+            byte[] content = new byte[Length];
+            if (Read(content, 0, content.Length) != content.Length)//make sure content was fully read
+                throw new Exception();
+
+            if (keepPosition)
+            {
+                Position = originalPosition;
+            }
+
+            return content;
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using ElvoTor.DataModel.Events;
+using ElvoTor.FileFormats.Backup.DataParts.Base;
+using System;
+using System.Globalization;
+
+namespace ElvoTor.FileFormats.Backup.DataParts.Sections
+{
+	/// <summary>
+	/// One status-change event as stored in a backup. The date is kept as text so the XML holds a
+	/// fixed format rather than a culture-dependent one.
+	/// </summary>
+	public class MBSectionEventStatusChange : MBDataPart
+	{
+		#region "Properties"
+
+		public int IDSystem { get; set; }
+		public int IDEvent { get; set; }
+		public byte ElementType { get; set; }
+		public int IDElement { get; set; }
+		/// <summary>
+		/// Written and read with the TXT._3863_Fecha_DC pattern; both sides must use the same
+		/// pattern or restore fails to parse.
+		/// </summary>
+		public string StatusChangeDateTime { get; set; }
+		public int IDCKey { get; set; }
+		public byte ElementStatus { get; set; }
+		public int IDKeyHolder { get; set; }
+		public string Comments { get; set; }
+
+		#endregion
+
+		#region "Constructors"
+
+		public MBSectionEventStatusChange()
+			: base()
+		{
+			IDSystem = 0;
+			IDEvent = 0;
+			ElementType = 0;
+			IDElement = 0;
+			StatusChangeDateTime = "";
+			IDCKey = 0;
+			ElementStatus = 0;
+			IDKeyHolder = 0;
+			Comments = "";
+		}
+
+		#endregion
+
+		#region "Methods"
+
+		public void GetData(MBContext context, EventStatusChangeInformation eventInfo)
+		{
+			IDSystem = eventInfo.IDSystem;
+			IDEvent = eventInfo.IDEvent;
+			ElementType = (byte)eventInfo.ID.ElementType;
+			IDElement = eventInfo.ID.IDElement;
+			// ToString here uses the current culture while restore parses with the invariant
+			// culture, so the pattern must not depend on culture-specific separators or names.
+			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(TXT._3863_Fecha_DC);
+			ElementStatus = eventInfo.ElementStatus;
+			IDCKey = eventInfo.IDCKey;
+			IDKeyHolder = eventInfo.IDKeyHolder;
+			Comments = eventInfo.Comments;
+		}
+
+		/// <summary>
+		/// Restores into the given system, not the stored IDSystem, so a backup can be loaded into
+		/// a different site. The stored IDEvent is not passed on.
+		/// </summary>
+		public void SaveData(MBContext context, int idSystem)
+		{
+			var type = (Types.Events.EventElementType)ElementType;
+			EventStatusChangeInformation eventInfo = new EventStatusChangeInformation(type, IDElement);
+
+			eventInfo.IDSystem = idSystem;
+			// ParseExact throws FormatException on an empty or differently formatted string, which
+			// aborts this event's restore.
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.ElementStatus = ElementStatus;
+			eventInfo.IDCKey = IDCKey;
+			eventInfo.IDKeyHolder = IDKeyHolder;
+			eventInfo.Comments = Comments;
+
+			var createdEvent = Transceivers.EventsTransceiver.CreateStatusChangeEvent(eventInfo);
+		}
+
+		/// <summary>
+		/// Same mapping as SaveData, but the event goes to the in-memory demo service instead of
+		/// the data layer.
+		/// </summary>
+		public void SaveDemoData(MBContext context, int idSystem)
+		{
+			var type = (Types.Events.EventElementType)ElementType;
+			EventStatusChangeInformation eventInfo = new EventStatusChangeInformation(type, IDElement);
+
+			eventInfo.IDSystem = idSystem;
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.ElementStatus = ElementStatus;
+			eventInfo.IDCKey = IDCKey;
+			eventInfo.IDKeyHolder = IDKeyHolder;
+			eventInfo.Comments = Comments;
+
+			var createdEvent = Services.EventsStatusChangeService.CreateDemoEvent(eventInfo);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,37 @@
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Preferences;
+using ElvoTor.Transceivers.DatabaseTransceivers;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using System.Linq;
+
+namespace ElvoTor.Transceivers.Demo
+{
+    // @cond HIDDEN_SYMBOLS
+
+    /// <summary>
+    /// Transceiver responsible for receiving data from the database for the CKey class in demo mode.
+    /// </summary>
+    public class CKeysDemoTransceiver : CKeysTransceiver, ICKeysTransceiver
+    {
+
+        public CKeysDemoTransceiver() : base()
+        {
+
+        }
+
+        /// <summary>
+        /// Demo mode asks the key service rather than the database, so the result depends on what
+        /// that service holds for the current session.
+        /// </summary>
+        public override CKey GetCKeyByCLIQOIdentity(int idSystem, int cliqGroup, int cliqUID)
+        {
+            return ServiceLocator.Current.GetService<Services.Interfaces.ICKeysService>().GetCKeyByCLIQOIdentity(idSystem, cliqGroup, cliqUID);
+        }
+    }
+
+    // @endcond
+
+}

@@ -1,0 +1,884 @@
+using ElvoTor.Actions.Demos;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Commands;
+using ElvoTor.Commands.Home;
+using ElvoTor.Commands.Interfaces;
+using ElvoTor.Commands.KeyCardReader;
+using ElvoTor.Context;
+using ElvoTor.Controllers;
+using ElvoTor.Controllers.Interfaces;
+using ElvoTor.CustomControls.Arguments.Lockchart;
+using ElvoTor.CustomControls.Interfaces;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Interfaces;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.Dialog;
+using ElvoTor.Dialog.Content;
+using ElvoTor.Language;
+using ElvoTor.LowLevelComm.Arguments;
+using ElvoTor.LowLevelComm.Structs;
+using ElvoTor.Parameters;
+using ElvoTor.Parameters.ContextMenu;
+using ElvoTor.Parameters.Lockchart;
+using ElvoTor.Repositories.Interfaces;
+using ElvoTor.Services;
+using ElvoTor.Services.EventAggregator;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Themes.Utils;
+using ElvoTor.Types;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.General;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.UserRights;
+using ElvoTor.Utils;
+using ElvoTor.Utils.Adapters;
+using ElvoTor.Utils.Cylinders;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Extensions;
+using ElvoTor.Utils.FileDialog;
+using ElvoTor.Utils.Generators;
+using ElvoTor.Utils.Jobs;
+using ElvoTor.Utils.Keys;
+using ElvoTor.Utils.Search;
+using ElvoTor.Utils.Workflow;
+using ElvoTor.ViewModels.Bases;
+using ElvoTor.ViewModels.Dialogs;
+using ElvoTor.ViewModels.Dialogs.Collections;
+using ElvoTor.ViewModels.Dialogs.CommunicationDevices;
+using ElvoTor.ViewModels.Dialogs.KeyCardReader;
+using ElvoTor.ViewModels.Dialogs.Save;
+using ElvoTor.Views;
+using ElvoTor.Views.Dialogs.Collections;
+using ElvoTor.Views.Dialogs.CommunicationDevices;
+using ElvoTor.Views.Dialogs.KeyCardReader;
+using ElvoTor.Views.Dialogs.Save;
+using ElvoTor.Views.General;
+using Newtonsoft.Json;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+using System.Windows.Input;
+using System.Xml.Serialization;
+using Telerik.Reporting;
+using Telerik.Windows.Controls;
+using static ElvoTor.Utils.Keys.LockchartUtils;
+
+namespace ElvoTor.ViewModels.Fragments.Lockchart
+{
+    public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter, CylinderListItemAdapter>
+    {
+        #region Lockchart control
+
+        /// <summary>
+        /// Attaching a non-null controller triggers one-time setup; later assignments only replace
+        /// the reference. A null assignment clears the reference but never resets the one-time
+        /// flag, so a later controller does not re-run initialization.
+        /// </summary>
+        public ElvoTor.CustomControls.Interfaces.ILockchartController LockchartController
+        {
+            get { return this.cdc1018f283f75e2080bce423150b19d9; }
+            set
+            {
+                this.cdc1018f283f75e2080bce423150b19d9 = value;
+
+                if (value != null)
+                {
+                    if (!this.c0941c9d36699093210fa4804ea96890b)
+                    {
+                        // The flag is set before the initialization calls so that any re-entrant
+                        // assignment of the controller during setup does not start initialization
+                        // a second time.
+                        this.c0941c9d36699093210fa4804ea96890b = true;
+
+                        this.InitializeLockchartControl();
+
+                        // Lists are loaded before the filter lists are built and before the search
+                        // contexts receive their source data. The search contexts are handed these
+                        // collections directly, so they must already be populated.
+                        this.LoadKeyAndCylinderListData(false);
+                        this.LoadJobListDataAsync();
+
+                        this.CreateFilterLists();
+
+                        // The flipped state comes from the user configuration, so the chart opens
+                        // in the orientation the user last saved.
+                        this.LockchartController.SetInitialFlippedState(this.UserConfigurationService.UserConfiguration.Lockchart.Flipped);
+
+                        this.SearchContext1.SetSourceData(this.c1c0463b75d5c7d2f83407876d98ca0c5);
+                        this.SearchContext2.SetSourceData(this.c47078af8d7f8d5407faeafc6f8f0e30b);
+
+                        // Reading the cylinder out of the programming device is guarded by its own
+                        // flag, so it happens at most once per view model instance, even across
+                        // controller changes.
+                        if (!this.cbee2603427e22f857a2e48b6a6c2ecef)
+                        {
+                            this.ReadCylinderOutOfProgrammingDeviceDataHMI();
+                            this.cbee2603427e22f857a2e48b6a6c2ecef = true;
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Setting the same value returns early, so the min/max clamping and the ZoomTxt
+        /// notification run only on a real change.
+        /// </summary>
+        public double ZoomValue
+        {
+            get { return ce8f2ad3576f56c128eafe696a3e96339; }
+            set
+            {
+                if (ce8f2ad3576f56c128eafe696a3e96339 == value)
+                {
+                    return;
+                }
+
+                ce8f2ad3576f56c128eafe696a3e96339 = value;
+                // The min/max method runs after the new value is stored and before ZoomTxt is
+                // raised, so the displayed text reflects the value after any adjustment the method
+                // makes.
+                ZoomMinMaxInternalMethod();
+                Changed(nameof(ZoomTxt));
+            }
+        }
+
+        /// <summary>
+        /// Cylinder and key edit modes are mutually exclusive. Turning one on turns the other off
+        /// through its setter, and the program-wide edit mode is then set to match. Turning a mode
+        /// off leaves the global LockchartEditMode unchanged.
+        /// </summary>
+        public bool EditModeCylinders
+        {
+            get
+            {
+                return c743de6c6b830f1b949ca46905a2d4551;
+            }
+            set
+            {
+                // The inequality check also stops the recursion: when EditModeKeys sets this to
+                // false and it is already false, nothing happens.
+                if (value != c743de6c6b830f1b949ca46905a2d4551)
+                {
+                    // Reset tootip in case of change
+                    if (value == true)
+                    {
+                        this.AutofillToolTip = this.LanguageManager[LockChartLanguage.EditModeCylindersToolTip] + LineBreak + this.LanguageManager[LockChartLanguage.ShowEditableElementsToolTip];
+                        //Remove editing in the other list to avoid programming errors
+                        EditModeKeys = false;
+                        //Enable editing in this list
+                        ProgramContext.Current.Lockchart.LockchartEditMode = LockchartEditMode.Cylinders;
+                    }
+                   
+                    // The backing field is written only after EditModeKeys has been cleared. While
+                    // EditModeKeys runs its own setter, this field still holds the old value.
+                    c743de6c6b830f1b949ca46905a2d4551 = value;
+
+                    Changed(nameof(EditModeCylinders));
+                    Changed(nameof(ApplyDKChangesVisible));
+                    Changed(nameof(ApplyDKChangesVisible2));
+                    // The other mode is notified too, because its value may have changed through
+                    // the cross-reset above.
+                    Changed(nameof(EditModeKeys));
+                }
+            }
+        }
+
+        public bool EditModeKeys
+        {
+            get
+            {
+                return c3aa4b7c7764556268bb524a26ce69a50;
+            }
+            set
+            {
+                if (value != c3aa4b7c7764556268bb524a26ce69a50)
+                {
+                    // Reset tootip in case of change
+                    if (value == true)
+                    {
+                        this.AutofillToolTip = this.LanguageManager[LockChartLanguage.EditModeKeysToolTip] + LineBreak + this.LanguageManager[LockChartLanguage.ShowEditableElementsToolTip];
+                        //Remove editing in the other list to avoid programming errors
+                        EditModeCylinders = false;
+                        //Enable editing in this list
+                        ProgramContext.Current.Lockchart.LockchartEditMode = LockchartEditMode.DynamicKeys;
+                    }
+
+                    // This is written after the cylinder mode is cleared, which mirrors the order
+                    // in EditModeCylinders.
+                    c3aa4b7c7764556268bb524a26ce69a50 = value;
+
+                    Changed(nameof(EditModeKeys));
+                    Changed(nameof(ApplyDKChangesVisible));
+                    Changed(nameof(ApplyDKChangesVisible2));
+                    // This notification covers the case where the cylinder mode was switched off
+                    // as a side effect.
+                    Changed(nameof(EditModeCylinders));
+                }
+            }
+        }
+
+        public string AutofillToolTip
+        {
+            get { return c3db322d5330d145c5b159894709b36ac; }
+            set
+            {
+                c3db322d5330d145c5b159894709b36ac = value;
+                Changed(nameof(AutofillToolTip));
+            }
+        }
+
+        /// <summary>
+        /// Only one of the two apply buttons is shown at a time. This one appears on normal-width
+        /// layouts and ApplyDKChangesVisible2 on low-resolution layouts; both share the same
+        /// underlying logic.
+        /// </summary>
+        public bool ApplyDKChangesVisible
+        {
+            get
+            {
+                if (IsLowResolution == true)
+                {
+                    return false;
+                }
+
+                return ApplyDKChangesVisibleLogic();
+            }
+        }
+
+        public bool ApplyDKChangesVisible2
+        {
+            get
+            {
+                if (IsLowResolution == false)
+                {
+                    return false;
+                }
+
+                return ApplyDKChangesVisibleLogic();
+            }
+        }
+
+        /// <summary>
+        /// The setter raises no change notification, so bindings will not see updates made after
+        /// they read the value.
+        /// </summary>
+        public bool BlinkingEditMode
+        {
+            get { return cd93a4439b2fc72b32f69584e3a488bd8; }
+            set
+            {
+                cd93a4439b2fc72b32f69584e3a488bd8 = value;
+            }
+        }
+
+        /// <summary>
+        /// The setter does not notify. Callers raise TabsVisible and
+        /// ApplyDKChangesVisible/ApplyDKChangesVisible2 themselves after assigning it, as Activated
+        /// does.
+        /// </summary>
+        public bool IsLowResolution
+        {
+            get { return cf35225eee8143055caee386f3b8a7b70; }
+            set
+            {
+                cf35225eee8143055caee386f3b8a7b70 = value;
+            }
+        }
+
+
+        #endregion
+
+        #region Key Reader
+
+        /// <summary>
+        /// The detector is created lazily on first access and reused afterwards.
+        /// </summary>
+        public KeyDetector KeyDetector
+        {
+            get
+            {
+                if (this.c79aab7f909198e76d6fb3e37612dc4ca == null)
+                    this.c79aab7f909198e76d6fb3e37612dc4ca = new KeyDetector();
+                return this.c79aab7f909198e76d6fb3e37612dc4ca;
+            }
+        }
+
+        #endregion
+
+        #region Job List
+        /// <summary>
+        /// Read-only mode hides the job list regardless of user rights.
+        /// </summary>
+        public bool JobListEnabled
+        {
+            get
+            {
+                if (ProgramContext.Current.IsReadOnlyMode)
+                {
+                    return false;
+                }
+
+                return ServiceLocator.Current.GetService<IUserRightsActions>().CheckViewUserRight(UserRightItemType.JobList, false);
+            }
+        }
+
+        public bool PrintLockchartEnabled
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IUserRightsActions>().CheckViewUserRight(UserRightItemType.PrintLockChart, false);
+            }
+        }
+        public string JobListElecKeyText
+        {
+            get
+            {
+                return this.ccb4dee6396a79016db09b49c45111dd1;
+            }
+        }
+
+        public string JobListCylinderText
+        {
+            get
+            {
+                return this.cbd85ae6ac677d3d0cbcb6c4d1b4951b7;
+            }
+        }
+
+        public bool JobListElecKeyVisible
+        {
+            get
+            {
+                return this.c000979128ec89218b379e852e1c0aa13;
+            }
+        }
+
+        public bool JobListCylinderVisible
+        {
+            get
+            {
+                return this.c50c114ffb4396188102dd934121526a5;
+            }
+        }
+        #endregion
+
+        #region Selection tool
+
+        public string SelectedKeyText
+        {
+            get { return this.c7ba137b7a4ce0fc437742d103eb9237c; }
+            set { this.c7ba137b7a4ce0fc437742d103eb9237c = value; }
+        }
+
+        public string SelectedKeyHolderText
+        {
+            get { return this.c6af876a5fec75005038bc726167859d8; }
+            set
+            {
+                this.c6af876a5fec75005038bc726167859d8 = value;
+                Changed(nameof(SelectedKeyHolderText));
+            }
+        }
+
+        public string SelectedCylinderText
+        {
+            get { return this.c2d3917f6a9161c90379994ce26960cd9; }
+            set
+            {
+                this.c2d3917f6a9161c90379994ce26960cd9 = value;
+                Changed(nameof(SelectedCylinderText));
+            }
+        }
+
+        public bool TopButtonsVisible
+        {
+            get
+            {
+                return c9a5794cb7ed5332a614bb48e9b667e48;
+            }
+            set
+            {
+                c9a5794cb7ed5332a614bb48e9b667e48 = value;
+                Changed(nameof(TopButtonsVisible));
+            }
+        }
+
+        #endregion
+
+        #region Filtering
+
+        /// <summary>
+        /// SelectedFilterTarget only sets defaults. Every assignment, even of the same value,
+        /// overwrites the current state and structure filters with values derived from the user
+        /// configuration.
+        /// </summary>
+        public ObservableCollection<SelectionKeyCylinderType> FilterTarget
+        {
+            get
+            {
+                return c0424e8586bda678c8f33c6133078328f;
+            }
+        }
+
+        public SelectionKeyCylinderType SelectedFilterTarget
+        {
+            get { return this.cd3cc773e444a780831a4868f6c97d8d7; }
+            set
+            {
+                this.cd3cc773e444a780831a4868f6c97d8d7 = value;
+                Changed(nameof(SelectedFilterTarget));
+                // Check configuration values
+                int lockchartSettingShowStates = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStates;
+                // LockchartShowStructure codes map like this. For keys, 1, 2 and 7 give physical
+                // and 3, 5 and 8 give electronic. For cylinders, 4, 5 and 7 give physical and 2, 6
+                // and 8 give electronic. Anything else keeps BRISANIAStructure. For example, 5
+                // gives electronic keys and physical cylinders.
+                int lockchartSettingShowStructure = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
+
+                // Default
+                this.SelectedFilterStates = SelectionKeyCylinderStates.AllElements;
+                this.SelectedFilterStructure = SelectionStructure.BRISANIAStructure;
+
+                // Default filtering if no information for key:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                {
+                    if (lockchartSettingShowStates == 1 || lockchartSettingShowStates == 3)
+                    {
+                        this.SelectedFilterStates = SelectionKeyCylinderStates.ActiveElements;
+                    }
+                }
+
+                // Default filtering if no information for cylinder:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                {
+                    if (lockchartSettingShowStates == 2 || lockchartSettingShowStates == 3)
+                    {
+                        this.SelectedFilterStates = SelectionKeyCylinderStates.ActiveElements;
+                    }
+                }
+
+                // Default filtering if no information for key:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                {
+                    if (lockchartSettingShowStructure == 1 || lockchartSettingShowStructure == 2 || lockchartSettingShowStructure == 7)
+                    {
+                        this.SelectedFilterStructure = SelectionStructure.PhysicalElements;
+                    }
+                }
+
+                // Default filtering if no information for key:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                {
+                    if (lockchartSettingShowStructure == 3 || lockchartSettingShowStructure == 5 || lockchartSettingShowStructure == 8)
+                    {
+                        this.SelectedFilterStructure = SelectionStructure.ElectronicElements;
+                    }
+                }
+
+                // Default filtering if no information for cylinder:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                {
+                    if (lockchartSettingShowStructure == 4 || lockchartSettingShowStructure == 5 || lockchartSettingShowStructure == 7)
+                    {
+                        this.SelectedFilterStructure = SelectionStructure.PhysicalElements;
+                    }
+                }
+
+                // Default filtering if no information for cylinder:
+                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                {
+                    if (lockchartSettingShowStructure == 2 || lockchartSettingShowStructure == 6 || lockchartSettingShowStructure == 8)
+                    {
+                        this.SelectedFilterStructure = SelectionStructure.ElectronicElements;
+                    }
+                }
+
+            }
+        }
+
+        public ObservableCollection<SelectionKeyCylinderStates> FilterStates
+        {
+            get
+            {
+                return c85e7fd81c5ab86932e9bad31c74a532b;
+            }
+        }
+
+        public SelectionKeyCylinderStates SelectedFilterStates
+        {
+            get { return this.cebb09266b63887adb7766ec3ec83f778; }
+            set
+            {
+                this.cebb09266b63887adb7766ec3ec83f778 = value;
+                Changed(nameof(SelectedFilterStates));
+            }
+        }
+
+        public ObservableCollection<SelectionStructure> FilterStructure
+        {
+            get
+            {
+                return c460d18506ec84d6f5f09ba1a845cc10f;
+            }
+        }
+
+        public SelectionStructure SelectedFilterStructure
+        {
+            get { return this.c349b619aa78f1088a7c507fafaecdae2; }
+            set
+            {
+                this.c349b619aa78f1088a7c507fafaecdae2 = value;
+                Changed(nameof(SelectedFilterStructure));
+            }
+        }
+        #endregion
+
+        /// <summary>
+        /// This runs each time the screen becomes active. It re-adds the list parameters and
+        /// reloads data, so returning from another screen shows current data.
+        /// </summary>
+        public override void Activated()
+        {
+            c80a146534ffb4632022c4cff9d492a1d = false;
+            // The key detection status is captured fresh on each activation.
+            c9da1e35ce848df38d81d762ff87426c3 = KeyDetector.Detect().Status;
+
+            // Reset parameters when coming from events like "going to system settings".
+
+
+            ParameterManager.AddParameter(new LockchartKeyListParameter());
+            ParameterManager.AddParameter(new LockchartCylinderListParameter());
+
+            Changed(nameof(ApplyDKChangesVisible));
+
+            // Load key and cylinder list.
+            LoadKeyAndCylinderListData();
+
+            // Load joblist data.
+            LoadJobListData();
+
+            // Check configurations
+            if (ParameterManager.ExistsParameter<ShowContextMenuParameter>())
+            {
+                // The parameter is re-added after being read, which keeps it present for later
+                // consumers of the parameter manager.
+                ShowContextMenuParameter p = ParameterManager.GetParameter<ShowContextMenuParameter>();
+                ParameterManager.AddParameter(p);
+                new ShowContextCardCommand().Execute(p.Element);
+            }
+
+            // Init system atributes management
+            if (Application.Current.Windows[0] != null)
+            {
+                if (Application.Current.Windows[0] is ElvoTor.Views.General.ViewMain)
+                {
+                    // The breakpoint is the minimum width of the main buttons plus extra room that
+                    // depends on the language, because longer labels need more space. For example,
+                    // with a MinResolution of 1000, "fr-CA" switches to the low-resolution layout
+                    // below 1620 pixels, and other unlisted languages switch below 1375.
+                    int minBreakPoint = MainButtonsMinWidth.MinResolution + 375;
+                    
+                    if (LanguageManager.IDLanguage == "fr-CA")
+                    {
+                        minBreakPoint = MainButtonsMinWidth.MinResolution + 620;
+                    }
+
+                    if (LanguageManager.IDLanguage == "ja")
+                    {
+                        minBreakPoint = MainButtonsMinWidth.MinResolution + 450;
+                    }
+                    
+
+                    if (LanguageManager.IDLanguage == "es" || LanguageManager.IDLanguage == "it")
+                    {
+                        minBreakPoint = MainButtonsMinWidth.MinResolution + 575;
+                    }
+
+                    if (LanguageManager.IDLanguage == "ar")
+                    {
+                        minBreakPoint = MainButtonsMinWidth.MinResolution + 520;
+                    }
+                    
+                    // Only the first application window is measured, and only when it is the main
+                    // view. Otherwise the previous global flag is reused.
+                    if (Application.Current.Windows[0].RenderSize.Width < minBreakPoint)
+                    {
+                        ProgramContext.Current.UI.IsLowResolution = true;
+                    }
+                    else
+                    {
+                        ProgramContext.Current.UI.IsLowResolution = false;
+                    }
+
+                    IsLowResolution = ProgramContext.Current.UI.IsLowResolution;
+                    Changed(nameof(TabsVisible));
+                    Changed(nameof(ApplyDKChangesVisible));
+                    Changed(nameof(ApplyDKChangesVisible2));
+
+                }
+            }
+
+            // This runs in every case, so the local flag always mirrors the program-wide flag,
+            // even when the main window check was skipped.
+            IsLowResolution = ProgramContext.Current.UI.IsLowResolution;
+            Changed(nameof(TabsVisible));
+        }
+
+
+        public override bool TransitionAllowed()
+        {
+            // While dynamic keys are being programmed automatically, leaving the screen or closing
+            // the program is refused and the user is told why.
+            if (ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically)
+            {
+                if (ClosingProgram)
+                {
+                    this.MessageDialogManager.ShowInformation(LanguageManager[LockChartLanguage.InformationProgrammingDKAutoClosing]);
+                }
+                else
+                {
+                    this.MessageDialogManager.ShowInformation(LanguageManager[LockChartLanguage.InformationProgrammingDKAutoSwitch]);
+                }
+
+                return false;
+            }
+
+            if (this.ParameterManager.ExistsParameter<LockchartKeyListParameter>())
+            {
+                LockchartKeyListParameter llp = this.ParameterManager.GetParameter<LockchartKeyListParameter>();
+            }
+            if (this.ParameterManager.ExistsParameter<LockchartCylinderListParameter>())
+            {
+                LockchartCylinderListParameter lcp = this.ParameterManager.GetParameter<LockchartCylinderListParameter>();
+            }
+
+            // Selections are cleared only when the transition is allowed.
+            this.ResetSelections();
+
+            return true;
+        }
+
+        public override void OnSearchDone(SearchDoneEventArgs<CylinderListItemAdapter> e)
+        {
+            this.CylinderSearchDone(e.FilteredData);
+        }
+
+        public override void OnSearchDone(SearchDoneEventArgs<KeyListItemAdapter> e)
+        {
+            this.KeySearchDone(e.FilteredData);
+        }
+
+        public override void OnResetSearch(ResetSearchEventArgs<KeyListItemAdapter> e)
+        {
+            // The flag marks the next search pass as a reset, so the before-search handler for
+            // that list clears source data instead of applying the filtered list.
+            cfe6d7055f480e2a497911f5f955407f7 = true;
+
+            c8745825ad0ca2671eeaa38522dfb9560 = 0;
+            // The key list data mode returns to Normal before the key search completes, and the
+            // search context then gets the full list again.
+            this.KeyListLockchartService.SetDataMode(this.c1c0463b75d5c7d2f83407876d98ca0c5, KeyListDataMode.Normal);
+
+            // In 2.8.0 we decided to not clear selections
+
+            this.KeySearchDone(true);
+            this.SearchContext1.SetSourceData(this.c1c0463b75d5c7d2f83407876d98ca0c5);
+        }
+
+        public override void OnResetSearch(ResetSearchEventArgs<CylinderListItemAdapter> e)
+        {
+            c3636c05a904b6bf4cc8d8d99c108e197 = true;
+
+            this.c24fb4ffbbb0623edfa1ef40cfa711ef5 = 0;
+
+            // In 2.8.0 we decided to not clear selections
+
+            this.CylinderSearchDone(true);
+            this.SearchContext2.SetSourceData(this.c47078af8d7f8d5407faeafc6f8f0e30b);
+        }
+
+        /// <summary>
+        /// This builds the cylinder source for search using the user's cylinder defaults, not the
+        /// filter currently selected on screen. Ungrouped cylinders are filtered and then merged
+        /// with groups. The result is sorted by the hex form of NameOrCLIQID, and each group is
+        /// followed by its filtered member cylinders.
+        /// </summary>
+        public override void OnBeforeSearch(BeforeSearchEventArgs<CylinderListItemAdapter> e)
+        {
+            ObservableCollection<CylinderListItemAdapter> cl = new ObservableCollection<CylinderListItemAdapter>();
+
+            ObservableCollection<Cylinder> cylinders = CylindersService.GetCylindersBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+
+            ObservableCollection<CylinderListItemAdapter> oc = new ObservableCollection<CylinderListItemAdapter>();
+
+            List<CylinderListItemAdapter> sorted = new List<CylinderListItemAdapter>();
+
+            SelectionKeyCylinderStates SelectedFilterStatesAux = SelectionKeyCylinderStates.AllElements;
+            SelectionStructure SelectedFilterStructureAux = SelectionStructure.BRISANIAStructure;
+            int lockchartSettingShowStatesAux = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStates;
+            int lockchartSettingShowStructureAux = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
+
+            // These are the same cylinder code rules as in SelectedFilterTarget. The electronic
+            // check comes after the physical one, so a code listed in both sets would end up
+            // electronic.
+            if (lockchartSettingShowStatesAux == 2 || lockchartSettingShowStatesAux == 3)
+            {
+                SelectedFilterStatesAux = SelectionKeyCylinderStates.ActiveElements;
+            }
+
+            if (lockchartSettingShowStructureAux == 4 || lockchartSettingShowStructureAux == 5 || lockchartSettingShowStructureAux == 7)
+            {
+                SelectedFilterStructureAux = SelectionStructure.PhysicalElements;
+            }
+
+            if (lockchartSettingShowStructureAux == 2 || lockchartSettingShowStructureAux == 6 || lockchartSettingShowStructureAux == 8)
+            {
+                SelectedFilterStructureAux = SelectionStructure.ElectronicElements;
+            }
+
+
+            int count = cylinders.Count;
+            for (int i = 0; i < count; i++)
+            {
+                // Only cylinders without a group are added here. Grouped cylinders are added
+                // later, under their group, in the sorted pass.
+                if (cylinders[i].IDCylinderGroup == 0)
+                {
+                    CylinderListItemCylinderAdapter cylinder = new CylinderListItemCylinderAdapter(cylinders[i]);
+                    if (SelectedFilterStatesAux == SelectionKeyCylinderStates.ActiveElements)
+                    {
+                        if (cylinder.Status == CylinderStatus.InStock || cylinder.Status == CylinderStatus.Installed)
+                        {
+                            // PhysicalElements applies no check of its own in this filter, so it
+                            // behaves like BRISANIAStructure for cylinders apart from how groups
+                            // are handled.
+                            if (SelectedFilterStructureAux == SelectionStructure.ElectronicElements)
+                            {
+                                if (new CylinderUtils().IsElectronic(cylinder.UnderlyingCylinder))
+                                {
+                                    oc.Add(cylinder);
+                                }
+                            }
+                            else
+                            {
+                                oc.Add(cylinder);
+                            }
+                        }
+                        else
+                        {
+                            continue;
+                        }
+                    }
+                    else
+                    {
+                        if (SelectedFilterStructureAux == SelectionStructure.ElectronicElements)
+                        {
+                            if (new CylinderUtils().IsElectronic(cylinder.UnderlyingCylinder))
+                            {
+                                oc.Add(cylinder);
+                            }
+                        }
+                        else
+                        {
+                            oc.Add(cylinder);
+                        }
+                    }
+                }
+            }
+
+            ObservableCollection<CylinderGroup> cylinderGroups = CylinderGroupsService.GetCylinderGroupsBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+
+            int groupCount = cylinderGroups.Count;
+            for (int i = 0; i < groupCount; i++)
+            {
+                CylinderListItemCylinderGroupAdapter group = new CylinderListItemCylinderGroupAdapter(cylinderGroups[i]);
+                oc.Add(group);
+            }
+
+            sorted = oc.OrderBy(x => x.NameOrCLIQID.ToHexString()).ToList();
+            for (int i = 0; i < sorted.Count; i++)
+            {
+                if (sorted[i].ID.ItemType != CylinderListItemType.CylinderGroup)
+                {
+                    cl.Add(sorted[i]);
+                }
+                else
+                {
+                    // Group rows appear only in BRISANIAStructure mode. In the other modes the
+                    // group row is dropped, but its filtered members are still listed in its
+                    // place.
+                    if (SelectedFilterStructureAux == SelectionStructure.BRISANIAStructure)
+                    {
+                        cl.Add(sorted[i]);
+                    }
+                }
+
+                if (sorted[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                {
+                    CylinderListItemCylinderGroupAdapter group = (CylinderListItemCylinderGroupAdapter)sorted[i];
+                    ObservableCollection<Cylinder> cylindersFromGroup = CylindersService.GetCylindersByCylinderGroup(group.UnderlyingCylinderGroup);
+
+                    for (int j = 0; j < cylindersFromGroup.Count; j++)
+                    {
+                        CylinderListItemCylinderGroupedAdapter cylinder = new CylinderListItemCylinderGroupedAdapter(cylindersFromGroup[j]);
+                        if (SelectedFilterStatesAux == SelectionKeyCylinderStates.ActiveElements)
+                        {
+                            if (cylindersFromGroup[j].Status == CylinderStatus.InStock || cylindersFromGroup[j].Status == CylinderStatus.Installed)
+                            {
+                                if (SelectedFilterStructureAux == SelectionStructure.ElectronicElements)
+                                {
+                                    if (new CylinderUtils().IsElectronic(cylinder.UnderlyingCylinder))
+                                    {
+                                        cl.Add(cylinder);
+                                    }
+                                }
+                                else
+                                {
+                                    cl.Add(cylinder);
+                                }
+                            }
+                        }
+                        else
+                        {
+                            if (SelectedFilterStructureAux == SelectionStructure.ElectronicElements)
+                            {
+                                if (new CylinderUtils().IsElectronic(cylinder.UnderlyingCylinder))
+                                {
+                                    cl.Add(cylinder);
+                                }
+                            }
+                            else
+                            {
+                                cl.Add(cylinder);
+                            }
+                        }
+                    }
+                }
+            }
+
+            // The full list is stored even when the search is a reset or empty, so it is always
+            // available for the next search.
+            this.c1d4fe71c8d72c6346c349ed0471e7d4d = cl;
+
+            // A searchDone is launched after the reset, so we need to evaluate if the search is reset or not
+            this.cbc484da1db82467a9d6e7c760e0e7308 = e.IsEmpty;
+
+            // Source data is set only for a real, non-empty search. A pending reset or an empty
+            // query sets it to null, because a search-done pass follows the reset.
+            if (!this.c3636c05a904b6bf4cc8d8d99c108e197 && !this.cbc484da1db82467a9d6e7c760e0e7308)
+            {
+                e.SourceData = this.c1d4fe71c8d72c6346c349ed0471e7d4d;
+            }
+
+            if (this.c3636c05a904b6bf4cc8d8d99c108e197 || this.cbc484da1db82467a9d6e7c760e0e7308)
+            {
+                e.SourceData = null;
+            }
+        }
+    }
+}
