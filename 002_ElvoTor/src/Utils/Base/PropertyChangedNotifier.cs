@@ -1,0 +1,24 @@
+namespace ElvoTor.Utils.Base
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// Base of the objects that tell bindings when one of their properties changes.
+    /// </summary>
+    public class PropertyChangedNotifier : INotifyPropertyChanged
+    {
+        #region Events
+        public event PropertyChangedEventHandler PropertyChanged;
+        #endregion
+
+        #region Protected Methods
+        /// <summary>
+        /// Raises PropertyChanged for the property named.
+        /// </summary>
+        protected void Changed(string propertyName)
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+        #endregion
+    }
+}
