@@ -2,6 +2,7 @@ namespace ElvoTor.Utils.DependencyInjection
 {
     using System;
     using System.Collections.Generic;
+    using ElvoTor.CustomExceptions.ServiceLocator;
 
     /// <summary>
     /// Holds one instance per service type; the program registers its managers, services,
@@ -32,13 +33,19 @@ namespace ElvoTor.Utils.DependencyInjection
 
         #region Public Methods
         /// <summary>
-        /// Registers the service under the type T and returns it.
+        /// Registers the service under the type T and returns it; a second registration of T
+        /// throws ServiceLocatorServiceAlreadyRegisteredException.
         /// </summary>
         public T RegisterService<T>(T service)
         {
             lock (sync)
             {
-                services[typeof(T)] = service;
+                if (services.ContainsKey(typeof(T)))
+                {
+                    throw new ServiceLocatorServiceAlreadyRegisteredException(typeof(T));
+                }
+
+                services.Add(typeof(T), service);
                 return service;
             }
         }

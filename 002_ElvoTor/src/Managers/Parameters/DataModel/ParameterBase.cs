@@ -6,6 +6,17 @@ namespace ElvoTor.Managers.Parameters.DataModel
     /// </summary>
     public abstract class ParameterBase
     {
+        #region Constructors
+        protected ParameterBase()
+        {
+        }
+
+        protected ParameterBase(string id)
+        {
+            Id = id;
+        }
+        #endregion
+
         #region Public Properties
         /// <summary>
         /// Optional id that tells apart parameters of one type.

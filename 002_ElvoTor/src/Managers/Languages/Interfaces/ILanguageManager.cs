@@ -1,0 +1,32 @@
+namespace ElvoTor.Managers.Languages.Interfaces
+{
+    using System;
+    using System.Collections.ObjectModel;
+    using ElvoTor.Managers.Base;
+    using ElvoTor.Managers.Languages.DataModel;
+
+    /// <summary>
+    /// Definition of the languages Manager
+    /// </summary>
+    public interface ILanguageManager : IManagerBase, IDisposable
+    {
+        /// <summary>
+        /// Text of the key GROUP.ID in the loaded language.
+        /// </summary>
+        string this[string textID] { get; }
+
+        string IDLanguage { get; }
+
+        ObservableCollection<LanguageHeaderInformation> AvailableLanguages { get; }
+
+        LanguageHeaderInformation DefaultLanguageHeader { get; set; }
+
+        void LoadAvailableLanguages();
+
+        void LoadLanguage(string idLanguage);
+
+        string ActivateDefaultLanguage();
+
+        bool TextNotFound(string text);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Reflection;
+
+namespace ElvoTor.Utils.Version
+{
+    /// <summary>
+    /// Version of the running program.
+    /// </summary>
+    public class VersionUtils
+    {
+        /// <summary>
+        /// Version of the program's assembly, as major.minor.build.revision.
+        /// </summary>
+        public string GetVersionNumber()
+        {
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        }
+    }
+}
