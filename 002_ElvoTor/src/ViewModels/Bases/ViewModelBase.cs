@@ -1,0 +1,105 @@
+namespace ElvoTor.ViewModels.Bases
+{
+    using System;
+    using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.Logs.Interfaces;
+    using ElvoTor.Managers.MessageDialogs.Interfaces;
+    using ElvoTor.Managers.Messages.Interfaces;
+    using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Utils.Base;
+    using ElvoTor.Utils.DependencyInjection;
+
+    /// <summary>
+    /// Base of the program's view models: the ID of their view and the managers they work with.
+    /// </summary>
+    public class ViewModelBase : PropertyChangedNotifier, IDisposable
+    {
+        #region Private Fields
+        private ILogManager logManager;
+
+        private ILanguageManager languageManager;
+
+        private IMessageDialogManager messageDialogManager;
+
+        private IMessageManager messageManager;
+
+        private IParameterManager parameterManager;
+
+        private IViewManager viewManager;
+        #endregion
+
+        #region Public Properties
+        /// <summary>
+        /// ID of the view the view model belongs to.
+        /// </summary>
+        public string ViewID { get; set; }
+        #endregion
+
+        #region Protected Properties
+        protected ILogManager LogManager
+        {
+            get
+            {
+                return logManager ?? (logManager = ServiceLocator.Current.GetService<ILogManager>());
+            }
+        }
+
+        protected ILanguageManager LanguageManager
+        {
+            get
+            {
+                return languageManager ?? (languageManager = ServiceLocator.Current.GetService<ILanguageManager>());
+            }
+        }
+
+        protected IMessageDialogManager MessageDialogManager
+        {
+            get
+            {
+                return messageDialogManager ?? (messageDialogManager = ServiceLocator.Current.GetService<IMessageDialogManager>());
+            }
+        }
+
+        protected IMessageManager MessageManager
+        {
+            get
+            {
+                return messageManager ?? (messageManager = ServiceLocator.Current.GetService<IMessageManager>());
+            }
+        }
+
+        protected IParameterManager ParameterManager
+        {
+            get
+            {
+                return parameterManager ?? (parameterManager = ServiceLocator.Current.GetService<IParameterManager>());
+            }
+        }
+
+        protected IViewManager ViewManager
+        {
+            get
+            {
+                return viewManager ?? (viewManager = ServiceLocator.Current.GetService<IViewManager>());
+            }
+        }
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Runs once the view model has its ViewID: view models read their parameters here.
+        /// </summary>
+        public virtual void DeferredConstructor()
+        {
+        }
+
+        /// <summary>
+        /// Releases the view model when its view closes.
+        /// </summary>
+        public virtual void Dispose()
+        {
+        }
+        #endregion
+    }
+}
