@@ -49,8 +49,8 @@ namespace ElvoTor.CustomExceptions.MechanicalKeys
 		private string field;
 		public string Field
 		{
-			get { return field; }
-			private set { field = value; }
+			get { return this.field; }
+			private set { this.field = value; }
 		}
 		#endregion
 		#region value

@@ -1,0 +1,53 @@
+namespace ElvoTor.AppFlow
+{
+    using ElvoTor.Managers.Languages;
+    using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.Locations;
+    using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.Messages;
+    using ElvoTor.Managers.Messages.Interfaces;
+    using ElvoTor.Managers.Parameters;
+    using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.ViewModels;
+    using ElvoTor.Managers.ViewModels.Interfaces;
+    using ElvoTor.Managers.Views;
+    using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Utils.DependencyInjection;
+
+    /// <summary>
+    /// Runs the program: registers its managers, services, transceivers and actions in the
+    /// service locator and leads it from its start to the main window.
+    /// </summary>
+    public class AppController
+    {
+        #region Public Methods
+        /// <summary>
+        /// Starts the program: registers the managers and activates the default language.
+        /// </summary>
+        public void Start()
+        {
+            RegisterManagers();
+
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+
+            languageManager.LoadAvailableLanguages();
+            languageManager.ActivateDefaultLanguage();
+        }
+
+        /// <summary>
+        /// Registers the managers that both login modes share, in place of any registered before.
+        /// </summary>
+        public void RegisterManagers()
+        {
+            ServiceLocator.Current.Clear();
+
+            ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
+            ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
+            ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
+            ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
+            ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
+            ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
+        }
+        #endregion
+    }
+}
