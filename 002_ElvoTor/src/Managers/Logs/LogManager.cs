@@ -1,7 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Languages;
 using ElvoTor.Managers.Base;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Context;
@@ -195,9 +194,7 @@ namespace ElvoTor.Managers.Logs
         /// <param name="text"></param>
         public void LogTechnical(String text)
         {
-            // Returns at once, so every LogTechnical call in this class, including all the system
-            // details, produces no output.
-            return; 
+            WriteToFile(LogMode.Technical, GetTimeFormated() + " Description: " + text);
         }
 
         /// <summary>
@@ -224,7 +221,7 @@ namespace ElvoTor.Managers.Logs
         /// <param name="errorText"></param>
         public void LogError(String errorText)
         {
-
+            WriteToFile(LogMode.Technical, GetTimeFormated() + " " + ERROR + " " + errorText);
         }
 
         /// <summary>
@@ -233,7 +230,7 @@ namespace ElvoTor.Managers.Logs
         /// <param name="exception"></param>
         public void LogException(Exception exception)
         {
-
+            WriteToFile(LogMode.Technical, GetTimeFormated() + " " + EXCEPTION + " " + exception.ToString());
         }
 
         /// <summary>
@@ -368,6 +365,24 @@ namespace ElvoTor.Managers.Logs
             stringBuilder.Append(text);
 
             WriteToFile(LogMode.Remote, stringBuilder.ToString());
+        }
+
+        /// <summary>
+        /// LogRemoteError
+        /// </summary>
+        /// <param name="text"></param>
+        public void LogRemoteError(String text)
+        {
+            WriteToFile(LogMode.Remote, GetTimeFormated() + " " + ERROR + " " + text);
+        }
+
+        /// <summary>
+        /// LogManageUsers
+        /// </summary>
+        /// <param name="text"></param>
+        public void LogManageUsers(String text)
+        {
+            LogTechnical(text);
         }
 
         /// <summary>
@@ -654,7 +669,23 @@ namespace ElvoTor.Managers.Logs
         /// <param name="text"></param>
         private void WriteToFile(LogMode logMode, String text)
         {
-            return; 
+            lock (_lockObject)
+            {
+                FileStream fileStream = null;
+
+                try
+                {
+                    fileStream = GetLogFileStream(logMode);
+
+                    byte[] bytes = Encoding.UTF8.GetBytes(text + Environment.NewLine);
+
+                    fileStream.Write(bytes, 0, bytes.Length);
+                }
+                finally
+                {
+                    ReleaseLogFileStream(fileStream);
+                }
+            }
         }
 
         /// <summary>

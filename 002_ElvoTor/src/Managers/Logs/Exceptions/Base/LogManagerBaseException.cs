@@ -1,5 +1,4 @@
 using ElvoTor.Utils.Exceptions;
-using ElvoTor.Languages;
 using System;
 
 /******************************
