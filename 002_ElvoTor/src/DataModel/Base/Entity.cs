@@ -2,12 +2,7 @@ using System;
 using System.ComponentModel;
 using ElvoTor.DataModel.Interfaces;
 using ElvoTor.Utils.Base;
-using ElvoTor.Utils.Filtering;
-using System.ComponentModel.DataAnnotations;
-using ElvoTor.DataModel.Repositories.Base;
-using ElvoTor.Settings;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Globalization;
 
 namespace ElvoTor.DataModel.Base
 {

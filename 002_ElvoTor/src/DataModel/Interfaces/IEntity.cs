@@ -1,0 +1,9 @@
+namespace ElvoTor.DataModel.Interfaces
+{
+    /// <summary>
+    /// Marks a data record.
+    /// </summary>
+    public interface IEntity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.DataModel.Interfaces
+{
+    /// <summary>
+    /// A key that overdue hand-out notifications can name.
+    /// </summary>
+    public interface IOverdueNotificationKey
+    {
+    }
+}
