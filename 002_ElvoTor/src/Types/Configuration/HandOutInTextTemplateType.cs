@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Configuration
+{
+    /// <summary>
+    /// Whether a text template is for hand-outs or hand-ins.
+    /// </summary>
+    public enum HandOutInTextTemplateType
+    {
+        HandOut,
+        HandIn
+    }
+}

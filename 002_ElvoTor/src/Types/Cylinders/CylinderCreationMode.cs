@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Cylinders
+{
+    /// <summary>
+    /// How a cylinder came into the system.
+    /// </summary>
+    public enum CylinderCreationMode
+    {
+        Manually,
+        Imported
+    }
+}

@@ -1,0 +1,13 @@
+namespace ElvoTor.Types.Keys
+{
+    /// <summary>
+    /// Kind of electronic key.
+    /// </summary>
+    public enum KeyDeviceType
+    {
+        None,
+        NormalKey,
+        DynamicKey,
+        QuartzKey
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Notifications
+{
+    /// <summary>
+    /// Whether a notification was seen.
+    /// </summary>
+    public enum NotificationStatus
+    {
+        New,
+        Viewed
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.RemotePDs
+{
+    /// <summary>
+    /// Whether a remote PD is connected.
+    /// </summary>
+    public enum ConnectionStatus
+    {
+        NotConnected,
+        Connected
+    }
+}

@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Systems
+{
+    /// <summary>
+    /// Encryption of a system's data.
+    /// </summary>
+    public enum SystemEncryptionMode
+    {
+        DES,
+        AES
+    }
+}

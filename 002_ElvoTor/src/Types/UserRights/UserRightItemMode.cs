@@ -1,0 +1,10 @@
+namespace ElvoTor.Types.UserRights
+{
+    /// <summary>
+    /// How a user right is set.
+    /// </summary>
+    public enum UserRightItemMode
+    {
+        Boolean
+    }
+}

@@ -1,0 +1,18 @@
+namespace ElvoTor.Types.UserRights
+{
+    /// <summary>
+    /// User rights.
+    /// </summary>
+    public enum UserRightItemType
+    {
+        JobList,
+        SendJobsToCKey,
+        PrintLockChart,
+        PrintCylinderList,
+        PrintKeyList,
+        SelfCreatedCylinders,
+        SelfCreatedKeys,
+        CKeyHandInOutListLostBroken,
+        HandInOutUserKey
+    }
+}
