@@ -3,21 +3,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using WPFInstaller.Managers.Base;
+using ElvoTor.Managers.Base;
 using WPFInstaller.Managers.Installation.Interfaces;
-using WPFInstaller.Managers.Logs.Interfaces;
-using WPFInstaller.Managers.Messages.Interfaces;
-using WPFInstaller.Managers.Parameters.Interfaces;
-using WPFInstaller.Managers.Views.Interfaces;
+using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.Views.Interfaces;
 using WPFInstaller.Types;
-using WPFInstaller.Utils.DependencyInjection;
+using ElvoTor.Utils.DependencyInjection;
 using WPFInstaller.Parameters;
 using WPFInstaller.Views.General;
 using WPFInstaller.Utils.Installation;
 using WPFInstaller.Messages.Installation;
-using WPFInstaller.Managers.MessageDialogs.Interfaces;
-using WPFInstaller.Managers.MessageDialogs.Parameters;
-using WPFInstaller.Managers.MessageDialogs.Types;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Parameters;
+using ElvoTor.Managers.MessageDialogs.Types;
 using System.Diagnostics;
 
 namespace WPFInstaller.Managers.Installation
@@ -259,11 +259,14 @@ namespace WPFInstaller.Managers.Installation
                     break;
                 }
             }
-            // After the loop, a non-empty user-hive version always wins, then a non-empty machine
-            // version. The comparison result survives only when both strings are "". A side that
-            // had a non-numeric part was blanked above, so the other side wins.
-            result = appInstalledMachine != "" ? appInstalledMachine : result;
-            result = appInstalledUser != "" ? appInstalledUser : result;
+            // When the loop found no difference, a non-empty user-hive version wins, then a
+            // non-empty machine version. A side that had a non-numeric part was blanked above, so
+            // the other side wins.
+            if (result == "")
+            {
+                result = appInstalledMachine != "" ? appInstalledMachine : result;
+                result = appInstalledUser != "" ? appInstalledUser : result;
+            }
 
             return result;
         }

@@ -9,16 +9,16 @@ namespace WPFInstaller.ViewModels.Views.General
     using System.Windows.Input;
     using WPFInstaller.Managers.Installation;
     using WPFInstaller.Managers.Installation.Interfaces;
-    using WPFInstaller.Managers.Logs.Interfaces;
-    using WPFInstaller.Managers.MessageDialogs.Types;
-    using WPFInstaller.Managers.Views.Commands;
-    using WPFInstaller.Managers.Views.Commands.CommandsParameters;
+    using ElvoTor.Managers.Logs.Interfaces;
+    using ElvoTor.Managers.MessageDialogs.Types;
+    using ElvoTor.Managers.Views.Commands;
+    using ElvoTor.Managers.Views.Commands.CommandsParameters;
     using WPFInstaller.Messages.Installation;
     using WPFInstaller.Properties;
     using WPFInstaller.Types;
-    using WPFInstaller.Utils.Commands;
-    using WPFInstaller.Utils.DependencyInjection;
-    using WPFInstaller.ViewModels.Bases;
+    using ElvoTor.Utils.Commands;
+    using ElvoTor.Utils.DependencyInjection;
+    using ElvoTor.ViewModels.Bases;
     using WPFInstaller.Views.General;
 
     /// <summary>

@@ -1,14 +1,14 @@
 namespace WPFInstaller.ViewModels.Views.General
 {
     using System.Windows.Input;
-    using WPFInstaller.Managers.MessageDialogs.DataModel;
-    using WPFInstaller.Managers.MessageDialogs.Parameters;
-    using WPFInstaller.Managers.MessageDialogs.Types;
-    using WPFInstaller.Managers.Views;
-    using WPFInstaller.Managers.Views.Commands;
-    using WPFInstaller.Managers.Views.Commands.CommandsParameters;
-    using WPFInstaller.Utils.Commands;
-    using WPFInstaller.ViewModels.Bases;
+    using ElvoTor.Managers.MessageDialogs.DataModel;
+    using ElvoTor.Managers.MessageDialogs.Parameters;
+    using ElvoTor.Managers.MessageDialogs.Types;
+    using ElvoTor.Managers.Views;
+    using ElvoTor.Managers.Views.Commands;
+    using ElvoTor.Managers.Views.Commands.CommandsParameters;
+    using ElvoTor.Utils.Commands;
+    using ElvoTor.ViewModels.Bases;
 
     /// <summary>
     /// Message dialog. The chosen button is returned to the caller as a
