@@ -11,8 +11,9 @@ namespace ElvoTor.Managers.Languages
 {
     /// <summary>
     /// Reads the language files of the languages folder. A file holds a header line
-    /// "LANGUAGE=ID|Name|English name" and text lines "GROUP.ID=Text"; lines starting with ';'
-    /// are comments.
+    /// "LANGUAGE=ID|Name|English name" and text lines "KEY=Text", KEY being GROUP.ID or a key
+    /// without a dot, with "\r" and "\n" standing for line breaks; lines starting with ';' are
+    /// comments.
     /// </summary>
     public class LanguageLoader
     {
@@ -135,7 +136,7 @@ namespace ElvoTor.Managers.Languages
                 return l_Line;
             }
 
-            string l_StrKey = l_StrLine.Substring(0, l_Index).Trim().ToUpper();
+            string l_StrKey = l_StrLine.Substring(0, l_Index).Trim().Replace("\\r", "\r").Replace("\\n", "\n").ToUpper();
             string l_StrValue = l_StrLine.Substring(l_Index + 1).Trim();
 
             if (l_StrKey == HEADER_KEY)
@@ -153,14 +154,8 @@ namespace ElvoTor.Managers.Languages
             // Split as the manager does: the group is what stands before the first dot.
             l_Index = l_StrKey.IndexOf('.');
 
-            if (l_Index == -1)
-            {
-                l_Line.LineType = LanguageLineType.Comment;
-                return l_Line;
-            }
-
             l_Line.LineType = LanguageLineType.Text;
-            l_Line.Group = l_StrKey.Substring(0, l_Index);
+            l_Line.Group = l_Index == -1 ? "" : l_StrKey.Substring(0, l_Index);
             l_Line.TextID = l_StrKey.Substring(l_Index + 1);
             l_Line.TextValue = l_StrValue;
 

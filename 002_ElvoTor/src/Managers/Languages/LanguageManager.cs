@@ -289,13 +289,10 @@ namespace ElvoTor.Managers.Languages
             String l_StrResult;
 
             // Keys have the form GROUP.ID split at the first dot, so "A.B.C" looks up ID "B.C" in
-            // group "A"; a key without a dot is never found.
+            // group "A"; a key without a dot stands in the group without a name.
             l_Index = idText.IndexOf('.');
 
-            if (l_Index == -1)
-                return null;
-
-            l_StrGroup = idText.Substring(0, l_Index);
+            l_StrGroup = l_Index == -1 ? "" : idText.Substring(0, l_Index);
 
             l_StrID = idText.Substring(l_Index + 1);
 

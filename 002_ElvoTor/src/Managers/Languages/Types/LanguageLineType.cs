@@ -21,7 +21,7 @@ namespace ElvoTor.Managers.Languages.Types
         Header,
 
         /// <summary>
-        /// GROUP.ID=Text
+        /// KEY=Text
         /// </summary>
         Text
     }
