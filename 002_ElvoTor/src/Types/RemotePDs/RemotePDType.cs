@@ -1,0 +1,14 @@
+namespace ElvoTor.Types.RemotePDs
+{
+    /// <summary>
+    /// Kind of remote programming device.
+    /// </summary>
+    public enum RemotePDType
+    {
+        None,
+        WallPD,
+        MobilePD,
+        NFC,
+        RemoteDC
+    }
+}
