@@ -1,4 +1,4 @@
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Commands.Updates;
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.SubModel;

@@ -1,20 +1,20 @@
 namespace ElvoTor.CLIQApi.Types
 {
     /// <summary>
-    /// Function code of a CLIQ element: what kind of device it is.
+    /// Function code of a CLIQ element.
     /// </summary>
     public enum CLIQAPIFCode
     {
         None,
         Unknown,
-        NormalLock,
+        Level3CKey,
         NormalKey,
         DynamicKey,
-        Level3CKey,
+        NormalLock,
         WallPD,
         MobilePD,
         CSoftware,
-        AAKeyDES,
-        AAKeyAES
+        AAKeyAES,
+        AAKeyDES
     }
 }

@@ -1,6 +1,3 @@
-using ElvoTor.Managers.BaseUI.Interfaces;
-using ElvoTor.Managers.Configuration.Interfaces;
-using ElvoTor.Managers.Demo.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils;

@@ -1,0 +1,12 @@
+namespace ElvoTor.Types.Configuration
+{
+    /// <summary>
+    /// How dates are shown.
+    /// </summary>
+    public enum DateFormatSetting
+    {
+        DDMMYYYY,
+        MMDDYYYY,
+        YYYYMMDD
+    }
+}
