@@ -1,11 +1,14 @@
 namespace ElvoTor.ViewModels.Bases
 {
     using System;
+    using System.Windows.Input;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Views.Commands;
+    using ElvoTor.Managers.Views.Commands.CommandsParameters;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Utils.Base;
     using ElvoTor.Utils.DependencyInjection;
@@ -34,6 +37,20 @@ namespace ElvoTor.ViewModels.Bases
         /// ID of the view the view model belongs to.
         /// </summary>
         public string ViewID { get; set; }
+
+        /// <summary>
+        /// Command of the view's close button, given CloseViewCommandParams.
+        /// </summary>
+        public ICommand CloseViewCommand { get; set; } = new CloseViewCommand();
+
+        public CloseViewCommandParams CloseViewCommandParams { get; set; }
+
+        public bool CloseVisible { get; set; }
+
+        /// <summary>
+        /// Set when the view closes because the program ends.
+        /// </summary>
+        public bool ClosingProgram { get; set; }
         #endregion
 
         #region Protected Properties

@@ -50,7 +50,7 @@ namespace WPFInstaller.ViewModels.Views.General
         {
             // The text, type and buttons come from the parameter stored under this view's ID, so
             // ViewID must be set before DeferredConstructor runs.
-            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(viewId: ViewID);
+            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(id: ViewID);
             this.dialogType = param.DialogType;
             this.dialogText = param.DialogText;
             this.dialogButtons = param.Buttons;
@@ -64,7 +64,7 @@ namespace WPFInstaller.ViewModels.Views.General
         private void InitializeCommands()
         {
             DialogResultCommand = new RelayCommand(DialogResult);
-            CloseViewCommandParams = new CloseViewCommandParams(viewId: ViewID);
+            CloseViewCommandParams = new CloseViewCommandParams(viewID: ViewID);
             CloseViewCommand = new RelayCommand(CloseView);
         }
         /// <summary>
@@ -74,8 +74,8 @@ namespace WPFInstaller.ViewModels.Views.General
         {
             // The result is stored before the view closes, so the caller can read it once the
             // dialog is gone.
-            ParameterManager.AddParameter(new MessageDialogResultParameter(viewId: ViewID, result: (MessageDialogButtonType)obj));
-            ViewManager.CloseView(viewId: ViewID);
+            ParameterManager.AddParameter(new MessageDialogResultParameter(id: ViewID, resultButton: (MessageDialogButtonType)obj));
+            ViewManager.CloseView(viewID: ViewID);
         }
 
         /// <summary>
@@ -84,8 +84,8 @@ namespace WPFInstaller.ViewModels.Views.General
         /// </summary>
         private void CloseView(object obj)
         {
-            ParameterManager.AddParameter(new MessageDialogResultParameter(viewId: ViewID, result: MessageDialogButtonType.Closed));
-            ViewManager.CloseView(viewId: ViewID);
+            ParameterManager.AddParameter(new MessageDialogResultParameter(id: ViewID, resultButton: MessageDialogButtonType.Closed));
+            ViewManager.CloseView(viewID: ViewID);
         }
         #endregion
     }
