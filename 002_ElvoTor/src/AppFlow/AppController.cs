@@ -4,6 +4,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.MessageDialogs;
+    using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters;
@@ -44,6 +46,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
+            ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());

@@ -47,9 +47,9 @@ namespace ElvoTor.Managers.Parameters
             return TakeParameter<T>(p => true);
         }
 
-        public T GetParameter<T>(string id) where T : ParameterBase
+        public T GetParameter<T>(string viewId) where T : ParameterBase
         {
-            return TakeParameter<T>(p => p.Id == id);
+            return TakeParameter<T>(p => p.Id == viewId);
         }
 
         public bool ExistsParameter<T>() where T : ParameterBase

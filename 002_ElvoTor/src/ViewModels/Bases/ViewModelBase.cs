@@ -1,11 +1,13 @@
 namespace ElvoTor.ViewModels.Bases
 {
     using System;
+    using System.Windows.Input;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Views.Commands.CommandsParameters;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Utils.Base;
     using ElvoTor.Utils.DependencyInjection;
@@ -27,6 +29,8 @@ namespace ElvoTor.ViewModels.Bases
         private IParameterManager parameterManager;
 
         private IViewManager viewManager;
+
+        private bool closeVisible;
         #endregion
 
         #region Public Properties
@@ -34,6 +38,33 @@ namespace ElvoTor.ViewModels.Bases
         /// ID of the view the view model belongs to.
         /// </summary>
         public string ViewID { get; set; }
+
+        /// <summary>
+        /// Whether the view shows its close button.
+        /// </summary>
+        public bool CloseVisible
+        {
+            get
+            {
+                return closeVisible;
+            }
+
+            set
+            {
+                closeVisible = value;
+                Changed("CloseVisible");
+            }
+        }
+
+        /// <summary>
+        /// Command of the view's close button.
+        /// </summary>
+        public ICommand CloseViewCommand { get; set; }
+
+        /// <summary>
+        /// Parameter the close button hands to CloseViewCommand.
+        /// </summary>
+        public CloseViewCommandParams CloseViewCommandParams { get; set; }
         #endregion
 
         #region Protected Properties

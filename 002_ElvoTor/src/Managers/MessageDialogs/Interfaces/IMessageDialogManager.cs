@@ -3,6 +3,7 @@ namespace ElvoTor.Managers.MessageDialogs.Interfaces
     using System;
     using ElvoTor.Managers.Base;
     using ElvoTor.Managers.MessageDialogs.Types;
+    using ElvoTor.Types.Others;
 
     /// <summary>
     /// Definition of the message dialogs Manager. Each method shows a modal dialog and returns the
@@ -11,6 +12,7 @@ namespace ElvoTor.Managers.MessageDialogs.Interfaces
     public interface IMessageDialogManager : IManagerBase, IDisposable
     {
         MessageDialogButtonType ShowInformation(string text);
+        MessageDialogButtonType ShowInformation(string text, HiddenShortcut hiddenShortcut);
         MessageDialogButtonType ShowInformation_Cancel_OK(string text);
         MessageDialogButtonType ShowInformation_Cancel_Retry(string text);
         MessageDialogButtonType ShowInformation_No_Yes(string text);

@@ -12,8 +12,8 @@ namespace ElvoTor.Managers.MessageDialogs.Parameters {
 			ResultButton = resultButton;
 		}
 
-		public MessageDialogResultParameter(string id, MessageDialogButtonType resultButton) : base(id) {
-			ResultButton = resultButton;
+		public MessageDialogResultParameter(string viewId, MessageDialogButtonType result) : base(viewId) {
+			ResultButton = result;
 		}
 
 		public MessageDialogButtonType ResultButton { get; private set; }

@@ -19,7 +19,7 @@ namespace ElvoTor.Managers.Parameters.Interfaces
         /// no cast at the call site.
         /// </summary>
         T GetParameter<T>() where T : ParameterBase;
-        T GetParameter<T>(string id) where T : ParameterBase;
+        T GetParameter<T>(string viewId) where T : ParameterBase;
         /// <summary>
         /// Check with ExistsParameter before GetParameter when a parameter of that type may not
         /// have been added.
