@@ -7,6 +7,7 @@ namespace ElvoTor.ViewModels.Bases
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Views.Commands;
     using ElvoTor.Managers.Views.Commands.CommandsParameters;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Utils.Base;
@@ -29,8 +30,6 @@ namespace ElvoTor.ViewModels.Bases
         private IParameterManager parameterManager;
 
         private IViewManager viewManager;
-
-        private bool closeVisible;
         #endregion
 
         #region Public Properties
@@ -40,31 +39,18 @@ namespace ElvoTor.ViewModels.Bases
         public string ViewID { get; set; }
 
         /// <summary>
-        /// Whether the view shows its close button.
+        /// Command of the view's close button, given CloseViewCommandParams.
         /// </summary>
-        public bool CloseVisible
-        {
-            get
-            {
-                return closeVisible;
-            }
+        public ICommand CloseViewCommand { get; set; } = new CloseViewCommand();
 
-            set
-            {
-                closeVisible = value;
-                Changed("CloseVisible");
-            }
-        }
-
-        /// <summary>
-        /// Command of the view's close button.
-        /// </summary>
-        public ICommand CloseViewCommand { get; set; }
-
-        /// <summary>
-        /// Parameter the close button hands to CloseViewCommand.
-        /// </summary>
         public CloseViewCommandParams CloseViewCommandParams { get; set; }
+
+        public bool CloseVisible { get; set; }
+
+        /// <summary>
+        /// Set when the view closes because the program ends.
+        /// </summary>
+        public bool ClosingProgram { get; set; }
         #endregion
 
         #region Protected Properties

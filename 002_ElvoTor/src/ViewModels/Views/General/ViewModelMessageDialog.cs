@@ -42,7 +42,7 @@ namespace ElvoTor.ViewModels.Views.General
         #region Private Methods
         private void ConstructParameters()
         {
-            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(viewId: ViewID);
+            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(ViewID);
             dialogType = param.DialogType;
             dialogText = param.DialogText;
             dialogButtons = param.Buttons;
@@ -63,7 +63,7 @@ namespace ElvoTor.ViewModels.Views.General
         /// </summary>
         private void DialogResult(object obj)
         {
-            ParameterManager.AddParameter(new MessageDialogResultParameter(viewId: ViewID, result: (MessageDialogButtonType)obj));
+            ParameterManager.AddParameter(new MessageDialogResultParameter(ViewID, (MessageDialogButtonType)obj));
             ViewManager.CloseView(ViewID);
         }
         #endregion
