@@ -552,7 +552,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 }
                 catch (Exception)
                 {
-                    MessageDialogManager.ShowError(LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.ERROR_DURING_READ_PROCEDURE]);
+                    MessageDialogManager.ShowError(LanguageManager[Properties.Resources.ERROR_DURING_READ_PROCEDURE]);
                 }
             });
 
@@ -771,9 +771,9 @@ namespace ElvoTor.ViewModels.Fragments.Keys
             else
             {
                 ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.OpenNodes,
-                                                                                            LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_OPEN_NODES_PROGRESS],
+                                                                                            LanguageManager[Properties.Resources.TITLE_OPEN_NODES_PROGRESS],
                                                                                             false,
-                                                                                            LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_PROGRESS],
+                                                                                            LanguageManager[Properties.Resources.TITLE_PROGRESS],
                                                                                             () => OpenNodesMethod(),
                                                                                             true);
             }
@@ -829,7 +829,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 if (DataItems[i].ID.ItemType == KeyListItemType.KeyLine)
                 {
                     page++;
-                    progressViewActions.SetProgressViewText(ViewProgressTaskIDs.OpenNodes, string.Format(text, LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_PROGRESS], page, totalNodes), "");
+                    progressViewActions.SetProgressViewText(ViewProgressTaskIDs.OpenNodes, string.Format(text, LanguageManager[Properties.Resources.TITLE_PROGRESS], page, totalNodes), "");
 
                     if (((KeyListItemKeyLineAdapter)DataItems[i]).NodeState == ListNodeState.Closed)
                     {
@@ -839,7 +839,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 if (DataItems[i].ID.ItemType == KeyListItemType.KeyGroup)
                 {
                     page++;
-                    progressViewActions.SetProgressViewText(ViewProgressTaskIDs.OpenNodes, string.Format(text, LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_PROGRESS], page, totalNodes), "");
+                    progressViewActions.SetProgressViewText(ViewProgressTaskIDs.OpenNodes, string.Format(text, LanguageManager[Properties.Resources.TITLE_PROGRESS], page, totalNodes), "");
 
                     if (((KeyListItemKeyGroupAdapter)DataItems[i]).NodeState == ListNodeState.Closed)
                     {
@@ -871,9 +871,9 @@ namespace ElvoTor.ViewModels.Fragments.Keys
             else
             {
                 progressViewActions.ShowProgressView(ViewProgressTaskIDs.CloseNodes,
-                                                        LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_CLOSE_NODES_PROGRESS],
+                                                        LanguageManager[Properties.Resources.TITLE_CLOSE_NODES_PROGRESS],
                                                         false,
-                                                        LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_PROGRESS],
+                                                        LanguageManager[Properties.Resources.TITLE_PROGRESS],
                                                         () => CloseNodesMethod(),
                                                         true);
 
@@ -929,7 +929,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
 
             for (int i = 0; i < dataItems.Count; i++)
             {
-                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.CloseNodes, string.Format(text, LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_PROGRESS], i + 1, dataItems.Count), "");
+                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.CloseNodes, string.Format(text, LanguageManager[Properties.Resources.TITLE_PROGRESS], i + 1, dataItems.Count), "");
 
                 dataItems[i].NodeState = ListNodeState.Closed;
 
@@ -980,7 +980,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
             {
                 CloseScanningTimers();
 
-                ViewDSTCard view = ViewManager.ShowViewDialog<ViewDSTCard>(BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_MANAGE_DST);
+                ViewDSTCard view = ViewManager.ShowViewDialog<ViewDSTCard>(Properties.Resources.TITLE_MANAGE_DST);
             }
             finally
             {
@@ -993,7 +993,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
 
             try
             {
-                MessageDialogManager.ShowDemo(LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_MANAGE_DST]);
+                MessageDialogManager.ShowDemo(LanguageManager[Properties.Resources.TITLE_MANAGE_DST]);
             }
             finally
             {
@@ -1013,7 +1013,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                     return;
                 }
 
-                ViewNewKeyLineCard view = ViewManager.ShowViewDialog<ViewNewKeyLineCard>(BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_NEW_BUTTON);
+                ViewNewKeyLineCard view = ViewManager.ShowViewDialog<ViewNewKeyLineCard>(Properties.Resources.TITLE_NEW_BUTTON);
             }
             finally
             {
@@ -1055,7 +1055,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 // room remains for at least one key.
                 if (!ApplicationLimits.Current.CanCreateAmmountOfMechanicalKeys(ProgramContext.Current.System.CurrentSystem.ID, 1))
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_MECHANICAL_KEY_LIMIT_REACHED]);
+                    MessageDialogManager.ShowInformation(LanguageManager[Properties.Resources.TITLE_MECHANICAL_KEY_LIMIT_REACHED]);
 
                     return;
                 }
@@ -1063,7 +1063,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 // The chosen key line reaches the dialog through the parameter manager, so it must
                 // be added before the dialog is shown.
                 ParameterManager.AddParameter(new SetupNewMechanicalKeyParameter(((KeyListItemKeyLineAdapter)SelectedItem).UnderlyingKeyLine.ID));
-                ViewNewMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMechanicalKeyCard>(BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_NEW_MECHANICAL_KEY);
+                ViewNewMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MECHANICAL_KEY);
             }
             finally
             {
@@ -1096,13 +1096,13 @@ namespace ElvoTor.ViewModels.Fragments.Keys
 
                 if (!ApplicationLimits.Current.CanCreateAmmountOfMechanicalKeys(ProgramContext.Current.System.CurrentSystem.ID, 1))
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_MECHANICAL_KEY_LIMIT_REACHED]);
+                    MessageDialogManager.ShowInformation(LanguageManager[Properties.Resources.TITLE_MECHANICAL_KEY_LIMIT_REACHED]);
 
                     return;
                 }
 
                 ParameterManager.AddParameter(new SetupNewMechanicalKeyParameter(((KeyListItemKeyLineAdapter)SelectedItem).UnderlyingKeyLine.ID));
-                ViewNewMultipleMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMultipleMechanicalKeyCard>(BRISANIA_Drive_Management_Software.Properties.Resources.TITLE_NEW_MULTIPLE_MECHANICAL_KEY);
+                ViewNewMultipleMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMultipleMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MULTIPLE_MECHANICAL_KEY);
             }
             finally
             {
@@ -1827,7 +1827,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                         {
                             ServiceLocator.Current.GetService<IParameterManager>().AddParameter(new ScannedKeyAlreadyShowMessageFilterParameter());
 
-                            MessageDialogManager.ShowInformation(LanguageManager[BRISANIA_Drive_Management_Software.Properties.Resources.HIDDEN_KEY_DETECTED]);
+                            MessageDialogManager.ShowInformation(LanguageManager[Properties.Resources.HIDDEN_KEY_DETECTED]);
                         }
                     }
                     
