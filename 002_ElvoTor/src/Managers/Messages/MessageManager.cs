@@ -1,6 +1,7 @@
 using ElvoTor.Managers.Base;
 using ElvoTor.Managers.Messages.DataModel;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.Notifications.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -115,6 +116,11 @@ namespace ElvoTor.Managers.Messages
         public void SendVisualNotification(string text)
         {
             Send(new VisualNotificationMessage(text));
+        }
+
+        public void SendVisualNotification(string text, EventLevel level)
+        {
+            Send(new VisualNotificationMessage(text, level));
         }
 
         #endregion

@@ -3,6 +3,7 @@ namespace ElvoTor.Managers.Messages.Interfaces
     using System;
     using ElvoTor.Managers.Base;
     using ElvoTor.Managers.Messages.DataModel;
+    using ElvoTor.Managers.Notifications.Interfaces;
 
     /// <summary>
     /// Definition of the messages Manager
@@ -31,5 +32,7 @@ namespace ElvoTor.Managers.Messages.Interfaces
         /// Sends a VisualNotificationMessage with the text.
         /// </summary>
         void SendVisualNotification(string text);
+
+        void SendVisualNotification(string text, EventLevel level);
     }
 }
