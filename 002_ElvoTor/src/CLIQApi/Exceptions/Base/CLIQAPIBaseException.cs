@@ -17,6 +17,12 @@ namespace ElvoTor.CLIQApi.Exceptions.Base
 
         }
 
+        public CLIQAPIBaseException(string message)
+            : base(message, null)
+        {
+
+        }
+
         public CLIQAPIBaseException(Exception innerException)
             : base(string.Empty, innerException)
         {

@@ -1,6 +1,5 @@
 using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.Managers.Logs.Exceptions.Base;
-using ElvoTor.Transceivers.Exceptions.Base;
 using ElvoTor.Utils.Exceptions;
 using System;
 
