@@ -1,5 +1,6 @@
 namespace WPFInstaller.Managers.Installation
 {
+    using System;
     using System.IO;
     using System.Reflection;
 
@@ -9,11 +10,11 @@ namespace WPFInstaller.Managers.Installation
     public static class IOManager
     {
         /// <summary>
-        /// Folder of the installer's executable
+        /// Folder the installer's executable was loaded from
         /// </summary>
         public static string ExecutingAssemblyLocation()
         {
-            return Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            return Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         }
     }
 }

@@ -286,9 +286,9 @@ namespace WPFInstaller.Managers.Installation
                     // that marker. The last match wins, and backslashes are doubled. For example,
                     // "AbcCERTIFICADO - x" gives "Abc". Returns "" when the key or a match is
                     // missing.
-                    foreach (string value in key.GetSubKeyNames().Where(x => x.IndexOf(product + " - ") != -1))
+                    foreach (string value in key.GetSubKeyNames().Where(x => x.IndexOf(product + " - ", StringComparison.OrdinalIgnoreCase) != -1))
                     {
-                        path = value.Substring(0, value.IndexOf(product + " - ")).Replace(@"\", @"\\");
+                        path = value.Substring(0, value.IndexOf(product + " - ", StringComparison.OrdinalIgnoreCase)).Replace(@"\", @"\\");
                     }
                 }
             }
@@ -393,7 +393,7 @@ namespace WPFInstaller.Managers.Installation
                 {
                     // Only value names are inspected, not value data. The name must contain both
                     // the product and "Version".
-                    foreach (string keyName in key.GetSubKeyNames().Where(_ => _.IndexOf(product + " - ") != -1))
+                    foreach (string keyName in key.GetSubKeyNames().Where(_ => _.IndexOf(product + " - ", StringComparison.OrdinalIgnoreCase) != -1))
                     {
                         using (Microsoft.Win32.RegistryKey subKey = key.OpenSubKey(keyName))
                         {

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using Microsoft.Win32;
+using WPFInstaller.AppFlow;
+using WPFInstaller.Managers.Installation.Interfaces;
+using WPFInstaller.Messages.Installation;
+using WPFInstaller.Types;
+using WPFInstaller.ViewModels.Views.General;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class InstallerTests : IDisposable
+    {
+        private const string UninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+
+        private const string Product = "CERTIFICADO";
+
+        private const string TestProduct = "InstallerTestsProduct";
+
+        private readonly string msiexecLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "msiexec.log");
+
+        private readonly List<Tuple<RegistryKey, string>> entries = new List<Tuple<RegistryKey, string>>();
+
+        public InstallerTests()
+        {
+            // Mono fails the first compilation of a method that names a view of WPF, which it does
+            // not have; once it has tried to load the view's type, such methods compile.
+            Type.GetType("WPFInstaller.Views.General.ViewEULA, WPFInstaller", false);
+            new AppController().RegisterManagers();
+            File.Delete(msiexecLog);
+        }
+
+        public void Dispose()
+        {
+            RemoveEntries();
+            File.Delete(msiexecLog);
+        }
+
+        private IInstallerManager InstallerManager => ServiceLocator.Current.GetService<IInstallerManager>();
+
+        /// <summary>
+        /// Writes an uninstall entry the way the installer reads it: a subkey "<folder><product> - "
+        /// holding a value named DisplayVersion="<version>",<product>.
+        /// </summary>
+        private void AddEntry(RegistryKey hive, string folder, string product, string version)
+        {
+            string name = UninstallKey + @"\" + folder + product + " - " + version;
+
+            using (RegistryKey key = hive.CreateSubKey(name))
+            {
+                key.SetValue("DisplayVersion=\"" + version + "\"," + product, "");
+            }
+
+            entries.Add(Tuple.Create(hive, name));
+        }
+
+        private void RemoveEntries()
+        {
+            foreach (var entry in entries)
+            {
+                entry.Item1.DeleteSubKeyTree(entry.Item2, false);
+            }
+
+            entries.Clear();
+        }
+
+        private string[] MsiexecCalls()
+        {
+            return File.Exists(msiexecLog) ? File.ReadAllLines(msiexecLog) : new string[0];
+        }
+
+        [Fact]
+        public void InstalledVersionIsTheHigherOfTheMachineAndUserEntries()
+        {
+            Assert.Equal("", InstallerManager.InstalledProductVersion(TestProduct));
+
+            AddEntry(Registry.LocalMachine, "", TestProduct, "1.10");
+            Assert.Equal("1.10", InstallerManager.InstalledProductVersion(TestProduct));
+
+            AddEntry(Registry.CurrentUser, "", TestProduct, "1.2");
+            Assert.Equal("1.10", InstallerManager.InstalledProductVersion(TestProduct));
+
+            AddEntry(Registry.CurrentUser, "", TestProduct, "1.20");
+            Assert.Equal("1.20", InstallerManager.InstalledProductVersion(TestProduct));
+        }
+
+        [Fact]
+        public void CurrentPathIsReadFromTheUninstallKey()
+        {
+            AddEntry(Registry.LocalMachine, "elvotorfolder", TestProduct, "1.0");
+
+            Assert.Equal("elvotorfolder", InstallerManager.FindCurrentPath(TestProduct, UninstallKey, Registry.LocalMachine));
+            Assert.Equal("", InstallerManager.FindCurrentPath(TestProduct + "2", UninstallKey, Registry.LocalMachine));
+        }
+
+        [Fact]
+        public void InstallWithNeitherClientNorInstanceReturnsError()
+        {
+            Assert.Equal(InstallResultType.Error, InstallerManager.Install(AppDomain.CurrentDomain.BaseDirectory, false, false, false, true, false));
+            Assert.Empty(MsiexecCalls());
+        }
+    }
+}
