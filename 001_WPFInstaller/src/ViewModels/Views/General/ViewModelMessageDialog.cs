@@ -1,14 +1,14 @@
 namespace WPFInstaller.ViewModels.Views.General
 {
     using System.Windows.Input;
-    using ElvoTor.Managers.MessageDialogs.DataModel;
-    using ElvoTor.Managers.MessageDialogs.Parameters;
-    using ElvoTor.Managers.MessageDialogs.Types;
-    using ElvoTor.Managers.Views;
-    using ElvoTor.Managers.Views.Commands;
-    using ElvoTor.Managers.Views.Commands.CommandsParameters;
-    using ElvoTor.Utils.Commands;
-    using ElvoTor.ViewModels.Bases;
+    using WPFInstaller.Managers.MessageDialogs.DataModel;
+    using WPFInstaller.Managers.MessageDialogs.Parameters;
+    using WPFInstaller.Managers.MessageDialogs.Types;
+    using WPFInstaller.Managers.Views;
+    using WPFInstaller.Managers.Views.Commands;
+    using WPFInstaller.Managers.Views.Commands.CommandsParameters;
+    using WPFInstaller.Utils.Commands;
+    using WPFInstaller.ViewModels.Bases;
 
     /// <summary>
     /// Message dialog. The chosen button is returned to the caller as a
@@ -50,7 +50,7 @@ namespace WPFInstaller.ViewModels.Views.General
         {
             // The text, type and buttons come from the parameter stored under this view's ID, so
             // ViewID must be set before DeferredConstructor runs.
-            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(id: ViewID);
+            var param = ParameterManager.GetParameter<ShowMessageDialogParameter>(viewId: ViewID);
             this.dialogType = param.DialogType;
             this.dialogText = param.DialogText;
             this.dialogButtons = param.Buttons;
@@ -64,7 +64,7 @@ namespace WPFInstaller.ViewModels.Views.General
         private void InitializeCommands()
         {
             DialogResultCommand = new RelayCommand(DialogResult);
-            CloseViewCommandParams = new CloseViewCommandParams(viewID: ViewID);
+            CloseViewCommandParams = new CloseViewCommandParams(viewId: ViewID);
             CloseViewCommand = new RelayCommand(CloseView);
         }
         /// <summary>
@@ -74,8 +74,8 @@ namespace WPFInstaller.ViewModels.Views.General
         {
             // The result is stored before the view closes, so the caller can read it once the
             // dialog is gone.
-            ParameterManager.AddParameter(new MessageDialogResultParameter(id: ViewID, resultButton: (MessageDialogButtonType)obj));
-            ViewManager.CloseView(viewID: ViewID);
+            ParameterManager.AddParameter(new MessageDialogResultParameter(viewId: ViewID, result: (MessageDialogButtonType)obj));
+            ViewManager.CloseView(viewId: ViewID);
         }
 
         /// <summary>
@@ -84,8 +84,8 @@ namespace WPFInstaller.ViewModels.Views.General
         /// </summary>
         private void CloseView(object obj)
         {
-            ParameterManager.AddParameter(new MessageDialogResultParameter(id: ViewID, resultButton: MessageDialogButtonType.Closed));
-            ViewManager.CloseView(viewID: ViewID);
+            ParameterManager.AddParameter(new MessageDialogResultParameter(viewId: ViewID, result: MessageDialogButtonType.Closed));
+            ViewManager.CloseView(viewId: ViewID);
         }
         #endregion
     }
