@@ -12,6 +12,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.ViewModels.Interfaces;
     using ElvoTor.Managers.Views;
     using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Services;
+    using ElvoTor.Services.Interfaces;
     using ElvoTor.Utils.DependencyInjection;
 
     /// <summary>
@@ -22,11 +24,12 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and activates the default language.
+        /// Starts the program: registers the managers and services and activates the default language.
         /// </summary>
         public void Start()
         {
             RegisterManagers();
+            RegisterServices();
 
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
 
@@ -47,6 +50,17 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
+        }
+
+        /// <summary>
+        /// Registers the data services, which both login modes share; they reach the mode's
+        /// transceivers through the service locator.
+        /// </summary>
+        public void RegisterServices()
+        {
+            ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
+            ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
+            ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
         }
         #endregion
     }

@@ -1,7 +1,5 @@
 using System.Collections.ObjectModel;
-using ElvoTor.Classes.DependencyInjection;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Cache.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

@@ -1,8 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
-using ElvoTor.Classes.DependencyInjection;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Cache.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

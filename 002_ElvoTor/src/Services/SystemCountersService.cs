@@ -1,6 +1,4 @@
-using ElvoTor.Classes.DependencyInjection;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Cache.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

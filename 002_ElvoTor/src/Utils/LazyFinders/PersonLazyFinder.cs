@@ -1,22 +1,6 @@
 using ElvoTor.DataModel;
-using ElvoTor.Data.Helpers;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Managers.System.Interfaces;
-using ElvoTor.Data.Transceiver;
-using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Adapters.Persons;
-using ElvoTor.Services;
-using ElvoTor.Context;
-using ElvoTor.Types.System;
-using ElvoTor.Types.Users;
-using ElvoTor.Adapters.HandIns;
-using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.Managers.Parameters.Interfaces;
-using ElvoTor.CLIQApi.Interfaces;
-using System.ServiceProcess;
-using ElvoTor.Adapters.HandOuts;
-using ElvoTor.Helpers.Keys.Interfaces;
 
 namespace ElvoTor.Utils.LazyFinders
 {
