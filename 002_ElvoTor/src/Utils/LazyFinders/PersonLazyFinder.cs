@@ -1,11 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Services;
-using ElvoTor.Context;
-using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.Managers.Parameters.Interfaces;
 
 namespace ElvoTor.Utils.LazyFinders
 {
