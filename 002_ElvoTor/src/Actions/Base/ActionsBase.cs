@@ -12,7 +12,7 @@ namespace ElvoTor.Actions.Base
     /// <summary>
     /// Base of the program's actions (its jobs): the managers they work with.
     /// </summary>
-    public abstract class ActionsBase
+    public abstract class ActionsBase : IActionsBase
     {
         #region Protected Properties
         protected ILogManager LogManager

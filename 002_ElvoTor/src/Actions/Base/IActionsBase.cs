@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Base
+{
+    /// <summary>
+    /// Common definition of the program's actions.
+    /// </summary>
+    public interface IActionsBase
+    {
+    }
+}
