@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Splash
+{
+    /// <summary>
+    /// How the splash screen ended.
+    /// </summary>
+    public enum SplashResult
+    {
+        OK,
+        Error
+    }
+}
