@@ -4,6 +4,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.MessageDialogs;
+    using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters;
@@ -12,6 +14,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.ViewModels.Interfaces;
     using ElvoTor.Managers.Views;
     using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Services;
+    using ElvoTor.Services.Interfaces;
     using ElvoTor.Utils.DependencyInjection;
 
     /// <summary>
@@ -22,11 +26,12 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and activates the default language.
+        /// Starts the program: registers the managers and services and activates the default language.
         /// </summary>
         public void Start()
         {
             RegisterManagers();
+            RegisterServices();
 
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
 
@@ -44,9 +49,21 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
+            ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
+        }
+
+        /// <summary>
+        /// Registers the data services, which both login modes share; they reach the mode's
+        /// transceivers through the service locator.
+        /// </summary>
+        public void RegisterServices()
+        {
+            ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
+            ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
+            ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
         }
         #endregion
     }
