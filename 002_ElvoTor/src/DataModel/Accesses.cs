@@ -1,10 +1,7 @@
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Helpers;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.System;
-using ElvoTor.Types.Units;
 using System;
 
 namespace ElvoTor.DataModel

@@ -1,8 +1,5 @@
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Helpers;
-using ElvoTor.Types.System;
-using System.ComponentModel.DataAnnotations;
 
 namespace ElvoTor.DataModel
 {

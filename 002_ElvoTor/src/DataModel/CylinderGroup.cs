@@ -3,10 +3,6 @@ using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.PaintCodes;
-using ElvoTor.Helpers;
-using System.ComponentModel.DataAnnotations;
-using ElvoTor.Types.ShortIdentifiers;
 using ElvoTor.Types.Systems;
 
 namespace ElvoTor.DataModel

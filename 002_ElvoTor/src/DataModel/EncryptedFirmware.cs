@@ -1,11 +1,8 @@
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Helpers;
 using ElvoTor.Types.EncryptedFirmwares;
-using ElvoTor.Types.System;
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace ElvoTor.DataModel
 {

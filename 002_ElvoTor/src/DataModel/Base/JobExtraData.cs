@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
-using ElvoTor.DataModel.SubModel.Jobs;
 
 namespace ElvoTor.DataModel.Base
 {

@@ -4,7 +4,6 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Utils;
 using ElvoTor.Utils.LazyFinders;
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
 {

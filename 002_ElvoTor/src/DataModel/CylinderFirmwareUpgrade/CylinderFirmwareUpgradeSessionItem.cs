@@ -4,7 +4,6 @@ using ElvoTor.DataModel.SubModel;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Utils;
 using ElvoTor.Utils.LazyFinders;
-using System.ComponentModel.DataAnnotations;
 
 namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
 {

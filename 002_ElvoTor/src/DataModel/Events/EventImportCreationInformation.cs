@@ -1,11 +1,9 @@
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.Interfaces;
-using ElvoTor.Globalization;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Cylinders;
 using System;
-using System.ComponentModel.DataAnnotations;
 
 namespace ElvoTor.DataModel.Events
 {
