@@ -1,18 +1,19 @@
-using ElvoTor.Managers.ViewModels.Interfaces;
-using ElvoTor.Utils.DependencyInjection;
-using WPFInstaller.ViewModels.Views.General;
-
-namespace WPFInstaller.Views.General
+namespace ElvoTor.Views.General
 {
+    using ElvoTor.CustomControls.Windows;
+    using ElvoTor.Managers.ViewModels.Interfaces;
+    using ElvoTor.Utils.DependencyInjection;
+    using ElvoTor.ViewModels.Views.General;
+
     /// <summary>
     /// Interaction logic for ViewMessageDialog.xaml
     /// </summary>
-    public partial class ViewMessageDialog : ElvoTor.CustomControls.Windows.MoveableWindow
+    public partial class ViewMessageDialog : MoveableWindow
     {
         public ViewMessageDialog()
         {
             InitializeComponent();
-            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelMain>();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelMessageDialog>();
         }
 
         public override void Dispose()
