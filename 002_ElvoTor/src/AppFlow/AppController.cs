@@ -1,5 +1,9 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Managers.Database;
+    using ElvoTor.Managers.Database.Interfaces;
+    using ElvoTor.Managers.DBUpdates;
+    using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
@@ -47,6 +51,23 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
+            ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
+        }
+
+        /// <summary>
+        /// Registers the managers of the normal mode, on SQL Server.
+        /// </summary>
+        public void RegisterNormalModeManagers()
+        {
+            ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseManager());
+        }
+
+        /// <summary>
+        /// Registers the managers of the demo mode.
+        /// </summary>
+        public void RegisterDemoModeManagers()
+        {
+            ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseDemoManager());
         }
         #endregion
     }

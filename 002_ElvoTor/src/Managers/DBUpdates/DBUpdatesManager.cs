@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using ElvoTor.DataModel;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.DataModel.FieldName;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Messages;
 using System.Transactions;
-using Newtonsoft.Json;
 using ElvoTor.Utils.DependencyInjection;
 using System.Reflection;
 using ElvoTor.Managers.Locations.Interfaces;
@@ -127,7 +126,16 @@ namespace ElvoTor.Managers.DBUpdates
             List<DBUpdateInfo> dbUpdates = new List<DBUpdateInfo>();
             
             // Ir buscar as classes exportadas
-            Type[] myClasses = Assembly.LoadFile(Path.Combine(LocationManager.GetExeLocation(), $"{AssemblyFolderNames.BinFolder}{Path.DirectorySeparatorChar}{AssemblyFileNames.ManagersDLLName}")).GetExportedTypes();
+            Type[] myClasses;
+            try
+            {
+                myClasses = Assembly.LoadFile(Path.Combine(LocationManager.GetExeLocation(), $"{AssemblyFolderNames.BinFolder}{Path.DirectorySeparatorChar}{AssemblyFileNames.ManagersDLLName}")).GetExportedTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Where the WPF assemblies can't be loaded (Mono), the types that do load are used
+                myClasses = ex.Types.Where(type => type != null).ToArray();
+            }
             int totalClasses = myClasses.Length;
             
             // Recolher as atualizacoes ainda nao aplicadas

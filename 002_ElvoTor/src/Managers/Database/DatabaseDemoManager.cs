@@ -1,7 +1,6 @@
 using ElvoTor.Managers.Base;
 using ElvoTor.Managers.Database.Demo;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Managers.Security.Interfaces;
 using System;
 
 namespace ElvoTor.Managers.Database

@@ -1,5 +1,4 @@
 using System;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers.DBUpdates.Exceptions.Base;
 
 namespace ElvoTor.Managers.DBUpdates.Exceptions

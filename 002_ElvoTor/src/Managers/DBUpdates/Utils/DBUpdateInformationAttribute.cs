@@ -9,10 +9,10 @@ namespace ElvoTor.Managers.DBUpdates.Utils
     [AttributeUsage(AttributeTargets.Class)]
     public class DBUpdateInformationAttribute : Attribute
     {
-        public DBUpdateInformationAttribute(int id, string description)
+        public DBUpdateInformationAttribute(int DBUpdateNumberNeeded, string Description)
         {
-            ID = id;
-            Description = description;
+            ID = DBUpdateNumberNeeded;
+            this.Description = Description;
         }
         public int ID { get; private set; }
         public string Description { get; private set; }

@@ -2,7 +2,6 @@ using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Managers.DBUpdates.DataModel.ACMPin;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
 using System;

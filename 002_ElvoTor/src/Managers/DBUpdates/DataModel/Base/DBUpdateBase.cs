@@ -1,4 +1,6 @@
+using System.Reflection;
 using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.Utils;
 
 namespace ElvoTor.Managers.DBUpdates.DataModel.Base
 {
@@ -10,6 +12,17 @@ namespace ElvoTor.Managers.DBUpdates.DataModel.Base
     {
         protected DBUpdateBase()
         {
+        }
+
+        /// <summary>
+        /// The ID given by the update's information attribute
+        /// </summary>
+        protected int DBUpdateId
+        {
+            get
+            {
+                return GetType().GetCustomAttribute<DBUpdateInformationAttribute>().ID;
+            }
         }
 
         public abstract void Execute(IDatabaseConnection connection);

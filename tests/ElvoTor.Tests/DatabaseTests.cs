@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Transactions;
+using ElvoTor.AppFlow;
+using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.DataModel;
+using ElvoTor.Managers.Database.Demo;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel;
+using ElvoTor.Managers.DBUpdates.Exceptions;
+using ElvoTor.Managers.DBUpdates.Interfaces;
+using ElvoTor.Managers.DBUpdates.Messages;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class DatabaseTests : IDisposable
+    {
+        /// <summary>
+        /// Stands for a SQL Server database on which the DB updates up to an id are applied; its
+        /// connections are the demo database's.
+        /// </summary>
+        private class AppliedUpToDatabaseManager : IDatabaseManager
+        {
+            private readonly int _highestApplied;
+
+            public AppliedUpToDatabaseManager(int highestApplied, int failingDBUpdate = 0)
+            {
+                _highestApplied = highestApplied;
+                FailingDBUpdate = failingDBUpdate;
+            }
+
+            public int FailingDBUpdate { get; private set; }
+            public List<int> Saved { get; } = new List<int>();
+            public DatabaseConnectionInformation DatabaseConnectionInformation { get; set; }
+
+            public int GetHighestDBUpdateApplied() => _highestApplied;
+            public IDatabaseConnection GenerateDatabaseConnection(bool openConnection) => new DemoDatabaseConnection();
+            public TransactionScope GenerateTransactionScope() => new TransactionScope();
+            public TransactionScope GenerateAsyncTransactionScope() => new TransactionScope();
+            public bool IsDBUpdateApplied(int id, IDatabaseConnection connection) => id <= _highestApplied;
+            public bool IsDBUpdateApplied(int id) => id <= _highestApplied;
+
+            public void SaveDBUpdatedApplied(IDatabaseConnection connection, int idDBUpdate, string dbUpdateDescription)
+            {
+                if (idDBUpdate == FailingDBUpdate)
+                {
+                    throw new InvalidOperationException();
+                }
+                Saved.Add(idDBUpdate);
+            }
+
+            public bool ExistsServer() => true;
+            public bool ExistsDatabase() => true;
+            public void CreateDatabase() { }
+            public bool ExistsTable(string tableName) => true;
+            public void GenerateDBUpdatesInfrastructure() { }
+            public void DisableIndex(string indexName, string tableName) { }
+            public void EnableIndex(string indexName, string tableName) { }
+            public bool TestConnection(DatabaseConnectionInformation dbConnectionInfo) => true;
+        }
+
+        private readonly List<string> _messages = new List<string>();
+
+        private static string ConnectionFilePath => Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetExeLocation(), "DatabaseConnection.dat");
+
+        public DatabaseTests()
+        {
+            new AppController().RegisterManagers();
+        }
+
+        public void Dispose()
+        {
+            File.Delete(ConnectionFilePath);
+        }
+
+        private static int FreeLoopbackPort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private IDBUpdatesManager DBUpdatesManagerAppliedUpTo(AppliedUpToDatabaseManager databaseManager)
+        {
+            ServiceLocator.Current.RegisterService<IDatabaseManager>(databaseManager);
+
+            IMessageManager messageManager = ServiceLocator.Current.GetService<IMessageManager>();
+            messageManager.Subscribe<DBUpdateAppliedMessage>(message => _messages.Add($"{message.NumberOfDBUpdatesApplied}/{message.NumberOfDBUpdatesToApply}"));
+            messageManager.Subscribe<DBUpdatesDoneMessage>(message => _messages.Add("done"));
+
+            return ServiceLocator.Current.GetService<IDBUpdatesManager>();
+        }
+
+        [Fact]
+        public void ConnectionStringCarriesThePortOnlyWhenGiven()
+        {
+            new AppController().RegisterNormalModeManagers();
+            IDatabaseManager databaseManager = ServiceLocator.Current.GetService<IDatabaseManager>();
+            int port = FreeLoopbackPort();
+            StringWriter console = new StringWriter();
+            TextWriter standardOutput = Console.Out;
+            Console.SetOut(TextWriter.Synchronized(console));
+
+            try
+            {
+                new Thread(() => databaseManager.TestConnection(new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "sa", "secret", port.ToString()))) { IsBackground = true }.Start();
+                new Thread(() => databaseManager.TestConnection(new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "sa", "secret", ""))) { IsBackground = true }.Start();
+                SpinWait.SpinUntil(() => Regex.Matches(console.ToString(), "Data Source[^\r\n]*").Count == 2, TimeSpan.FromSeconds(10));
+            }
+            finally
+            {
+                Console.SetOut(standardOutput);
+            }
+
+            string[] connectionStrings = Regex.Matches(console.ToString(), "Data Source[^\r\n]*").Cast<Match>().Select(match => match.Value).OrderBy(value => value.Length).ToArray();
+            Assert.Equal("Data Source = 127.0.0.1;Integrated Security = True;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
+            Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = True;", connectionStrings[1]);
+        }
+
+        [Fact]
+        public void ConnectionInformationIsSavedProtectedAndReadBack()
+        {
+            new AppController().RegisterNormalModeManagers();
+
+            ServiceLocator.Current.GetService<IDatabaseManager>().DatabaseConnectionInformation = new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "sa", "secret", "1433");
+            DatabaseConnectionInformation readBack = new DatabaseConnectionFile(ServiceLocator.Current.GetService<ILocationManager>()).LoadDatabaseConnectionFile();
+
+            Assert.DoesNotContain("secret", File.ReadAllText(ConnectionFilePath));
+            Assert.Equal(new[] { "127.0.0.1", "ElvoTor", "sa", "secret", "1433" }, new[] { readBack.ServerName, readBack.DatabaseName, readBack.Username, readBack.Password, readBack.Port }.Select(value => value.GetData()));
+        }
+
+        [Fact]
+        public async Task ServerDoesNotExistWhenNoServerAnswers()
+        {
+            new AppController().RegisterNormalModeManagers();
+            IDatabaseManager databaseManager = ServiceLocator.Current.GetService<IDatabaseManager>();
+            databaseManager.DatabaseConnectionInformation = new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "", "", FreeLoopbackPort().ToString());
+
+            Task<bool> existsServer = Task.Run(() => databaseManager.ExistsServer());
+
+            Assert.Same(existsServer, await Task.WhenAny(existsServer, Task.Delay(TimeSpan.FromMinutes(5))));
+            Assert.False(await existsServer);
+        }
+
+        [Fact]
+        public void PendingDBUpdatesAboveTheHighestAppliedAreAppliedInOrder()
+        {
+            AppliedUpToDatabaseManager databaseManager = new AppliedUpToDatabaseManager(2097);
+            IDBUpdatesManager dbUpdatesManager = DBUpdatesManagerAppliedUpTo(databaseManager);
+
+            List<DBUpdateInfo> pending = dbUpdatesManager.LoadDBUpdatesInformation();
+            dbUpdatesManager.ApplyDBUpdates(pending, false);
+
+            Assert.Equal(new[] { 2098, 2099, 2100 }, pending.Select(dbUpdate => dbUpdate.ID));
+            Assert.Equal(new[] { 2098, 2099, 2100 }, databaseManager.Saved);
+            Assert.Equal(new[] { "1/3", "2/3", "3/3", "done" }, _messages);
+        }
+
+        [Fact]
+        public void MigrationLeavesTheDoneMessageToTheCaller()
+        {
+            IDBUpdatesManager dbUpdatesManager = DBUpdatesManagerAppliedUpTo(new AppliedUpToDatabaseManager(2098));
+
+            dbUpdatesManager.ApplyDBUpdates(dbUpdatesManager.LoadDBUpdatesInformation(), true);
+
+            Assert.Equal(new[] { "1/2", "2/2" }, _messages);
+        }
+
+        [Fact]
+        public void FailingDBUpdateIsReportedWithItsId()
+        {
+            AppliedUpToDatabaseManager databaseManager = new AppliedUpToDatabaseManager(2097, 2099);
+            IDBUpdatesManager dbUpdatesManager = DBUpdatesManagerAppliedUpTo(databaseManager);
+
+            DBUpdatesManagerApplyDBUpdatesException exception = Assert.Throws<DBUpdatesManagerApplyDBUpdatesException>(() => dbUpdatesManager.ApplyDBUpdates(dbUpdatesManager.LoadDBUpdatesInformation(), false));
+
+            Assert.Equal(2099, exception.DBUpdate);
+            Assert.Equal(new[] { 2098 }, databaseManager.Saved);
+            Assert.Equal(new[] { "1/3" }, _messages);
+        }
+    }
+}
