@@ -106,6 +106,18 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void DemoDatabaseIsPreparedWithNoPendingDBUpdates()
+        {
+            AppController appController = new AppController();
+            appController.RegisterDemoModeManagers();
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<DBUpdatesDoneMessage>(message => _messages.Add("done"));
+
+            Assert.True(appController.PrepareDatabase());
+            Assert.Empty(ServiceLocator.Current.GetService<IDBUpdatesManager>().LoadDBUpdatesInformation());
+            Assert.Equal(new[] { "done" }, _messages);
+        }
+
+        [Fact]
         public void ConnectionStringCarriesThePortOnlyWhenGiven()
         {
             new AppController().RegisterNormalModeManagers();

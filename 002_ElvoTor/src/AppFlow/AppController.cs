@@ -55,6 +55,37 @@ namespace ElvoTor.AppFlow
         }
 
         /// <summary>
+        /// Prepares the database of the login mode registered: checks the server and the database,
+        /// creates what is missing and applies the pending DB updates, each reported with a
+        /// DBUpdateAppliedMessage and all with a DBUpdatesDoneMessage.
+        /// </summary>
+        /// <returns>If the server answers</returns>
+        public bool PrepareDatabase()
+        {
+            IDatabaseManager databaseManager = ServiceLocator.Current.GetService<IDatabaseManager>();
+            IDBUpdatesManager dbUpdatesManager = ServiceLocator.Current.GetService<IDBUpdatesManager>();
+
+            if (!databaseManager.ExistsServer())
+            {
+                return false;
+            }
+
+            if (!databaseManager.ExistsDatabase())
+            {
+                databaseManager.CreateDatabase();
+            }
+
+            if (!dbUpdatesManager.CheckInfrastructure())
+            {
+                dbUpdatesManager.GenerateInfrastructure();
+            }
+
+            dbUpdatesManager.ApplyDBUpdates(dbUpdatesManager.LoadDBUpdatesInformation(), false);
+
+            return true;
+        }
+
+        /// <summary>
         /// Registers the managers of the normal mode, on SQL Server.
         /// </summary>
         public void RegisterNormalModeManagers()
