@@ -105,5 +105,60 @@ namespace ElvoTor.Tests
             Assert.Equal(InstallResultType.Error, InstallerManager.Install(AppDomain.CurrentDomain.BaseDirectory, false, false, false, true, false));
             Assert.Empty(MsiexecCalls());
         }
+
+        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        public void UpdateRemovesThePreviousVersionBeforeInstalling()
+        {
+            var steps = new List<InstallStepType>();
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<InstallActionStartedMessage>(message => steps.Add(message.Action));
+            AddEntry(Registry.LocalMachine, "elvotorfolder", Product, "0.9");
+
+            var result = InstallerManager.Install(AppDomain.CurrentDomain.BaseDirectory, true, false, false, true, false);
+
+            Assert.Equal(InstallResultType.OK, result);
+            Assert.Equal(InstallStepType.Update, Assert.Single(steps));
+            string[] calls = MsiexecCalls();
+            Assert.Equal(2, calls.Length);
+            Assert.StartsWith("/uninstall /Q {", calls[0]);
+            Assert.EndsWith("} /qn", calls[0]);
+            Assert.Contains(@"\certificado.exe elvotorfolder", calls[1]);
+        }
+
+        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        public void UninstallWithNothingInstalledRunsNothing()
+        {
+            var steps = new List<InstallStepType>();
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<InstallActionStartedMessage>(message => steps.Add(message.Action));
+
+            var result = InstallerManager.Install(AppDomain.CurrentDomain.BaseDirectory, true, false, false, false, true);
+
+            Assert.Equal(InstallResultType.OK, result);
+            Assert.Equal(InstallStepType.Uninstall, Assert.Single(steps));
+            Assert.Empty(MsiexecCalls());
+        }
+
+        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        public void MainViewComparesTheInstalledAndTheNewVersion()
+        {
+            IViewModelManager viewModelManager = ServiceLocator.Current.GetService<IViewModelManager>();
+
+            var viewModel = viewModelManager.CreateViewModel<ViewModelMain>("main");
+            Assert.True(viewModel.IsNewInstall);
+            Assert.False(viewModel.UpToDate);
+            Assert.Equal("", viewModel.InstalledVersion);
+
+            AddEntry(Registry.LocalMachine, "", Product, "1.0.0.0");
+            viewModel = viewModelManager.CreateViewModel<ViewModelMain>("main");
+            Assert.True(viewModel.UpToDate);
+            Assert.False(viewModel.IsNewInstall);
+            Assert.False(viewModel.MajorUpdate);
+
+            RemoveEntries();
+            AddEntry(Registry.LocalMachine, "", Product, "0.9");
+            viewModel = viewModelManager.CreateViewModel<ViewModelMain>("main");
+            Assert.True(viewModel.MajorUpdate);
+            Assert.False(viewModel.UpToDate);
+            Assert.False(viewModel.IsNewInstall);
+        }
     }
 }
