@@ -58,6 +58,7 @@ namespace ElvoTor.AppFlow
         /// </summary>
         public void RegisterServices()
         {
+            ServiceLocator.Current.RegisterService<IPersonsService>(new PersonsService());
             ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());

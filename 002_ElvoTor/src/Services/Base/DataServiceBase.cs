@@ -91,6 +91,17 @@ namespace ElvoTor.Services.Base
             entities.Insert(index, entity);
         }
 
+        /// <summary>
+        /// Removes count entities from index on.
+        /// </summary>
+        protected void RemoveEntitiesAt(int index, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                entities.RemoveAt(index);
+            }
+        }
+
         protected void ClearEntities()
         {
             entities.Clear();

@@ -1,0 +1,90 @@
+using System.Linq;
+using ElvoTor.AppFlow;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class ServiceTests
+    {
+        private const int IDSystem = 1;
+
+        public ServiceTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterServices();
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        /// <summary>
+        /// Marks the persons as loaded, as the demo data loader does, and adds the given persons.
+        /// </summary>
+        private static IPersonsService PersonsWith(params Person[] persons)
+        {
+            IPersonsService personsService = Get<IPersonsService>();
+            personsService.DataLoaded = true;
+            foreach (Person person in persons)
+            {
+                personsService.CreatePerson(person);
+            }
+            return personsService;
+        }
+
+        private static Person NewPerson(int id, string number, PersonType type)
+        {
+            return new Person { ID = id, IDSystem = IDSystem, Number = number, Type = type };
+        }
+
+        [Fact]
+        public void CreatedPersonIsFoundByNumberInAnyCaseAndListedByType()
+        {
+            Person employee = NewPerson(1, "B2", PersonType.Employee);
+            Person visitor = NewPerson(2, "v1", PersonType.Visitor);
+            Person firstEmployee = NewPerson(3, "a1", PersonType.Employee);
+            IPersonsService personsService = PersonsWith(employee, visitor, firstEmployee);
+
+            Assert.Same(employee, personsService.GetPersonByNumber(IDSystem, "b2"));
+            Assert.Same(visitor, personsService.GetPersonByNumber(IDSystem, "V1"));
+            Assert.Null(personsService.GetPersonByNumber(IDSystem, "C3"));
+            Assert.Equal(new[] { firstEmployee, employee, visitor }, personsService.GetPersonsBySystem(IDSystem).ToArray());
+            Assert.Equal(new[] { firstEmployee, employee }, personsService.GetEmployeesBySystem(IDSystem).ToArray());
+            Assert.Equal(new[] { visitor }, personsService.GetVisitorsBySystem(IDSystem).ToArray());
+        }
+
+        [Fact]
+        public void DuplicatePersonNumberIsDetectedUnlessItIsThePersonsOwn()
+        {
+            IPersonsService personsService = PersonsWith(NewPerson(1, "Ab1", PersonType.Employee));
+
+            Assert.True(personsService.ExistsPersonNumber(IDSystem, "AB1"));
+            Assert.True(personsService.ExistsPersonNumber(IDSystem, "ab1", 0));
+            Assert.True(personsService.ExistsPersonNumber(IDSystem, "ab1", 2));
+            Assert.False(personsService.ExistsPersonNumber(IDSystem, "ab1", 1));
+            Assert.False(personsService.ExistsPersonNumber(IDSystem, "ab2", 0));
+        }
+
+        [Fact]
+        public void RenumberedPersonIsFoundUnderItsNewNumberAndResorted()
+        {
+            Person first = NewPerson(1, "A1", PersonType.Employee);
+            Person second = NewPerson(2, "B1", PersonType.Employee);
+            IPersonsService personsService = PersonsWith(first, second);
+
+            first.Number = "C1";
+            personsService.UpdatePerson(first);
+
+            Assert.Same(first, personsService.GetPersonByNumber(IDSystem, "c1"));
+            Assert.Null(personsService.GetPersonByNumber(IDSystem, "A1"));
+            Assert.Equal(new[] { second, first }, personsService.GetPersonsBySystem(IDSystem).ToArray());
+        }
+    }
+}
