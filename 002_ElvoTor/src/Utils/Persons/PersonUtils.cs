@@ -1,77 +1,53 @@
+using ElvoTor.DataModel;
 using System;
 using System.Collections.Generic;
-using ElvoTor.DataModel;
+using System.Linq;
 
 namespace ElvoTor.Utils.Persons
 {
     /// <summary>
-    /// Helpers for persons: the place of a person in a list sorted by number, ignoring case, and
-    /// the full name.
+    /// Helpers for persons: the complete name, and the place of a person in a list sorted by
+    /// number.
     /// </summary>
     public class PersonUtils
     {
-        #region Public Methods
+        public PersonUtils()
+        {
+        }
 
         /// <summary>
-        /// The index before the first person whose number sorts after the new person's, or -1
-        /// when the person goes at the end.
+        /// Title, first, middle and last name and suffix, the empty ones left out, separated by one
+        /// space.
         /// </summary>
-        public int FindNewPersonIndexInToSortedList(IList<Person> list, Person person)
+        public string GetPersonCompleteName(Person person)
         {
-            for (int i = 0; i < list.Count; i++)
+            string[] parts = { person.Title, person.FirstName, person.MiddleName, person.LastName, person.Suffix };
+            return string.Join(" ", parts.Where(p => !string.IsNullOrWhiteSpace(p)).Select(p => p.Trim()));
+        }
+
+        /// <summary>
+        /// Index at which the person goes in a list sorted by number (case ignored), or -1 when it
+        /// goes at the end.
+        /// </summary>
+        public int FindNewPersonIndexInToSortedList(IList<Person> sortedList, Person person)
+        {
+            for (int i = 0; i < sortedList.Count; i++)
             {
-                if (CompareNumbers(list[i], person) > 0)
+                if (StringComparer.OrdinalIgnoreCase.Compare(sortedList[i].Number, person.Number) > 0)
                     return i;
             }
             return -1;
         }
 
         /// <summary>
-        /// The person's current index and the index it takes once removed and placed by number
-        /// again (-1 for the end).
+        /// The current index of a person in the sorted list, and the index it goes to once taken
+        /// out of the list (-1 for the end).
         /// </summary>
-        public (int, int) FindReallocationPersonIndexInToSortedList(IList<Person> list, Person person)
+        public (int, int) FindReallocationPersonIndexInToSortedList(IList<Person> sortedList, Person person)
         {
-            int currentIndex = list.IndexOf(person);
-            int newIndex = 0;
-
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (i == currentIndex)
-                    continue;
-
-                if (CompareNumbers(list[i], person) > 0)
-                    return (currentIndex, newIndex);
-
-                newIndex++;
-            }
-            return (currentIndex, -1);
+            int oldIndex = sortedList.IndexOf(person);
+            List<Person> others = sortedList.Where(p => !ReferenceEquals(p, person)).ToList();
+            return (oldIndex, FindNewPersonIndexInToSortedList(others, person));
         }
-
-        /// <summary>
-        /// First, middle and last name, separated by spaces; empty parts are left out.
-        /// </summary>
-        public string GetPersonCompleteName(Person person)
-        {
-            List<string> parts = new List<string>();
-
-            foreach (string part in new string[] { person.FirstName, person.MiddleName, person.LastName })
-            {
-                if (!string.IsNullOrWhiteSpace(part))
-                    parts.Add(part.Trim());
-            }
-            return string.Join(" ", parts);
-        }
-
-        #endregion
-
-        #region Helper Methods
-
-        private int CompareNumbers(Person a, Person b)
-        {
-            return string.Compare(a.Number, b.Number, StringComparison.OrdinalIgnoreCase);
-        }
-
-        #endregion
     }
 }
