@@ -61,10 +61,12 @@ namespace ElvoTor.AppFlow
         /// </summary>
         public void RegisterServices()
         {
+            ServiceLocator.Current.RegisterService<ISystemsService>(new SystemsService());
             ServiceLocator.Current.RegisterService<IPersonsService>(new PersonsService());
             ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
         }
         #endregion
     }
