@@ -2,6 +2,8 @@ namespace ElvoTor.Managers.Logs.Interfaces
 {
     using System;
     using ElvoTor.Managers.Base;
+    using ElvoTor.Managers.Logs.LogBusinessDataModel;
+    using ElvoTor.Managers.Logs.LogBusinessMessages.Base;
 
     /// <summary>
     /// Definition of the logs Manager
@@ -16,5 +18,7 @@ namespace ElvoTor.Managers.Logs.Interfaces
         void LogRemote(string text);
         void LogRemoteError(string text);
         void LogManageUsers(string text);
+        void LogBusiness(LogBusinessBaseMessage message);
+        LogBusinessUserInformation GetCurrentUserInformation();
     }
 }
