@@ -1,8 +1,6 @@
 using System.Collections.Generic;
-using ElvoTor.Trace;
 using System.Windows;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
-using ElvoTor.CustomExceptions.Conversion;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Security.Cryptography;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
 
