@@ -1,5 +1,9 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Managers.Database;
+    using ElvoTor.Managers.Database.Interfaces;
+    using ElvoTor.Managers.DBUpdates;
+    using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
@@ -53,6 +57,54 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
+            ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
+        }
+
+        /// <summary>
+        /// Prepares the database of the login mode registered: checks the server and the database,
+        /// creates what is missing and applies the pending DB updates, each reported with a
+        /// DBUpdateAppliedMessage and all with a DBUpdatesDoneMessage.
+        /// </summary>
+        /// <returns>If the server answers</returns>
+        public bool PrepareDatabase()
+        {
+            IDatabaseManager databaseManager = ServiceLocator.Current.GetService<IDatabaseManager>();
+            IDBUpdatesManager dbUpdatesManager = ServiceLocator.Current.GetService<IDBUpdatesManager>();
+
+            if (!databaseManager.ExistsServer())
+            {
+                return false;
+            }
+
+            if (!databaseManager.ExistsDatabase())
+            {
+                databaseManager.CreateDatabase();
+            }
+
+            if (!dbUpdatesManager.CheckInfrastructure())
+            {
+                dbUpdatesManager.GenerateInfrastructure();
+            }
+
+            dbUpdatesManager.ApplyDBUpdates(dbUpdatesManager.LoadDBUpdatesInformation(), false);
+
+            return true;
+        }
+
+        /// <summary>
+        /// Registers the managers of the normal mode, on SQL Server.
+        /// </summary>
+        public void RegisterNormalModeManagers()
+        {
+            ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseManager());
+        }
+
+        /// <summary>
+        /// Registers the managers of the demo mode.
+        /// </summary>
+        public void RegisterDemoModeManagers()
+        {
+            ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseDemoManager());
         }
 
         /// <summary>
@@ -61,9 +113,12 @@ namespace ElvoTor.AppFlow
         /// </summary>
         public void RegisterServices()
         {
+            ServiceLocator.Current.RegisterService<ISystemsService>(new SystemsService());
+            ServiceLocator.Current.RegisterService<IPersonsService>(new PersonsService());
             ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
         }
         #endregion
     }
