@@ -1,5 +1,6 @@
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.SubModel;
+using ElvoTor.DataModel.SubModel.RemotePDs;
 using ElvoTor.Types.RemotePDs;
 using System;
 

@@ -1,4 +1,4 @@
-namespace ElvoTor.Types.RemotePDs
+namespace ElvoTor.DataModel.SubModel.RemotePDs
 {
     /// <summary>
     /// Whether a remote programming device is in use.
