@@ -13,7 +13,7 @@ namespace ElvoTor.DataModel
         private string _marking = "";
         private string _ipAddress = "";
         private string _port = "";
-        private DateTime _lastHeartbeat;
+        private DateTime? _lastHeartbeat;
         private bool _useCustomIP;
         private string _serverCertificateThumbprint = "";
         private string _serverGenericCertificateThumbprint = "";
@@ -76,7 +76,7 @@ namespace ElvoTor.DataModel
             }
         }
 
-        public DateTime LastHeartbeat
+        public DateTime? LastHeartbeat
         {
             get { return _lastHeartbeat; }
             set

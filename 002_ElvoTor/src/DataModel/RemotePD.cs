@@ -23,7 +23,7 @@ namespace ElvoTor.DataModel
         private int _brisaniaGroup;
         private int _cliqGroup;
         private int _cliquid;
-        private DateTime _lastHeartbeat;
+        private DateTime? _lastHeartbeat;
         private byte[] _wallPDCertificate;
         private byte[] _wallPDCertificatePrivate;
 
@@ -175,7 +175,7 @@ namespace ElvoTor.DataModel
             }
         }
 
-        public DateTime LastHeartbeat
+        public DateTime? LastHeartbeat
         {
             get { return _lastHeartbeat; }
             set
