@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using ElvoTor.DataModel.Sizes;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Validators.Utils;
 using ElvoTor.Managers.Languages.Interfaces;
@@ -77,6 +78,57 @@ namespace ElvoTor.DataModel.Validators
                 return result;
             if (!PhonePattern.IsMatch(value))
                 return new CustomValidationResult(LanguageManager["VALIDATION_PHONE_NOT_VALID"]);
+            return result;
+        }
+
+        /// <summary>
+        /// The fields of a person's card: the number (required when checkNumber) and the last name
+        /// are required, every text must fit its column, and e-mail and phone must be well formed.
+        /// The first failing rule is returned.
+        /// </summary>
+        protected CustomValidationResult ValidatePersonCard(Person person, bool checkNumber)
+        {
+            CustomValidationResult result = checkNumber
+                ? ValidateRequiredText(person.Number, DataModelSizes.Persons.Number)
+                : ValidateText(person.Number, DataModelSizes.Persons.Number);
+            if (result.Validated)
+                result = ValidateRequiredText(person.LastName, DataModelSizes.Persons.LastName);
+            if (result.Validated)
+                result = ValidateText(person.Title, DataModelSizes.Persons.Title);
+            if (result.Validated)
+                result = ValidateText(person.FirstName, DataModelSizes.Persons.FirstName);
+            if (result.Validated)
+                result = ValidateText(person.MiddleName, DataModelSizes.Persons.MiddleName);
+            if (result.Validated)
+                result = ValidateText(person.Suffix, DataModelSizes.Persons.Suffix);
+            if (result.Validated)
+                result = ValidatePhoneText(person.Phone, DataModelSizes.Persons.Phone);
+            if (result.Validated)
+                result = ValidatePhoneText(person.WorkFax, DataModelSizes.Persons.WorkFax);
+            if (result.Validated)
+                result = ValidateEmailText(person.Email, DataModelSizes.Persons.Email);
+            if (result.Validated)
+                result = ValidateText(person.Organization, DataModelSizes.Persons.Organization);
+            if (result.Validated)
+                result = ValidateText(person.WorkPlace, DataModelSizes.Persons.WorkPlace);
+            if (result.Validated)
+                result = ValidateText(person.Profession, DataModelSizes.Persons.Profession);
+            if (result.Validated)
+                result = ValidateText(person.Department, DataModelSizes.Persons.Department);
+            if (result.Validated)
+                result = ValidateText(person.Office, DataModelSizes.Persons.Office);
+            if (result.Validated)
+                result = ValidateText(person.AddressStreet, DataModelSizes.Persons.AddressStreet);
+            if (result.Validated)
+                result = ValidateText(person.AddressCity, DataModelSizes.Persons.AddressCity);
+            if (result.Validated)
+                result = ValidateText(person.AddressZipCode, DataModelSizes.Persons.AddressZipCode);
+            if (result.Validated)
+                result = ValidateText(person.AddressState, DataModelSizes.Persons.AddressState);
+            if (result.Validated)
+                result = ValidateText(person.AddressCountry, DataModelSizes.Persons.AddressCountry);
+            if (result.Validated)
+                result = ValidateText(person.Notes, DataModelSizes.Persons.Notes);
             return result;
         }
     }
