@@ -69,10 +69,10 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                 {
                     IDSystem = rows.GetInteger(this.IDSystem), 
                     ID = rows.GetInteger(this.ID), 
-                    KeyType = (Types.HandOutIn.HandOutKeyType)rows.GetByte(this.KeyType), 
+                    KeyType = (ElvoTor.Types.HandOutIn.HandOutKeyType)rows.GetByte(this.KeyType), 
                     IDKey = rows.GetInteger(this.IDKey), 
                     IDPerson = rows.GetInteger(this.IDPerson), 
-                    PersonType = (Types.HandOutIn.HandOutPersonType)rows.GetByte(this.PersonType), 
+                    PersonType = (ElvoTor.Types.HandOutIn.HandOutPersonType)rows.GetByte(this.PersonType), 
                     IDUser = rows.GetInteger(this.IDUser), 
                     HandOutDateTime = rows.GetDateTime(this.HandOutDateTime), 
                     HandInDateTime = rows.GetDateTime(this.HandInDateTime), 

@@ -50,7 +50,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     IDSystem = rows.GetInteger(this.IDSystem),
                     ID = rows.GetInteger(this.IDPerson),
                     IDNotification = rows.GetInteger(this.ID),
-                    Status = (Types.Notifications.NotificationStatus)rows.GetByte(this.Status),
+                    Status = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(this.Status),
                 };
             }
         }

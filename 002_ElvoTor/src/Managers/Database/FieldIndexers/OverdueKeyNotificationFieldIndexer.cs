@@ -54,7 +54,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                 {
                     IDNotification = rows.GetInteger(this.ID),
                     IDSystem = rows.GetInteger(this.IDSystem),
-                    Status = (Types.Notifications.NotificationStatus)rows.GetByte(this.Status),
+                    Status = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(this.Status),
                 };
             }
         }
