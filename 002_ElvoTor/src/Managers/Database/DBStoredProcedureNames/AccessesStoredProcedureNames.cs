@@ -12,5 +12,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public string GetAccessesBySystem => Schema + "GetAccessesBySystem";
         public string CreateAccesses => Schema + "CreateAccesses";
         public string UpdateAccesses => Schema + "UpdateAccesses";
+        public string DeleteAccesses => Schema + "DeleteAccesses";
+        public string DeleteAccessesBySystem => Schema + "DeleteAccessesBySystem";
     }
 }

@@ -10,5 +10,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public CountersStoredProcedureNames(string schema) : base(schema) { }
 
         public string CreateCounters => Schema + "CreateCounters";
+        public string GetCounters => Schema + "GetCounters";
+        public string UpdateCounters => Schema + "UpdateCounters";
+        public string DeleteCounters => Schema + "DeleteCounters";
     }
 }

@@ -10,5 +10,10 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public CylinderGroupsStoredProcedureNames(string schema) : base(schema) { }
 
         public string GetCylinderGroupsBySystem => Schema + "GetCylinderGroupsBySystem";
+        public string CreateCylinderGroup => Schema + "CreateCylinderGroup";
+        public string UpdateCylinderGroup => Schema + "UpdateCylinderGroup";
+        public string MoveCylinderGroups => Schema + "MoveCylinderGroups";
+        public string DeleteCylinderGroup => Schema + "DeleteCylinderGroup";
+        public string DeleteCylinderGroupsBySystem => Schema + "DeleteCylinderGroupsBySystem";
     }
 }

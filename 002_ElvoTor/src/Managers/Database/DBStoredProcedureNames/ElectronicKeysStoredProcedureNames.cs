@@ -10,5 +10,10 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public ElectronicKeysStoredProcedureNames(string schema) : base(schema) { }
 
         public string GetElectronicKeysBySystem => Schema + "GetElectronicKeysBySystem";
+        public string CountElectronicKeysByPerson => Schema + "CountElectronicKeysByPerson";
+        public string CreateElectronicKey => Schema + "CreateElectronicKey";
+        public string UpdateElectronicKey => Schema + "UpdateElectronicKey";
+        public string DeleteElectronicKey => Schema + "DeleteElectronicKey";
+        public string DeleteElectronicKeysBySystem => Schema + "DeleteElectronicKeysBySystem";
     }
 }

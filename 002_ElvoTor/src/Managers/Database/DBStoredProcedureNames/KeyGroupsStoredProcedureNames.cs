@@ -10,5 +10,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public KeyGroupsStoredProcedureNames(string schema) : base(schema) { }
 
         public string GetKeyGroupsBySystem => Schema + "GetKeyGroupsBySystem";
+        public string CreateKeyGroup => Schema + "CreateKeyGroup";
+        public string UpdateKeyGroup => Schema + "UpdateKeyGroup";
+        public string DeleteKeyGroupsBySystem => Schema + "DeleteKeyGroupsBySystem";
     }
 }

@@ -68,5 +68,6 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public string UpdateConfigurationAACode => Schema + "spUpdateConfigurationAACode";
 
         public string DeleteConfiguration => Schema + "spDeleteConfiguration";
+        public string UpdateConfigurationCustomLockID => Schema + "spUpdateConfigurationCustomLockID";
     }
 }
