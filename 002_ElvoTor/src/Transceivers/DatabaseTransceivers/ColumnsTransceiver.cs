@@ -1,7 +1,6 @@
 using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
-using ElvoTor.Managers.Database.Helpers;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Services.Interfaces;

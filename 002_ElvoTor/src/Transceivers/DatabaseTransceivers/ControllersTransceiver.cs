@@ -5,7 +5,6 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Managers.Database.RowIndexers;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Resources.CultureBasedResources.Manager;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
