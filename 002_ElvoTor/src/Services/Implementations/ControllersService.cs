@@ -1,3 +1,5 @@
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.RemoteController;
 using ElvoTor.RemoteController.DataModel;
@@ -5,9 +7,11 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CLIQ;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Threading.Tasks;
 
@@ -75,6 +79,31 @@ namespace ElvoTor.Services.Implementations
 			ReadDataFromDatabaseIfNeeded(controller.IDSystem);
 			Transceiver.UpdateController(controller);
 			LogManager.LogTechnical("UpdateController: UpdateController done");
+		}
+
+		/// <summary>
+		/// Loads the controller of the system once; later calls return at once until Reset clears
+		/// DataLoaded.
+		/// </summary>
+		private void ReadDataFromDatabaseIfNeeded(int idSystem)
+		{
+			if (DataLoaded)
+			{
+				return;
+			}
+
+			try
+			{
+				LoadingData = true;
+				Controller controller = Transceiver.GetControllerBySystem(idSystem);
+				ClearEntities();
+				AddEntity(controller);
+				DataLoaded = true;
+			}
+			finally
+			{
+				LoadingData = false;
+			}
 		}
 
 		#endregion
@@ -265,6 +294,86 @@ namespace ElvoTor.Services.Implementations
 			return await RemoteControllerClient.Current.ConfirmWallPDCertifcatesRenewalAsync(wallPDRenewalConfirmations);
 		}
 		#endregion
+
+		#endregion
+
+		#region Jobs
+
+		public async Task<RestResult<bool>> SendJobsToController(AACode aaCode, string mks, List<Job> selectedSummarizedJobs)
+		{
+			LogManager.LogTechnical("Service call: SendJobsToController");
+			return await RemoteControllerClient.Current.SendJobsToController(aaCode, mks, selectedSummarizedJobs);
+		}
+
+		public async Task<RestResult<List<int>>> DeleteJobsFromController(List<int> jobIds)
+		{
+			LogManager.LogTechnical("Service call: DeleteJobsFromController");
+			return await RemoteControllerClient.Current.DeleteJobsFromController(jobIds);
+		}
+
+		public async Task<RestResult<ExecutedJobsInformation>> GetExecutedJobsFromController()
+		{
+			LogManager.LogTechnical("Service call: GetExecutedJobsFromController");
+			return await RemoteControllerClient.Current.GetExecutedJobsFromController();
+		}
+
+		public async Task<RestResult<bool>> ClearExecutedJobsFromController(string transactionID)
+		{
+			LogManager.LogTechnical("Service call: ClearExecutedJobsFromController");
+			return await RemoteControllerClient.Current.ClearExecutedJobsFromController(transactionID);
+		}
+
+		public async Task<RestResult<List<ControllerJobStatusInformation>>> GetJobStatusesFromController()
+		{
+			LogManager.LogTechnical("Service call: GetJobStatusesFromController");
+			return await RemoteControllerClient.Current.GetJobStatusesFromController();
+		}
+
+		#endregion
+
+		#region Keys
+
+		public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> GetRemoteUpdatedKeys(AACode aaCode, string mks)
+		{
+			LogManager.LogTechnical("Service call: GetRemoteUpdatedKeys");
+			return await RemoteControllerClient.Current.GetRemoteUpdatedKeys(aaCode, mks);
+		}
+
+		public async Task<RestResult<bool>> SetElectronicKeysForRevalidationAsync(List<RevalidableElectronicKey> revalidableKeys)
+		{
+			LogManager.LogTechnical("Service call: SetElectronicKeysForRevalidationAsync");
+			return await RemoteControllerClient.Current.SetElectronicKeysForRevalidationAsync(revalidableKeys);
+		}
+
+		public async Task<RestResult<bool>> SetElectronicKeyRevalidationInfoAsync(CLIQAACode aaCode, string mks, CLIQAPIFCode fCode, int cliqGroup, int cliqUID, bool revalidable, DateTime endRevalidation, string wallPDTransactionID, string revalidationCommand)
+		{
+			LogManager.LogTechnical("Service call: SetElectronicKeyRevalidationInfoAsync");
+			return await RemoteControllerClient.Current.SetElectronicKeyRevalidationInfoAsync(aaCode, mks, fCode, cliqGroup, cliqUID, revalidable, endRevalidation, wallPDTransactionID, revalidationCommand);
+		}
+
+		public async Task<RestResult<RevalidatedKeysControllerInformation>> GetRevalidatedKeysReportAsync()
+		{
+			LogManager.LogTechnical("Service call: GetRevalidatedKeysReportAsync");
+			return await RemoteControllerClient.Current.GetRevalidatedKeysReportAsync();
+		}
+
+		public async Task<RestResult<bool>> ConfirmRevalidatedKeysAsync(string transactionID)
+		{
+			LogManager.LogTechnical("Service call: ConfirmRevalidatedKeysAsync");
+			return await RemoteControllerClient.Current.ConfirmRevalidatedKeysAsync(transactionID);
+		}
+
+		public async Task<RestResult<bool>> DeleteRevalidationJobs()
+		{
+			LogManager.LogTechnical("Service call: DeleteRevalidationJobs");
+			return await RemoteControllerClient.Current.DeleteRevalidationJobs();
+		}
+
+		public async Task<RestResult<bool>> SendLostKeysAsync(byte[] krlHeader, byte[] krlBody, List<KRLKey> keys)
+		{
+			LogManager.LogTechnical("Service call: SendLostKeysAsync");
+			return await RemoteControllerClient.Current.SendLostKeysAsync(krlHeader, krlBody, keys);
+		}
 
 		#endregion
 		#endregion
