@@ -1,5 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
+using ElvoTor.DataModel.SubModel.RemotePDs;
 using ElvoTor.DataModel.Validators.Utils;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Types.RemotePDs;
