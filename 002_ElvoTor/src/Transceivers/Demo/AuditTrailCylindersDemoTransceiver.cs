@@ -1,7 +1,5 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
-using ElvoTor.DataModel.Setup.SetupDataPart.AccessIntervals;
-using ElvoTor.DataModel.Setup.SetupDataPart.AccessIntervals.Holidays;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;

@@ -1,7 +1,6 @@
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Preferences;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.DependencyInjection;

@@ -1,7 +1,5 @@
-using ElvoTor.CLIQ.CLIQObjects.SerialNumber;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Preferences;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
 using System.Collections.Generic;
