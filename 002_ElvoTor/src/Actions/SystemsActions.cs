@@ -50,6 +50,8 @@ using System.Transactions;
 
 namespace ElvoTor.Actions
 {
+    using Resources = ElvoTor.Properties.Resources;
+
     /// <summary>
     /// Acciones relacionadas con la clase SystemsActions.
     /// </summary>

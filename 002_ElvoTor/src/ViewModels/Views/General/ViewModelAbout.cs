@@ -12,6 +12,8 @@ using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.General
 {
+    using Resources = ElvoTor.Properties.Resources;
+
     public class ViewModelAbout : ViewModelBase
     {
         #region Fields

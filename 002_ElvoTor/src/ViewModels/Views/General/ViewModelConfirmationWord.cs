@@ -10,6 +10,8 @@ using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.General
 {
+    using Resources = ElvoTor.Properties.Resources;
+
     /// <summary>
     /// Dialog that makes the user type a given word before a risky action, and leaves a Correct or
     /// Canceled result parameter for the caller.

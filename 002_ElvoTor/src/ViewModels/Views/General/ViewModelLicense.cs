@@ -12,6 +12,8 @@ using System.Windows.Documents;
 
 namespace ElvoTor.ViewModels.Views.General
 {
+    using Resources = ElvoTor.Properties.Resources;
+
     /// <summary>
     /// Dialog that shows the third-party licence RTF file from the licences folder.
     /// </summary>

@@ -6,6 +6,8 @@ using ElvoTor.ViewModels.Bases;
 
 namespace ElvoTor.ViewModels.Views.General
 {
+    using Resources = ElvoTor.Properties.Resources;
+
     /// <summary>
     /// Wait screen shown while the program starts; it has no text or subscriptions of its own.
     /// </summary>
