@@ -119,6 +119,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
+            ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
         }
         #endregion
     }
