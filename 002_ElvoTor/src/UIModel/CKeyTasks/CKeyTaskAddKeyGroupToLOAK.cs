@@ -1,0 +1,21 @@
+using ElvoTor.CLIQApi.Types;
+
+namespace ElvoTor.UIModel.CKeyTasks
+{
+    /// <summary>
+    /// Adds a key group to the list of authorized keys of a cylinder.
+    /// </summary>
+    public class CKeyTaskAddKeyGroupToLOAK : CKeyTaskBase
+    {
+        public CKeyTaskAddKeyGroupToLOAK(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID, CLIQAPIFCode keyGroupFCode, int keyGroupGroup)
+            : base(cylinderFCode, cylinderGroup, cylinderUID)
+        {
+            KeyGroupFCode = keyGroupFCode;
+            KeyGroupGroup = keyGroupGroup;
+        }
+
+        public CLIQAPIFCode KeyGroupFCode { get; private set; }
+
+        public int KeyGroupGroup { get; private set; }
+    }
+}
