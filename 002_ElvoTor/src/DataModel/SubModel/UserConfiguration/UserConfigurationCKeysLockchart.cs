@@ -1,5 +1,4 @@
 using ElvoTor.Utils.Base;
-using ElvoTor.Utils.Serialize;
 
 namespace ElvoTor.DataModel.SubModel.UserConfiguration
 {
