@@ -1,5 +1,6 @@
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.Interfaces;
+using ElvoTor.Utils;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Cylinders;
