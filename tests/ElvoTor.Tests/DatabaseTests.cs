@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -9,10 +10,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Transactions;
 using ElvoTor.AppFlow;
+using ElvoTor.Managers.BackwardsStorage.DataModel;
+using ElvoTor.Managers.BackwardsStorage.Interfaces;
+using ElvoTor.Managers.BackwardsStorage.Types;
 using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Database.Demo;
 using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.DBUpdates.DataModel;
 using ElvoTor.Managers.DBUpdates.Exceptions;
 using ElvoTor.Managers.DBUpdates.Interfaces;
@@ -115,6 +120,41 @@ namespace ElvoTor.Tests
             Assert.True(appController.PrepareDatabase());
             Assert.Empty(ServiceLocator.Current.GetService<IDBUpdatesManager>().LoadDBUpdatesInformation());
             Assert.Equal(new[] { "done" }, _messages);
+        }
+
+        [Fact]
+        public void DemoDatabaseGivesNewIDsToCreatesAndFindsNoRows()
+        {
+            new AppController().RegisterDemoModeManagers();
+
+            using (IDatabaseConnection connection = ServiceLocator.Current.GetService<IDatabaseManager>().GenerateDatabaseConnection(true))
+            {
+                int firstID = connection.CreateCommand("[persons].CreatePerson").AddParameter("idSystem", DatabaseParameterFieldType.Integer, 1).ExecuteQuery().GetInteger(0);
+                int secondID = connection.CreateCommand("[keyLines].spCreateKeyLine").ExecuteQuery().GetInteger(0);
+
+                Assert.NotEqual(firstID, secondID);
+                Assert.Equal(0, connection.CreateCommand("[mechanicalKeys].spCountMechanicalKeysByPerson").ExecuteQuery().GetInteger(0));
+                Assert.Equal(1, connection.CreateCommand("[controllers].UpdateController").Execute());
+                Assert.Equal(0, connection.CreateCommand("[controllers].GetControllersBySystem").ExecuteQuery().CountRows());
+            }
+        }
+
+        [Fact]
+        public void BackwardsStorageDocumentGivesAFieldOfEachItem()
+        {
+            new AppController().RegisterDemoModeManagers();
+            MemoryStream compressed = new MemoryStream();
+            using (StreamWriter writer = new StreamWriter(new GZipStream(compressed, CompressionMode.Compress)))
+            {
+                writer.Write("<Items><Item StoreName=\"Door\" AGId=\"7\"/><Item AGId=\"9\"/></Items>");
+            }
+            BackwardsStorageDocument document = new BackwardsStorageDocument(1, BackwardsStorageDocumentType.ELS, compressed.ToArray(), BackwardsStorageDocumentType.None, null);
+
+            Assert.Equal(new[] { "Door", "" }, document.GetItemsField<string>("StoreName"));
+            Assert.Equal(new[] { 7, 9 }, document.GetItemsField<int>("AGId"));
+            Assert.True(document.IsLastDocumentEmpty());
+            Assert.Empty(document.LastGetItemsField<int>("AGId"));
+            Assert.Equal(BackwardsStorageDocumentType.None, ServiceLocator.Current.GetService<IBackwardsStorageManager>().GetDocumentInDatabase(1).DocumentType);
         }
 
         [Fact]

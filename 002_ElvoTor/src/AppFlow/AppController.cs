@@ -1,5 +1,7 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Managers.BackwardsStorage;
+    using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.Database;
     using ElvoTor.Managers.Database.Interfaces;
     using ElvoTor.Managers.DBUpdates;
@@ -58,6 +60,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
+            ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
         }
 
         /// <summary>

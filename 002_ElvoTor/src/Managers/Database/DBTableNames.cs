@@ -9,5 +9,14 @@ namespace ElvoTor.Managers.Database
         /// The table of the DB updates applied
         /// </summary>
         public const string DBUpdatesTable = "[DBUpdates].[DBUpdatesApplied]";
+
+        /// <summary>
+        /// The query of all the systems: the system id in column 0 and its number in column 1
+        /// </summary>
+        /// <returns>The query text</returns>
+        public static string GetSystems()
+        {
+            return "SELECT [ID], [SystemNumber] FROM [systems].[Systems] ORDER BY [ID]";
+        }
     }
 }

@@ -6,6 +6,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     public static class StoredProcedureNames
     {
         public static AccessesStoredProcedureNames Accesses { get; } = new AccessesStoredProcedureNames("[accesses].");
+        public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; } = new BackwardsStorageStoredProcedureNames("[backwardsStorage].");
         public static ColumnsStoredProcedureNames Columns { get; } = new ColumnsStoredProcedureNames("[columns].");
         public static ConfigurationStoredProcedureNames Configuration { get; } = new ConfigurationStoredProcedureNames("[configuration].");
         public static ControllersStoredProcedureNames Controllers { get; } = new ControllersStoredProcedureNames("[controllers].");

@@ -4,7 +4,8 @@ namespace ElvoTor.Managers.Database.Demo
 {
     /// <summary>
     /// The database of demo mode. It keeps nothing: the demo data lives in the services and the
-    /// demo transceivers, so every write is taken as done and every read finds no rows.
+    /// demo transceivers, so every write is taken as done, a create gives a new id, a count finds
+    /// none and every other read finds no rows.
     /// </summary>
     public class DemoDatabaseConnection : IDatabaseConnection
     {
@@ -29,7 +30,7 @@ namespace ElvoTor.Managers.Database.Demo
         /// </summary>
         public IDatabaseCommand CreateCommand(string storedProcedureName)
         {
-            return new DemoDatabaseCommand();
+            return new DemoDatabaseCommand(storedProcedureName);
         }
 
         /// <summary>

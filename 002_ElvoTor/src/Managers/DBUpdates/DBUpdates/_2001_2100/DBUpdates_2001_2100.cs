@@ -15,6 +15,7 @@ using ElvoTor.Managers.Database.Types;
 using ElvoTor.Utils.Settings;
 using System.IO;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Types.RemotePDs;
 
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 {
@@ -1328,7 +1329,7 @@ return 0;").ExecuteQuery();
                 for (int j = 0; j < wallPDCount; j++)
                 {
                     // only update those that are NFC
-                    if (wallPDsToUpdateDBType[j].Type == (byte)RemotePDType.NFC)
+                    if (wallPDsToUpdateDBType[j].Type == RemotePDType.NFC)
                     {
                         // update only type
                         int updated = connection.CreateQuery(@"update remotePDs set Type = @Type where KeyCode = @KeyCode and ID = @ID")

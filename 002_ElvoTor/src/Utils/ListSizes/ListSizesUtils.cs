@@ -1,0 +1,9 @@
+namespace ElvoTor.Utils.ListSizes
+{
+    /// <summary>
+    /// Conversions of the list sizes of cylinders and keys
+    /// </summary>
+    public class ListSizesUtils
+    {
+    }
+}
