@@ -95,37 +95,11 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         {
             using (new ValidationsIgnorer())
             {
-                Person result = new Person();
+                Person result = ReadOld(rows);
                 result.IDSystem = rows.GetInteger(this.IDSystem);
-                result.ID = rows.GetInteger(this.ID);
-                result.IDUser = rows.GetInteger(this.IDUser);
-                result.Type = (PersonType)rows.GetByte(this.Type);
                 result.Title = rows.GetString(this.Title);
-                result.FirstName = rows.GetString(this.FirstName);
-                result.MiddleName = rows.GetString(this.MiddleName);
-                result.LastName = rows.GetString(this.LastName);
                 result.Suffix = rows.GetString(this.Suffix);
-                result.Number = rows.GetString(this.Number);
-                result.Status = (PersonStatus)rows.GetByte(this.Status);
-                result.Phone = rows.GetString(this.Phone);
-                result.Email = rows.GetString(this.Email);
-                result.WorkFax = rows.GetString(this.WorkFax);
-                result.Organization = rows.GetString(this.Organization);
-                result.WorkPlace = rows.GetString(this.WorkPlace);
-                result.Profession = rows.GetString(this.Profession);
-                result.Department = rows.GetString(this.Department);
-                result.Office = rows.GetString(this.Office);
                 result.KeyMarking = rows.GetString(this.KeyMarking);
-                result.Notes = rows.GetString(this.Notes);
-                result.CreationDateTime = rows.GetObject(this.CreationDateTime) as DateTime?;
-                result.EmployeeValidDateTime = rows.GetObject(this.EmployeeValidDateTime) as DateTime?;
-                result.VisitorInDateTime = rows.GetObject(this.VisitorInDateTime) as DateTime?;
-                result.VisitorOutDateTime = rows.GetObject(this.VisitorOutDateTime) as DateTime?;
-                result.AddressStreet = rows.GetString(this.AddressStreet);
-                result.AddressZipCode = rows.GetString(this.AddressZipCode);
-                result.AddressCity = rows.GetString(this.AddressCity);
-                result.AddressState = rows.GetString(this.AddressState);
-                result.AddressCountry = rows.GetString(this.AddressCountry);
                 result.Photo = new PersonPhoto() { Photo = rows.GetBytes(this.Photo) };
 
                 return result;
