@@ -1,6 +1,6 @@
-using ElvoTor.BRISANIA.BRISANIAObjects;
+using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.DataModel.SubModel.Configuration;
-using ElvoTor.Types.BRISANIA;
+using ElvoTor.Types.CLIQ;
 
 namespace ElvoTor.DataModel
 {

@@ -3,7 +3,6 @@ namespace ElvoTor.Services.Interfaces
     using ElvoTor.CLIQ.CLIQObjects;
     using ElvoTor.DataModel;
     using ElvoTor.Services.Base;
-    using ElvoTor.Types.Configuration.CustomLockID.Interfaces;
 
     /// <summary>
     /// Unlike the other services, this one has no DataLoaded flag; Configuration gives direct
