@@ -119,6 +119,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
+            ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
+            ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
         }
         #endregion
     }

@@ -7,7 +7,6 @@ using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Jobs;
-using ElvoTor.Types.MessageBox;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;

@@ -1,12 +1,8 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Templates;
-using ElvoTor.Localization;
-using ElvoTor.Resources.Languages;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
-using ElvoTor.Types.Generic;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;

@@ -1,6 +1,5 @@
 using ElvoTor.Managers.Logs;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.HandOutInTextTemplateList;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
@@ -10,7 +9,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using System.Collections.ObjectModel;
-using Telerik.Windows.Documents.Model;
 
 namespace ElvoTor.Services {
     /// <summary>

@@ -1,6 +1,5 @@
 using ElvoTor.Managers.Logs;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.HandOutList;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
@@ -11,7 +10,6 @@ using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 using System.Collections.ObjectModel;
-using Telerik.Windows.Documents.Model;
 
 namespace ElvoTor.Services {
     /// <summary>

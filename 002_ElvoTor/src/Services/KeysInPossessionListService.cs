@@ -9,7 +9,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using System.Collections.ObjectModel;
-using Telerik.Windows.Documents.Model;
 
 namespace ElvoTor.Services {
     /// <summary>
