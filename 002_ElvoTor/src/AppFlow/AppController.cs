@@ -123,6 +123,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
+            ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
+            ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
         }
         #endregion
     }
