@@ -22,6 +22,9 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Services;
     using ElvoTor.Services.Interfaces;
+    using ElvoTor.Transceivers.DatabaseTransceivers;
+    using ElvoTor.Transceivers.Demo;
+    using ElvoTor.Transceivers.Interfaces;
     using ElvoTor.Utils.DependencyInjection;
 
     /// <summary>
@@ -111,6 +114,35 @@ namespace ElvoTor.AppFlow
         }
 
         /// <summary>
+        /// Registers the transceivers of the normal mode, on the database.
+        /// </summary>
+        public void RegisterNormalModeTransceivers()
+        {
+            RegisterDatabaseTransceivers();
+            ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersTransceiver());
+            ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysTransceiver());
+            ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
+            ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
+        }
+
+        /// <summary>
+        /// Registers the transceivers of the demo mode: the demo transceivers where the program has
+        /// one, and the database transceivers, on the demo database, for the rest.
+        /// </summary>
+        public void RegisterDemoModeTransceivers()
+        {
+            RegisterDatabaseTransceivers();
+            ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
+        }
+
+        /// <summary>
         /// Registers the data services, which both login modes share; they reach the mode's
         /// transceivers through the service locator.
         /// </summary>
@@ -125,6 +157,33 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+        }
+        #endregion
+
+        #region Private Methods
+        /// <summary>
+        /// Registers the database transceivers that have no demo version; both login modes use them.
+        /// </summary>
+        private void RegisterDatabaseTransceivers()
+        {
+            ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
+            ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
+            ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
+            ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsTransceiver>(new CylinderFirmwareUpgradeSessionsTransceiver());
+            ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<ICylindersTransceiver>(new CylindersTransceiver());
+            ServiceLocator.Current.RegisterService<IElectronicKeysTransceiver>(new ElectronicKeysTransceiver());
+            ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
+            ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
+            ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());
+            ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsTransceiver>(new RevalidatedKeysNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesTransceiver>(new ScheduleTemplatesTransceiver());
         }
         #endregion
     }

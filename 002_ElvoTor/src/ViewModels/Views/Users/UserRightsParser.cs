@@ -1,34 +1,24 @@
 using ElvoTor.DataModel;
 using ElvoTor.Types.User;
 using ElvoTor.Types.UserRights;
-using System.Collections.Generic;
 using System.IO;
 
 namespace ElvoTor.ViewModels.Views.Users
 {
     /// <summary>
-    /// Turns a user's rights tree into the bytes stored for the user and back: one record for each
-    /// item of the tree, its type as an Int32 and then its state as one byte.
+    /// Turns a user's rights tree into the bytes stored for the user and back. Each item is written
+    /// whole, before its children: type, mode, name, description, what it shows, which option is
+    /// checked and the number of its children; a level starts with the number of its items.
     /// </summary>
     public static class UserRightsParser
     {
-        #region Constants
-        private const byte STATE_HIDE_NO = 0;
-        private const byte STATE_VIEW = 1;
-        private const byte STATE_FULL_YES = 2;
-        #endregion
-
         #region Public methods
         public static byte[] DataToRaw(UserRightItems items)
         {
             using (MemoryStream stream = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(stream))
             {
-                foreach (UserRightItem item in getAllItems(items.Items))
-                {
-                    writer.Write((int)item.ItemType);
-                    writer.Write(getState(item));
-                }
+                writeItems(writer, items.Items);
 
                 writer.Flush();
                 return stream.ToArray();
@@ -36,8 +26,8 @@ namespace ElvoTor.ViewModels.Views.Users
         }
 
         /// <summary>
-        /// Null or empty data leaves the items as the role's defaults made them; a stored type that
-        /// the tree no longer has is skipped.
+        /// The stored tree replaces the items, for the user and role given; null or empty data
+        /// leaves the items as they are.
         /// </summary>
         public static void RawToData(byte[] raw, int idUser, UserRole userRole, ref UserRightItems items)
         {
@@ -46,61 +36,67 @@ namespace ElvoTor.ViewModels.Views.Users
                 return;
             }
 
-            Dictionary<UserRightItemType, UserRightItem> itemsByType = new Dictionary<UserRightItemType, UserRightItem>();
-            foreach (UserRightItem item in getAllItems(items.Items))
-            {
-                itemsByType[item.ItemType] = item;
-            }
+            UserRightItems result = new UserRightItems(idUser, userRole);
 
             using (BinaryReader reader = new BinaryReader(new MemoryStream(raw)))
             {
-                while (reader.BaseStream.Position + 5 <= reader.BaseStream.Length)
-                {
-                    UserRightItemType type = (UserRightItemType)reader.ReadInt32();
-                    byte state = reader.ReadByte();
-
-                    if (itemsByType.TryGetValue(type, out UserRightItem item))
-                    {
-                        item.HideNoChecked = state == STATE_HIDE_NO;
-                        item.ViewChecked = state == STATE_VIEW;
-                    }
-                }
+                readItems(reader, result.Items);
             }
+
+            items = result;
         }
         #endregion
 
         #region Private methods
-        /// <summary>
-        /// An item with neither hide/no nor view checked has the full/yes right.
-        /// </summary>
-        private static byte getState(UserRightItem item)
+        private static void writeItems(BinaryWriter writer, UserRightChildItems items)
         {
-            if (item.HideNoChecked)
+            writer.Write(items.Count);
+            foreach (UserRightItem item in items)
             {
-                return STATE_HIDE_NO;
-            }
+                writer.Write((int)item.ItemType);
+                writer.Write((int)item.Mode);
+                writer.Write(item.Name ?? string.Empty);
+                writer.Write(item.Description ?? string.Empty);
+                writer.Write(item.Visible);
+                writer.Write(item.HideNoVisible);
+                writer.Write(item.ViewVisible);
+                writer.Write(item.FullYesVisible);
+                writer.Write(item.IsEnabled);
+                writer.Write(item.GroupRight);
+                writer.Write(item.HideNoChecked);
+                writer.Write(item.ViewChecked);
 
-            if (item.ViewChecked)
-            {
-                return STATE_VIEW;
+                writeItems(writer, item.Items);
             }
-
-            return STATE_FULL_YES;
         }
 
         /// <summary>
-        /// The tree in depth-first order, each item before its children.
+        /// A Boolean mode item comes back as a yes/no right.
         /// </summary>
-        private static IEnumerable<UserRightItem> getAllItems(IEnumerable<UserRightItem> items)
+        private static void readItems(BinaryReader reader, UserRightChildItems items)
         {
-            foreach (UserRightItem item in items)
+            int count = reader.ReadInt32();
+            for (int i = 0; i < count; i++)
             {
-                yield return item;
+                UserRightItemType type = (UserRightItemType)reader.ReadInt32();
+                UserRightItemMode mode = (UserRightItemMode)reader.ReadInt32();
+                string name = reader.ReadString();
+                string description = reader.ReadString();
+                bool visible = reader.ReadBoolean();
+                bool hideNoVisible = reader.ReadBoolean();
+                bool viewVisible = reader.ReadBoolean();
+                bool fullYesVisible = reader.ReadBoolean();
+                bool isEnabled = reader.ReadBoolean();
+                bool groupRight = reader.ReadBoolean();
 
-                foreach (UserRightItem child in getAllItems(item.Items))
-                {
-                    yield return child;
-                }
+                UserRightItem item = mode == UserRightItemMode.Boolean
+                    ? new UserRightBooleanItem(type, name, description, visible, hideNoVisible, viewVisible, fullYesVisible, isEnabled, groupRight)
+                    : new UserRightItem(type, mode, name, description, visible, hideNoVisible, viewVisible, fullYesVisible, isEnabled, groupRight);
+                item.HideNoChecked = reader.ReadBoolean();
+                item.ViewChecked = reader.ReadBoolean();
+
+                items.AddUserRight(item);
+                readItems(reader, item.Items);
             }
         }
         #endregion
