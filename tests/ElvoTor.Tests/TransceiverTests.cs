@@ -1,0 +1,142 @@
+using System;
+using System.Data;
+using ElvoTor.AppFlow;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.Exceptions.Base;
+using ElvoTor.Managers.Database.FieldIndexers;
+using ElvoTor.Transceivers.DatabaseTransceivers;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Schedules;
+using ElvoTor.Types.User;
+using ElvoTor.Types.UserRights;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Views.Users;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class TransceiverTests
+    {
+        public TransceiverTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+        }
+
+        [Fact]
+        public void DemoKeyAuditTrailGivesIDsAndIsFoundByKey()
+        {
+            IAuditTrailKeysTransceiver auditTrail = ServiceLocator.Current.GetService<IAuditTrailKeysTransceiver>();
+
+            KeyAuditTrailItem kept = auditTrail.CreateAuditTrailItem(new KeyAuditTrailItem() { IDSystem = 1, ID = 5, IDElectronicKey = 10 });
+            KeyAuditTrailItem given = auditTrail.CreateAuditTrailItem(new KeyAuditTrailItem() { IDSystem = 1, IDElectronicKey = 10 });
+            auditTrail.CreateAuditTrailItem(new KeyAuditTrailItem() { IDSystem = 1, IDElectronicKey = 11 });
+
+            Assert.Equal(5, kept.ID);
+            Assert.Equal(6, given.ID);
+            Assert.Equal(new[] { kept, given }, auditTrail.GetAuditTrailByKey(1, 10));
+        }
+
+        [Fact]
+        public void DemoUserAuthenticatesOnlyWithItsPassword()
+        {
+            IUsersTransceiver users = ServiceLocator.Current.GetService<IUsersTransceiver>();
+            User user = new User() { IDSystem = 1, ID = 1 };
+
+            users.SetUserPassword(user, new ProtectedString(BCrypt.Net.BCrypt.HashPassword("secret")));
+
+            Assert.True(users.AuthenticateUserPassword(user, new ProtectedString("secret")));
+            Assert.False(users.AuthenticateUserPassword(user, new ProtectedString("Secret")));
+            Assert.False(users.AuthenticateUserPassword(new User() { IDSystem = 1, ID = 2 }, new ProtectedString("secret")));
+        }
+
+        [Fact]
+        public void DemoDatabaseKeepsCallerIDsAndGivesNotificationsNewOnes()
+        {
+            Person person = ServiceLocator.Current.GetService<IPersonsTransceiver>().CreatePerson(new Person() { IDSystem = 1, ID = 7 });
+            RevalidatedKeyNotification notification = ServiceLocator.Current.GetService<IRevalidatedKeysNotificationsTransceiver>().CreateRevalidatedKeyNotification(new RevalidatedKeyNotification() { IDSystem = 1, IDKey = 3 });
+
+            Assert.Equal(7, person.ID);
+            Assert.NotEqual(0, notification.ID);
+            Assert.Empty(ServiceLocator.Current.GetService<IPersonsTransceiver>().GetPersonsBySystem(1));
+            Assert.False(ServiceLocator.Current.GetService<IElectronicKeysTransceiver>().HasElectronicKeysInPossessionByPerson(7, 1));
+        }
+
+        [Fact]
+        public void PersonSaveFailureIsReportedAsDatabaseError()
+        {
+            DatabaseManagerBaseException exception = Assert.Throws<DatabaseManagerBaseException>(() => ServiceLocator.Current.GetService<IPersonsTransceiver>().UpdatePerson(null));
+
+            Assert.Equal("The persons cannot be saved.", exception.Message);
+            Assert.IsType<NullReferenceException>(exception.InnerException);
+        }
+
+        [Fact]
+        public void PersonRowIsReadWithItsEmptyDates()
+        {
+            DataTable table = new DataTable();
+            foreach (System.Reflection.FieldInfo column in typeof(PersonFieldIndexer).GetFields())
+            {
+                table.Columns.Add(column.Name, typeof(object));
+            }
+            DataRow row = table.Rows.Add();
+            row["IDSystem"] = 1;
+            row["ID"] = 7;
+            row["FirstName"] = "Ann";
+            row["CreationDateTime"] = new DateTime(2020, 5, 1);
+            row["Photo"] = new byte[] { 1, 2 };
+            DatabaseRows rows = new DatabaseRows(table);
+            PersonFieldIndexer indexer = new PersonFieldIndexer();
+
+            indexer.GenerateFieldIndexes(rows);
+            Person person = indexer.Read(rows);
+
+            Assert.Equal(new object[] { 1, 7, "Ann", new DateTime(2020, 5, 1), null }, new object[] { person.IDSystem, person.ID, person.FirstName, person.CreationDateTime, person.VisitorInDateTime });
+            Assert.Equal(new byte[] { 1, 2 }, person.Photo.Photo);
+        }
+
+        [Fact]
+        public void UserRightsTreeIsStoredAndRebuilt()
+        {
+            UserRightItems rights = new UserRightItems(1, UserRole.Supervisor);
+            UserRightItem jobs = rights.Items.AddUserRight(new UserRightItem(UserRightItemType.JobList, UserRightItemMode.Boolean, "Jobs", "Job list", true, true, true, true, true, true));
+            UserRightItem send = jobs.AddUserRight(new UserRightBooleanItem(UserRightItemType.SendJobsToCKey, "Send", "Send jobs", true, false, true, true, true, false));
+            jobs.HideNoChecked = false;
+            send.ViewChecked = false;
+
+            UserRightItems restored = new UserRightItems();
+            UserRightsParser.RawToData(UserRightsParser.DataToRaw(rights), 2, UserRole.Supervisor, ref restored);
+
+            UserRightItem restoredJobs = Assert.Single(restored.Items);
+            UserRightItem restoredSend = Assert.Single(restoredJobs.Items);
+            Assert.Equal(2, restored.IDUser);
+            Assert.Equal(new object[] { UserRightItemType.JobList, "Jobs", false, false }, new object[] { restoredJobs.ItemType, restoredJobs.Name, restoredJobs.HideNoChecked, restoredJobs.ViewChecked });
+            Assert.IsType<UserRightBooleanItem>(restoredSend);
+            Assert.Equal(new object[] { UserRightItemType.SendJobsToCKey, false, false, false }, new object[] { restoredSend.ItemType, restoredSend.HideNoVisible, restoredSend.HideNoChecked, restoredSend.ViewChecked });
+        }
+
+        [Fact]
+        public void SchedulesAreStoredAndRebuilt()
+        {
+            KeyStandardSchedule standard = new KeyStandardSchedule();
+            standard.Tuesday.Enabled = true;
+            standard.Tuesday.FromTime = new DateTime(2000, 1, 1, 8, 0, 0);
+            KeyAdvancedSchedule advanced = new KeyAdvancedSchedule();
+            advanced.Slots.Add(new KeyAdvancedScheduleSlot() { FromDayOfWeek = ScheduleDayOfWeek.Friday, FromTime = new DateTime(2000, 1, 1, 18, 0, 0), ToDayOfWeek = ScheduleDayOfWeek.Monday });
+
+            KeyStandardSchedule restoredStandard = (KeyStandardSchedule)ScheduleDataParser.RawToData(KeyScheduleMode.Standard, ScheduleDataParser.DataToRaw(KeyScheduleMode.Standard, standard));
+            KeyAdvancedSchedule restoredAdvanced = (KeyAdvancedSchedule)ScheduleDataParser.RawToData(KeyScheduleMode.Advanced, ScheduleDataParser.DataToRaw(KeyScheduleMode.Advanced, advanced));
+
+            Assert.Equal(new object[] { true, new DateTime(2000, 1, 1, 8, 0, 0), null, false }, new object[] { restoredStandard.Tuesday.Enabled, restoredStandard.Tuesday.FromTime, restoredStandard.Tuesday.ToTime, restoredStandard.Monday.Enabled });
+            KeyAdvancedScheduleSlot slot = Assert.Single(restoredAdvanced.Slots);
+            Assert.Equal(new object[] { ScheduleDayOfWeek.Friday, new DateTime(2000, 1, 1, 18, 0, 0), ScheduleDayOfWeek.Monday, null }, new object[] { slot.FromDayOfWeek, slot.FromTime, slot.ToDayOfWeek, slot.ToTime });
+        }
+    }
+}
