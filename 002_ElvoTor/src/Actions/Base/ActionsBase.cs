@@ -1,5 +1,6 @@
 namespace ElvoTor.Actions.Base
 {
+    using ElvoTor.Managers.Database.Interfaces;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations.Interfaces;
     using ElvoTor.Managers.Logs.Interfaces;
@@ -68,6 +69,14 @@ namespace ElvoTor.Actions.Base
             get
             {
                 return ServiceLocator.Current.GetService<ILocationManager>();
+            }
+        }
+
+        protected IDatabaseManager DatabaseManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IDatabaseManager>();
             }
         }
         #endregion
