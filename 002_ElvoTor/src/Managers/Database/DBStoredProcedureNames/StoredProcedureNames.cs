@@ -9,6 +9,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public static AuditTrailCylindersStoredProcedureNames AuditTrailCylinders { get; } = new AuditTrailCylindersStoredProcedureNames("[auditTrailCylinders].");
         public static AuditTrailKeysStoredProcedureNames AuditTrailKeys { get; } = new AuditTrailKeysStoredProcedureNames("[auditTrailKeys].");
         public static BackupReminderNotificationsStoredProcedureNames BackupReminderNotifications { get; } = new BackupReminderNotificationsStoredProcedureNames("[backupReminderNotifications].");
+        public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; } = new BackwardsStorageStoredProcedureNames("[backwardsStorage].");
         public static CKeyTasksStoredProcedureNames CKeyTasks { get; } = new CKeyTasksStoredProcedureNames("[cKeyTasks].");
         public static CKeysStoredProcedureNames CKeys { get; } = new CKeysStoredProcedureNames("[cKeys].");
         public static ColumnsStoredProcedureNames Columns { get; } = new ColumnsStoredProcedureNames("[columns].");
