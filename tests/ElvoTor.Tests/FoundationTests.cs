@@ -1,4 +1,10 @@
+using System;
+using System.IO;
 using ElvoTor.AppFlow;
+using ElvoTor.Managers.Languages.Exceptions;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Messages.DataModel;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.DataModel;
@@ -60,6 +66,47 @@ namespace ElvoTor.Tests
             messageManager.Send(new TestMessage());
 
             Assert.Equal(2, received);
+        }
+
+        [Fact]
+        public void DefaultLanguageResolvesTheKeysTheCodeAsksFor()
+        {
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+
+            languageManager.LoadAvailableLanguages();
+
+            Assert.Equal("ES", languageManager.ActivateDefaultLanguage());
+            Assert.Equal("Cancel", languageManager["BUTTON_CANCEL"]);
+            Assert.Equal("Copying...", languageManager["Copiando..."]);
+            Assert.StartsWith("The System file is not compatible", languageManager["The System file is not compatible with the type of database you are currently logged into.\r\n\r\nCheck you are logged in to the correct database"]);
+            Assert.Equal("Error del gestor de idiomas.", languageManager["exceptions.language_manager_exception"]);
+            Assert.Equal("-*NO_SUCH_KEY", languageManager["NO_SUCH_KEY"]);
+        }
+
+        [Fact]
+        public void LanguageWithoutFileKeepsTheLoadedOneUntilTheDefaultComesBack()
+        {
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+            languageManager.LoadAvailableLanguages();
+
+            languageManager.LoadLanguage("EN");
+            Assert.Throws<LanguageManagerLanguageFileNotFoundException>(() => languageManager.LoadLanguage("XX"));
+
+            Assert.Equal("EN", languageManager.IDLanguage);
+            Assert.Equal("Language manager error.", languageManager["EXCEPTIONS.LANGUAGE_MANAGER_EXCEPTION"]);
+            Assert.Equal("ES", languageManager.ActivateDefaultLanguage());
+            Assert.Equal("Error del gestor de idiomas.", languageManager["EXCEPTIONS.LANGUAGE_MANAGER_EXCEPTION"]);
+        }
+
+        [Fact]
+        public void TechnicalLogIsWrittenWhereTheLocationManagerSays()
+        {
+            string text = "Technical log test " + Guid.NewGuid();
+
+            ServiceLocator.Current.GetService<ILogManager>().LogTechnical(text);
+
+            string logFile = Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetLogsLocation(), DateTime.Now.ToString("yyyyMMdd") + "_Technical.log");
+            Assert.Contains(" Description: " + text, File.ReadAllText(logFile));
         }
     }
 }

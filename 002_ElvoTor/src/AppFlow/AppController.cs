@@ -1,5 +1,6 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.Database;
@@ -10,6 +11,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.Logs;
+    using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
@@ -32,10 +35,13 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and services and activates the default language.
+        /// Starts the program: puts itself in the program context, registers the managers and
+        /// services and activates the default language.
         /// </summary>
         public void Start()
         {
+            ProgramContext.Current.AppController = this;
+
             RegisterManagers();
             RegisterServices();
 
@@ -52,6 +58,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.Clear();
 
+            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
