@@ -1,5 +1,7 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Actions;
+    using ElvoTor.Actions.Interfaces;
     using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
@@ -35,8 +37,8 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: puts itself in the program context, registers the managers and
-        /// services and activates the default language.
+        /// Starts the program: puts itself in the program context, registers the managers,
+        /// services and actions, activates the default language and shows the splash screen.
         /// </summary>
         public void Start()
         {
@@ -49,6 +51,10 @@ namespace ElvoTor.AppFlow
 
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+
+            RegisterActions();
+
+            ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen();
         }
 
         /// <summary>
@@ -132,6 +138,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+        }
+
+        /// <summary>
+        /// Registers the actions, which both login modes share.
+        /// </summary>
+        public void RegisterActions()
+        {
+            ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
         }
         #endregion
     }
