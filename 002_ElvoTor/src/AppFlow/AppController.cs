@@ -1,5 +1,8 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Actions;
+    using ElvoTor.Actions.Interfaces;
+    using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.Database;
@@ -10,6 +13,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.Logs;
+    using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
@@ -32,10 +37,13 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and services and activates the default language.
+        /// Starts the program: puts itself in the program context, registers the managers,
+        /// services and actions, activates the default language and shows the splash screen.
         /// </summary>
         public void Start()
         {
+            ProgramContext.Current.AppController = this;
+
             RegisterManagers();
             RegisterServices();
 
@@ -43,6 +51,10 @@ namespace ElvoTor.AppFlow
 
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+
+            RegisterActions();
+
+            ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen();
         }
 
         /// <summary>
@@ -52,6 +64,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.Clear();
 
+            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
@@ -125,6 +138,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+        }
+
+        /// <summary>
+        /// Registers the actions, which both login modes share.
+        /// </summary>
+        public void RegisterActions()
+        {
+            ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
         }
         #endregion
     }
