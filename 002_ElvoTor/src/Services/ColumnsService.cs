@@ -105,7 +105,8 @@ namespace ElvoTor.Services
                 { ColumnsSection.ImportIssuesList, new ImportIssuesListColumnGenerator().AvailableColumns() },
                 { ColumnsSection.EventLogsAccessListPortrait, new EventLogsAccessListPortraitColumnGenerator().AvailableColumns() },
                 { ColumnsSection.EventLogsStatusListPortrait, new EventLogsStatusListPortraitColumnGenerator().AvailableColumns() },
-                { ColumnsSection.HandOut, new HandOutColumnGenerator().AvailableColumns() }
+                { ColumnsSection.HandOut, new HandOutColumnGenerator().AvailableColumns() },
+                { ColumnsSection.EventLogsHandOutList, new EventLogsHandOutListColumnGenerator().AvailableColumns() }
             };
             LogManager.LogTechnical(StringHelper.COLUMNSSERVICE_INITIALIZED);
         }
