@@ -95,16 +95,32 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         {
             using (new ValidationsIgnorer())
             {
-                Person result = new Person();
+                Person result = ReadOld(rows);
                 result.IDSystem = rows.GetInteger(this.IDSystem);
+                result.Title = rows.GetString(this.Title);
+                result.Suffix = rows.GetString(this.Suffix);
+                result.KeyMarking = rows.GetString(this.KeyMarking);
+                result.Photo = new PersonPhoto() { Photo = rows.GetBytes(this.Photo) };
+
+                return result;
+            }
+        }
+
+        /// <summary>
+        /// Reads a person in the layout from before the persons belonged to a system, which has no
+        /// system, title, suffix, key marking or photo columns.
+        /// </summary>
+        public Person ReadOld(IDatabaseRows rows)
+        {
+            using (new ValidationsIgnorer())
+            {
+                Person result = new Person();
                 result.ID = rows.GetInteger(this.ID);
                 result.IDUser = rows.GetInteger(this.IDUser);
                 result.Type = (PersonType)rows.GetByte(this.Type);
-                result.Title = rows.GetString(this.Title);
                 result.FirstName = rows.GetString(this.FirstName);
                 result.MiddleName = rows.GetString(this.MiddleName);
                 result.LastName = rows.GetString(this.LastName);
-                result.Suffix = rows.GetString(this.Suffix);
                 result.Number = rows.GetString(this.Number);
                 result.Status = (PersonStatus)rows.GetByte(this.Status);
                 result.Phone = rows.GetString(this.Phone);
@@ -115,7 +131,6 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                 result.Profession = rows.GetString(this.Profession);
                 result.Department = rows.GetString(this.Department);
                 result.Office = rows.GetString(this.Office);
-                result.KeyMarking = rows.GetString(this.KeyMarking);
                 result.Notes = rows.GetString(this.Notes);
                 result.CreationDateTime = rows.GetObject(this.CreationDateTime) as DateTime?;
                 result.EmployeeValidDateTime = rows.GetObject(this.EmployeeValidDateTime) as DateTime?;
@@ -126,7 +141,6 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                 result.AddressCity = rows.GetString(this.AddressCity);
                 result.AddressState = rows.GetString(this.AddressState);
                 result.AddressCountry = rows.GetString(this.AddressCountry);
-                result.Photo = new PersonPhoto() { Photo = rows.GetBytes(this.Photo) };
 
                 return result;
             }
