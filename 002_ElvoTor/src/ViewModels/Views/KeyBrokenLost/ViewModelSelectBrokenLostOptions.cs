@@ -1,5 +1,4 @@
 using ElvoTor.Parameters.KeyBrokenLost;
-using ElvoTor.Types.Reports;
 using ElvoTor.Utils.Commands;
 using ElvoTor.ViewModels.Bases;
 using System.Windows.Input;
