@@ -1,11 +1,12 @@
 namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
 {
     /// <summary>
-    /// Which firmware of a cylinder an upgrade session item works on.
+    /// Part of the cylinder that a firmware upgrade was writing.
     /// </summary>
     public enum CylinderFirmwareUpgradeActiveFirmware
     {
-        Firmware,
-        Downloader
+        None,
+        Downloader,
+        Firmware
     }
 }
