@@ -6,6 +6,7 @@ using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.SubModel;
+using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.Utils;
@@ -19,6 +20,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Types.UI;
+using ElvoTor.Utils.Configuration;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using Xunit;
@@ -261,6 +263,25 @@ namespace ElvoTor.Tests
             Assert.True(KeyAdvancedScheduleSlot.Compare(slot, slotCopy));
             slotCopy.ToDayOfWeek = ElvoTor.Types.Schedules.ScheduleDayOfWeek.Sunday;
             Assert.False(KeyAdvancedScheduleSlot.Compare(slot, slotCopy));
+        }
+
+        [Fact]
+        public void BackupReminderWeekSurvivesTheBackupEncoding()
+        {
+            ConfigurationBackupReminderWeek week = new ConfigurationBackupReminderWeek();
+            week.Tuesday.FromTime = new DateTime(2024, 3, 5, 18, 30, 15);
+            week.Tuesday.Enabled = true;
+            week.Sunday.FromTime = new DateTime(2024, 3, 10, 7, 0, 0);
+
+            BackupReminderUtils utils = new BackupReminderUtils();
+            ConfigurationBackupReminderWeek restored = utils.BytesToConfigurationBackupReminderWeek(utils.ConfigurationBackupReminderWeekToBytes(week));
+
+            Assert.True(restored.Tuesday.Enabled);
+            Assert.Equal(new TimeSpan(18, 30, 15), restored.Tuesday.FromTime.Value.TimeOfDay);
+            Assert.False(restored.Sunday.Enabled);
+            Assert.Equal(new TimeSpan(7, 0, 0), restored.Sunday.FromTime.Value.TimeOfDay);
+            Assert.False(restored.Monday.Enabled);
+            Assert.Null(restored.Monday.FromTime);
         }
     }
 }
