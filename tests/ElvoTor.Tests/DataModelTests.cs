@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
@@ -175,13 +177,17 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void CLIQIdentityIsOneSecurityLevelLinePerSide()
+        public void CLIQIdentityIsOneSecurityLevelLinePerSideWithTheLogsFunctionCode()
         {
             LogBusinessCLIQEntityIDInformation key = new LogBusinessCLIQEntityIDInformation("7", "SYS1", LogBusinessEntityFCode.NormalKey, 12, 345);
             LogBusinessCLIQEntityIDInformation cylinder = new LogBusinessCLIQEntityIDInformation("7", "SYS1", LogBusinessEntityFCode.Cylinder, 1, 2, 3, 4);
 
             Assert.Equal("Security Level: 7.SYS1.NormalKey.12.345" + Environment.NewLine, key.ToString());
             Assert.Equal("Security Level: 7.SYS1.Cylinder.1.3" + Environment.NewLine + "Security Level: 7.SYS1.Cylinder.2.4" + Environment.NewLine, cylinder.ToString());
+
+            Assert.Equal(LogBusinessEntityFCode.Cylinder, FCode.FromCLIQAPIFCode(CLIQAPIFCode.NormalLock).ToLogBusiness());
+            Assert.Equal(LogBusinessEntityFCode.CKey, FCode.FromCLIQAPIFCode(CLIQAPIFCode.Level3CKey).ToLogBusiness());
+            Assert.Equal(LogBusinessEntityFCode.Unknown, FCode.FromCLIQAPIFCode(CLIQAPIFCode.CSoftware).ToLogBusiness());
         }
 
         [Fact]
