@@ -61,6 +61,16 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void KeyLineNameIsRequiredOnlyWhenCreatedByHand()
+        {
+            KeyLineValidator validator = new KeyLineValidator();
+
+            Assert.False(validator.ValidateName("", ElvoTor.Types.Keys.KeyCreationMode.Manually).Validated);
+            Assert.True(validator.ValidateName("", ElvoTor.Types.Keys.KeyCreationMode.Imported).Validated);
+            Assert.False(validator.ValidateName(new string('x', 1000), ElvoTor.Types.Keys.KeyCreationMode.Imported).Validated);
+        }
+
+        [Fact]
         public void EmailAndPhoneMustBeWellFormedButMayBeEmpty()
         {
             CompanyDataValidator validator = new CompanyDataValidator();

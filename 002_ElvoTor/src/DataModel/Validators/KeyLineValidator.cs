@@ -1,5 +1,6 @@
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.DataModel.Validators.DataModel;
+using ElvoTor.Types.Keys;
 
 namespace ElvoTor.DataModel.Validators
 {
@@ -8,8 +9,14 @@ namespace ElvoTor.DataModel.Validators
     /// </summary>
     public class KeyLineValidator : ValidatorBase
     {
-        public CustomValidationResult ValidateName(string value)
+        /// <summary>
+        /// A key line created by hand needs a name; an imported one may come without, but its name
+        /// must fit as well.
+        /// </summary>
+        public CustomValidationResult ValidateName(string value, KeyCreationMode creationMode)
         {
+            if (creationMode == KeyCreationMode.Imported)
+                return ValidateText(value, DataModelSizes.KeyLines.Name);
             return ValidateRequiredText(value, DataModelSizes.KeyLines.Name);
         }
 
