@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -19,6 +20,7 @@ using ElvoTor.Managers.Database.Demo;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.DBUpdates.DataModel;
+using ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100;
 using ElvoTor.Managers.DBUpdates.Exceptions;
 using ElvoTor.Managers.DBUpdates.Interfaces;
 using ElvoTor.Managers.DBUpdates.Messages;
@@ -76,6 +78,57 @@ namespace ElvoTor.Tests
             public bool TestConnection(DatabaseConnectionInformation dbConnectionInfo) => true;
         }
 
+        /// <summary>
+        /// A connection whose reads answer with the table given for their query or procedure, and
+        /// which records each execution with its parameters.
+        /// </summary>
+        private class RecordingConnection : IDatabaseConnection, IDatabaseQuery, IDatabaseCommand
+        {
+            private string _text;
+            private Dictionary<string, object> _parameters;
+
+            public Func<string, DataTable> Results { get; set; }
+            public List<KeyValuePair<string, Dictionary<string, object>>> Executed { get; } = new List<KeyValuePair<string, Dictionary<string, object>>>();
+
+            public void Open() { }
+            public bool ExistsTable(string tableName) => true;
+            public void Dispose() { }
+            public IDatabaseQuery CreateQuery(string query) => Start(query);
+            public IDatabaseCommand CreateCommand(string storedProcedureName) => Start(storedProcedureName);
+
+            private RecordingConnection Start(string text)
+            {
+                _text = text;
+                _parameters = new Dictionary<string, object>();
+                return this;
+            }
+
+            IDatabaseQuery IDatabaseQuery.AddParameter(string name, DatabaseParameterFieldType type, object value) => AddParameter(name, value);
+            IDatabaseCommand IDatabaseCommand.AddParameter(string name, DatabaseParameterFieldType type, object value) => AddParameter(name, value);
+            IDatabaseCommand IDatabaseCommand.AddParameter(string name, DatabaseParameterFieldType type, int size, object value) => AddParameter(name, value);
+
+            private RecordingConnection AddParameter(string name, object value)
+            {
+                _parameters[name] = value;
+                return this;
+            }
+
+            public int Execute()
+            {
+                Executed.Add(new KeyValuePair<string, Dictionary<string, object>>(_text, _parameters));
+                return 1;
+            }
+
+            public IDatabaseRows ExecuteQuery() => new DatabaseRows(Results(_text));
+
+            public IDatabaseRows ExecuteQuery(IDatabaseFieldIndexer fieldIndexer)
+            {
+                IDatabaseRows rows = ExecuteQuery();
+                fieldIndexer.GenerateFieldIndexes(rows);
+                return rows;
+            }
+        }
+
         private readonly List<string> _messages = new List<string>();
 
         private static string ConnectionFilePath => Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetExeLocation(), "DatabaseConnection.dat");
@@ -97,6 +150,16 @@ namespace ElvoTor.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
+        }
+
+        private static byte[] CompressedDocument(string xml)
+        {
+            MemoryStream compressed = new MemoryStream();
+            using (StreamWriter writer = new StreamWriter(new GZipStream(compressed, CompressionMode.Compress)))
+            {
+                writer.Write(xml);
+            }
+            return compressed.ToArray();
         }
 
         private IDBUpdatesManager DBUpdatesManagerAppliedUpTo(AppliedUpToDatabaseManager databaseManager)
@@ -143,18 +206,35 @@ namespace ElvoTor.Tests
         public void BackwardsStorageDocumentGivesAFieldOfEachItem()
         {
             new AppController().RegisterDemoModeManagers();
-            MemoryStream compressed = new MemoryStream();
-            using (StreamWriter writer = new StreamWriter(new GZipStream(compressed, CompressionMode.Compress)))
-            {
-                writer.Write("<Items><Item StoreName=\"Door\" AGId=\"7\"/><Item AGId=\"9\"/></Items>");
-            }
-            BackwardsStorageDocument document = new BackwardsStorageDocument(1, BackwardsStorageDocumentType.ELS, compressed.ToArray(), BackwardsStorageDocumentType.None, null);
+            byte[] data = CompressedDocument("<Items><Item StoreName=\"Door\" AGId=\"7\"/><Item AGId=\"9\"/></Items>");
+            BackwardsStorageDocument document = new BackwardsStorageDocument(1, BackwardsStorageDocumentType.ELS, data, BackwardsStorageDocumentType.None, null);
 
             Assert.Equal(new[] { "Door", "" }, document.GetItemsField<string>("StoreName"));
             Assert.Equal(new[] { 7, 9 }, document.GetItemsField<int>("AGId"));
             Assert.True(document.IsLastDocumentEmpty());
             Assert.Empty(document.LastGetItemsField<int>("AGId"));
             Assert.Equal(BackwardsStorageDocumentType.None, ServiceLocator.Current.GetService<IBackwardsStorageManager>().GetDocumentInDatabase(1).DocumentType);
+        }
+
+        [Fact]
+        public void ScheduleMaxSizeIsRecoveredFromTheStoredA2BDocument()
+        {
+            DataTable documents = new DataTable();
+            documents.Columns.Add("CancellationInfoID", typeof(int));
+            documents.Rows.Add(5);
+            DataTable document = new DataTable();
+            document.Columns.Add("IDSystem", typeof(int));
+            document.Columns.Add("DocumentType", typeof(byte));
+            document.Columns.Add("Data", typeof(byte[]));
+            document.Rows.Add(5, (byte)BackwardsStorageDocumentType.A2B, CompressedDocument(
+                "<Items><Item scheduleID=\"7\" scheduleZoneID=\"3\" AES_A2BKeyID=\"10\" AES_ELSKeyID=\"7\" AES_ELSV2KeyID=\"0\"/>" +
+                "<Item scheduleID=\"5\" scheduleZoneID=\"2\" AES_A2BKeyID=\"11\" AES_ELSKeyID=\"0\" AES_ELSV2KeyID=\"5\"/>" +
+                "<Item scheduleID=\"8\" scheduleZoneID=\"4\" AES_A2BKeyID=\"12\" AES_ELSKeyID=\"0\" AES_ELSV2KeyID=\"0\"/></Items>"));
+            RecordingConnection connection = new RecordingConnection { Results = text => text.Contains("GetDocumentBySystem") ? document : documents };
+
+            new DBUpdate_2048().Execute(connection);
+
+            Assert.Equal(new[] { "3,5,10", "2,5,11" }, connection.Executed.Select(execution => string.Join(",", execution.Value["ScheduleMaxSize"], execution.Value["CancellationInfoID"], execution.Value["ElectronicKeyID"])));
         }
 
         [Fact]
