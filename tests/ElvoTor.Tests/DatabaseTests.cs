@@ -238,6 +238,20 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void OfflineRevalidationPeriodKeepsItsHoursAndMinutesInTheNewEncoding()
+        {
+            DataTable setting = new DataTable();
+            setting.Columns.Add("Value", typeof(int));
+            setting.Rows.Add((1 << 16) | 30);
+            RecordingConnection connection = new RecordingConnection { Results = text => setting };
+
+            new DBUpdate_2086().Execute(connection);
+
+            Assert.Equal((1 << 16) | (30 << 8), connection.Executed.Single().Value["Value"]);
+            Assert.Equal("RevalidationPeriodOffline", connection.Executed.Single().Value["KeyName"]);
+        }
+
+        [Fact]
         public void ConnectionStringCarriesThePortOnlyWhenGiven()
         {
             new AppController().RegisterNormalModeManagers();
