@@ -121,6 +121,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+            ServiceLocator.Current.RegisterService<IUsersService>(new UsersService());
+            ServiceLocator.Current.RegisterService<IAccessesService>(new AccessesService());
+            ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
+            ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
         }
         #endregion
     }
