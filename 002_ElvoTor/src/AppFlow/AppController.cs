@@ -125,10 +125,15 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+            ServiceLocator.Current.RegisterService<IHandInsService>(new HandInsService());
             ServiceLocator.Current.RegisterService<IUsersService>(new UsersService());
             ServiceLocator.Current.RegisterService<IAccessesService>(new AccessesService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
+            ServiceLocator.Current.RegisterService<IRemotePDsService>(new RemotePDsService());
+            ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
+            ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
+            ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
         }
         #endregion
     }
