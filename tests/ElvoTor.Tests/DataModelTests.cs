@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.SubModel;
+using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.Utils;
@@ -19,6 +22,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Types.UI;
+using ElvoTor.Utils.Configuration;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using Xunit;
@@ -54,6 +58,16 @@ namespace ElvoTor.Tests
             var tooLong = validator.ValidateName(new string('x', 1000));
             Assert.False(tooLong.Validated);
             Assert.Equal(string.Format(Text("VALIDATION_FIELD_TOO_LONG"), ElvoTor.DataModel.Sizes.DataModelSizes.CylinderGroups.Name), tooLong.ValidationErrorMessage);
+        }
+
+        [Fact]
+        public void KeyLineNameIsRequiredOnlyWhenCreatedByHand()
+        {
+            KeyLineValidator validator = new KeyLineValidator();
+
+            Assert.False(validator.ValidateName("", ElvoTor.Types.Keys.KeyCreationMode.Manually).Validated);
+            Assert.True(validator.ValidateName("", ElvoTor.Types.Keys.KeyCreationMode.Imported).Validated);
+            Assert.False(validator.ValidateName(new string('x', 1000), ElvoTor.Types.Keys.KeyCreationMode.Imported).Validated);
         }
 
         [Fact]
@@ -173,13 +187,17 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void CLIQIdentityIsOneSecurityLevelLinePerSide()
+        public void CLIQIdentityIsOneSecurityLevelLinePerSideWithTheLogsFunctionCode()
         {
             LogBusinessCLIQEntityIDInformation key = new LogBusinessCLIQEntityIDInformation("7", "SYS1", LogBusinessEntityFCode.NormalKey, 12, 345);
             LogBusinessCLIQEntityIDInformation cylinder = new LogBusinessCLIQEntityIDInformation("7", "SYS1", LogBusinessEntityFCode.Cylinder, 1, 2, 3, 4);
 
             Assert.Equal("Security Level: 7.SYS1.NormalKey.12.345" + Environment.NewLine, key.ToString());
             Assert.Equal("Security Level: 7.SYS1.Cylinder.1.3" + Environment.NewLine + "Security Level: 7.SYS1.Cylinder.2.4" + Environment.NewLine, cylinder.ToString());
+
+            Assert.Equal(LogBusinessEntityFCode.Cylinder, FCode.FromCLIQAPIFCode(CLIQAPIFCode.NormalLock).ToLogBusiness());
+            Assert.Equal(LogBusinessEntityFCode.CKey, FCode.FromCLIQAPIFCode(CLIQAPIFCode.Level3CKey).ToLogBusiness());
+            Assert.Equal(LogBusinessEntityFCode.Unknown, FCode.FromCLIQAPIFCode(CLIQAPIFCode.CSoftware).ToLogBusiness());
         }
 
         [Fact]
@@ -261,6 +279,25 @@ namespace ElvoTor.Tests
             Assert.True(KeyAdvancedScheduleSlot.Compare(slot, slotCopy));
             slotCopy.ToDayOfWeek = ElvoTor.Types.Schedules.ScheduleDayOfWeek.Sunday;
             Assert.False(KeyAdvancedScheduleSlot.Compare(slot, slotCopy));
+        }
+
+        [Fact]
+        public void BackupReminderWeekSurvivesTheBackupEncoding()
+        {
+            ConfigurationBackupReminderWeek week = new ConfigurationBackupReminderWeek();
+            week.Tuesday.FromTime = new DateTime(2024, 3, 5, 18, 30, 15);
+            week.Tuesday.Enabled = true;
+            week.Sunday.FromTime = new DateTime(2024, 3, 10, 7, 0, 0);
+
+            BackupReminderUtils utils = new BackupReminderUtils();
+            ConfigurationBackupReminderWeek restored = utils.BytesToConfigurationBackupReminderWeek(utils.ConfigurationBackupReminderWeekToBytes(week));
+
+            Assert.True(restored.Tuesday.Enabled);
+            Assert.Equal(new TimeSpan(18, 30, 15), restored.Tuesday.FromTime.Value.TimeOfDay);
+            Assert.False(restored.Sunday.Enabled);
+            Assert.Equal(new TimeSpan(7, 0, 0), restored.Sunday.FromTime.Value.TimeOfDay);
+            Assert.False(restored.Monday.Enabled);
+            Assert.Null(restored.Monday.FromTime);
         }
     }
 }

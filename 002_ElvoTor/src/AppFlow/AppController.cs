@@ -1,5 +1,8 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Actions;
+    using ElvoTor.Actions.Interfaces;
+    using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.Database;
@@ -10,6 +13,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.Logs;
+    using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
@@ -35,10 +40,13 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and services and activates the default language.
+        /// Starts the program: puts itself in the program context, registers the managers,
+        /// services and actions, activates the default language and shows the splash screen.
         /// </summary>
         public void Start()
         {
+            ProgramContext.Current.AppController = this;
+
             RegisterManagers();
             RegisterServices();
 
@@ -46,6 +54,10 @@ namespace ElvoTor.AppFlow
 
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+
+            RegisterActions();
+
+            ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen();
         }
 
         /// <summary>
@@ -55,6 +67,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.Clear();
 
+            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
@@ -157,6 +170,23 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
+            ServiceLocator.Current.RegisterService<IHandInsService>(new HandInsService());
+            ServiceLocator.Current.RegisterService<IUsersService>(new UsersService());
+            ServiceLocator.Current.RegisterService<IAccessesService>(new AccessesService());
+            ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
+            ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
+            ServiceLocator.Current.RegisterService<IRemotePDsService>(new RemotePDsService());
+            ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
+            ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
+            ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
+        }
+
+        /// <summary>
+        /// Registers the actions, which both login modes share.
+        /// </summary>
+        public void RegisterActions()
+        {
+            ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
         }
         #endregion
 
