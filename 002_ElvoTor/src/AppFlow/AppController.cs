@@ -135,6 +135,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersTransceiver());
             ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysTransceiver());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
@@ -150,6 +151,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysDemoTransceiver());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationDemoTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesDemoTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
