@@ -135,10 +135,12 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersTransceiver());
             ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysTransceiver());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
+            ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
         }
 
         /// <summary>
@@ -151,10 +153,12 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAuditTrailCylindersTransceiver>(new AuditTrailCylindersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IAuditTrailKeysTransceiver>(new AuditTrailKeysDemoTransceiver());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysDemoTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationDemoTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesDemoTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
         }
 
         /// <summary>
@@ -203,11 +207,13 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsTransceiver>(new CylinderFirmwareUpgradeSessionItemsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsTransceiver>(new CylinderFirmwareUpgradeSessionsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsTransceiver());
             ServiceLocator.Current.RegisterService<ICylindersTransceiver>(new CylindersTransceiver());
             ServiceLocator.Current.RegisterService<IElectronicKeysTransceiver>(new ElectronicKeysTransceiver());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
+            ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
             ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());

@@ -122,6 +122,8 @@ namespace ElvoTor.Managers.Database.SQLServer
                     return SqlDbType.TinyInt;
                 case DatabaseParameterFieldType.ByteArray:
                     return SqlDbType.VarBinary;
+                case DatabaseParameterFieldType.Double:
+                    return SqlDbType.Float;
                 default:
                     return SqlDbType.NVarChar;
             }

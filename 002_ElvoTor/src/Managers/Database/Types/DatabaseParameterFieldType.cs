@@ -10,6 +10,7 @@ namespace ElvoTor.Managers.Database.Types
         DateTime,
         Boolean,
         Byte,
-        ByteArray
+        ByteArray,
+        Double
     }
 }
