@@ -2,7 +2,6 @@ using ElvoTor.AppFlow;
 using ElvoTor.Commands.CommandsParameters;
 using ElvoTor.Context;
 using ElvoTor.Managers.Views.Commands.Base;
-using ElvoTor.Managers.Views.Logger;
 using ElvoTor.Messages.Columns;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
