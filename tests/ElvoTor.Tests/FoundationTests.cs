@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using ElvoTor.AppFlow;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Languages.Exceptions;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
@@ -9,6 +11,7 @@ using ElvoTor.Managers.Messages.DataModel;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -107,6 +110,22 @@ namespace ElvoTor.Tests
 
             string logFile = Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetLogsLocation(), DateTime.Now.ToString("yyyyMMdd") + "_Technical.log");
             Assert.Contains(" Description: " + text, File.ReadAllText(logFile));
+        }
+
+        [Fact]
+        public void CachedEntityIsFoundByIDUntilRemoved()
+        {
+            new AppController().RegisterServices();
+            IPersonsService personsService = ServiceLocator.Current.GetService<IPersonsService>();
+            personsService.DataLoaded = true;
+            Person person = new Person { ID = 7, IDSystem = 1, Number = "P7", Type = PersonType.Employee };
+
+            personsService.CreatePerson(person);
+            Assert.Same(person, personsService.GetPersonByID(1, 7));
+            Assert.Null(personsService.GetPersonByID(1, 8));
+
+            personsService.DeletePerson(person);
+            Assert.Null(personsService.GetPersonByID(1, 7));
         }
     }
 }
