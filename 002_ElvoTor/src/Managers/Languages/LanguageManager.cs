@@ -76,6 +76,41 @@ namespace ElvoTor.Managers.Languages
             get { return m_AvailableLanguages; }
         }
 
+        public string GermanId
+        {
+            get { return LanguageTypes.German; }
+        }
+
+        public string ItalianId
+        {
+            get { return LanguageTypes.Italian; }
+        }
+
+        public string PortugueseId
+        {
+            get { return LanguageTypes.Portuguese; }
+        }
+
+        public string RussianId
+        {
+            get { return LanguageTypes.Russian; }
+        }
+
+        public string SpanishId
+        {
+            get { return LanguageTypes.Spanish; }
+        }
+
+        public string SpanishMexicoId
+        {
+            get { return LanguageTypes.SpanishMexico; }
+        }
+
+        public string TurkishId
+        {
+            get { return LanguageTypes.Turkish; }
+        }
+
         /// <summary>
         /// Keys are matched in upper case, so "group.text" and "GROUP.TEXT" resolve alike. A
         /// missing key comes back as "-*" plus the key as written, which TextNotFound looks for; a

@@ -17,6 +17,17 @@ namespace ElvoTor.Managers.Languages.Interfaces
 
         string IDLanguage { get; }
 
+        /// <summary>
+        /// IDs of the languages whose texts need wider screens.
+        /// </summary>
+        string GermanId { get; }
+        string ItalianId { get; }
+        string PortugueseId { get; }
+        string RussianId { get; }
+        string SpanishId { get; }
+        string SpanishMexicoId { get; }
+        string TurkishId { get; }
+
         ObservableCollection<LanguageHeaderInformation> AvailableLanguages { get; }
 
         LanguageHeaderInformation DefaultLanguageHeader { get; set; }

@@ -8,5 +8,11 @@ namespace ElvoTor.Managers.Languages.Types
         public const string Spanish = "ES";
 
         public const string English = "EN";
+        public const string German = "DE";
+        public const string Italian = "IT";
+        public const string Portuguese = "PT";
+        public const string Russian = "RU";
+        public const string SpanishMexico = "MX";
+        public const string Turkish = "TR";
     }
 }
