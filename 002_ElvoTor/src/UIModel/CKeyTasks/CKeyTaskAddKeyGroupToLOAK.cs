@@ -5,17 +5,11 @@ namespace ElvoTor.UIModel.CKeyTasks
     /// <summary>
     /// Adds a key group to the list of authorized keys of a cylinder.
     /// </summary>
-    public class CKeyTaskAddKeyGroupToLOAK : CKeyTaskBase
+    public class CKeyTaskAddKeyGroupToLOAK : CKeyTaskKeyGroupBase
     {
         public CKeyTaskAddKeyGroupToLOAK(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID, CLIQAPIFCode keyGroupFCode, int keyGroupGroup)
-            : base(cylinderFCode, cylinderGroup, cylinderUID)
+            : base(cylinderFCode, cylinderGroup, cylinderUID, keyGroupFCode, keyGroupGroup)
         {
-            KeyGroupFCode = keyGroupFCode;
-            KeyGroupGroup = keyGroupGroup;
         }
-
-        public CLIQAPIFCode KeyGroupFCode { get; private set; }
-
-        public int KeyGroupGroup { get; private set; }
     }
 }

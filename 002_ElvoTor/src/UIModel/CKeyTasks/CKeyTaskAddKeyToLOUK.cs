@@ -5,20 +5,11 @@ namespace ElvoTor.UIModel.CKeyTasks
     /// <summary>
     /// Adds a key to the list of unauthorized keys of a cylinder.
     /// </summary>
-    public class CKeyTaskAddKeyToLOUK : CKeyTaskBase
+    public class CKeyTaskAddKeyToLOUK : CKeyTaskKeyBase
     {
         public CKeyTaskAddKeyToLOUK(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID, CLIQAPIFCode electronicKeyFCode, int electronicKeyGroup, int electronicKeyUID)
-            : base(cylinderFCode, cylinderGroup, cylinderUID)
+            : base(cylinderFCode, cylinderGroup, cylinderUID, electronicKeyFCode, electronicKeyGroup, electronicKeyUID)
         {
-            ElectronicKeyFCode = electronicKeyFCode;
-            ElectronicKeyGroup = electronicKeyGroup;
-            ElectronicKeyUID = electronicKeyUID;
         }
-
-        public CLIQAPIFCode ElectronicKeyFCode { get; private set; }
-
-        public int ElectronicKeyGroup { get; private set; }
-
-        public int ElectronicKeyUID { get; private set; }
     }
 }

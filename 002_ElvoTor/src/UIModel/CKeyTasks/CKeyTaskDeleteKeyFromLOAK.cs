@@ -5,20 +5,11 @@ namespace ElvoTor.UIModel.CKeyTasks
     /// <summary>
     /// Deletes a key from the list of authorized keys of a cylinder.
     /// </summary>
-    public class CKeyTaskDeleteKeyFromLOAK : CKeyTaskBase
+    public class CKeyTaskDeleteKeyFromLOAK : CKeyTaskKeyBase
     {
         public CKeyTaskDeleteKeyFromLOAK(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID, CLIQAPIFCode electronicKeyFCode, int electronicKeyGroup, int electronicKeyUID)
-            : base(cylinderFCode, cylinderGroup, cylinderUID)
+            : base(cylinderFCode, cylinderGroup, cylinderUID, electronicKeyFCode, electronicKeyGroup, electronicKeyUID)
         {
-            ElectronicKeyFCode = electronicKeyFCode;
-            ElectronicKeyGroup = electronicKeyGroup;
-            ElectronicKeyUID = electronicKeyUID;
         }
-
-        public CLIQAPIFCode ElectronicKeyFCode { get; private set; }
-
-        public int ElectronicKeyGroup { get; private set; }
-
-        public int ElectronicKeyUID { get; private set; }
     }
 }

@@ -5,17 +5,11 @@ namespace ElvoTor.UIModel.CKeyTasks
     /// <summary>
     /// Deletes a key group from the list of authorized keys of a cylinder.
     /// </summary>
-    public class CKeyTaskDeleteKeyGroupFromLOAK : CKeyTaskBase
+    public class CKeyTaskDeleteKeyGroupFromLOAK : CKeyTaskKeyGroupBase
     {
         public CKeyTaskDeleteKeyGroupFromLOAK(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID, CLIQAPIFCode keyGroupFCode, int keyGroupGroup)
-            : base(cylinderFCode, cylinderGroup, cylinderUID)
+            : base(cylinderFCode, cylinderGroup, cylinderUID, keyGroupFCode, keyGroupGroup)
         {
-            KeyGroupFCode = keyGroupFCode;
-            KeyGroupGroup = keyGroupGroup;
         }
-
-        public CLIQAPIFCode KeyGroupFCode { get; private set; }
-
-        public int KeyGroupGroup { get; private set; }
     }
 }
