@@ -188,7 +188,7 @@ namespace ElvoTor.DataModel
             }
         }
 
-        public int BRISANIAGroup
+        public int CLIQGroup
         {
             get { return this.ufBRISANIAGroup; }
             set
@@ -198,7 +198,7 @@ namespace ElvoTor.DataModel
                     return;
                 }
                 this.ufBRISANIAGroup = value;
-                Changed(nameof(BRISANIAGroup));
+                Changed(nameof(CLIQGroup));
             }
         }
 
@@ -347,7 +347,7 @@ namespace ElvoTor.DataModel
                 IDHandIn = this.IDHandIn,
                 Type = this.Type,
                 Status = this.Status,
-                BRISANIAGroup = this.BRISANIAGroup,
+                CLIQGroup = this.CLIQGroup,
                 CLIQUID = this.CLIQUID,
                 ProgrammedMode = this.ProgrammedMode,
                 Notes = this.Notes,
@@ -379,7 +379,7 @@ namespace ElvoTor.DataModel
             this.IDHandIn = cKey.IDHandIn;
             this.Type = cKey.Type;
             this.Status = cKey.Status;
-            this.BRISANIAGroup = cKey.BRISANIAGroup;
+            this.CLIQGroup = cKey.CLIQGroup;
             this.CLIQUID = cKey.CLIQUID;
             this.ProgrammedMode = cKey.ProgrammedMode;
             this.Notes = cKey.Notes;
@@ -436,7 +436,7 @@ namespace ElvoTor.DataModel
             {
                 return false;
             }
-            if (cKey1.BRISANIAGroup != cKey2.BRISANIAGroup)
+            if (cKey1.CLIQGroup != cKey2.CLIQGroup)
             {
                 return false;
             }
