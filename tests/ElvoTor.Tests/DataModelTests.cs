@@ -37,6 +37,10 @@ namespace ElvoTor.Tests
             AppController appController = new AppController();
             appController.RegisterManagers();
             appController.RegisterServices();
+
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+            languageManager.LoadAvailableLanguages();
+            languageManager.ActivateDefaultLanguage();
         }
 
         private static string Text(string key)
