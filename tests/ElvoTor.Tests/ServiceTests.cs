@@ -3,6 +3,7 @@ using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -37,6 +38,25 @@ namespace ElvoTor.Tests
                 personsService.CreatePerson(person);
             }
             return personsService;
+        }
+
+        /// <summary>
+        /// Marks the users as loaded, as the demo login does, and adds the given users.
+        /// </summary>
+        private static IUsersService UsersWith(params User[] users)
+        {
+            IUsersService usersService = Get<IUsersService>();
+            usersService.DataLoaded = true;
+            foreach (User user in users)
+            {
+                usersService.AddDemoUser(user);
+            }
+            return usersService;
+        }
+
+        private static User NewUser(int id, string name, UserRole role)
+        {
+            return new User { ID = id, IDSystem = IDSystem, Name = name, Role = role };
         }
 
         private static Person NewPerson(int id, string number, PersonType type)
@@ -85,6 +105,19 @@ namespace ElvoTor.Tests
             Assert.Same(first, personsService.GetPersonByNumber(IDSystem, "c1"));
             Assert.Null(personsService.GetPersonByNumber(IDSystem, "A1"));
             Assert.Equal(new[] { second, first }, personsService.GetPersonsBySystem(IDSystem).ToArray());
+        }
+
+        [Fact]
+        public void ApproverUserIsTheFirstApproverOfTheSystem()
+        {
+            IUsersService usersService = UsersWith(NewUser(1, "Supervisor", UserRole.Supervisor));
+            Assert.Null(usersService.GetApproverUser(IDSystem));
+
+            User approver = NewUser(2, "First", UserRole.Approver);
+            usersService.AddDemoUser(approver);
+            usersService.AddDemoUser(NewUser(3, "Second", UserRole.Approver));
+
+            Assert.Same(approver, usersService.GetApproverUser(IDSystem));
         }
     }
 }

@@ -10,6 +10,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
+    using ElvoTor.Managers.Logs;
+    using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
@@ -53,6 +55,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.Clear();
 
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
+            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
