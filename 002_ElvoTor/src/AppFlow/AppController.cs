@@ -1,5 +1,8 @@
 namespace ElvoTor.AppFlow
 {
+    using ElvoTor.Actions;
+    using ElvoTor.Actions.Interfaces;
+    using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.Database;
@@ -34,10 +37,13 @@ namespace ElvoTor.AppFlow
     {
         #region Public Methods
         /// <summary>
-        /// Starts the program: registers the managers and services and activates the default language.
+        /// Starts the program: puts itself in the program context, registers the managers,
+        /// services and actions, activates the default language and shows the splash screen.
         /// </summary>
         public void Start()
         {
+            ProgramContext.Current.AppController = this;
+
             RegisterManagers();
             RegisterServices();
 
@@ -45,6 +51,10 @@ namespace ElvoTor.AppFlow
 
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+
+            RegisterActions();
+
+            ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen();
         }
 
         /// <summary>
@@ -54,6 +64,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.Clear();
 
+            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
@@ -137,6 +148,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
+        }
+
+        /// <summary>
+        /// Registers the actions, which both login modes share.
+        /// </summary>
+        public void RegisterActions()
+        {
+            ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
         }
         #endregion
     }
