@@ -137,13 +137,17 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
+            ServiceLocator.Current.RegisterService<IConfigurationService>(new ConfigurationService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
             ServiceLocator.Current.RegisterService<IHandInsService>(new HandInsService());
             ServiceLocator.Current.RegisterService<IUsersService>(new UsersService());
+            ServiceLocator.Current.RegisterService<ICKeysService>(new CKeysService());
             ServiceLocator.Current.RegisterService<IAccessesService>(new AccessesService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());
             ServiceLocator.Current.RegisterService<IRemotePDsService>(new RemotePDsService());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());

@@ -21,6 +21,7 @@ namespace ElvoTor.Types.UI
         HandIns,
         HandOutTextTemplate,
         ScheduleTemplates,
+        CKeys,
         CKeyTasks,
         CylinderJobs,
         DynamicKeyJobs,
