@@ -66,7 +66,6 @@ namespace ElvoTor.AppFlow
 
             ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
-            ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
