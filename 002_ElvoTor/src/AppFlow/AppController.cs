@@ -143,7 +143,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IUsersService>(new UsersService());
             ServiceLocator.Current.RegisterService<ICKeysService>(new CKeysService());
             ServiceLocator.Current.RegisterService<IAccessesService>(new AccessesService());
+            ServiceLocator.Current.RegisterService<ICylindersService>(new CylindersService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
+            ServiceLocator.Current.RegisterService<ICylinderListService>(new CylinderListService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());

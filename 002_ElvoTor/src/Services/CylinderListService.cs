@@ -1,10 +1,12 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.Resources.Languages;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.UI;
+using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 using System.Collections.Generic;

@@ -32,7 +32,7 @@ namespace ElvoTor.UIModel.EntityStructures
         /// <summary>
         /// Removes the item held under the parent with the given child key, if there is one.
         /// </summary>
-        public void RemoveChildItem(TParentKey parentKey, TChildKey childKey)
+        public void RemoveChildren(TParentKey parentKey, TChildKey childKey)
         {
             SortedList<TChildKey, TItem> keys = GetKeys(parentKey);
             int index = keys.IndexOfKey(childKey);
@@ -55,6 +55,19 @@ namespace ElvoTor.UIModel.EntityStructures
                 _children.Add(parentKey, children);
             }
             return children;
+        }
+
+        /// <summary>
+        /// The parent under which the item is held; the default key when it is held under none.
+        /// </summary>
+        public TParentKey GetParentOfChildren(TItem item)
+        {
+            foreach (KeyValuePair<TParentKey, ObservableCollection<TItem>> children in _children)
+            {
+                if (children.Value.Contains(item))
+                    return children.Key;
+            }
+            return default(TParentKey);
         }
 
         public void Clear()
