@@ -20,6 +20,8 @@ namespace ElvoTor.Managers.Locations
 
         private const string TEMPLATES_FOLDER = "Templates";
 
+        private const string THIRD_PARTY_LICENSES_FOLDER = "3rdPartyLicenses";
+
         private const string LOGS_FOLDER = "Logs";
 
         private const string BACKUPS_FOLDER = "Backups";
@@ -56,6 +58,14 @@ namespace ElvoTor.Managers.Locations
         public string GetPersonTemplatesLocation()
         {
             return Path.Combine(GetExeLocation(), TEMPLATES_FOLDER);
+        }
+
+        /// <summary>
+        /// Folder of the third-party licences shipped with the program.
+        /// </summary>
+        public string Get3rdPartyLicensesLocation()
+        {
+            return Path.Combine(GetExeLocation(), THIRD_PARTY_LICENSES_FOLDER);
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ namespace ElvoTor.Managers.Locations.Interfaces
         string GetExeLocation();
         string GetLanguagesLocation();
         string GetPersonTemplatesLocation();
+        string Get3rdPartyLicensesLocation();
         string GetLogsLocation();
         string GetMyDocumentsLocation();
         string GetBackupLocation();
