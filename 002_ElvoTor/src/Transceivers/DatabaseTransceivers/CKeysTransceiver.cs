@@ -214,7 +214,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             cmd.AddParameter("idUser", DatabaseParameterFieldType.Integer, cKey.IDUser);
             cmd.AddParameter("type", DatabaseParameterFieldType.Byte, (byte)cKey.Type);
             cmd.AddParameter("status", DatabaseParameterFieldType.Byte, (byte)cKey.Status);
-            cmd.AddParameter("brisaniaGroup", DatabaseParameterFieldType.Integer, cKey.BRISANIAGroup);
+            cmd.AddParameter("cliqGroup", DatabaseParameterFieldType.Integer, cKey.CLIQGroup);
             cmd.AddParameter("cliquid", DatabaseParameterFieldType.Integer, cKey.CLIQUID);
             cmd.AddParameter("programmedMode", DatabaseParameterFieldType.Byte, (byte)cKey.ProgrammedMode);
             cmd.AddParameter("notes", DatabaseParameterFieldType.String, DataModelSizes.CKeys.Notes, cKey.Notes);

@@ -20,7 +20,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         public int IDUser = -1;
         public int Type = -1;
         public int Status = -1;
-        public int BRISANIAGroup = -1;
+        public int CLIQGroup = -1;
         public int CLIQUID = -1;
         public int ProgrammedMode = -1;
         public int Notes = -1;
@@ -56,7 +56,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
             this.IDUser = rows.GetFieldIndex("IDUser");
             this.Type = rows.GetFieldIndex("Type");
             this.Status = rows.GetFieldIndex("Status");
-            this.BRISANIAGroup = rows.GetFieldIndex("BRISANIAGroup");
+            this.CLIQGroup = rows.GetFieldIndex("CLIQGroup");
             this.CLIQUID = rows.GetFieldIndex("CLIQUID");
             this.ProgrammedMode = rows.GetFieldIndex("ProgrammedMode");
             this.Notes = rows.GetFieldIndex("Notes");
@@ -89,7 +89,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                 result.IDUser = rows.GetInteger(this.IDUser);
                 result.Type = (CKeyType)rows.GetByte(this.Type);
                 result.Status = (CKeyStatus)rows.GetByte(this.Status);
-                result.BRISANIAGroup = rows.GetInteger(this.BRISANIAGroup);
+                result.CLIQGroup = rows.GetInteger(this.CLIQGroup);
                 result.CLIQUID = rows.GetInteger(this.CLIQUID);
                 result.ProgrammedMode = (CLIQAPIProgrammingMode)rows.GetByte(this.ProgrammedMode);
                 result.Notes = rows.GetString(this.Notes);
