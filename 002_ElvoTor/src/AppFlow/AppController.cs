@@ -213,6 +213,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
+            ServiceLocator.Current.RegisterService<ICountersTransceiver>(new CountersTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsTransceiver>(new CylinderFirmwareUpgradeSessionItemsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsTransceiver>(new CylinderFirmwareUpgradeSessionsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsTransceiver());
