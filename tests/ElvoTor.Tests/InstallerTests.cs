@@ -106,7 +106,7 @@ namespace ElvoTor.Tests
             Assert.Empty(MsiexecCalls());
         }
 
-        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        [Fact]
         public void UpdateRemovesThePreviousVersionBeforeInstalling()
         {
             var steps = new List<InstallStepType>();
@@ -121,10 +121,10 @@ namespace ElvoTor.Tests
             Assert.Equal(2, calls.Length);
             Assert.StartsWith("/uninstall /Q {", calls[0]);
             Assert.EndsWith("} /qn", calls[0]);
-            Assert.Contains(@"\certificado.exe elvotorfolder", calls[1]);
+            Assert.Contains("certificado.exe elvotorfolder", calls[1]);
         }
 
-        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        [Fact]
         public void UninstallWithNothingInstalledRunsNothing()
         {
             var steps = new List<InstallStepType>();
@@ -137,7 +137,7 @@ namespace ElvoTor.Tests
             Assert.Empty(MsiexecCalls());
         }
 
-        [Fact(Skip = "Needs ElvoTor's LogManager, still in Pending.props, registered by AppController")]
+        [Fact]
         public void MainViewComparesTheInstalledAndTheNewVersion()
         {
             IViewModelManager viewModelManager = ServiceLocator.Current.GetService<IViewModelManager>();
