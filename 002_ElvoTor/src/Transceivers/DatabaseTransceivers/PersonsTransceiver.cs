@@ -60,7 +60,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         }
 
         /// <summary>
-        /// The stored procedure returns the ID of the new row, which the person takes.
+        /// The person keeps the ID it comes with, which the system counters gave it.
         /// </summary>
         public Person CreatePerson(Person person)
         {
@@ -155,7 +155,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
         #region Private methods
         /// <summary>
-        /// Create and update send the same columns; on create the ID is the one a restore keeps, or 0 for a new person.
+        /// Create and update send the same columns.
         /// </summary>
         private void addPersonParameters(IDatabaseCommand cmd, Person person)
         {
