@@ -4,7 +4,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
 
-namespace ElvoTor.BRISANIAApi.Utils.Encryption
+namespace ElvoTor.CLIQApi.Utils.Encryption
 {
     public class CLIQAPIEncrypter : IDisposable
     {

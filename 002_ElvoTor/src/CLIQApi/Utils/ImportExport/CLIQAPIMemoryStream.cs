@@ -1,6 +1,6 @@
 using System;
 
-namespace ElvoTor.BRISANIAApi.Utils.ImportExport
+namespace ElvoTor.CLIQApi.Utils.ImportExport
 {
     public class CLIQAPIMemoryStream : System.IO.MemoryStream
     {
