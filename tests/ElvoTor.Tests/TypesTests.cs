@@ -5,6 +5,8 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQApi.Utils.Encryption;
 using ElvoTor.Conversions;
+using ElvoTor.DataModel;
+using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Services.Interfaces;
@@ -12,6 +14,7 @@ using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.DependencyInjection;
 using System.Linq;
+using System;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -96,6 +99,25 @@ namespace ElvoTor.Tests
                 Assert.Equal(expected, new ArrayUtils().Slice(encrypted, 0, 16));
                 Assert.NotEqual(expected, new ArrayUtils().Slice(encrypted, 16, 16));
             }
+        }
+
+        [Fact]
+        public void DefaultHandInDateFollowsTheConfiguredDays()
+        {
+            AppController appController = new AppController();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
+            DateTime handOut = new DateTime(2024, 1, 31, 10, 0, 0);
+
+            Configuration configuration = new Configuration();
+            configuration.DateTimeSettings.HandInDefaultDays = 0;
+            configurationService.UpdateConfiguration(configuration);
+            Assert.Equal(DateTime.MinValue, new HandInDateTimeUtils().GetDefaultHandInDateTime(handOut));
+
+            configuration.DateTimeSettings.HandInDefaultDays = 30;
+            configurationService.UpdateConfiguration(configuration);
+            Assert.Equal(new DateTime(2024, 3, 1, 10, 0, 0), new HandInDateTimeUtils().GetDefaultHandInDateTime(handOut));
         }
     }
 }
