@@ -1,9 +1,13 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.User;
+using ElvoTor.UIModel.Columns;
+using ElvoTor.Utils.Security;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -18,6 +22,8 @@ namespace ElvoTor.Tests
         {
             AppController appController = new AppController();
             appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
         }
 
@@ -118,6 +124,66 @@ namespace ElvoTor.Tests
             usersService.AddDemoUser(NewUser(3, "Second", UserRole.Approver));
 
             Assert.Same(approver, usersService.GetApproverUser(IDSystem));
+        }
+
+        [Fact]
+        public void CreatedSystemIsFoundByItsNumber()
+        {
+            ISystemsService systemsService = Get<ISystemsService>();
+            systemsService.DataLoaded = true;
+            SystemData system = new SystemData { ID = IDSystem, SystemNumber = "1005" };
+
+            systemsService.CreateSystemExtended(system);
+
+            Assert.Same(system, systemsService.GetSystemInDatabaseBySystemNumber("1005"));
+            Assert.True(systemsService.ExistsSystemInDatabaseBySystemNumber("1005"));
+            Assert.False(systemsService.ExistsSystemInDatabaseBySystemNumber("1006"));
+            Assert.Null(systemsService.GetSystemInDatabaseBySystemNumber("1006"));
+        }
+
+        [Fact]
+        public void UserPasswordSetIsCheckedAndAWrongOneRefused()
+        {
+            User user = NewUser(1, "Admin", UserRole.Supervisor);
+            UsersWith(user);
+            IUsersTransceiver usersTransceiver = Get<IUsersTransceiver>();
+
+            usersTransceiver.SetUserPassword(user, new ProtectedString(BCrypt.Net.BCrypt.HashPassword("Secret1")));
+
+            Assert.True(usersTransceiver.AuthenticateUserPassword(user, new ProtectedString("Secret1")));
+            Assert.False(usersTransceiver.AuthenticateUserPassword(user, new ProtectedString("secret1")));
+            Assert.False(usersTransceiver.AuthenticateUserPassword(NewUser(2, "Other", UserRole.Supervisor), new ProtectedString("Secret1")));
+        }
+
+        [Fact]
+        public void ColumnsSavedForAUserAreReadBackAndNoLongerAvailable()
+        {
+            IColumnsService columnsService = Get<IColumnsService>();
+            columnsService.Initialize();
+            ColumnsInformation chosenColumn = columnsService.GetDefaultColumnsByCollection(ColumnsSection.VisitorList).Fields[0];
+            ColumnsDataModel columns = new ColumnsDataModel(ColumnsSection.VisitorList, new ObservableCollection<ColumnsInformation> { chosenColumn });
+
+            columnsService.UpdateColumns(columns, IDSystem, 1);
+
+            Assert.Equal(new[] { chosenColumn }, columnsService.GetColumnsByUser(ColumnsSection.VisitorList, IDSystem, 1).Fields.ToArray());
+            ObservableCollection<ColumnsInformation> available = columnsService.GetAvailableColumnsByUser(ColumnsSection.VisitorList, IDSystem, 1).Fields;
+            Assert.DoesNotContain(chosenColumn, available);
+            Assert.NotEmpty(available);
+        }
+
+        [Fact]
+        public void ConfigurationIsReadAndChanged()
+        {
+            IConfigurationService configurationService = Get<IConfigurationService>();
+            Configuration configuration = new Configuration();
+            configurationService.UpdateConfiguration(configuration);
+            Assert.Same(configuration, configurationService.GetConfiguration());
+
+            Configuration changed = new Configuration();
+            configurationService.UpdateConfiguration(changed);
+
+            Assert.Same(changed, configurationService.Configuration);
+            Assert.Same(changed, configurationService.GetConfiguration());
         }
     }
 }

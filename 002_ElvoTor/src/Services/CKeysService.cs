@@ -203,7 +203,7 @@ namespace ElvoTor.Services
 
             foreach (CKey cKey in Entities)
             {
-                if (cKey.BRISANIAGroup == group && cKey.CLIQUID == uid)
+                if (cKey.CLIQGroup == group && cKey.CLIQUID == uid)
                     return cKey;
             }
             return null;
