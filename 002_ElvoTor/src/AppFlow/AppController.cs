@@ -171,6 +171,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IConfigurationService>(new ConfigurationService());
+            ServiceLocator.Current.RegisterService<IUserConfigurationService>(new UserConfigurationService());
             ServiceLocator.Current.RegisterService<IHandOutsService>(new HandOutsService());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesService>(new HandOutInTextTemplatesService());
             ServiceLocator.Current.RegisterService<IHandInsService>(new HandInsService());

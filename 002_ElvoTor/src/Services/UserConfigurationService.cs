@@ -1,16 +1,11 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.EmployeesList;
-using ElvoTor.DataModel.Lists.EventViewerList;
-using ElvoTor.DataModel.Lists.HistoryList;
-using ElvoTor.DataModel.Lists.VisitorsList;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Types.EventViewer;
 using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Services {
