@@ -172,6 +172,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IEmployeesService>(new EmployeesService());
             ServiceLocator.Current.RegisterService<IVisitorsService>(new VisitorsService());
             ServiceLocator.Current.RegisterService<ISystemCountersService>(new SystemCountersService());
+            ServiceLocator.Current.RegisterService<ICountersService>(new CountersService());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesService>(new ScheduleTemplatesService());
             ServiceLocator.Current.RegisterService<IColumnsService>(new ColumnsService());
             ServiceLocator.Current.RegisterService<IConfigurationService>(new ConfigurationService());
