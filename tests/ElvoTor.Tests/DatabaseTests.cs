@@ -259,20 +259,22 @@ namespace ElvoTor.Tests
             int port = FreeLoopbackPort();
             StringWriter console = new StringWriter();
             TextWriter standardOutput = Console.Out;
-            Console.SetOut(TextWriter.Synchronized(console));
+            TextWriter synchronizedConsole = TextWriter.Synchronized(console);
+            Func<string> written = () => { lock (synchronizedConsole) { return console.ToString(); } };
+            Console.SetOut(synchronizedConsole);
 
             try
             {
                 new Thread(() => databaseManager.TestConnection(new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "sa", "secret", port.ToString()))) { IsBackground = true }.Start();
                 new Thread(() => databaseManager.TestConnection(new DatabaseConnectionInformation("127.0.0.1", "ElvoTor", "sa", "secret", ""))) { IsBackground = true }.Start();
-                SpinWait.SpinUntil(() => Regex.Matches(console.ToString(), "Data Source[^\r\n]*").Count == 2, TimeSpan.FromSeconds(10));
+                SpinWait.SpinUntil(() => Regex.Matches(written(), "Data Source[^\r\n]*").Count == 2, TimeSpan.FromSeconds(10));
             }
             finally
             {
                 Console.SetOut(standardOutput);
             }
 
-            string[] connectionStrings = Regex.Matches(console.ToString(), "Data Source[^\r\n]*").Cast<Match>().Select(match => match.Value).OrderBy(value => value.Length).ToArray();
+            string[] connectionStrings = Regex.Matches(written(), "Data Source[^\r\n]*").Cast<Match>().Select(match => match.Value).OrderBy(value => value.Length).ToArray();
             Assert.Equal("Data Source = 127.0.0.1;Integrated Security = True;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
             Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = True;", connectionStrings[1]);
         }
