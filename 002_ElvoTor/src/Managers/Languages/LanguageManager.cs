@@ -131,6 +131,11 @@ namespace ElvoTor.Managers.Languages
             }
         }
 
+        public string this[int textNumber]
+        {
+            get { return this[textNumber.ToString()]; }
+        }
+
         private ILocationManager LocationManager
         {
             get

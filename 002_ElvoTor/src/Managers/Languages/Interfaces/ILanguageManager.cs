@@ -15,6 +15,11 @@ namespace ElvoTor.Managers.Languages.Interfaces
         /// </summary>
         string this[string textID] { get; }
 
+        /// <summary>
+        /// Text asked for by number: the language files hold no numbered texts, so it comes back as not found.
+        /// </summary>
+        string this[int textNumber] { get; }
+
         string IDLanguage { get; }
 
         /// <summary>
