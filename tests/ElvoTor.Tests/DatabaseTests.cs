@@ -17,15 +17,19 @@ using ElvoTor.Managers.BackwardsStorage.Types;
 using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Database.Demo;
+using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.DBUpdates.DataModel;
+using ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200;
 using ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100;
 using ElvoTor.Managers.DBUpdates.Exceptions;
 using ElvoTor.Managers.DBUpdates.Interfaces;
 using ElvoTor.Managers.DBUpdates.Messages;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -160,6 +164,22 @@ namespace ElvoTor.Tests
                 writer.Write(xml);
             }
             return compressed.ToArray();
+        }
+
+        private static DataTable RowsOf<TFieldIndexer>(params Action<DataRow>[] fillRows)
+        {
+            DataTable table = new DataTable();
+            foreach (System.Reflection.FieldInfo column in typeof(TFieldIndexer).GetFields())
+            {
+                table.Columns.Add(column.Name, typeof(object));
+            }
+            foreach (Action<DataRow> fillRow in fillRows)
+            {
+                DataRow row = table.Rows.Add();
+                row["IDSystem"] = 1;
+                fillRow(row);
+            }
+            return table;
         }
 
         private IDBUpdatesManager DBUpdatesManagerAppliedUpTo(AppliedUpToDatabaseManager databaseManager)
@@ -302,6 +322,29 @@ namespace ElvoTor.Tests
 
             Assert.Same(existsServer, await Task.WhenAny(existsServer, Task.Delay(TimeSpan.FromMinutes(5))));
             Assert.False(await existsServer);
+        }
+
+        [Fact]
+        public void WrongLockchartAccessesOfKeyLinesAreRewrittenToTheCylinderDefault()
+        {
+            DataTable systems = new DataTable();
+            systems.Columns.Add("ID", typeof(int));
+            systems.Columns.Add("SystemNumber", typeof(string));
+            systems.Rows.Add(1, "1");
+            DataTable keyLines = RowsOf<KeyLineFieldIndexer>(row => row["ID"] = 3, row => row["ID"] = 4, row => row["ID"] = 5);
+            DataTable cylinders = RowsOf<CylinderFieldIndexer>(row => { row["ID"] = 8; row["AccessesIndex"] = 1; row["Type"] = (byte)CylinderType.EM; row["ListSizesA"] = row["ListSizesB"] = new byte[24]; });
+            DataTable accesses = RowsOf<AccessesFieldIndexer>(
+                row => { row["KeyType"] = (byte)AccessesKeyType.KeyLine; row["IDKey"] = 4; row["FirstIndex"] = 1; row["AccessesData"] = new byte[] { (byte)AccessType.ON, (byte)AccessType.None }; },
+                row => { row["KeyType"] = (byte)AccessesKeyType.KeyLine; row["IDKey"] = 5; row["FirstIndex"] = 1; row["AccessesData"] = new byte[] { (byte)AccessType.OFF, (byte)AccessType.Disabled }; });
+            RecordingConnection connection = new RecordingConnection
+            {
+                Results = text => text.StartsWith("SELECT") ? systems : text.EndsWith("GetKeyLinesBySystem") ? keyLines : text.EndsWith("GetCylindersBySystem") ? cylinders : text.EndsWith("GetAccessesBySystem") ? accesses : new DataTable()
+            };
+
+            new DBUpdate_1140().Execute(connection);
+
+            Assert.Equal(new[] { "CreateAccesses 3", "UpdateAccesses 4" }, connection.Executed.Select(command => command.Key.Substring(command.Key.LastIndexOf('.') + 1) + " " + command.Value["idKey"]));
+            Assert.All(connection.Executed, command => Assert.Equal(new byte[] { (byte)AccessType.OFF, (byte)AccessType.Disabled }, command.Value["accessesData"]));
         }
 
         [Fact]

@@ -70,6 +70,20 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void KeyLinesMechanicalKeysAndJobsAreSavedThroughTheDemoDatabase()
+        {
+            KeyLine keyLine = ServiceLocator.Current.GetService<IKeyLinesTransceiver>().CreateKeyLine(new KeyLine() { IDSystem = 1, ID = 4, Name = "Line" });
+            MechanicalKey mechanicalKey = ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().CreateMechanicalKey(new MechanicalKey() { IDSystem = 1, ID = 9, IDKeyLine = 4 });
+            Job job = ServiceLocator.Current.GetService<IJobsTransceiver>().CreateJob(new Job() { IDSystem = 1, ID = 2 });
+            ServiceLocator.Current.GetService<IJobsTransceiver>().UpdateJob(job);
+
+            Assert.Equal(new[] { 4, 9, 2 }, new[] { keyLine.ID, mechanicalKey.ID, job.ID });
+            Assert.Empty(ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem(1));
+            Assert.Empty(ServiceLocator.Current.GetService<IJobsTransceiver>().GetCylinderJobsBySystem(1));
+            Assert.False(ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().HasMechanicalKeysInPossessionByPerson(7, 1));
+        }
+
+        [Fact]
         public void PersonSaveFailureIsReportedAsDatabaseError()
         {
             DatabaseManagerBaseException exception = Assert.Throws<DatabaseManagerBaseException>(() => ServiceLocator.Current.GetService<IPersonsTransceiver>().UpdatePerson(null));

@@ -224,7 +224,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
             ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
+            ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
             ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesTransceiver());
+            ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
