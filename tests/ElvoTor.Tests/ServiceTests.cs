@@ -5,6 +5,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Keys;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Security;
@@ -184,6 +185,50 @@ namespace ElvoTor.Tests
 
             Assert.Same(changed, configurationService.Configuration);
             Assert.Same(changed, configurationService.GetConfiguration());
+        }
+        private static ElectronicKey NewElectronicKey(int id, int idKeyGroup, KeyStatus status, int idKeyHolder)
+        {
+            return new ElectronicKey { ID = id, IDSystem = IDSystem, IDKeyGroup = idKeyGroup, Status = status, IDKeyHolder = idKeyHolder, CLIQGroup = 7, CLIQUID = id };
+        }
+
+        [Fact]
+        public void CreatedElectronicKeysAreListedByStateHolderGroupAndCLIQIdentity()
+        {
+            IElectronicKeysService keysService = Get<IElectronicKeysService>();
+            ElectronicKey lost = NewElectronicKey(1, 10, KeyStatus.Lost, 0);
+            ElectronicKey handedOut = NewElectronicKey(2, 10, KeyStatus.HandedOut, 5);
+            ElectronicKey broken = NewElectronicKey(3, 11, KeyStatus.Broken, 5);
+            foreach (ElectronicKey key in new[] { lost, handedOut, broken })
+            {
+                keysService.CreateElectronicKey(key);
+            }
+
+            Assert.Equal(new[] { lost, broken }, keysService.GetLostBrokenElectronicKeysBySystem(IDSystem).ToArray());
+            Assert.Equal(new[] { handedOut, broken }, keysService.GetElectronicKeysInPossessionBySystem(IDSystem, 5).ToArray());
+            Assert.Equal(new[] { lost, handedOut }, keysService.GetElectronicKeysByKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem }).ToArray());
+            Assert.Same(handedOut, keysService.GetElectronicKeyByCLIQOIdentity(IDSystem, 7, 2));
+            Assert.Null(keysService.GetElectronicKeyByCLIQOIdentity(IDSystem, 8, 2));
+        }
+
+        [Fact]
+        public void UpdatedElectronicKeyMovesToItsNewKeyGroupAndDeletedOneIsGone()
+        {
+            IElectronicKeysService keysService = Get<IElectronicKeysService>();
+            ElectronicKey key = NewElectronicKey(1, 10, KeyStatus.InStock, 0);
+            keysService.CreateElectronicKey(key);
+            KeyGroup oldGroup = new KeyGroup { ID = 10, IDSystem = IDSystem };
+            KeyGroup newGroup = new KeyGroup { ID = 11, IDSystem = IDSystem };
+
+            key.IDKeyGroup = 11;
+            keysService.UpdateEntity(key);
+
+            Assert.Empty(keysService.GetElectronicKeysByKeyGroup(oldGroup));
+            Assert.Equal(new[] { key }, keysService.GetElectronicKeysByKeyGroup(newGroup).ToArray());
+
+            keysService.DeleteElectronicKey(key);
+
+            Assert.Empty(keysService.GetElectronicKeysByKeyGroup(newGroup));
+            Assert.Null(keysService.GetElectronicKeyByID(IDSystem, 1));
         }
     }
 }

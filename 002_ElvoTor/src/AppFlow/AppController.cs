@@ -193,6 +193,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsService>(new OverdueEmployeesNotificationsService());
+            ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
+            ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
+            ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
         }
 
         /// <summary>

@@ -9,16 +9,9 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.CLIQApi.Parts.DataModel;
-using System.ServiceProcess;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types;
-using ElvoTor.Types.Users;
-using ElvoTor.Scanner.Interfaces;
-using ElvoTor.Types.System;
-using ElvoTor.Types.Server;
 using ElvoTor.Types.Keys;
-using ElvoTor.Types.Print;
-using ElvoTor.Helpers.Keys.Interfaces;
 
 namespace ElvoTor.Utils.Keys
 {

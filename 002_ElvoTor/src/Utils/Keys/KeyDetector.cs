@@ -11,16 +11,9 @@ using ElvoTor.Utils.DependencyInjection;
 using System.Threading.Tasks;
 using ElvoTor.CLIQApi.Parts.DataModel;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
-using System.ServiceProcess;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types;
-using ElvoTor.Types.Users;
-using ElvoTor.Scanner.Interfaces;
-using ElvoTor.Types.System;
-using ElvoTor.Types.Server;
 using ElvoTor.Types.Keys;
-using ElvoTor.Types.Print;
-using ElvoTor.Helpers.Keys.Interfaces;
 
 namespace ElvoTor.Utils.Keys
 {
