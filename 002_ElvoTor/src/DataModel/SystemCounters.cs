@@ -206,5 +206,14 @@ namespace ElvoTor.DataModel
                 Changed(nameof(NextIDUser));
             }
         }
+
+        /// <summary>
+        /// The system the counters belong to (their ID).
+        /// </summary>
+        public int IDSystem
+        {
+            get { return ID; }
+            set { ID = value; }
+        }
     }
 }

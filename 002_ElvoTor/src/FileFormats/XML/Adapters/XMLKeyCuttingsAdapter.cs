@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 
-using ElvoTor.Base;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.FileFormats.DataModel;

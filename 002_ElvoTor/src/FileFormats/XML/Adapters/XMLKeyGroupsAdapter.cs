@@ -4,10 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ElvoTor.Base;
 using ElvoTor.CLIQApi;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.Communications.MediaFactory;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;

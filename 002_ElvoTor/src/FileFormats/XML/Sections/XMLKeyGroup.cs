@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace ElvoTor.FileFormats.XML.Sections
 {
     [XmlType(TypeName = "keyGroup")]
-    public class XMLKeyGroup
+    public class XMLKeyGroup : XMLSection
     {
         /// <summary>
         /// KeyCuttingReference is created here so that KeyCuttingReferenceSpecified has an object

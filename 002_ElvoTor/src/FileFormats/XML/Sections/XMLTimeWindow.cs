@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace ElvoTor.FileFormats.XML.Sections
+{
+    [XmlType(TypeName = "timeWindow")]
+    public class XMLTimeWindow
+    {
+    }
+}
