@@ -4,9 +4,7 @@ using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.API;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.CustomExceptions.License;
 using ElvoTor.CustomExceptions.Systems;
-using ElvoTor.CustomExceptions.Users;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.ELS.Interfaces;
@@ -49,9 +47,6 @@ using ElvoTor.Views.PIN;
 using ElvoTor.Utils.Security;
 using ElvoTor.Types.Authentication;
 using ElvoTor.Types.MigrateImportRestore;
-using ElvoTor.Transceivers.Parts.Transceivers.DataModel.FileFormats.Backup;
-using ElvoTor.Transceivers.Managers;
-using ElvoTor.Types.DynamicIdentification;
 using ElvoTor.Types.CLIQ;
 using System.IO;
 using ElvoTor.FileFormats.Backup;
@@ -59,9 +54,6 @@ using ElvoTor.FileFormats.Backup.Interfaces;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.InstallerDataPackage.Interfaces;
 using ElvoTor.CLIQ.CLIQObjects;
-using ElvoTor.Managers.Servers.Interfaces;
-using ElvoTor.Utils.Performance;
-using ElvoTor.Utils.Locations;
 
 namespace ElvoTor.Actions
 {

@@ -11,7 +11,6 @@ using ElvoTor.Context;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.DataModel;
-using ElvoTor.LocalPDComunication;
 
 namespace ElvoTor.Actions
 {

@@ -2,7 +2,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Parameters.General;
 using ElvoTor.Types.Confirmation;
-using ElvoTor.ViewModels.General;
 using ElvoTor.Views.General;
 
 namespace ElvoTor.Actions

@@ -5,31 +5,21 @@ using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.DataModel;
-using ElvoTor.Global;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Database;
-using ElvoTor.Managers.Language.Interfaces;
-using ElvoTor.Managers.Log.Interfaces;
-using ElvoTor.Managers.Parameter.Interfaces;
 using ElvoTor.Parameters;
 using ElvoTor.Parameters.Remote;
 using ElvoTor.RestUtils;
 using ElvoTor.RemoteController.DataModel;
-using ElvoTor.RemoteController.Interfaces;
-using ElvoTor.Native;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Locations;
-using ElvoTor.Utils.Remote;
 using ElvoTor.Utils.Security;
-using ElvoTor.Utils.Strings;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Managers.DataBinding.Interfaces;
 
 using System;
 using System.Collections.Generic;
@@ -43,13 +33,6 @@ using System.Net.WebSockets;
 using Newtonsoft.Json;
 
 using Telerik.Windows.Controls;
-using ElvoTor.Utils.Reflection;
-using ElvoTor.Types.Reports;
-using ElvoTor.Types.Other;
-using ElvoTor.Globals.Files;
-using ElvoTor.RestUtils.Cliqbase;
-using ElvoTor.RemoteController.Utils;
-using ElvoTor.Types.Network;
 
 namespace ElvoTor.Actions
 {

@@ -4,7 +4,6 @@ using ElvoTor.RemoteController.DataModel;
 using ElvoTor.Context;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Core.Services;
 
 namespace ElvoTor.Actions
 {

@@ -17,39 +17,19 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.Exceptions.CLIQApi;
-using ElvoTor.Exceptions.UI;
 using ElvoTor.Messages.Lockchart;
-using ElvoTor.Extensions;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.RestUtils;
-using ElvoTor.Server.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Controllers;
-using ElvoTor.Types.GridView;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Schedules;
-using ElvoTor.UIModel.Common;
 using ElvoTor.UIModel.Lockchart;
-using ElvoTor.UIModel.Validators.CommonValidationResult;
-using ElvoTor.UIModel.Validators.Controllers;
-using ElvoTor.UIModel.V2.Controllers;
-using ElvoTor.UIModel.V2.GridView;
-using ElvoTor.UIModel.V2.GridView.Filters.V3;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.KeySchedules;
-using ElvoTor.Utils.Ping;
 using ElvoTor.Utils.Security;
-using ElvoTor.Utils.Speakers;
-using ElvoTor.Views.Services;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Utils.Hexadecimal;
 
-using ElvoTor.RemoteController.DataContracts;
-using ElvoTor.RemoteController.DataContracts.V2;
-using ElvoTor.UIModel.V2.Controllers.Simulation;
-using ElvoTor.SentinelLicensing.Utils;
 
 namespace ElvoTor.Actions
 {

@@ -1,7 +1,6 @@
 using ElvoTor.Commands.Updates;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Helpers;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;

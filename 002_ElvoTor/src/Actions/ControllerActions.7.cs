@@ -3,7 +3,6 @@ using System.IO;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.RemoteController.DataModel;
-using ElvoTor.Resources.Messages;
 using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;

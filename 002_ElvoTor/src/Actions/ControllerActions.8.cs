@@ -5,19 +5,12 @@ using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Context;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Remote;
-using ElvoTor.RenewLicense;
 using ElvoTor.Managers.Logs;
-using ElvoTor.Managers.Operations;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Networking;
 using ElvoTor.RemoteController.DataModel;
-using ElvoTor.Parsers;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.RestUtils;
-using ElvoTor.Constants;
-using ElvoTor.RemoteDeviceM.Dialogs;
-using ElvoTor.Providers;
 using Telerik.Windows.Controls;
 using System;
 using System.Collections.Generic;
@@ -25,17 +18,12 @@ using System.Text;
 using System.Threading.Tasks;
 using Telerik.Windows.Data;
 using System.Security.Cryptography.X509Certificates;
-using ElvoTor.Utils.PDFReportGenerator;
-using ElvoTor.Providers.LocalizationProvider;
 using ElvoTor.BRISANIAApi.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
-using ElvoTor.Managers.Operators.Interfaces;
 using System.IO;
 using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Utils;
 using ElvoTor.Managers.License.Interfaces;
-using ElvoTor.Models.UIM;
-using ElvoTor.Utils.Controls.SplashScreen;
 
 namespace ElvoTor.Actions
 {

@@ -4,10 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Linq.Expressions;
 
-using ElvoTor.Types.Apps;
 using ElvoTor.Types.Cylinders;
-using ElvoTor.Types.General;
-using ElvoTor.Types.Users;
 using ElvoTor.Types.Accesses;
 
 using ElvoTor.Actions.Base;
@@ -16,65 +13,29 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Services.Interfaces;
 
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Sort;
-using ElvoTor.DataModel.General;
-using ElvoTor.DataModel.Wrappers;
-using ElvoTor.DataModel.SubModel.Map;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Lists.CylinderGroupList;
 
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Cylinders;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.MessageDialogs.Types;
 
-using ElvoTor.Messages.Apps;
-using ElvoTor.Messages.Labels;
 using ElvoTor.Messages.Cylinders;
-using ElvoTor.Messages.Accesses;
 using ElvoTor.Messages.CylinderGroups;
-using ElvoTor.Messages.AccessGroups;
-using ElvoTor.Messages.KeyLocations;
-using ElvoTor.Messages.Interface;
-using ElvoTor.Messages.Commands.List;
-using ElvoTor.Messages.Security;
-using ElvoTor.Messages.ProgressViewController;
 
-using ElvoTor.Resources.Warnings;
-using ElvoTor.Resources.Information;
 
 using ElvoTor.Context;
 
-using ElvoTor.Utils.BusinessLogic;
-using ElvoTor.Utils.Dates;
-using ElvoTor.Utils.DialogViews;
-using ElvoTor.Utils.Cylinders;
-using ElvoTor.Utils.Labels;
-using ElvoTor.Utils.Interface;
-using ElvoTor.Utils.Sort;
-using ElvoTor.Utils.ValidationRules;
-using ElvoTor.Utils.ValidationRules.UDF;
 using ElvoTor.Utils.DependencyInjection;
 
 using ElvoTor.CLIQ.CLIQObjects;
 
-using ElvoTor.Parameters.CylinderViewer;
 using ElvoTor.Parameters.Cylinders;
-using ElvoTor.Parameters.Accesses;
-using ElvoTor.Parameters.AccessViewer;
-using ElvoTor.Parameters.AccessGroupViewer;
-using ElvoTor.Parameters.CylinderGroupViewer;
-using ElvoTor.Parameters.Sort;
-using ElvoTor.Parameters.KeyLocations;
 using ElvoTor.Parameters.KeyBrokenLost;
-using ElvoTor.Parameters.Commands;
-using ElvoTor.Parameters.Security;
 
 using ElvoTor.Managers;
 
-using ElvoTor.UIModel.ViewAssignKeysWizard;
-using ElvoTor.UIModel.ViewBackup;
 using ElvoTor.UIModel.ViewProgressTasks;
 
 using ElvoTor.Views.CylinderViewer;
@@ -93,10 +54,7 @@ using ElvoTor.Views.DuplicateGroupAssignmentWindow;
 using ElvoTor.Views.DuplicateAccessAssignmentWindow;
 using ElvoTor.Views.Commands;
 
-using ElvoTor.Actions.Physical;
-using ElvoTor.Actions.Physical.DNA.Types;
 
-using ElvoTor.DataAccess.Models.Types;
 
 namespace ElvoTor.Actions
 {

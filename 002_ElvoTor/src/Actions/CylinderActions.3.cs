@@ -15,7 +15,6 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Login;
-using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.AuditTrail;
 using ElvoTor.Views.Cylinders;

@@ -1,8 +1,5 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.AppMessageBoxLibrary;
-using ElvoTor.Business.CEM;
-using ElvoTor.Business.Exceptions;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.CylinderGroups;
@@ -11,22 +8,12 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Messages.Cylinders;
-using ElvoTor.Messages.Keys;
 using ElvoTor.Parameters.Cylinders;
-using ElvoTor.Repository.Captions;
-using ElvoTor.Repository.Gen2SystemServices;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Types.Access;
 using ElvoTor.UIModel;
-using ElvoTor.UIModel.Interface;
-using ElvoTor.UIModel.Tools.WPFShadowControls;
-using ElvoTor.UIModel.ViewDataStores;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.UIModel.ViewWizards.ImportPrepareSystemWizard;
-using ElvoTor.UsersControls.Filters;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using DBModel.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -35,7 +22,6 @@ using static ElvoTor.Business.CEM.CEMException;
 using ElvoTor.Types.Cylinders;
 using System.Net.NetworkInformation;
 using System.Transactions;
-using ElvoTor.UIModel.ViewWindows;
 
 
 namespace ElvoTor.Actions

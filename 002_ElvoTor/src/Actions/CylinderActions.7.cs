@@ -4,20 +4,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Actions.ReturnModels;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Services.Languages;
-using ElvoTor.Types.WindowResultEnums;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.ExceptionManager;
-using ElvoTor.Utils.SelectableListObjects;
-using ElvoTor.Utils.SelectableListObjects.Converter;
-using ElvoTor.Utils.UIHelpers;
-using ElvoTor.VersioningSystem;
 
 namespace ElvoTor.Actions
 {

@@ -19,7 +19,6 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.AuditTrail;
 using ElvoTor.Views.Cylinders;

@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
-using ElvoTor.Models.Firmwares;
 
 namespace ElvoTor.Actions
 {

@@ -1,6 +1,5 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Models.Firmwares;
 
 namespace ElvoTor.Actions
 {

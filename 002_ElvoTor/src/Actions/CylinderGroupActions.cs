@@ -2,7 +2,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.Managers.Databases;
 using ElvoTor.Managers.Languages;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.MessageDialogs;

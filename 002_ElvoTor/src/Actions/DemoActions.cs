@@ -3,7 +3,6 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
-using ElvoTor.Models;
 using ElvoTor.Parameters;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Properties.Other;
@@ -13,10 +12,6 @@ using ElvoTor.Types.Events;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Views.CLIQDevices;
-using ElvoTor.Views.Cylinders;
-using ElvoTor.Views.Events;
-using ElvoTor.Properties.CLIQ;
 namespace ElvoTor.Actions
 {
     public class DemoActions : ActionsBase, IDemoActions

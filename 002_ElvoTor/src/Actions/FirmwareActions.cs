@@ -1,4 +1,3 @@
-using CLIQApi.Services;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Interfaces;

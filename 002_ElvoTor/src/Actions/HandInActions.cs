@@ -25,7 +25,6 @@ using ElvoTor.Utils.Lockchart;
 using ElvoTor.Views.HandIn;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using ElvoTor.Utils.KeySchedules;
 using ElvoTor.Managers.Logs.LogBusinessMessages.HandIn;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;

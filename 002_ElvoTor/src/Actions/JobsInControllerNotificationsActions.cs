@@ -1,9 +1,7 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Core.DataModel.Jobs.Work;
 using ElvoTor.Properties;
 using ElvoTor.Properties.Other;
-using ElvoTor.Views.Jobs;
 
 namespace ElvoTor.Actions
 {

@@ -15,15 +15,12 @@ using ElvoTor.Context;
 
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeys;
-using ElvoTor.Types.System;
-using ElvoTor.Types.Column;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Jobs;
 
 using ElvoTor.Types.Authentication;
-using ElvoTor.Types.CLIQApi;
 using ElvoTor.Types.Login;
 
 using ElvoTor.UIModel;
@@ -31,26 +28,14 @@ using ElvoTor.UIModel.Columns;
 using ElvoTor.UIModel.Lockchart;
 
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Group;
-using ElvoTor.DataModel.ListItemAdapters;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Lists.GroupList;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.DataModel.Lists.SystemList;
-using ElvoTor.DataModel.Lists.UserList;
-using ElvoTor.DataModel.Lists.LoggedInUsersList;
-using ElvoTor.DataModel.Lists.KeyRangeList;
-using ElvoTor.DataModel.Lists.SelectionTypesList;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.DataModel.SubModel.CylinderList;
 
 using ElvoTor.Messages.Columns;
 using ElvoTor.Messages.Lockchart;
 
-using ElvoTor.Parameters.System;
-using ElvoTor.Parameters.CKeys;
-using ElvoTor.Parameters.Group;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Parameters.Lockchart;
@@ -61,7 +46,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Keys;
 
-using ElvoTor.Validator;
 
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
@@ -69,16 +53,12 @@ using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQApi.Exceptions;
 
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Utils.Cylinders;
 using System.Reflection;
 using System.Windows.Media.Media3D;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Views.Lockchart;
 using ElvoTor.Views.Jobs;
 using ElvoTor.Parameters.Authentication;
-using ElvoTor.Utils.Groups;
-using ElvoTor.Messages.Programming;
-using ElvoTor.Messages.Report;
 using System.IO.Compression;
 using ElvoTor.Messages;
 using ElvoTor.Utils.Lockchart;
@@ -87,8 +67,6 @@ using ElvoTor.Types.Events;
 using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.Parameters;
 using System.Windows.Input;
-using ElvoTor.Messages.Tree;
-using ElvoTor.UIModel.Tree;
 
 namespace ElvoTor.Actions
 {

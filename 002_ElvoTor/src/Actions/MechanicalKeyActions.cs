@@ -15,8 +15,6 @@ using ElvoTor.Parameters.Reports;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Parameters.KeyBrokenLost;
-using ElvoTor.Utils.Cylinders;
-using ElvoTor.Utils.LockchartAccesses;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Messages.Notifications;

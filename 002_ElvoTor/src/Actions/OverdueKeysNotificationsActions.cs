@@ -3,7 +3,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.SubModel.Key;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CKeys;

@@ -1,11 +1,6 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Business.Common.CommonProperties;
 using ElvoTor.Parameters.MigrateImportRestore;
-using ElvoTor.Types.Database;
-using ElvoTor.Types.Settings;
-using ElvoTor.Utils.Common.ElvoTorInfo;
-using ElvoTor.Utils.SecurityObjects;
 using ElvoTor.Views.MigrateImportRestore;
 using ElvoTor.Utils;
 using System.Security;

@@ -4,24 +4,19 @@ using ElvoTor.DataModel;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.DataModel.SubModel.RemotePDs;
 using ElvoTor.Managers.MessageDialogs.Types;
-using ElvoTor.Managers.UserLanguages.Utils;
 using System;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.Managers.UserLanguages;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Views.Remote;
 using ElvoTor.Managers.Locations;
 using ElvoTor.Managers.Locations.Interfaces;
-using ElvoTor.Managers.SQLite.New.Interfaces.firstRelease_1;
 using System.IO;
 using ElvoTor.Managers.FileDialogs.Interfaces;
 using System.Threading.Tasks;
-using ElvoTor.Actions.Enums;
 using ElvoTor.Types.RemotePDs;
 using System.Text;
-using ElvoTor.Managers.BackgroundWorkers;
 
 namespace ElvoTor.Actions
 {

@@ -201,6 +201,12 @@ namespace ElvoTor.AppFlow
         public void RegisterActions()
         {
             ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
+            ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
+            ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
+            ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
+            ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
+            ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
+            ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
         }
         #endregion
 

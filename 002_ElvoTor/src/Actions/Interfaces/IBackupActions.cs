@@ -1,0 +1,22 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    using ElvoTor.Types.MigrateImportRestore;
+
+    /// <summary>
+    /// Definition of the Backup actions.
+    /// </summary>
+    public interface IBackupActions
+    {
+        /// <summary>
+        /// System backup
+        /// </summary>
+        void DoSystemBackup(bool automatic = false);
+
+        /// <summary>
+        /// Restore full database backup
+        /// </summary>
+        /// <param name="filenameToImport"></param>
+        /// <returns></returns>
+        MigrateImportRestoreResult RestoreFullBackup(string filenameToImport);
+    }
+}

@@ -1,0 +1,12 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    using ElvoTor.DataModel;
+
+    /// <summary>
+    /// Definition of the Configuration actions.
+    /// </summary>
+    public interface IConfigurationActions
+    {
+        Configuration GetConfiguration();
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Database actions.
+    /// </summary>
+    public interface IDatabaseActions
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    using System.Collections.ObjectModel;
+    using ElvoTor.DataModel;
+    using ElvoTor.UIModel.CylinderAccesses;
+
+    /// <summary>
+    /// Definition of the Electronic key actions.
+    /// </summary>
+    public interface IElectronicKeyActions
+    {
+        ObservableCollection<CylinderAccessItem> GetCylinderAccessesForReports( ElectronicKey electronicKey, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical);
+
+        void MarkKeyAsLost(ElectronicKey electronicKey, string message = null);
+    }
+}

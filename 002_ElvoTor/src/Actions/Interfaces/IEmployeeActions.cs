@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Employee actions.
+    /// </summary>
+    public interface IEmployeeActions
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Key line actions.
+    /// </summary>
+    public interface IKeyLineActions
+    {
+    }
+}

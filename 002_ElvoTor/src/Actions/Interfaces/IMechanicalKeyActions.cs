@@ -1,0 +1,23 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    using System.Collections.ObjectModel;
+    using ElvoTor.UIModel.CylinderAccesses;
+
+    /// <summary>
+    /// Definition of the Mechanical key actions.
+    /// </summary>
+    public interface IMechanicalKeyActions
+    {
+        /// <summary>
+        /// When no message is given, or it is empty, the default lost-key confirmation text is
+        /// used. A lost key is not handed in first, unlike a broken one.
+        /// </summary>
+        void MarkKeyAsLost(DataModel.MechanicalKey mechanicalKey, string message = null);
+
+        /// <summary>
+        /// This matches GetCylinderAccesses, except that the open check is given the A and B side
+        /// choices from the report options.
+        /// </summary>
+        ObservableCollection<CylinderAccessItem> GetCylinderAccessesForReports(DataModel.MechanicalKey mechanicalKey, bool aSide, bool bSide);
+    }
+}

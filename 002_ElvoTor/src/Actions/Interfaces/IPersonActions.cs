@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Person actions.
+    /// </summary>
+    public interface IPersonActions
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Schedule templates actions.
+    /// </summary>
+    public interface IScheduleTemplatesActions
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Definition of the Visitor actions.
+    /// </summary>
+    public interface IVisitorActions
+    {
+    }
+}
