@@ -14,7 +14,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using Telerik.Windows.Controls.GridView;
-using Telerik.Windows.Data;
 
 namespace ElvoTor.Fragments.Cylinders
 {

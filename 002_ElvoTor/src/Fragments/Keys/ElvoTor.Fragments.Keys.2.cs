@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Data;
 
 namespace ElvoTor.Fragments.Keys
 {

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Threading.Tasks;
 using System.Collections.Generic;
-using TelerikCommands = Telerik.Windows.Input;
 using ElvoTor.Types.ElectronicSchedules;
 using ElvoTor.Types.EventLog;
 using ElvoTor.Types.GoodNightCount;

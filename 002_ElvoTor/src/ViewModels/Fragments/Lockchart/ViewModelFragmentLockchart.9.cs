@@ -16,7 +16,6 @@ using Telerik.Windows.Controls.GridView;
 using CLIQLocalManager.Types.System;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Keys;
-using Telerik.Windows.Data;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Types.Database.Creation;
 using ElvoTor.Types.Messages;

@@ -20,7 +20,6 @@ using ElvoTor.ViewModels.Views.Administrator.Backups;
 using ElvoTor.ViewModels.Views.KeyBrokenLost;
 using System.Windows;
 using System.Windows.Input;
-using Telerik.Windows.Documents.Spreadsheet.Model;
 
 namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 {
