@@ -2,13 +2,17 @@ using System;
 using System.Data;
 using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Events;
+using ElvoTor.Types.Notifications;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Types.User;
 using ElvoTor.Types.UserRights;
@@ -81,6 +85,43 @@ namespace ElvoTor.Tests
             Assert.Empty(ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem(1));
             Assert.Empty(ServiceLocator.Current.GetService<IJobsTransceiver>().GetCylinderJobsBySystem(1));
             Assert.False(ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().HasMechanicalKeysInPossessionByPerson(7, 1));
+        }
+
+        [Fact]
+        public void DemoEventsShareOneIDCounterAndAreFoundByElement()
+        {
+            IEventsTransceiver events = ServiceLocator.Current.GetService<IEventsTransceiver>();
+
+            EventStatusChangeInformation preset = events.CreateStatusChangeEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 3) { IDEvent = 10 });
+            EventAccessChangeInformation access = events.CreateAccessChangeEvent(new EventAccessChangeInformation(EventElementType.Cylinder, 3));
+            EventStatusChangeInformation status = events.CreateStatusChangeEvent(new EventStatusChangeInformation(EventElementType.ElectronicKey, 3));
+
+            Assert.Equal(new[] { 10, 11, 12 }, new[] { preset.IDEvent, access.IDEvent, status.IDEvent });
+            Assert.Equal(new[] { preset }, events.GetStatusChangeEventsByElement(1, EventElementType.Cylinder, 3));
+            Assert.Equal(new[] { access }, events.GetAccessChangeEventsByElement(1, EventElementType.Cylinder, 3));
+            Assert.Empty(events.GetAccessChangeEventsByElement(1, EventElementType.ElectronicKey, 3));
+        }
+
+        [Fact]
+        public void OverdueKeyNotificationTakesTheIDTheDatabaseGives()
+        {
+            OverdueKeyNotification notification = ServiceLocator.Current.GetService<IOverdueKeysNotificationsTransceiver>().CreateOverdueKeyNotification(new OverdueKeyNotification(NotificationKeyType.MechanicalKey, 4) { IDSystem = 1, IDNotification = 2 });
+
+            Assert.NotEqual(2, notification.IDNotification);
+            Assert.Equal(4, notification.ID.IDKey);
+            Assert.Empty(ServiceLocator.Current.GetService<IOverdueKeysNotificationsTransceiver>().GetOverdueKeysNotificationsBySystem(1));
+        }
+
+        [Fact]
+        public void DemoConfigurationIsTheDefaultUntilLoadedAndKeepsTheDemoAACode()
+        {
+            new AppController().RegisterServices();
+            IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
+
+            byte aaCode = (byte)configurationService.GetConfigurationAACode().Value;
+
+            Assert.Equal(3, aaCode);
+            Assert.Equal(3, (byte)configurationService.GetConfiguration().AACode.Value);
         }
 
         [Fact]

@@ -137,6 +137,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<IEventsTransceiver>(new EventsTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
@@ -155,6 +156,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsDemoTransceiver());
             ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysDemoTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IEventsTransceiver>(new EventsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesDemoTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
@@ -239,6 +241,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesTransceiver());
             ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsTransceiver>(new OverdueKeysNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
             ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());

@@ -28,7 +28,7 @@ namespace ElvoTor.DataModel
 
         public AACode AACode
         {
-            get { return AACode.FromBRISANIA(CLIQAACode.Generic); }
+            get { return this.ufAACode; }
             set
             {
                 if (this.ufAACode == value)

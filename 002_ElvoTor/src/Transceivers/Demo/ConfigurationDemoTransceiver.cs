@@ -21,13 +21,27 @@ namespace ElvoTor.Transceivers.Demo
 
         }
 
+        private bool mGettingConfiguration;
+
         /// <summary>
         /// In demo mode the configuration comes from the configuration service instance, not from
-        /// the database.
+        /// the database. While the service's cache is still empty, the service asks again through
+        /// this call, and that inner call answers the default configuration.
         /// </summary>
         public Configuration GetConfiguration()
         {
-            return ServiceLocator.Current.GetService<IConfigurationService>().Configuration;
+            if (mGettingConfiguration)
+                return new Configuration();
+
+            mGettingConfiguration = true;
+            try
+            {
+                return ServiceLocator.Current.GetService<IConfigurationService>().Configuration;
+            }
+            finally
+            {
+                mGettingConfiguration = false;
+            }
         }
 
         public override AACode GetConfigurationAACode()
