@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.Lists.AuditTrailList;
@@ -122,6 +123,19 @@ namespace ElvoTor.Tests
 
             Assert.Equal(3, aaCode);
             Assert.Equal(3, (byte)configurationService.GetConfiguration().AACode.Value);
+        }
+
+        [Fact]
+        public void CLIQSecretsAreSavedAndAMissingOneReadsAsNone()
+        {
+            ICLIQAPITransceiver cliqapiTransceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+
+            cliqapiTransceiver.CreateGroup(1, CLIQAPIFCode.Level3CKey, 1, new ProtectedBytes(new byte[] { 1 }), null);
+            cliqapiTransceiver.CreateCryptoKey(1, 2, 3, new ProtectedBytes(new byte[] { 4 }));
+
+            Assert.Null(cliqapiTransceiver.GetGroup(1, CLIQAPIFCode.Level3CKey, 2));
+            Assert.Null(cliqapiTransceiver.GetCryptoKey(1, 2, 4));
+            Assert.Null(cliqapiTransceiver.GetRandomModifier(1, 4));
         }
 
         [Fact]

@@ -224,6 +224,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());

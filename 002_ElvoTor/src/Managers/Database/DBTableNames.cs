@@ -11,6 +11,11 @@ namespace ElvoTor.Managers.Database
         public const string DBUpdatesTable = "[DBUpdates].[DBUpdatesApplied]";
 
         /// <summary>
+        /// The table of the CLIQ systems' secrets
+        /// </summary>
+        public const string AESSystemsTable = "[cliqApi].[AESSystems]";
+
+        /// <summary>
         /// The query of all the systems: the system id in column 0 and its number in column 1
         /// </summary>
         /// <returns>The query text</returns>

@@ -320,6 +320,37 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             }
         }
 
+        public ObservableCollection<EventAccessChangeInformation> GetAccessChangeEventsBySystem(int idSystem)
+        {
+            ObservableCollection<EventAccessChangeInformation> result = new ObservableCollection<EventAccessChangeInformation>();
+
+            try
+            {
+                using (IDatabaseConnection databaseConnection = DatabaseManager.GenerateDatabaseConnection(true))
+                {
+                    IDatabaseCommand cmd = databaseConnection.CreateCommand(StoredProcedureNames.Events.GetAccessChangeEventsBySystem);
+                    cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem);
+
+                    IDatabaseRows queryResult = cmd.ExecuteQuery(mAccessChangeFieldIndexer);
+
+                    int numRows = queryResult.CountRows();
+                    for (int i = 0; i < numRows; i++)
+                    {
+                        result.Add(mAccessChangeFieldIndexer.Read(queryResult));
+                        queryResult.NextRow();
+                    }
+
+                    queryResult.Close();
+                }
+
+                return result;
+            }
+            catch (Exception ex)
+            {
+                throw new DatabaseManagerBaseException(ManagerStrings.ErrorTransceiver_LoadEvents, ex);
+            }
+        }
+
         public void DeleteAccessChangeEventsByElement(int idSystem, EventElementType elementType, int idElement)
         {
             try

@@ -20,6 +20,7 @@ namespace ElvoTor.Transceivers.Interfaces
         void DeleteStatusChangeEventsBySystem(int idSystem);
         EventAccessChangeInformation CreateAccessChangeEvent(EventAccessChangeInformation eventInfo);
         ObservableCollection<EventAccessChangeInformation> GetAccessChangeEventsByElement(int idSystem, EventElementType elementType, int idElement);
+        ObservableCollection<EventAccessChangeInformation> GetAccessChangeEventsBySystem(int idSystem);
         void DeleteAccessChangeEventsByElement(int idSystem, EventElementType elementType, int idElement);
         void DeleteAccessChangeEventsBySystem(int idSystem);
         void DeleteChangesInCylindersByKeyLines(int idSystem, int idKeyLine);

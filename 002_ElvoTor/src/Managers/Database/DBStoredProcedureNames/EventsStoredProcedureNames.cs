@@ -10,6 +10,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public EventsStoredProcedureNames(string schema) : base(schema) { }
 
         public string GetAccessChangeEventsByElement => Schema + "GetAccessChangeEventsByElement";
+        public string GetAccessChangeEventsBySystem => Schema + "GetAccessChangeEventsBySystem";
         public string GetImportCreationEventsBySystem => Schema + "GetImportCreationEventsBySystem";
         public string GetStatusChangeEventsByElement => Schema + "GetStatusChangeEventsByElement";
         public string GetStatusChangeEventsBySystem => Schema + "GetStatusChangeEventsBySystem";

@@ -12,6 +12,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; } = new BackwardsStorageStoredProcedureNames("[backwardsStorage].");
         public static CKeyTasksStoredProcedureNames CKeyTasks { get; } = new CKeyTasksStoredProcedureNames("[cKeyTasks].");
         public static CKeysStoredProcedureNames CKeys { get; } = new CKeysStoredProcedureNames("[cKeys].");
+        public static CLIQAPIStoredProcedureNames CLIQAPI { get; } = new CLIQAPIStoredProcedureNames("[cliqApi].");
         public static ColumnsStoredProcedureNames Columns { get; } = new ColumnsStoredProcedureNames("[columns].");
         public static ConfigurationStoredProcedureNames Configuration { get; } = new ConfigurationStoredProcedureNames("[configuration].");
         public static ControllerTaskReceivedNotificationsStoredProcedureNames ControllerTaskReceivedNotifications { get; } = new ControllerTaskReceivedNotificationsStoredProcedureNames("[controllerTaskReceivedNotifications].");
