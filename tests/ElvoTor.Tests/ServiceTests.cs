@@ -1,11 +1,16 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lists;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Security;
@@ -229,6 +234,41 @@ namespace ElvoTor.Tests
 
             Assert.Empty(keysService.GetElectronicKeysByKeyGroup(newGroup));
             Assert.Null(keysService.GetElectronicKeyByID(IDSystem, 1));
+        }
+        private static Cylinder NewCylinder(int id, int idCylinderGroup, CylinderStatus status)
+        {
+            return new Cylinder { ID = id, IDSystem = IDSystem, Position = id, AccessesIndex = id, IDCylinderGroup = idCylinderGroup, Status = status, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
+        }
+
+        private static int[] IDsOf(ObservableCollection<CylinderListItemAdapter> items)
+        {
+            return items.Select(item => item.ID.ID).ToArray();
+        }
+
+        [Fact]
+        public void LockchartCylinderListHidesInactiveCylindersForActiveElementsAndOpensGroups()
+        {
+            ICylindersService cylindersService = Get<ICylindersService>();
+            ICylinderGroupsService cylinderGroupsService = Get<ICylinderGroupsService>();
+            cylindersService.DataLoaded = true;
+            cylinderGroupsService.DataLoaded = true;
+            cylindersService.CreateCylinder(NewCylinder(1, 0, CylinderStatus.Installed));
+            cylindersService.CreateCylinder(NewCylinder(2, 0, CylinderStatus.Broken));
+            cylindersService.CreateCylinder(NewCylinder(4, 3, CylinderStatus.Installed));
+            cylinderGroupsService.CreateCylinderGroup(new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 3, CylinderQty = 1 });
+            ICylinderListLockchartService lockchartService = Get<ICylinderListLockchartService>();
+
+            Assert.Equal(new[] { 1, 2, 3 }, IDsOf(lockchartService.GetCylinderListBySystem(IDSystem, SelectionKeyCylinderStates.AllElements, true, SelectionStructure.All)));
+            ObservableCollection<CylinderListItemAdapter> active = lockchartService.GetCylinderListBySystem(IDSystem, SelectionKeyCylinderStates.ActiveElements, true, SelectionStructure.All);
+            Assert.Equal(new[] { 1, 3 }, IDsOf(active));
+
+            CylinderListItemCylinderGroupAdapter group = (CylinderListItemCylinderGroupAdapter)active[1];
+            lockchartService.SetNodeStateCylinderGroup(true, group).Wait();
+
+            Assert.Equal(ListNodeState.Opened, group.NodeState);
+            Assert.Equal(new[] { 1, 3, 4 }, IDsOf(active));
+            Assert.Equal(CylinderListItemType.CylinderGrouped, active[2].ID.ItemType);
+            Assert.DoesNotContain(Get<ICylinderListService>().GetCylinderListBySystem(IDSystem, true, false), item => item.ID.ItemType == CylinderListItemType.CylinderGrouped);
         }
     }
 }

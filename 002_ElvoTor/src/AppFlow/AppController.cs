@@ -186,6 +186,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylindersService>(new CylindersService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
             ServiceLocator.Current.RegisterService<ICylinderListService>(new CylinderListService());
+            ServiceLocator.Current.RegisterService<ICylinderListLockchartService>(new CylinderListLockchartService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());

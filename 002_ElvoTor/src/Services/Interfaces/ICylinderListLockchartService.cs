@@ -3,6 +3,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 
 namespace ElvoTor.Services.Interfaces
 {
@@ -23,6 +24,7 @@ namespace ElvoTor.Services.Interfaces
         ObservableCollection<CylinderListItemAdapter> GetCylinderListBySystem(int idSystem, SelectionKeyCylinderStates filterState, bool reset, SelectionStructure filterStructure);
         void OpenNode(CylinderListItemCylinderGroupAdapter cylinderGroupAdapter);
         void CloseNode(CylinderListItemCylinderGroupAdapter cylinderGroupAdapter);
+        Task SetNodeStateCylinderGroup(bool open, CylinderListItemCylinderGroupAdapter cylinderGroupAdapter);
         void SetDataMode(ObservableCollection<CylinderListItemAdapter> baseList, CylinderListDataMode dataMode);
         void CreateCylinder(CylinderListItemCylinderAdapter cylinderAdapter);
         void DeleteCylinder(CylinderListItemCylinderAdapter cylinderAdapter);
