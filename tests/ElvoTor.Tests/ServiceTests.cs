@@ -3,6 +3,7 @@ using System.Linq;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
@@ -269,6 +270,29 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { 1, 3, 4 }, IDsOf(active));
             Assert.Equal(CylinderListItemType.CylinderGrouped, active[2].ID.ItemType);
             Assert.DoesNotContain(Get<ICylinderListService>().GetCylinderListBySystem(IDSystem, true, false), item => item.ID.ItemType == CylinderListItemType.CylinderGrouped);
+        }
+        [Fact]
+        public void BrokenLostKeyListOffersTheKeyLinesGroupsHoldingAnotherUsableKey()
+        {
+            IKeyGroupsService keyGroupsService = Get<IKeyGroupsService>();
+            IElectronicKeysService keysService = Get<IElectronicKeysService>();
+            keyGroupsService.DataLoaded = true;
+            foreach (int id in new[] { 10, 11, 12, 13 })
+            {
+                keyGroupsService.CreateKeyGroup(new KeyGroup { ID = id, IDSystem = IDSystem, IDKeyLine = id == 13 ? 2 : 1, ElectronicKeyQty = 1 });
+            }
+            ElectronicKey brokenKey = NewElectronicKey(1, 10, KeyStatus.Broken, 0);
+            ElectronicKey[] keys = { brokenKey, NewElectronicKey(2, 11, KeyStatus.InStock, 0), NewElectronicKey(3, 12, KeyStatus.Lost, 0), NewElectronicKey(4, 13, KeyStatus.InStock, 0) };
+            foreach (ElectronicKey key in keys)
+            {
+                key.IDKeyLine = key.IDKeyGroup == 13 ? 2 : 1;
+                key.ProgrammedMode = CLIQAPIProgrammingMode.Functional;
+                keysService.CreateElectronicKey(key);
+            }
+
+            ObservableCollection<KeyListItemAdapter> groups = Get<IKeyListBrokenLostService>().GetKeyListForBrokenLostBySystem(IDSystem, brokenKey);
+
+            Assert.Equal(new[] { 11 }, groups.Select(item => item.ID.ID).ToArray());
         }
     }
 }

@@ -198,6 +198,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
             ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
             ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
+            ServiceLocator.Current.RegisterService<IKeyListService>(new KeyListService());
+            ServiceLocator.Current.RegisterService<IKeyListLockchartService>(new KeyListLockchartService());
+            ServiceLocator.Current.RegisterService<IKeyListHandInService>(new KeyListHandInService());
+            ServiceLocator.Current.RegisterService<IKeyListBrokenLostService>(new KeyListBrokenLostService());
         }
 
         /// <summary>

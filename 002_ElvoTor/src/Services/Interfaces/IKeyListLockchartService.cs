@@ -3,6 +3,7 @@ using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using System.Collections.ObjectModel;
+using System.Threading.Tasks;
 
 namespace ElvoTor.Services.Interfaces
 {
@@ -22,6 +23,7 @@ namespace ElvoTor.Services.Interfaces
         void OpenNode(KeyListItemKeyGroupAdapter keyGroupAdapter);
         void CloseNode(KeyListItemKeyLineAdapter keyLineAdapter);
         void CloseNode(KeyListItemKeyGroupAdapter keyGroupAdapter);
+        Task SetNodeStateKeyLine(bool open, KeyListItemKeyLineAdapter keyLineAdapter);
         void SetDataMode(ObservableCollection<KeyListItemAdapter> baseList, KeyListDataMode dataMode);
         /// <summary>
         /// Reports whether a scanned key was found in the tree.
