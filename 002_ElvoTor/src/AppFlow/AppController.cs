@@ -188,6 +188,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylindersService>(new CylindersService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
             ServiceLocator.Current.RegisterService<ICylinderListService>(new CylinderListService());
+            ServiceLocator.Current.RegisterService<ICylinderListLockchartService>(new CylinderListLockchartService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());
@@ -199,6 +200,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
             ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
             ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
+            ServiceLocator.Current.RegisterService<IKeyListService>(new KeyListService());
+            ServiceLocator.Current.RegisterService<IKeyListLockchartService>(new KeyListLockchartService());
+            ServiceLocator.Current.RegisterService<IKeyListHandInService>(new KeyListHandInService());
+            ServiceLocator.Current.RegisterService<IKeyListBrokenLostService>(new KeyListBrokenLostService());
         }
 
         /// <summary>
