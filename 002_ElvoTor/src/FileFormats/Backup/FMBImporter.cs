@@ -244,9 +244,9 @@ namespace ElvoTor.FileFormats.Backup
 				managerBackupContext.BackupType = Types.ManagerBackupType.Full;
 				ProgressViewActions.SetProgressViewText(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup,
 					LanguageManager[CommonTexts.__ImportFullBackup_ReadData], "");
-				ProgressViewActions.CancelIfNeeded<CSUIModel.ViewProgressTasks.ViewProgressTaskIDs>(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
+				ProgressViewActions.CancelIfNeeded(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 				managerBackupContext.GetRestoreFullBackupContent(fileStream, password);
-				ProgressViewActions.CancelIfNeeded<CSUIModel.ViewProgressTasks.ViewProgressTaskIDs>(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
+				ProgressViewActions.CancelIfNeeded(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 				
 				// Validate license
 				if (IsCompatibleLicenseWithMKS(managerBackupContext) != 0)
@@ -306,7 +306,7 @@ namespace ElvoTor.FileFormats.Backup
 				}
 				// Restore data
 				RestoreFullBackupData(managerBackupContext);
-				ProgressViewActions.CancelIfNeeded<CSUIModel.ViewProgressTasks.ViewProgressTaskIDs>(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
+				ProgressViewActions.CancelIfNeeded(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 				ParameterManager.AddParameter(new CSParameters.MigrateImportRestore.RestoreBackupResultParameter(Types.MBImportResult.OK));
 			}
 			catch (Exception exception)
@@ -418,7 +418,7 @@ namespace ElvoTor.FileFormats.Backup
 				{
 					ProgressViewActions.SetProgressViewText(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup,
 						LanguageManager[CommonTexts.__ImportFullBackup_DeletingData], "");
-					ProgressViewActions.CancelIfNeeded<CSUIModel.ViewProgressTasks.ViewProgressTaskIDs>(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
+					ProgressViewActions.CancelIfNeeded(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 
 					// Delete all data in current db
 					DeleteAllSystems();
@@ -428,7 +428,7 @@ namespace ElvoTor.FileFormats.Backup
 
 					ProgressViewActions.SetProgressViewText(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup,
 						LanguageManager[CommonTexts.__ImportFullBackup_SavingData], "");
-					ProgressViewActions.CancelIfNeeded<CSUIModel.ViewProgressTasks.ViewProgressTaskIDs>(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
+					ProgressViewActions.CancelIfNeeded(CSUIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 					// Restore system backup data
 					managerBackupContext.RestoreSystemBackupData();
 

@@ -1,9 +1,6 @@
 #region Using Directives
 
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.FileFormats.Backup.FileHeaders.Base;
-using ElvoTor.FileFormats.Firmware.Header;
-using ElvoTor.Platform.BusinesObjects.Entities.Base;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Hexadecimal;

@@ -1,7 +1,6 @@
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Managers.Services;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 

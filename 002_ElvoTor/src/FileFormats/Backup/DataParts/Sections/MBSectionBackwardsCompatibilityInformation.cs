@@ -2,7 +2,6 @@ using ElvoTor.Managers.BackwardsStorage.DataModel;
 using ElvoTor.Managers.BackwardsStorage.Interfaces;
 using ElvoTor.Managers.BackwardsStorage.Types;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.FileFormats.MB.Payloads;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

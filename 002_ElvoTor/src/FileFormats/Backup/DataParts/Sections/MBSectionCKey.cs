@@ -1,3 +1,4 @@
+using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.CKeys;
 using ElvoTor.Types.CKeys;
 using System.Xml.Serialization;

@@ -32,7 +32,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void GetData(MBContext context, Job job)
 		{
-			var objects = Transceivers.CKeyTasksTransceiver.GetCKeyTasksByJob(job.IDSystem, job.ID);
+			var objects = CKeyTasksTransceiver.GetCKeyTasksByJob(job.IDSystem, job.ID);
 
 			int count = objects.Count;
 			for (int i = 0; i < count; i++)
@@ -63,7 +63,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveDemoData(MBContext context, Job job)
 		{
-			Services.CKeyTasksService.DataLoaded = true;
+			CKeyTasksService.DataLoaded = true;
 
 			int count = CKeyTasks.Count;
 			for (int i = 0; i < count; i++)

@@ -3,8 +3,6 @@ using ElvoTor.DataModel;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using ElvoTor.DataAccess.DataAccess;
-using ElvoTor.Utils.Serialization;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

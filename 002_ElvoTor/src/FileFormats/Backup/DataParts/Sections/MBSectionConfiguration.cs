@@ -1,6 +1,5 @@
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections;
 
-using ElvoTor.Fiction;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Utils.Configuration;
@@ -115,7 +114,7 @@ public class MBSectionConfiguration : MBDataPart
 
         // Default key validity starts as Always, stored as its byte value like the other enum
         // settings.
-        DefaultKeyValidityMode = (byte)Types.Keys.KeyValidityMode.Always;
+        DefaultKeyValidityMode = (byte)ElvoTor.Types.Keys.KeyValidityMode.Always;
         UseScheduleWhenDefaultKeyValidityAlways = false;
 
         // The constructor needs the service locator to have an ILocationManager registered.
@@ -235,7 +234,7 @@ public class MBSectionConfiguration : MBDataPart
         BackupRemindersScheduleData = HexadecimalUtils.ByteArrayToHexadecimal(new BackupReminderUtils().ConfigurationBackupReminderWeekToBytes(configuration.BackupReminders));
         // Written with a fixed format constant rather than the current culture, so the value reads
         // back the same on machines with other regional settings.
-        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(Cliq.Constants.API_US_DATE_TIME_FORMAT);
+        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
 
         AutomaticallyDeleteAuditTrails = configuration.Retention.AutomaticallyDeleteAudiTrails;
         DaysToResetAuditTrail = configuration.Retention.DaysToResetAuditTrail;
@@ -275,8 +274,8 @@ public class MBSectionConfiguration : MBDataPart
         // fail to parse.
         configuration.BackupReminders = new BackupReminderUtils().BytesToConfigurationBackupReminderWeek(HexadecimalUtils.HexadecimalToByteArray(BackupRemindersScheduleData));
 
-        configuration.DateTimeSettings.TimeFormat = (Types.Configuration.TimeFormatSetting)TimeFormat;
-        configuration.DateTimeSettings.DateFormat = (Types.Configuration.DateFormatSetting)DateFormat;
+        configuration.DateTimeSettings.TimeFormat = (ElvoTor.Types.Configuration.TimeFormatSetting)TimeFormat;
+        configuration.DateTimeSettings.DateFormat = (ElvoTor.Types.Configuration.DateFormatSetting)DateFormat;
         configuration.DateTimeSettings.AllowUserToConfigureDST = AllowUserConfigureDST;
         configuration.DateTimeSettings.HandInDefaultDays = HandInDefaultPeriod;
         configuration.DateTimeSettings.EmployeeValidityDefaultDays = EmployeeValidityDefaultPeriod;
@@ -310,7 +309,7 @@ public class MBSectionConfiguration : MBDataPart
         // ParseExact with the invariant culture must use the same format string that GetData used
         // in ToString. A value in any other format throws FormatException. That includes the empty
         // string the constructor sets when GetData was never called.
-        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, Cliq.Constants.API_US_DATE_TIME_FORMAT, CultureInfo.InvariantCulture);
+        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 
         configuration.CKeyApprover.Enabled = EnableApproverCKey;
 
@@ -331,7 +330,7 @@ public class MBSectionConfiguration : MBDataPart
 
         // The byte is cast straight back to the enum with no range check, so an unknown number
         // passes through unchanged.
-        configuration.DateTimeSettings.DefaultKeyValidityMode = (Types.Keys.KeyValidityMode) DefaultKeyValidityMode;
+        configuration.DateTimeSettings.DefaultKeyValidityMode = (ElvoTor.Types.Keys.KeyValidityMode) DefaultKeyValidityMode;
         configuration.DateTimeSettings.UseScheduleWhenDefaultKeyValidityAlways = UseScheduleWhenDefaultKeyValidityAlways;
 
         configuration.Other.BackupPath = BackupPath;
@@ -351,8 +350,8 @@ public class MBSectionConfiguration : MBDataPart
 
         configuration.BackupReminders = new BackupReminderUtils().BytesToConfigurationBackupReminderWeek(HexadecimalUtils.HexadecimalToByteArray(BackupRemindersScheduleData));
 
-        configuration.DateTimeSettings.TimeFormat = (Types.Configuration.TimeFormatSetting)TimeFormat;
-        configuration.DateTimeSettings.DateFormat = (Types.Configuration.DateFormatSetting)DateFormat;
+        configuration.DateTimeSettings.TimeFormat = (ElvoTor.Types.Configuration.TimeFormatSetting)TimeFormat;
+        configuration.DateTimeSettings.DateFormat = (ElvoTor.Types.Configuration.DateFormatSetting)DateFormat;
         configuration.DateTimeSettings.AllowUserToConfigureDST = AllowUserConfigureDST;
         configuration.DateTimeSettings.HandInDefaultDays = HandInDefaultPeriod;
         configuration.DateTimeSettings.EmployeeValidityDefaultDays = EmployeeValidityDefaultPeriod;
@@ -379,7 +378,7 @@ public class MBSectionConfiguration : MBDataPart
         configuration.Notifications.NotifyOverdueEmployees = NotifyOverdueEmployees;
         configuration.Notifications.NotifyOverdueVisitors = NotifyOverdueVisitors;
         configuration.Notifications.NotifyBackupReminders = NotifyBackupReminder;
-        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, Cliq.Constants.API_US_DATE_TIME_FORMAT, CultureInfo.InvariantCulture);
+        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 
         configuration.CKeyApprover.Enabled = EnableApproverCKey;
 
@@ -398,7 +397,7 @@ public class MBSectionConfiguration : MBDataPart
         configuration.Retention.AutomaticallyDeleteEvents = AutomaticallyDeleteEvents;
         configuration.Retention.DaysToDeleteEvents = DaysToDeleteEvents;
 
-        configuration.DateTimeSettings.DefaultKeyValidityMode = (Types.Keys.KeyValidityMode)DefaultKeyValidityMode;
+        configuration.DateTimeSettings.DefaultKeyValidityMode = (ElvoTor.Types.Keys.KeyValidityMode)DefaultKeyValidityMode;
         configuration.DateTimeSettings.UseScheduleWhenDefaultKeyValidityAlways = UseScheduleWhenDefaultKeyValidityAlways;
 
         // Demo settings always get these fixed remote and offline values, whatever the backup

@@ -1,7 +1,4 @@
-using System.ComponentModel.DataAnnotations;
-using ElvoTor.DataAccessLayer.Services;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Utilities;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

@@ -1,6 +1,7 @@
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
 using System;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
@@ -169,5 +170,39 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         }
 
         #endregion Public Methods
+    }
+
+    /// <summary>
+    /// Cylinder firmware upgrade sessions of a system, one "Session" element each.
+    /// </summary>
+    [XmlRoot("CylinderFirmwareUpgradeSessions")]
+    public class MBSectionCylinderFirmwareUpgradeSessions : MBDataPart
+    {
+        public MBSectionCylinderFirmwareUpgradeSessions()
+        {
+            Sessions = new List<MBSectionCylinderFirmwareUpgradeSession>();
+        }
+
+        [XmlElement("Session")]
+        public List<MBSectionCylinderFirmwareUpgradeSession> Sessions { get; set; }
+
+        public void GetData(MBContext context, int idSystem)
+        {
+            var sessions = CylinderFirmwareUpgradeSessionsTransceiver.GetCylinderFirmwareUpgradeSessionsBySystem(idSystem);
+            for (int i = 0; i < sessions.Count; i++)
+            {
+                var mbSession = new MBSectionCylinderFirmwareUpgradeSession();
+                mbSession.GetData(context, sessions[i]);
+                Sessions.Add(mbSession);
+            }
+        }
+
+        public void SaveData(MBContext context, int idSystem)
+        {
+            for (int i = 0; i < Sessions.Count; i++)
+            {
+                Sessions[i].SaveData(context, idSystem);
+            }
+        }
     }
 }

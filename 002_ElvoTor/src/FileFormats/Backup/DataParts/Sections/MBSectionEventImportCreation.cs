@@ -49,7 +49,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDElement = eventInfo.ID.IDElement;
 			// Must match the pattern ParseExact uses on restore, or the backup cannot be read
 			// back.
-			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(TXT._3863_Fecha_DC);
+			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 		}
@@ -59,29 +59,29 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem)
 		{
-			var type = (Types.Events.EventElementType)ElementType;
+			var type = (ElvoTor.Types.Events.EventElementType)ElementType;
 			EventImportCreationInformation eventInfo = new EventImportCreationInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
 			// Throws FormatException if the stored text is empty or does not match the pattern.
-			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 
-			var createdEvent = Transceivers.EventsTransceiver.CreateImportCreationEvent(eventInfo);
+			var createdEvent = EventsTransceiver.CreateImportCreationEvent(eventInfo);
 		}
 
 		public void SaveDemoData(MBContext context, int idSystem)
 		{
-			var type = (Types.Events.EventElementType)ElementType;
+			var type = (ElvoTor.Types.Events.EventElementType)ElementType;
 			EventImportCreationInformation eventInfo = new EventImportCreationInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
-			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 
-			var createdEvent = Services.EventsImportCreationService.CreateDemoEvent(eventInfo);
+			var createdEvent = EventsImportCreationService.CreateDemoEvent(eventInfo);
 		}
 
 		#endregion

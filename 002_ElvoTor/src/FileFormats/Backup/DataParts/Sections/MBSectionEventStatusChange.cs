@@ -18,7 +18,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		public byte ElementType { get; set; }
 		public int IDElement { get; set; }
 		/// <summary>
-		/// Written and read with the TXT._3863_Fecha_DC pattern; both sides must use the same
+		/// Written and read with the DataModel.DateFormatter.CreationDateTimeFormat pattern; both sides must use the same
 		/// pattern or restore fails to parse.
 		/// </summary>
 		public string StatusChangeDateTime { get; set; }
@@ -57,7 +57,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDElement = eventInfo.ID.IDElement;
 			// ToString here uses the current culture while restore parses with the invariant
 			// culture, so the pattern must not depend on culture-specific separators or names.
-			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(TXT._3863_Fecha_DC);
+			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 			IDKeyHolder = eventInfo.IDKeyHolder;
@@ -70,19 +70,19 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem)
 		{
-			var type = (Types.Events.EventElementType)ElementType;
+			var type = (ElvoTor.Types.Events.EventElementType)ElementType;
 			EventStatusChangeInformation eventInfo = new EventStatusChangeInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
 			// ParseExact throws FormatException on an empty or differently formatted string, which
 			// aborts this event's restore.
-			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 			eventInfo.IDKeyHolder = IDKeyHolder;
 			eventInfo.Comments = Comments;
 
-			var createdEvent = Transceivers.EventsTransceiver.CreateStatusChangeEvent(eventInfo);
+			var createdEvent = EventsTransceiver.CreateStatusChangeEvent(eventInfo);
 		}
 
 		/// <summary>
@@ -91,17 +91,17 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveDemoData(MBContext context, int idSystem)
 		{
-			var type = (Types.Events.EventElementType)ElementType;
+			var type = (ElvoTor.Types.Events.EventElementType)ElementType;
 			EventStatusChangeInformation eventInfo = new EventStatusChangeInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
-			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, TXT._3863_Fecha_DC, CultureInfo.InvariantCulture);
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 			eventInfo.IDKeyHolder = IDKeyHolder;
 			eventInfo.Comments = Comments;
 
-			var createdEvent = Services.EventsStatusChangeService.CreateDemoEvent(eventInfo);
+			var createdEvent = EventsStatusChangeService.CreateDemoEvent(eventInfo);
 		}
 
 		#endregion

@@ -31,7 +31,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void GetData(MBContext context, int idSystem)
 		{
-			var eventsInfo = Transceivers.EventsTransceiver.GetImportCreationEventsBySystem(idSystem);
+			var eventsInfo = EventsTransceiver.GetImportCreationEventsBySystem(idSystem);
 
 			int count = eventsInfo.Count;
 			for (int i = 0; i < count; i++)
@@ -61,7 +61,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveDemoData(MBContext context, int idSystem)
 		{
-			Services.EventsImportCreationService.DataLoaded = true;
+			EventsImportCreationService.DataLoaded = true;
 
 			int count = Events.Count;
 			for (int i = 0; i < count; i++)

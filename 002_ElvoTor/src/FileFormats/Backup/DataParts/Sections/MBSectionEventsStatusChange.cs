@@ -32,7 +32,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void GetData(MBContext context, int idSystem)
 		{
-			var eventsInfo = Transceivers.EventsTransceiver.GetStatusChangeEventsBySystem(idSystem);
+			var eventsInfo = EventsTransceiver.GetStatusChangeEventsBySystem(idSystem);
 
 			int count = eventsInfo.Count;
 			for (int i = 0; i < count; i++)
@@ -63,7 +63,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveDemoData(MBContext context, int idSystem)
 		{
-			Services.EventsStatusChangeService.DataLoaded = true;
+			EventsStatusChangeService.DataLoaded = true;
 
 			int count = Events.Count;
 			for (int i = 0; i < count; i++)

@@ -1,8 +1,5 @@
 using System;
-using System.ComponentModel.DataAnnotations;
-using ElvoTor.DataAccessLayer.Services;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Utilities;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

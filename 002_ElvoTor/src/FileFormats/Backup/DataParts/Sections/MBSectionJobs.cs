@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using ElvoTor.DataModel.SubModel.Jobs.Admin;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.Types.Jobs;
 

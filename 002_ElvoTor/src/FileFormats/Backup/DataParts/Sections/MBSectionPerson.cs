@@ -95,7 +95,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             this.Profession = person.Profession;
             this.Office = person.Office;
             this.Notes = person.Notes;
-            this.Photo = person.Photo;
+            this.Photo = person.Photo?.Photo;
             // A missing date is written as DateTime.MinValue in the same format, so restoring
             // gives back MinValue rather than null.
             if (person.CreationDateTime != null)
@@ -158,7 +158,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 AddressCity = this.AddressCity,
                 AddressState = this.AddressState,
                 AddressCountry = this.AddressCountry,
-                Photo = this.Photo ?? new byte[] { },
+                Photo = new PersonPhoto() { Photo = this.Photo ?? new byte[] { } },
             };
             PersonsTransceiver.CreatePerson(person);
         }

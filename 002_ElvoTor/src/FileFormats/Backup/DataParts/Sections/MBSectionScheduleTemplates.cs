@@ -31,7 +31,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void GetData(MBContext context, int idSystem)
 		{
-			var objects = Transceivers.ScheduleTemplatesTransceiver.GetScheduleTemplatesBySystem(idSystem);
+			var objects = ScheduleTemplatesTransceiver.GetScheduleTemplatesBySystem(idSystem);
 
 			int count = objects.Count;
 			for (int i = 0; i < count; i++)
@@ -61,7 +61,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveDemoData(MBContext context, int idSystem)
 		{
-			Services.ScheduleTemplatesService.DataLoaded = true;
+			ScheduleTemplatesService.DataLoaded = true;
 
 			int count = ScheduleTemplates.Count;
 			for (int i = 0; i < count; i++)

@@ -1,12 +1,11 @@
 using System.Collections.ObjectModel;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Actions.Reporting;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using MBContext = ElvoTor.FileFormats.Backup.FileFormatBackup.MBContext;
+using MBContext = ElvoTor.FileFormats.Backup.DataParts.MBContext;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

@@ -1,6 +1,5 @@
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Managers.Services;
 using ElvoTor.Transceivers;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections

@@ -6,8 +6,6 @@ using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Managers.ServicesManagement;
-using ElvoTor.Managers.ServicesManagement.DataModel;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

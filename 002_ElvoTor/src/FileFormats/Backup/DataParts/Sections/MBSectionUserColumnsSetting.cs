@@ -1,7 +1,5 @@
-using ElvoTor.Controls;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Managers.ServicesManagement;
 using ElvoTor.Transceivers;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
