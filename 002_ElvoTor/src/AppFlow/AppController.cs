@@ -193,6 +193,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsService>(new OverdueEmployeesNotificationsService());
+            ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
+            ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
+            ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
         }
 
         /// <summary>
@@ -201,6 +205,12 @@ namespace ElvoTor.AppFlow
         public void RegisterActions()
         {
             ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
+            ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
+            ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
+            ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
+            ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
+            ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
+            ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
         }
         #endregion
 
