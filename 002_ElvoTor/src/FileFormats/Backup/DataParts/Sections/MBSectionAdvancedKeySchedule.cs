@@ -29,7 +29,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// Appends to Slots without clearing it first, so calling this twice on one instance
         /// duplicates the slots.
         /// </summary>
-        public void GetData(MBContext context, DataModel.SubModel.Schedules.KeyAdvancedSchedule schedule)
+        public void GetData(MBContext context, ElvoTor.DataModel.SubModel.Schedules.KeyAdvancedSchedule schedule)
         {
             var slots = schedule.Slots;
             var count = slots.Count;
@@ -47,9 +47,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// Builds a new schedule and replaces the key's schedule data with it. With no slots, the
         /// key gets an empty schedule rather than keeping its old one.
         /// </summary>
-        public void SaveData(MBContext context, DataModel.ElectronicKey electronicKey)
+        public void SaveData(MBContext context, ElvoTor.DataModel.ElectronicKey electronicKey)
         {
-            var schedule = new DataModel.SubModel.Schedules.KeyAdvancedSchedule();
+            var schedule = new ElvoTor.DataModel.SubModel.Schedules.KeyAdvancedSchedule();
             this.populateSchedule(context, ref schedule);
             electronicKey.ScheduleData = schedule;
         }
@@ -58,9 +58,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Restores the same slot list into a schedule template instead of a key.
         /// </summary>
-        public void SaveData(MBContext context, DataModel.ScheduleTemplate scheduleTemplate)
+        public void SaveData(MBContext context, ElvoTor.DataModel.ScheduleTemplate scheduleTemplate)
         {
-            var schedule = new DataModel.SubModel.Schedules.KeyAdvancedSchedule();
+            var schedule = new ElvoTor.DataModel.SubModel.Schedules.KeyAdvancedSchedule();
             this.populateSchedule(context, ref schedule);
             scheduleTemplate.ScheduleData = schedule;
         }
@@ -68,7 +68,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Each slot adds itself to the shared schedule in file order, so slot order is preserved.
         /// </summary>
-        private void populateSchedule(MBContext context, ref DataModel.SubModel.Schedules.KeyAdvancedSchedule schedule)
+        private void populateSchedule(MBContext context, ref ElvoTor.DataModel.SubModel.Schedules.KeyAdvancedSchedule schedule)
         {
             var count = this.Slots.Count;
             for (var i = 0; i < count; i++)

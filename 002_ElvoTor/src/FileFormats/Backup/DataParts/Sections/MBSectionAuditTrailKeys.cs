@@ -52,7 +52,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Copies one audit-trail item into this serializable record.
         /// </summary>
-        public void GetData(MBContext context, DataModel.Lists.AuditTrailList.KeyAuditTrailItem auditTrailItem)
+        public void GetData(MBContext context, ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem auditTrailItem)
         {
             IDSystem = auditTrailItem.IDSystem;
             ID = auditTrailItem.ID;
@@ -73,7 +73,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
-            var item = new DataModel.Lists.AuditTrailList.KeyAuditTrailItem();
+            var item = new ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem();
             item.IDSystem = idSystem;
             item.ID = ID;
             item.IDCylinder = IDCylinder;
@@ -85,7 +85,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             item.Command = Command;
             item.CommandResult = CommandResult;
 
-            DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysTransceiver.CreateAuditTrailItem(item);
+            ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysTransceiver.CreateAuditTrailItem(item);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveDemoData(MBContext context, int idSystem)
         {
-            var item = new DataModel.Lists.AuditTrailList.KeyAuditTrailItem();
+            var item = new ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem();
             item.IDSystem = idSystem;
             item.ID = ID;
             item.IDCylinder = IDCylinder;
@@ -104,7 +104,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             item.Command = Command;
             item.CommandResult = CommandResult;
 
-            DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysService.CreateDemoAuditTrailItem(item);
+            ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysService.CreateDemoAuditTrailItem(item);
         }
 
         #endregion Public Methods

@@ -234,7 +234,7 @@ public class MBSectionConfiguration : MBDataPart
         BackupRemindersScheduleData = HexadecimalUtils.ByteArrayToHexadecimal(new BackupReminderUtils().ConfigurationBackupReminderWeekToBytes(configuration.BackupReminders));
         // Written with a fixed format constant rather than the current culture, so the value reads
         // back the same on machines with other regional settings.
-        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
+        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
 
         AutomaticallyDeleteAuditTrails = configuration.Retention.AutomaticallyDeleteAudiTrails;
         DaysToResetAuditTrail = configuration.Retention.DaysToResetAuditTrail;
@@ -265,7 +265,7 @@ public class MBSectionConfiguration : MBDataPart
     {
         // A fresh model is filled in here, so any setting this section does not carry keeps the
         // model's own default rather than the current site value.
-        var configuration = new DataModel.Configuration();
+        var configuration = new ElvoTor.DataModel.Configuration();
 
         configuration.AACode = CliqAAC.FromByte(AACode);
 
@@ -309,7 +309,7 @@ public class MBSectionConfiguration : MBDataPart
         // ParseExact with the invariant culture must use the same format string that GetData used
         // in ToString. A value in any other format throws FormatException. That includes the empty
         // string the constructor sets when GetData was never called.
-        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 
         configuration.CKeyApprover.Enabled = EnableApproverCKey;
 
@@ -344,7 +344,7 @@ public class MBSectionConfiguration : MBDataPart
     /// </summary>
     public void SaveDemoData(MBContext context)
     {
-        var configuration = new DataModel.Configuration();
+        var configuration = new ElvoTor.DataModel.Configuration();
 
         configuration.AACode = CliqAAC.FromByte(AACode);
 
@@ -378,7 +378,7 @@ public class MBSectionConfiguration : MBDataPart
         configuration.Notifications.NotifyOverdueEmployees = NotifyOverdueEmployees;
         configuration.Notifications.NotifyOverdueVisitors = NotifyOverdueVisitors;
         configuration.Notifications.NotifyBackupReminders = NotifyBackupReminder;
-        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+        configuration.Notifications.LastBackupRemindersGeneratedDateTime = DateTime.ParseExact(LastBackupRemindersGeneratedDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 
         configuration.CKeyApprover.Enabled = EnableApproverCKey;
 

@@ -49,7 +49,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDElement = eventInfo.ID.IDElement;
 			// Must match the pattern ParseExact uses on restore, or the backup cannot be read
 			// back.
-			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
+			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 		}
@@ -64,7 +64,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 			eventInfo.IDSystem = idSystem;
 			// Throws FormatException if the stored text is empty or does not match the pattern.
-			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 
@@ -77,7 +77,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			EventImportCreationInformation eventInfo = new EventImportCreationInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
-			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+			eventInfo.ImportCreationDateTime = DateTime.ParseExact(ImportCreationDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 

@@ -18,7 +18,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		public byte ElementType { get; set; }
 		public int IDElement { get; set; }
 		/// <summary>
-		/// Written and read with the DataModel.DateFormatter.CreationDateTimeFormat pattern; both sides must use the same
+		/// Written and read with the ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat pattern; both sides must use the same
 		/// pattern or restore fails to parse.
 		/// </summary>
 		public string StatusChangeDateTime { get; set; }
@@ -57,7 +57,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDElement = eventInfo.ID.IDElement;
 			// ToString here uses the current culture while restore parses with the invariant
 			// culture, so the pattern must not depend on culture-specific separators or names.
-			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
+			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 			IDKeyHolder = eventInfo.IDKeyHolder;
@@ -76,7 +76,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			eventInfo.IDSystem = idSystem;
 			// ParseExact throws FormatException on an empty or differently formatted string, which
 			// aborts this event's restore.
-			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 			eventInfo.IDKeyHolder = IDKeyHolder;
@@ -95,7 +95,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			EventStatusChangeInformation eventInfo = new EventStatusChangeInformation(type, IDElement);
 
 			eventInfo.IDSystem = idSystem;
-			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+			eventInfo.StatusChangeDateTime = DateTime.ParseExact(StatusChangeDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 			eventInfo.IDKeyHolder = IDKeyHolder;

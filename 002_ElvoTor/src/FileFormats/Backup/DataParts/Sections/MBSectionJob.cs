@@ -53,10 +53,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             Type = (byte)job.Type;
             Status = (byte)job.Status;
             Reason = (byte)job.Reason;
-            // The date is written as text in DataModel.DateFormatter.CreationDateTimeFormat, and SaveData and
+            // The date is written as text in ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, and SaveData and
             // SaveDemoData parse it back with that same format, so changing the format breaks
             // reading of existing backups.
-            CreationDateTime = job.CreationDateTime.ToString(DataModel.DateFormatter.CreationDateTimeFormat);
+            CreationDateTime = job.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
             ElementType = (byte)job.ElementType;
             IDElement = job.IDElement;
             IDAuxElement = job.IDAuxElement;
@@ -88,7 +88,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             job.Reason = (JobReason)Reason;
             // ParseExact uses the invariant culture, so a restore does not depend on the machine's
             // regional settings; text that does not match the format throws.
-            job.CreationDateTime = DateTime.ParseExact(CreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+            job.CreationDateTime = DateTime.ParseExact(CreationDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
             job.ElementType = (JobElement)ElementType;
             job.IDElement = IDElement;
             job.IDAuxElement = IDAuxElement;
@@ -116,7 +116,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             job.Type = (JobType)Type;
             job.Status = (JobStatus)Status;
             job.Reason = (JobReason)Reason;
-            job.CreationDateTime = DateTime.ParseExact(CreationDateTime, DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
+            job.CreationDateTime = DateTime.ParseExact(CreationDateTime, ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
             job.ElementType = (JobElement)ElementType;
             job.IDElement = IDElement;
             job.IDAuxElement = IDAuxElement;

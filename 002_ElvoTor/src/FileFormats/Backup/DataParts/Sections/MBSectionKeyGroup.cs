@@ -57,7 +57,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         public bool GroupSIDWrong { get; set; }
 
         
-        public void GetData(MBContext context, DataModel.KeyGroup keyGroup)
+        public void GetData(MBContext context, ElvoTor.DataModel.KeyGroup keyGroup)
         {
             this.IDSystem = keyGroup.IDSystem;
             this.ID = keyGroup.ID;
@@ -82,7 +82,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
-            var keyGroup = new DataModel.KeyGroup();
+            var keyGroup = new ElvoTor.DataModel.KeyGroup();
             // The target system overrides the IDSystem that was read from the file.
             keyGroup.IDSystem = idSystem;
             keyGroup.ID = this.ID;
@@ -110,7 +110,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveDemoData(MBContext context, int idSystem)
         {
-            var keyGroup = new DataModel.KeyGroup();
+            var keyGroup = new ElvoTor.DataModel.KeyGroup();
             keyGroup.IDSystem = idSystem;
             keyGroup.ID = this.ID;
             keyGroup.IDExternal = this.IDExternal;

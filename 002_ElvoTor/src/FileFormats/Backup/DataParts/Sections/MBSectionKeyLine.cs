@@ -59,7 +59,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 
         
-        public void GetData(MBContext context, DataModel.KeyLine keyLine)
+        public void GetData(MBContext context, ElvoTor.DataModel.KeyLine keyLine)
         {
             this.IDSystem = keyLine.IDSystem;
             this.ID = keyLine.ID;
@@ -83,7 +83,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
-            var keyLine = new DataModel.KeyLine();
+            var keyLine = new ElvoTor.DataModel.KeyLine();
             keyLine.IDSystem = idSystem;
             keyLine.ID = this.ID;
             keyLine.IDExternal = this.IDExternal;
@@ -105,7 +105,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveDemoData(MBContext context, int idSystem)
         {
-            var keyLine = new DataModel.KeyLine();
+            var keyLine = new ElvoTor.DataModel.KeyLine();
             keyLine.IDSystem = idSystem;
             keyLine.ID = this.ID;
             keyLine.IDExternal = this.IDExternal;

@@ -71,7 +71,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// The holder, handout and hand-in references are copied as raw IDs. On restore they refer
         /// to records that the other sections restore with their original IDs.
         /// </summary>
-        public void GetData(MBContext context, DataModel.MechanicalKey mechanicalKey)
+        public void GetData(MBContext context, ElvoTor.DataModel.MechanicalKey mechanicalKey)
         {
             this.IDSystem = mechanicalKey.IDSystem;
             this.ID = mechanicalKey.ID;
@@ -98,7 +98,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
-            var mechanicalKey = new DataModel.MechanicalKey();
+            var mechanicalKey = new ElvoTor.DataModel.MechanicalKey();
             mechanicalKey.IDSystem = idSystem;
             mechanicalKey.ID = this.ID;
             mechanicalKey.IDExternal = this.IDExternal;
@@ -124,7 +124,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveDemoData(MBContext context, int idSystem)
         {
-            var mechanicalKey = new DataModel.MechanicalKey();
+            var mechanicalKey = new ElvoTor.DataModel.MechanicalKey();
             mechanicalKey.IDSystem = idSystem;
             mechanicalKey.ID = this.ID;
             mechanicalKey.IDExternal = this.IDExternal;

@@ -1,7 +1,7 @@
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {
     using Actions.Interfaces;
-    using DataModel;
+    using ElvoTor.DataModel;
     using Base;
     using ElvoTor.UIModel.ViewProgressTasks;
     using Managers.Languages.Interfaces;

@@ -2,7 +2,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {
     using Base;
     using ElvoTor.Utils;
-    using DataModel;
+    using ElvoTor.DataModel;
     using System.Collections.Generic;
     using System.Xml.Serialization;
 
