@@ -5,7 +5,6 @@ using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.HandOuts;
-using ElvoTor.FileFormats.Types;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;

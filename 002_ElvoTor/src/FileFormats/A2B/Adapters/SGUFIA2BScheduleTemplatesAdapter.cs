@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
-using ElvoTor.FileFormats.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Schedules;

@@ -7,7 +7,6 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.Types.Cylinders;
-using ElvoTor.FileFormats.Types;
 using System.Windows;
 using System.Windows.Controls;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
