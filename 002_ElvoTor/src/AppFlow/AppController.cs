@@ -2,6 +2,9 @@ namespace ElvoTor.AppFlow
 {
     using ElvoTor.Actions;
     using ElvoTor.Actions.Interfaces;
+    using ElvoTor.CLIQApi;
+    using ElvoTor.CLIQApi.Interfaces;
+    using ElvoTor.CLIQApi.Parts;
     using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
@@ -11,6 +14,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.License;
+    using ElvoTor.Managers.License.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
     using ElvoTor.Managers.Logs;
@@ -116,6 +121,9 @@ namespace ElvoTor.AppFlow
         public void RegisterNormalModeManagers()
         {
             ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseManager());
+            ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
+            ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
+            ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
         }
 
         /// <summary>
@@ -124,6 +132,8 @@ namespace ElvoTor.AppFlow
         public void RegisterDemoModeManagers()
         {
             ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseDemoManager());
+            ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
+            ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
         }
 
         /// <summary>

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ElvoTor.Managers.License.Interfaces;
-using ElvoTor.Models.Managers.License;
-using ElvoTor.Utils.License;
-using ElvoTor.Utils.Services;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Utils.Cryptography;
 using ElvoTor.Managers.Base;
 
 namespace ElvoTor.Managers.License
@@ -27,6 +23,14 @@ namespace ElvoTor.Managers.License
         // Import export license
         private const string _SM_IMPORT_EXPORT_FEATURE_NAME = "ImportExport";
         private const string _SM_PDF_REPORTS_FEATURE_NAME = "MechanicalElements";
+
+        public string CLMID
+        {
+            get
+            {
+                return _SM_CLM_FEATURE_NAME;
+            }
+        }
 
         private string _currentMKS;
         /// <summary>
