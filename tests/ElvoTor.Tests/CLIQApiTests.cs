@@ -3,6 +3,7 @@ namespace ElvoTor.Tests
     using System.Linq;
     using ElvoTor.AppFlow;
     using ElvoTor.CLIQApi.CLIQAPICommands;
+    using ElvoTor.CLIQApi.Interfaces;
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.CLIQApi.Utils;
     using ElvoTor.Managers.License.Interfaces;
@@ -88,6 +89,14 @@ namespace ElvoTor.Tests
             Assert.False(response.CheckResponseCKS());
             response.SRC++;
             Assert.False(response.CheckResponseSRC(query));
+        }
+
+        [Fact]
+        public void AuthenticateIndirectInDemoModeThroughTheDemoPart()
+        {
+            ICLIQAPIAuthentication authentication = ServiceLocator.Current.GetService<ICLIQAPI>().Authentication;
+
+            Assert.Equal(CLIQAPIIndirectAuthenticationResult.Authenticated, authentication.AuthenticateIndirect(CLIQAPIPDPort.Cylinder));
         }
 
         [Fact]

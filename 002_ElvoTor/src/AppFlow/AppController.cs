@@ -5,6 +5,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.CLIQApi;
     using ElvoTor.CLIQApi.Interfaces;
     using ElvoTor.CLIQApi.Parts;
+    using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
@@ -124,6 +125,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
+            ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
         /// <summary>
@@ -134,6 +136,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseDemoManager());
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
+            ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
         /// <summary>

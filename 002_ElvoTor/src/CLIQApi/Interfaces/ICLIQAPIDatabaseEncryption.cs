@@ -1,0 +1,9 @@
+namespace ElvoTor.CLIQApi.Interfaces
+{
+    /// <summary>
+    /// Encryption key of the database files of a system
+    /// </summary>
+    public interface ICLIQAPIDatabaseEncryption
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ElvoTor.CLIQApi.Parts
+{
+    /// <summary>
+    /// Base of the authentication parts of the CLIQ API
+    /// </summary>
+    public class CLIQAPIAuthentication
+    {
+    }
+}
