@@ -21,6 +21,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Reports;
+    using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Managers.ViewModels;
     using ElvoTor.Managers.ViewModels.Interfaces;
     using ElvoTor.Managers.Views;
@@ -77,6 +79,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
+            ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
         }
 
         /// <summary>

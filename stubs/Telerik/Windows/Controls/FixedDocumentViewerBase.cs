@@ -80,7 +80,19 @@ namespace Telerik.Windows.Controls
             if (page == null)
                 return string.Empty;
 
-            return string.Join(Environment.NewLine, page.Children.OfType<Glyphs>().Select(g => g.UnicodeString));
+            return string.Join(Environment.NewLine, page.Children.Cast<object>().Select(ElementText).Where(t => t != null));
+        }
+
+        private static string ElementText(object element)
+        {
+            if (element is Glyphs glyphs)
+                return glyphs.UnicodeString;
+            if (element is TextBlock textBlock)
+                return textBlock.Text;
+            if (element is Panel panel)
+                return string.Join(Environment.NewLine, panel.Children.Cast<object>().Select(ElementText).Where(t => t != null));
+
+            return null;
         }
 
         #endregion
