@@ -205,6 +205,9 @@ namespace ElvoTor.AppFlow
         public void RegisterActions()
         {
             ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
+            ServiceLocator.Current.RegisterService<IProgressViewActions>(new ProgressViewActions());
+            ServiceLocator.Current.RegisterService<IConfirmationActions>(new ConfirmationActions());
+            ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());

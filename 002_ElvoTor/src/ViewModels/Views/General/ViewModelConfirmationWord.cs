@@ -18,6 +18,8 @@ namespace ElvoTor.ViewModels.Views.General
     /// </summary>
     public class ViewModelConfirmationWord : ViewModelBase
     {
+        public const string VIEW_ID = "ViewConfirmationWord";
+
         #region Fields
         private string _messageText;
         private string _word = "";

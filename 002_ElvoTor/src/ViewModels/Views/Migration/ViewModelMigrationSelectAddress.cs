@@ -3,7 +3,6 @@ using System.Windows.Input;
 
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Managers.ViewManager;
 using ElvoTor.Parameters.Migration;
 using ElvoTor.Types.MigrateImportRestore;
 

@@ -1,4 +1,3 @@
-using ElvoTor.Managers.ViewManager;
 using ElvoTor.Types.MigrateImportRestore;
 using ElvoTor.Utils.Commands;
 using ElvoTor.ViewModels.Bases;
