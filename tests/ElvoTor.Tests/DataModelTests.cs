@@ -191,6 +191,19 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void KeyLineAndKeyGroupRowsOpenOnlyOntoChildren()
+        {
+            KeyListItemKeyLineAdapter emptyLine = new KeyListItemKeyLineAdapter(new KeyLine() { ID = 1 });
+            KeyListItemKeyLineAdapter lineWithGroups = new KeyListItemKeyLineAdapter(new KeyLine() { ID = 2, KeyGroupQty = 1 });
+            KeyListItemKeyGroupAdapter emptyGroup = new KeyListItemKeyGroupAdapter(new KeyGroup() { ID = 1 });
+            KeyListItemKeyGroupAdapter groupWithKeys = new KeyListItemKeyGroupAdapter(new KeyGroup() { ID = 2, ElectronicKeyQty = 3 });
+
+            Assert.Equal(new[] { ListNodeState.None, ListNodeState.Closed, ListNodeState.None, ListNodeState.Closed }, new[] { emptyLine.NodeState, lineWithGroups.NodeState, emptyGroup.NodeState, groupWithKeys.NodeState });
+            Assert.Equal(KeyListItemType.KeyLine, lineWithGroups.ID.ItemType);
+            Assert.Equal(KeyListItemType.KeyGroup, groupWithKeys.ID.ItemType);
+        }
+
+        [Fact]
         public void CLIQIdentityIsOneSecurityLevelLinePerSideWithTheLogsFunctionCode()
         {
             LogBusinessCLIQEntityIDInformation key = new LogBusinessCLIQEntityIDInformation("7", "SYS1", LogBusinessEntityFCode.NormalKey, 12, 345);

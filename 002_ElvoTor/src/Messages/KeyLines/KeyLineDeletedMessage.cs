@@ -1,18 +1,18 @@
-using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.Messages.DataModel;
 
 namespace ElvoTor.Messages.KeyLines
 {
     /// <summary>
-    /// Sent when a key line has been deleted.
+    /// Sent when a key line has been deleted; it carries the key line's list row.
     /// </summary>
     public class KeyLineDeletedMessage : MessageBase
     {
-        public KeyLineDeletedMessage(KeyLine keyLine)
+        public KeyLineDeletedMessage(KeyListItemKeyLineAdapter keyLine)
         {
             KeyLine = keyLine;
         }
 
-        public KeyLine KeyLine { get; private set; }
+        public KeyListItemKeyLineAdapter KeyLine { get; private set; }
     }
 }

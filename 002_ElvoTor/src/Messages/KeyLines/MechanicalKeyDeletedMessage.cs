@@ -1,18 +1,18 @@
-using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.Messages.DataModel;
 
 namespace ElvoTor.Messages.KeyLines
 {
     /// <summary>
-    /// Sent when a mechanical key has been deleted.
+    /// Sent when a mechanical key has been deleted; it carries the key's list row.
     /// </summary>
     public class MechanicalKeyDeletedMessage : MessageBase
     {
-        public MechanicalKeyDeletedMessage(MechanicalKey mechanicalKey)
+        public MechanicalKeyDeletedMessage(KeyListItemMechanicalKeyAdapter mechanicalKey)
         {
             MechanicalKey = mechanicalKey;
         }
 
-        public MechanicalKey MechanicalKey { get; private set; }
+        public KeyListItemMechanicalKeyAdapter MechanicalKey { get; private set; }
     }
 }
