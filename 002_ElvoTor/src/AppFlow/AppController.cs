@@ -26,6 +26,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Views;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Services;
+    using ElvoTor.Services.Implementations;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.Transceivers.DatabaseTransceivers;
     using ElvoTor.Transceivers.Demo;
@@ -191,6 +192,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());
             ServiceLocator.Current.RegisterService<IRemotePDsService>(new RemotePDsService());
+            ServiceLocator.Current.RegisterService<IControllersService>(new ControllersService());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());

@@ -20,12 +20,8 @@ using ElvoTor.Managers.Messages;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeys;
-using ElvoTor.Types.SystemTypes;
-using ElvoTor.Utils.SystemFeatures;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Tasks.Sockets;
 using System.Windows;
-using ElvoTor.Actions.Actions;
 
 namespace ElvoTor.Utils.Lockchart.Base
 {
