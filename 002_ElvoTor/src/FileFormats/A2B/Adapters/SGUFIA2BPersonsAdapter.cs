@@ -7,7 +7,6 @@ using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.Persons;
-using ElvoTor.FileFormats.Types;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;

@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQ.CLIQObjects;
-using ElvoTor.Controls.License;
 using ElvoTor.CustomExceptions.RemotePDs;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;
@@ -16,7 +15,6 @@ using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
-using ElvoTor.FileFormats.Types;
 using System;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;
 using System.Windows;

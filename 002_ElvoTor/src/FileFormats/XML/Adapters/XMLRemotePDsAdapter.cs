@@ -7,7 +7,6 @@ using ElvoTor.DataModel.Sizes;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.SubModel.RemotePDs;
 using ElvoTor.FileFormats.DataModel;
-using ElvoTor.FileFormats.Types;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters.Base;
 using ElvoTor.FileFormats.XML.Sections;

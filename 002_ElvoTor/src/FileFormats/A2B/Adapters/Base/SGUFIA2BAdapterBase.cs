@@ -1,5 +1,8 @@
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Adapters;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.Views.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.FileFormats.A2B.Adapters.Base
 {
@@ -11,5 +14,25 @@ namespace ElvoTor.FileFormats.A2B.Adapters.Base
         protected SGUFIA2BAdapterBase(SGUFIAdapterContext context) : base(context)
         {
         }
+
+        #region Protected properties
+
+        protected IParameterManager ParameterManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IParameterManager>();
+            }
+        }
+
+        protected IViewManager ViewManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IViewManager>();
+            }
+        }
+
+        #endregion
     }
 }
