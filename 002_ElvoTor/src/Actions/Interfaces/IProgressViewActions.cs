@@ -20,6 +20,8 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         bool IsCancelRequested(string viewID);
 
+        void ForceCancel(string viewID);
+
         /// <summary>
         /// Meant to be called from inside the running task: it throws OperationCanceledException
         /// when cancellation was requested, which ends that task.

@@ -120,7 +120,11 @@ namespace ElvoTor.FileFormats.SGUFIEngine
             switch (section)
             {
                 case SGUFISectionSystem_1_0 system:
-                    data.System = system;
+                    if (data.System == null)
+                    {
+                        data.System = system;
+                    }
+                    data.Systems.Add(system);
                     break;
                 case SGUFISectionSystemCLIQInfo_1_0 systemCLIQInfo:
                     data.SystemCLIQInfo = systemCLIQInfo;

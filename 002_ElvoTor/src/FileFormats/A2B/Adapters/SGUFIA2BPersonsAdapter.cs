@@ -1,5 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Information;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.DataModel;
@@ -22,7 +21,6 @@ using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using ElvoTor.Views.Migration;
-using ElvoTor.Views.Migration.ViewLoadFile;
 using System;
 using System.Collections.Generic;
 

@@ -22,6 +22,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel
     {
         public SGUFIImportedData()
         {
+            Systems = new List<SGUFISectionSystem_1_0>();
             Persons = new List<SGUFISectionPersons_1_4>();
             PersonBySystem = new List<SGUFISectionPersonBySystem_1_0>();
             Cylinders = new List<SGUFISectionCylinders_1_20>();
@@ -38,7 +39,15 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel
             Lookups = new SGUFIDataLookups();
         }
 
+        /// <summary>
+        /// The system the file is imported as; the first of the file unless one is picked.
+        /// </summary>
         public SGUFISectionSystem_1_0 System { get; set; }
+
+        /// <summary>
+        /// Every system of the file; a migration file may hold several.
+        /// </summary>
+        public List<SGUFISectionSystem_1_0> Systems { get; private set; }
 
         public SGUFISectionSystemCLIQInfo_1_0 SystemCLIQInfo { get; set; }
 
