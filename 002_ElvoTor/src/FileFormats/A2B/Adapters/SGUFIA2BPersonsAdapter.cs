@@ -1,5 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Information;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.DataModel;
@@ -7,7 +6,6 @@ using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.Persons;
-using ElvoTor.FileFormats.Types;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
@@ -23,7 +21,6 @@ using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using ElvoTor.Views.Migration;
-using ElvoTor.Views.Migration.ViewLoadFile;
 using System;
 using System.Collections.Generic;
 
