@@ -6,7 +6,11 @@ namespace ElvoTor.Tests
     using ElvoTor.CLIQApi.Interfaces;
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.CLIQApi.Utils;
+    using ElvoTor.DataModel;
     using ElvoTor.Managers.License.Interfaces;
+    using ElvoTor.Types.Cylinders;
+    using ElvoTor.Types.Lockchart;
+    using ElvoTor.Utils.Cylinders;
     using ElvoTor.Utils.DependencyInjection;
     using ElvoTor.Utils.Security;
     using Xunit;
@@ -116,6 +120,24 @@ namespace ElvoTor.Tests
             Assert.False(licence.TestLicenseCustomLockID());
             Assert.False(licence.IsCLMLicensed());
             Assert.Equal(0, licence.GetMaxAvailableWPD());
+        }
+    
+        [Fact]
+        public void CylinderUtilsTellElectronicSidesByCylinderType()
+        {
+            var cylinderUtils = new CylinderUtils();
+            var em = new Cylinder { Type = CylinderType.EM };
+            var singleB = new Cylinder { Type = CylinderType._E };
+            var mm = new Cylinder { Type = CylinderType.MM };
+
+            Assert.True(cylinderUtils.IsElectronic(em, LockchartAccessSide.A));
+            Assert.False(cylinderUtils.IsElectronic(em, LockchartAccessSide.B));
+            Assert.True(cylinderUtils.IsDoubleElectronic(em));
+            Assert.True(cylinderUtils.IsElectronic(singleB, LockchartAccessSide.B));
+            Assert.True(cylinderUtils.IsSingleElectronic(singleB));
+            Assert.False(cylinderUtils.IsDoubleElectronic(singleB));
+            Assert.False(cylinderUtils.IsElectronic(mm));
+            Assert.True(cylinderUtils.IsMechanical(mm));
         }
     }
 }

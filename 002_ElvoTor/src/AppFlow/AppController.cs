@@ -125,6 +125,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -137,6 +138,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 

@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.CLIQAPICommands.DatabaseEncryption;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.Base;
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;

@@ -1,4 +1,3 @@
-using ElvoTor.DataServices;
 using ElvoTor.DataModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Keys;
@@ -10,15 +9,12 @@ using ElvoTor.Utils.Accesses;
 using ElvoTor.Services;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Common;
-using ElvoTor.Dialogs;
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.Localization;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Systems;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Cylinders;
-using ElvoTor.Utils.IDCodeUtils;
 using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Utils.Jobs.JobTaskGenerators

@@ -1,8 +1,7 @@
-using ElvoTor.BRISANIAApi.Parts.DataModel.Commands;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.DataServices;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeyTasks;
