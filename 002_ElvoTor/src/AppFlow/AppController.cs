@@ -129,6 +129,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -141,6 +142,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
