@@ -1,8 +1,8 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIAApi.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
-using ElvoTor.BRISANIAApi.Utils;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Messages.Jobs;

@@ -18,7 +18,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Telerik.Windows.Data;
 using System.Security.Cryptography.X509Certificates;
-using ElvoTor.BRISANIAApi.Interfaces;
+using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
 using System.IO;
 using ElvoTor.Managers.Notifications.Interfaces;

@@ -1,3 +1,4 @@
+using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Services.Interfaces;

@@ -32,7 +32,7 @@ namespace ElvoTor.Actions
     /// its own exceptions, then returns a neutral value (false, null, an empty list or
     /// NoUpdateAvailable) instead of throwing to the UI.
     /// </summary>
-    public class ControllerActions : ActionsBase, Interfaces.IControllerActions
+    public partial class ControllerActions : ActionsBase, Interfaces.IControllerActions
     {
         #region Properties
 

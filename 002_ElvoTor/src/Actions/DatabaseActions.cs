@@ -13,7 +13,7 @@ namespace ElvoTor.Actions
     /// Shows the database connection dialog and returns what the dialog left behind in the
     /// parameter store.
     /// </summary>
-    public class DatabaseActions : ActionsBase, IDatabaseActions, IActionsBase, IDisposable
+    public class DatabaseActions : ActionsBase, IDatabaseActions, IActionsBase
     {
         private IParameterManager parameterManagerInternal { get; set; }
 

@@ -1,7 +1,7 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIAApi.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.DataModel;
@@ -57,7 +57,7 @@ using ElvoTor.Views.Keys;
 using ElvoTor.Views.Cylinders;
 using ElvoTor.Views.KeyBrokenLost;
 using ElvoTor.Managers.MessageDialogs.Types;
-using ElvoTor.BRISANIAApi.Utils;
+using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Common;
 using ElvoTor.Views.Events;
 using ElvoTor.Views.Reports;
@@ -122,7 +122,7 @@ namespace ElvoTor.Actions
                     var communicator = ServiceLocator.Current.GetService<ICLIQAPI>();
 
                     var identity = communicator.Information.ReadElementIdentityExtended(
-                            ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key);
+                            ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key);
 
                     // Read the schedule from hardware only when the inserted key's UID and group
                     // match this record. Any other key in the port is left alone.
@@ -135,7 +135,7 @@ namespace ElvoTor.Actions
                         for (int day = 1; day < 8; day++)
                         {
                             communicator.Time.GetOperationalSchedule(
-                                ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key,
+                                ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key,
                                 day, 
                                 electronicKey, 
                                 schedule);
@@ -483,7 +483,7 @@ namespace ElvoTor.Actions
 
                 // Every later step needs an authenticated system C-key. Without one, nothing has
                 // changed yet when we return.
-                if (authentication.AuthenticateCurrentCKey(ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.SystemKey, false) != ElvoTor.BRISANIAApi.Types.CLIQAPICKeyAuthenticationResult.Authenticated)
+                if (authentication.AuthenticateCurrentCKey(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.SystemKey, false) != ElvoTor.CLIQApi.Types.CLIQAPICKeyAuthenticationResult.Authenticated)
                 {
                     return;
                 }
@@ -1272,12 +1272,12 @@ namespace ElvoTor.Actions
 
                 // -1 is the only failure value. Authentication failure, no key in the port, and
                 // any exception all return it.
-                if (authentication.AuthenticateCurrentCKey(ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.SystemKey, false) != ElvoTor.BRISANIAApi.Types.CLIQAPICKeyAuthenticationResult.Authenticated)
+                if (authentication.AuthenticateCurrentCKey(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.SystemKey, false) != ElvoTor.CLIQApi.Types.CLIQAPICKeyAuthenticationResult.Authenticated)
                 {
                     return -1;
                 }
 
-                if (!ServiceLocator.Current.GetService<ICLIQAPIActions>().CheckIfElectronicKeyInserted(ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key, electronicKey, false))
+                if (!ServiceLocator.Current.GetService<ICLIQAPIActions>().CheckIfElectronicKeyInserted(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, electronicKey, false))
                 {
                     return -1;
                 }
@@ -1292,14 +1292,14 @@ namespace ElvoTor.Actions
                 }
 
                 if (authentication.AuthenticateIndirect(
-                        ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key,
-                        true) != ElvoTor.BRISANIAApi.Types.CLIQAPIIndirectAuthenticationResult.Authenticated)
+                        ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key,
+                        true) != ElvoTor.CLIQApi.Types.CLIQAPIIndirectAuthenticationResult.Authenticated)
                 {
                     return -1;
                 }
 
                 return ServiceLocator.Current
-                    .GetService<ICLIQAPI>().Information.RequestDiagnosticInformation(ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key);
+                    .GetService<ICLIQAPI>().Information.RequestDiagnosticInformation(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key);
             }
             catch
             {
@@ -2138,7 +2138,7 @@ namespace ElvoTor.Actions
                 LogManager.LogTechnical("ActionsElectronicKeys.ReadElectronicKeyAuditTrailTask.ReadAuditTrail.Begin");
 
                 var auditTrailItems = CLIQAPI.AuditTrails.ReadKeyAuditTrail(
-                    ElvoTor.BRISANIAApi.Types.CLIQAPIPDPort.Key, auditTrailFilter,
+                    ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, auditTrailFilter,
                     () => 
                     {
                         if (progressViewActions1.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
@@ -2323,7 +2323,7 @@ namespace ElvoTor.Actions
                 keyAuditTrail.IDCKey = 0;
                 keyAuditTrail.IDRemotePD = 0;
 
-                var cylinder = cylindersService1.GetCylinderByBRISANIAIdentity(
+                var cylinder = cylindersService1.GetCylinderByCLIQIdentity(
                     electronicKey.IDSystem,
                     auditTrailEvent.Group, auditTrailEvent.UID);
 

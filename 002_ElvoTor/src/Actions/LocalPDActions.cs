@@ -1,6 +1,6 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Properties;

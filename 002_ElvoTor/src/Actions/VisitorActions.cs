@@ -11,7 +11,6 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.Persons;
 using System;
-using static ElvoTor.Utils.Extensions.FilterExtension;
 
 namespace ElvoTor.Actions
 {

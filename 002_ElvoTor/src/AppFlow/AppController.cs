@@ -208,6 +208,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
+            ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());

@@ -3,6 +3,7 @@ namespace ElvoTor.Actions.Interfaces
     using ElvoTor.CLIQApi.Parts.DataModel.Commands;
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.Types.Login;
+    using ElvoTor.Types.MigrateImportRestore;
     using ElvoTor.Utils.Security;
 
     /// <summary>
@@ -15,6 +16,18 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         /// <param name="loginMode">Starting Login Mode.</param>
         void SetStartLoginMode(LoginMode loginMode);
+
+        /// <summary>
+        /// Handle the process of first login, showing all dialogs to migrate/import/restore.
+        /// </summary>
+        /// <returns>Result of the process.</returns>
+        MigrateImportRestoreResult HandleFirstLogin();
+
+        /// <summary>
+        /// Handle the process of login.
+        /// </summary>
+        /// <returns>Result of the process.</returns>
+        LoginModeResult HandleLogin();
 
         /// <summary>
         /// Check if CKey is inserted in one of the PD ports.

@@ -1,0 +1,54 @@
+using System;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.AppFlow;
+using ElvoTor.DataModel;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class ActionsTests
+    {
+        private const int IDSystem = 1;
+
+        public ActionsTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        private static Person Visitor(int id, DateTime? outDateTime)
+        {
+            return new Person() { IDSystem = IDSystem, ID = id, VisitorOutDateTime = outDateTime };
+        }
+
+        [Fact]
+        public void OverdueVisitorIsNotifiedOnceWhenItsDepartureHasPassed()
+        {
+            IOverdueVisitorsNotificationsActions actions = Get<IOverdueVisitorsNotificationsActions>();
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueVisitors = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+
+            Assert.True(actions.CheckForVisitorCreated(Visitor(1, DateTime.Now.AddHours(-1))));
+            Assert.False(actions.CheckForVisitorCreated(Visitor(1, DateTime.Now.AddHours(-1))));
+            Assert.False(actions.CheckForVisitorCreated(Visitor(2, DateTime.Now.AddHours(1))));
+            Assert.False(actions.CheckForVisitorCreated(Visitor(3, null)));
+            Assert.NotNull(Get<IOverdueVisitorsNotificationsService>().GetOverdueVisitorNotificationByIDVisitor(IDSystem, 1));
+
+            Assert.True(actions.CheckForVisitorDeleted(Visitor(1, null)));
+            Assert.Null(Get<IOverdueVisitorsNotificationsService>().GetOverdueVisitorNotificationByIDVisitor(IDSystem, 1));
+        }
+    }
+}
