@@ -2,6 +2,10 @@ namespace ElvoTor.AppFlow
 {
     using ElvoTor.Actions;
     using ElvoTor.Actions.Interfaces;
+    using ElvoTor.CLIQApi;
+    using ElvoTor.CLIQApi.Interfaces;
+    using ElvoTor.CLIQApi.Parts;
+    using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
@@ -11,6 +15,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.License;
+    using ElvoTor.Managers.License.Interfaces;
     using ElvoTor.Managers.Locations;
     using ElvoTor.Managers.Locations.Interfaces;
     using ElvoTor.Managers.Logs;
@@ -21,6 +27,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Reports;
+    using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Managers.ViewModels;
     using ElvoTor.Managers.ViewModels.Interfaces;
     using ElvoTor.Managers.Views;
@@ -77,6 +85,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
+            ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
         }
 
         /// <summary>
@@ -116,6 +125,10 @@ namespace ElvoTor.AppFlow
         public void RegisterNormalModeManagers()
         {
             ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseManager());
+            ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
+            ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
+            ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
+            ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
         /// <summary>
@@ -124,6 +137,10 @@ namespace ElvoTor.AppFlow
         public void RegisterDemoModeManagers()
         {
             ServiceLocator.Current.RegisterService<IDatabaseManager>(new DatabaseDemoManager());
+            ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
+            ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
+            ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
         /// <summary>
@@ -137,6 +154,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<IEventsTransceiver>(new EventsTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
@@ -155,6 +173,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsTransceiver>(new BackupReminderNotificationsDemoTransceiver());
             ServiceLocator.Current.RegisterService<ICKeysTransceiver>(new CKeysDemoTransceiver());
             ServiceLocator.Current.RegisterService<IConfigurationTransceiver>(new ConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IEventsTransceiver>(new EventsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesTransceiver>(new HandOutInTextTemplatesDemoTransceiver());
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
@@ -186,6 +205,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylindersService>(new CylindersService());
             ServiceLocator.Current.RegisterService<ICylinderGroupsService>(new CylinderGroupsService());
             ServiceLocator.Current.RegisterService<ICylinderListService>(new CylinderListService());
+            ServiceLocator.Current.RegisterService<ICylinderListLockchartService>(new CylinderListLockchartService());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresService>(new EncryptedFirmwaresService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());
@@ -197,6 +217,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
             ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
             ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
+            ServiceLocator.Current.RegisterService<IKeyListService>(new KeyListService());
+            ServiceLocator.Current.RegisterService<IKeyListLockchartService>(new KeyListLockchartService());
+            ServiceLocator.Current.RegisterService<IKeyListHandInService>(new KeyListHandInService());
+            ServiceLocator.Current.RegisterService<IKeyListBrokenLostService>(new KeyListBrokenLostService());
         }
 
         /// <summary>
@@ -205,6 +229,9 @@ namespace ElvoTor.AppFlow
         public void RegisterActions()
         {
             ServiceLocator.Current.RegisterService<ISplashActions>(new SplashActions());
+            ServiceLocator.Current.RegisterService<IProgressViewActions>(new ProgressViewActions());
+            ServiceLocator.Current.RegisterService<IConfirmationActions>(new ConfirmationActions());
+            ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
@@ -235,8 +262,12 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
             ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsTransceiver());
             ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
+            ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
             ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesTransceiver());
+            ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
+            ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsTransceiver>(new OverdueKeysNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
             ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());
