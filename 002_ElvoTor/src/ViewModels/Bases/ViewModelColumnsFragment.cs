@@ -1,8 +1,10 @@
 namespace ElvoTor.ViewModels.Bases
 {
     using System.Windows.Input;
-    using ElvoTor.Commands.CommandsParameters;
+    using ElvoTor.Actions.Interfaces;
+    using ElvoTor.Commands;
     using ElvoTor.Context;
+    using ElvoTor.Messages.Columns;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.UIModel.Columns;
     using ElvoTor.Utils.Commands;
@@ -24,7 +26,9 @@ namespace ElvoTor.ViewModels.Bases
         public ViewModelColumnsFragment(ColumnsSection columnsSection)
         {
             ColumnsSection = columnsSection;
-            ColumnsChangedCommand = new RelayCommand(ExecuteColumnsChanged);
+            ColumnsChangedCommand = new ChangeColumnsCommand();
+            ShowSelectColumnsViewCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IColumnsActions>().ShowColumnsView(ColumnsSection, Columns.FieldsAfected));
+            MessageManager.Subscribe<ColumnsChangedMessage>(OnColumnsChanged, true);
         }
         #endregion
 
@@ -56,6 +60,11 @@ namespace ElvoTor.ViewModels.Bases
         /// Saves the columns after the user reordered or resized one, given ChangeColumnsCommandParams.
         /// </summary>
         public ICommand ColumnsChangedCommand { get; private set; }
+
+        /// <summary>
+        /// Opens the view where the user picks the columns of the section.
+        /// </summary>
+        public ICommand ShowSelectColumnsViewCommand { get; private set; }
         #endregion
 
         #region Protected Properties
@@ -81,17 +90,21 @@ namespace ElvoTor.ViewModels.Bases
         {
             return true;
         }
+
+        public override void Dispose()
+        {
+            MessageManager.Unsubscribe<ColumnsChangedMessage>(OnColumnsChanged);
+            base.Dispose();
+        }
         #endregion
 
         #region Private Methods
-        private void ExecuteColumnsChanged(object parameter)
+        private void OnColumnsChanged(ColumnsChangedMessage message)
         {
-            var param = parameter as ChangeColumnsCommandParams;
-            if (param == null || param.Columns == null)
-                return;
-
-            columns = param.Columns;
-            ColumnsService.UpdateColumns(param.Columns, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+            if (message.ColumnsDataModel != null && message.ColumnsDataModel.Collection == ColumnsSection)
+            {
+                Columns = message.ColumnsDataModel;
+            }
         }
         #endregion
     }
