@@ -1,9 +1,12 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using ElvoTor.DataModel;
+
     /// <summary>
     /// Definition of the Visitor actions.
     /// </summary>
     public interface IVisitorActions
     {
+        void CreateVisitor(Person visitor);
     }
 }
