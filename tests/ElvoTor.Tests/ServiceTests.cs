@@ -12,10 +12,13 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.Notifications;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Security;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Keys;
+using System.Collections.Generic;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -293,6 +296,93 @@ namespace ElvoTor.Tests
             ObservableCollection<KeyListItemAdapter> groups = Get<IKeyListBrokenLostService>().GetKeyListForBrokenLostBySystem(IDSystem, brokenKey);
 
             Assert.Equal(new[] { 11 }, groups.Select(item => item.ID.ID).ToArray());
+        }
+        private static KeyLine[] KeyLinesWith(params KeyLine[] keyLines)
+        {
+            IKeyLinesService keyLinesService = Get<IKeyLinesService>();
+            keyLinesService.DataLoaded = true;
+            foreach (KeyLine keyLine in keyLines)
+            {
+                keyLinesService.CreateKeyLine(keyLine);
+            }
+            return keyLines;
+        }
+
+        private static MechanicalKey NewMechanicalKey(int id, int idKeyLine, KeyStatus status, int idKeyHolder)
+        {
+            MechanicalKey mechanicalKey = new MechanicalKey { ID = id, IDSystem = IDSystem, IDKeyLine = idKeyLine, Status = status, IDKeyHolder = idKeyHolder };
+            IMechanicalKeysService mechanicalKeysService = Get<IMechanicalKeysService>();
+            mechanicalKeysService.DataLoaded = true;
+            mechanicalKeysService.CreateMechanicalKey(mechanicalKey);
+            return mechanicalKey;
+        }
+
+        [Fact]
+        public void MechanicalKeySavedUnderAnotherKeyLineStaysListedUnderItsOldOneUntilMoved()
+        {
+            KeyLine[] keyLines = KeyLinesWith(new KeyLine { ID = 1, IDSystem = IDSystem }, new KeyLine { ID = 2, IDSystem = IDSystem });
+            IMechanicalKeysService mechanicalKeysService = Get<IMechanicalKeysService>();
+            MechanicalKey mechanicalKey = NewMechanicalKey(5, 1, KeyStatus.InStock, 0);
+
+            mechanicalKey.IDKeyLine = 2;
+            mechanicalKeysService.UpdateMechanicalKey(mechanicalKey);
+
+            Assert.False(mechanicalKeysService.WasMechanicalAssignedToKeyLine(IDSystem, 5, 2));
+            Assert.Equal(1, mechanicalKeysService.GetPreviousAssignedKeyLine(mechanicalKey));
+
+            mechanicalKeysService.ChangeParentKeyLine(IDSystem, mechanicalKey, 1, 2);
+
+            Assert.True(mechanicalKeysService.WasMechanicalAssignedToKeyLine(IDSystem, 5, 2));
+            Assert.Empty(mechanicalKeysService.GetMechanicalKeysByKeyLine(keyLines[0]));
+            Assert.Equal(new[] { mechanicalKey }, mechanicalKeysService.GetMechanicalKeysByKeyLine(keyLines[1]).ToArray());
+        }
+
+        [Fact]
+        public void HandInKeyListShowsOnlyTheKeysToHandInUnderTheirLinesAndGroups()
+        {
+            KeyLine[] keyLines = KeyLinesWith(new KeyLine { ID = 1, IDSystem = IDSystem, MechanicalKeyQty = 2, KeyGroupQty = 1 }, new KeyLine { ID = 2, IDSystem = IDSystem, MechanicalKeyQty = 1 });
+            NewMechanicalKey(1, 1, KeyStatus.HandedOut, 7);
+            NewMechanicalKey(2, 1, KeyStatus.InStock, 0);
+            NewMechanicalKey(3, 2, KeyStatus.InStock, 0);
+            IKeyGroupsService keyGroupsService = Get<IKeyGroupsService>();
+            keyGroupsService.DataLoaded = true;
+            keyGroupsService.CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, ElectronicKeyQty = 1 });
+            Get<IElectronicKeysService>().CreateElectronicKey(NewElectronicKey(4, 10, KeyStatus.Lost, 7));
+            IKeyListHandInService handInService = Get<IKeyListHandInService>();
+
+            ObservableCollection<KeyListItemAdapter> items = handInService.GetKeyListBySystem(IDSystem, 0, new List<object>());
+            Assert.Equal(new[] { KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
+
+            handInService.OpenNode((KeyListItemKeyLineAdapter)items[0]);
+            handInService.OpenNode((KeyListItemKeyGroupAdapter)items[2]);
+            Assert.Equal(new[] { 1, 1, 10, 4 }, items.Select(item => item.ID.ID).ToArray());
+            Assert.Equal(KeyListItemType.ElectronicKey, items[3].ID.ItemType);
+
+            handInService.CloseNode((KeyListItemKeyLineAdapter)items[0]);
+            Assert.Single(items);
+            Assert.Empty(handInService.GetKeyListBySystem(IDSystem, 8, new List<object>()));
+            Assert.Equal(4, new KeyAccounter().AccountRealKeys(IDSystem));
+        }
+
+        [Fact]
+        public void OverdueKeyNotificationsAreFoundByKeyAndCountedNewUntilSeen()
+        {
+            IOverdueKeysNotificationsService notificationsService = Get<IOverdueKeysNotificationsService>();
+            notificationsService.DataLoaded = true;
+            OverdueKeyNotification electronicKeyNotification = new OverdueKeyNotification(NotificationKeyType.ElectronicKey, 1) { IDSystem = IDSystem, Status = NotificationStatus.New };
+            OverdueKeyNotification mechanicalKeyNotification = new OverdueKeyNotification(NotificationKeyType.MechanicalKey, 1) { IDSystem = IDSystem, Status = NotificationStatus.Viewed };
+            notificationsService.CreateOverdueKeyNotification(electronicKeyNotification);
+            notificationsService.CreateOverdueKeyNotification(mechanicalKeyNotification);
+
+            Assert.Same(mechanicalKeyNotification, notificationsService.GetOverdueKeyNotificationByID(IDSystem, NotificationKeyType.MechanicalKey, 1));
+            Assert.Null(notificationsService.GetOverdueKeyNotificationByID(IDSystem, NotificationKeyType.CKey, 1));
+            Assert.Equal(1, notificationsService.CountNewNotifications(IDSystem));
+
+            notificationsService.SetOverdueKeyNotificationsAsSeen(IDSystem);
+            notificationsService.DeleteOverdueKeyNotification(mechanicalKeyNotification);
+
+            Assert.Equal(0, notificationsService.CountNewNotifications(IDSystem));
+            Assert.Equal(1, notificationsService.CountNotifications(IDSystem));
         }
     }
 }

@@ -219,6 +219,18 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsService>(new OverdueVisitorsNotificationsService());
             ServiceLocator.Current.RegisterService<IKeyGroupsService>(new KeyGroupsService());
             ServiceLocator.Current.RegisterService<IElectronicKeysService>(new ElectronicKeysService());
+            ServiceLocator.Current.RegisterService<IKeyLinesService>(new KeyLinesService());
+            ServiceLocator.Current.RegisterService<IMechanicalKeysService>(new MechanicalKeysService());
+            ServiceLocator.Current.RegisterService<IKeysInPossessionListService>(new KeysInPossessionListService());
+            ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsService>(new OverdueKeysNotificationsService());
+            ServiceLocator.Current.RegisterService<ICylinderJobsService>(new CylinderJobsService());
+            ServiceLocator.Current.RegisterService<IDynamicKeyJobsService>(new DynamicKeyJobsService());
+            ServiceLocator.Current.RegisterService<ICKeyTasksService>(new CKeyTasksService());
+            ServiceLocator.Current.RegisterService<IAuditTrailCylindersService>(new AuditTrailCylindersService());
+            ServiceLocator.Current.RegisterService<IAuditTrailKeysService>(new AuditTrailKeysService());
+            ServiceLocator.Current.RegisterService<IEventsAccessChangeService>(new EventsAccessChangeService());
+            ServiceLocator.Current.RegisterService<IEventsStatusChangeService>(new EventsStatusChangeService());
+            ServiceLocator.Current.RegisterService<IEventsImportCreationService>(new EventsImportCreationService());
             ServiceLocator.Current.RegisterService<IKeyListService>(new KeyListService());
             ServiceLocator.Current.RegisterService<IKeyListLockchartService>(new KeyListLockchartService());
             ServiceLocator.Current.RegisterService<IKeyListHandInService>(new KeyListHandInService());
@@ -239,6 +251,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
+            ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsActions>(new OverdueKeysNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
         }
         #endregion
