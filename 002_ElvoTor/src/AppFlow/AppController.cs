@@ -129,6 +129,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new CLIQLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -141,6 +142,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQLicenseManager>(new DemoLicenseManager());
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
+            ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -249,6 +251,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
+            ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsActions>(new OverdueKeysNotificationsActions());
@@ -264,6 +267,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
