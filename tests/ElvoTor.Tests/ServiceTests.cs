@@ -384,5 +384,20 @@ namespace ElvoTor.Tests
             Assert.Equal(0, notificationsService.CountNewNotifications(IDSystem));
             Assert.Equal(1, notificationsService.CountNotifications(IDSystem));
         }
+        [Fact]
+        public void KeysToMarkAsLostAreThePersonsKeysInStockOrHandedOut()
+        {
+            Get<ICKeysService>().DataLoaded = true;
+            IElectronicKeysService keysService = Get<IElectronicKeysService>();
+            keysService.CreateElectronicKey(NewElectronicKey(1, 10, KeyStatus.HandedOut, 7));
+            keysService.CreateElectronicKey(NewElectronicKey(2, 10, KeyStatus.Broken, 7));
+            keysService.CreateElectronicKey(NewElectronicKey(3, 10, KeyStatus.Lost, 7));
+            keysService.CreateElectronicKey(NewElectronicKey(4, 10, KeyStatus.HandedOut, 8));
+            NewMechanicalKey(5, 1, KeyStatus.HandedOut, 7);
+            IKeysInPossessionListService possessionService = Get<IKeysInPossessionListService>();
+
+            Assert.Equal(new[] { 1, 3, 5 }, possessionService.GetKeysInPossessionListBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
+            Assert.Equal(new[] { 1, 5 }, possessionService.GetKeysInPossessionToMarkAsLostBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
+        }
     }
 }

@@ -17,8 +17,8 @@ namespace ElvoTor.Services.Interfaces
         /// <summary>
         /// This service only reads; it has no create, update or delete members.
         /// </summary>
-        ObservableCollection<CLIQCylinderGroup> GetCLIQCylinderGroupsBySystem(int idSystem);
+        ObservableCollection<CylinderGroup> GetCLIQCylinderGroupsBySystem(int idSystem);
 
-        CLIQCylinderGroup GetCLIQCylinderGroupByID(int idSystem, int idCLIQCylinderGroup);
+        CylinderGroup GetCLIQCylinderGroupByID(int idSystem, int idCLIQCylinderGroup);
     }
 }
