@@ -27,13 +27,29 @@ namespace ElvoTor.FileFormats.SGUFIEngine
     /// <summary>
     /// Reads an SGUFI file (ELS, ELN, ELX or A2B): the text "SGUFI", then its sections, each a
     /// 32-bit type, major version, minor version and record count followed by its records. Each
-    /// section is read by the newest class marked for its type, up to the fields of the file's
+    /// section is read by the newest class of its type, up to the fields of the file's
     /// version; a section newer than that class, or of an unknown type, refuses the file.
     /// </summary>
     public class SGUFIFileReader
     {
         #region Constants
         public const string Signature = "SGUFI";
+        #endregion
+
+        #region Fields
+
+        /// <summary>
+        /// The newest class of each section type, the one the imported data holds.
+        /// </summary>
+        private static readonly Dictionary<SGUFISectionType, Type> DataClasses = new[]
+        {
+            typeof(SGUFISectionSystem_1_0), typeof(SGUFISectionSystemCLIQInfo_1_0), typeof(SGUFISectionPersons_1_4),
+            typeof(SGUFISectionPersonBySystem_1_0), typeof(SGUFISectionCylinders_1_20), typeof(SGUFISectionFirmwares_1_15),
+            typeof(SGUFISectionEncryptedFirmwares_1_0), typeof(SGUFISectionElectronicProducts_1_20), typeof(SGUFISectionRemotePDs_1_4),
+            typeof(SGUFISectionExtSchedules_1_0), typeof(SGUFISectionHandOuts_1_1), typeof(SGUFISectionHandOutsHistoricHeaders_1_1),
+            typeof(SGUFISectionHandOutsHistoricDetails_1_1), typeof(SGUFISectionTaskList_1_0), typeof(SGUFISectionPrevTaskList_1_0)
+        }.ToDictionary(t => t.GetCustomAttribute<SGUFISectionDataClassAttribute>().SectionType);
+
         #endregion
 
         #region Public methods
@@ -104,15 +120,12 @@ namespace ElvoTor.FileFormats.SGUFIEngine
         }
 
         /// <summary>
-        /// The newest class that reads the section type, or null when none does.
+        /// The class that reads the section type, or null when none does.
         /// </summary>
         private Type GetDataClass(SGUFISectionType sectionType)
         {
-            return typeof(SGUFISectionBase).Assembly.GetTypes()
-                .Where(t => t.GetCustomAttribute<SGUFISectionDataClassAttribute>() != null &&
-                            t.GetCustomAttribute<SGUFISectionDataClassAttribute>().SectionType == sectionType)
-                .OrderByDescending(t => t.GetCustomAttribute<SGUFISectionDataClassAttribute>().Version)
-                .FirstOrDefault();
+            Type dataClass;
+            return DataClasses.TryGetValue(sectionType, out dataClass) ? dataClass : null;
         }
 
         private void Add(SGUFIImportedData data, SGUFISectionBase section)

@@ -1,0 +1,234 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CustomExceptions.KeyGroups;
+using ElvoTor.CustomExceptions.RemotePDs;
+using ElvoTor.FileFormats.A2B;
+using ElvoTor.FileFormats.A2B.Adapters;
+using ElvoTor.FileFormats.ELS;
+using ElvoTor.FileFormats.ELS.Adapters;
+using ElvoTor.FileFormats.ELS.AdapterUtils;
+using ElvoTor.FileFormats.SGUFIEngine.DataModel;
+using ElvoTor.FileFormats.SGUFIEngine.Types;
+using ElvoTor.FileFormats.XML;
+using ElvoTor.FileFormats.XML.Adapters;
+using ElvoTor.FileFormats.XML.AdapterUtils;
+using ElvoTor.FileFormats.XML.DataModel;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.EncryptedFirmwares;
+using ElvoTor.UIModel.ViewProgressTasks;
+using ElvoTor.Utils.DependencyInjection;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class ImportTests
+    {
+        private const int IDSystem = 1;
+
+        public ImportTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+        }
+
+        #region SGUFI files
+
+        /// <summary>
+        /// Writes an SGUFI file: the signature, then each section as its type, version, count and records.
+        /// </summary>
+        private static string WriteSGUFIFile(string extension, params Action<BinaryWriter>[] sections)
+        {
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(fileName)))
+            {
+                writer.Write(Encoding.UTF8.GetBytes("SGUFI"));
+                foreach (Action<BinaryWriter> section in sections)
+                {
+                    section(writer);
+                }
+            }
+            return fileName;
+        }
+
+        private static Action<BinaryWriter> Section(SGUFISectionType type, int major, int minor, int count, Action<BinaryWriter> records)
+        {
+            return writer =>
+            {
+                writer.Write((int)type);
+                writer.Write(major);
+                writer.Write(minor);
+                writer.Write(count);
+                records(writer);
+            };
+        }
+
+        private static void Text(BinaryWriter writer, string text)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text);
+            writer.Write(bytes.Length);
+            writer.Write(bytes);
+        }
+
+        private static Action<BinaryWriter> Systems(params string[] systemNumbers)
+        {
+            return Section(SGUFISectionType.System, 1, 0, systemNumbers.Length, w => { foreach (string number in systemNumbers) Text(w, number); });
+        }
+
+        private static void EncryptedFirmware(BinaryWriter writer, int pid, short type, int major, int minor, int build, int size)
+        {
+            writer.Write(pid);
+            writer.Write(type);
+            writer.Write(major);
+            writer.Write(minor);
+            writer.Write(build);
+            writer.Write(size);
+            writer.Write(new byte[size]);
+        }
+
+        #endregion
+
+        [Fact]
+        public void ImportELS_ReportsFirmwaresOfUnknownTypeAndSavesNoEmptyFirmware()
+        {
+            string fileName = WriteSGUFIFile(".ELS", Systems("123456"),
+                Section(SGUFISectionType.EncryptedFirmwares, 1, 0, 2, w =>
+                {
+                    EncryptedFirmware(w, 1, 99, 1, 0, 0, 3);
+                    EncryptedFirmware(w, 2, 65, 2, 5, 7, 0);
+                }));
+
+            SGUFIImportContext context = new ELSImporter().ParseFile(fileName, SGUFIImportMode.FirstImport);
+            Assert.Equal("123456", context.Data.System.SystemNr);
+            Assert.Equal(SGUFIImportMode.FirstImport, context.ImportMode);
+
+            new SGUFIELSEncryptedFirmwaresAdapter(new SGUFIAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic, null)).Save();
+
+            Assert.Equal("1", context.Issues.Issues.Single().ElementIdentity);
+            Assert.Null(ServiceLocator.Current.GetService<IEncryptedFirmwaresService>().GetEncryptedFirmwareByType(IDSystem, EncryptedFirmwareType.Key));
+        }
+
+        [Fact]
+        public void ParseELS_TakesExtensionsFromTheFileAndRefusesDamagedOrNewerFiles()
+        {
+            ELSImporter importer = new ELSImporter();
+            Assert.Equal(SGUFIImportMode.Extension, importer.ParseFile(WriteSGUFIFile(".ELN", Systems("123456")), SGUFIImportMode.FirstImport).ImportMode);
+
+            string damaged = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ELS");
+            File.WriteAllText(damaged, "not an SGUFI file");
+            Assert.Null(importer.ParseFile(damaged, SGUFIImportMode.FirstImport));
+            Assert.Null(importer.ParseSystemNumberFromFile(damaged));
+
+            Assert.Null(importer.ParseFile(WriteSGUFIFile(".ELS", Systems("123456"), Section(SGUFISectionType.Cylinders, 1, 21, 0, w => { })), SGUFIImportMode.FirstImport));
+        }
+
+        [Fact]
+        public void ParseELS_ReadsOlderCylinderSectionsUpToTheirOwnFields()
+        {
+            string fileName = WriteSGUFIFile(".ELS", Systems("123456"), Section(SGUFISectionType.Cylinders, 1, 0, 1, w =>
+            {
+                w.Write(7);
+                w.Write(3);
+                foreach (string text in new[] { "Door", "", "D-1", "", "", "", "", "", "30", "30" })
+                {
+                    Text(w, text);
+                }
+                w.Write(1);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write(10);
+                w.Write(11);
+                w.Write(12);
+                w.Write(13);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write((short)0);
+            }));
+
+            SGUFIImportContext context = new ELSImporter().ParseFile(fileName, SGUFIImportMode.FirstImport);
+
+            Assert.Equal("D-1", context.Data.Cylinders.Single().CylMark);
+            Assert.Equal(0, context.Data.Cylinders.Single().PIDFirmwareA);
+        }
+
+        [Fact]
+        public void MigrateA2B_ParsesTheSelectedSystemAndReportsHandOutsOfUnknownPersons()
+        {
+            string fileName = WriteSGUFIFile(".A2B", Systems("111111", "222222"), Section(SGUFISectionType.HandOuts, 1, 1, 1, w =>
+            {
+                w.Write(5);
+                w.Write(77);
+                w.Write((short)1);
+                w.Write(9);
+                w.Write(DateTime.Now.ToBinary());
+                w.Write(DateTime.Now.ToBinary());
+            }));
+            A2BImporter importer = new A2BImporter();
+
+            Assert.Equal(new[] { "111111", "222222" }, importer.GetListOfSystemsInMigratonFile(fileName).Select(s => s.SystemNumber));
+            importer.MKSToMigrate = "333333";
+            Assert.Null(importer.ParseFile(fileName));
+
+            importer.MKSToMigrate = "222222";
+            SGUFIImportContext context = importer.ParseFile(fileName);
+            Assert.Equal("222222", context.Data.System.SystemNr);
+
+            new SGUFIA2BHandOutsAdapter(new SGUFIAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic, null)).Save();
+
+            Assert.Equal(FileFormatsImportIssueReason.InvalidElement, context.Issues.Issues.Single().Reason);
+            Assert.Equal("5", context.Issues.Issues.Single().ElementIdentity);
+        }
+
+        #region XML files
+
+        private static string WriteXMLFile(params string[] remotePDIDs)
+        {
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName,
+                "<lockingSystem exportVersion=\"2\"><mksInfo><mksName>654321</mksName></mksInfo>" +
+                "<keyCuttings><keyCutting id=\"CylinderSystemCode\"><name>C</name></keyCutting></keyCuttings>" +
+                "<keyGroups><keyGroup id=\"KG1\"><name>Group 1</name><deviceType>NK</deviceType><gr>65535</gr><cutting ref=\"KC1\"/></keyGroup></keyGroups>" +
+                "<remotePds>" + string.Concat(remotePDIDs.Select(id => "<remotePd id=\"" + id + "\"><name>PD</name><deviceType>WALL_PD</deviceType></remotePd>")) + "</remotePds>" +
+                "</lockingSystem>");
+            return fileName;
+        }
+
+        #endregion
+
+        [Fact]
+        public void ImportXML_SkipsCylinderCuttingsAndReportsRemotePDsOfUnknownType()
+        {
+            XMLImportContext context = new XMLImporter().ParseFile(WriteXMLFile("40_1_1"), XMLImportMode.FirstImport);
+            Assert.Equal("654321", context.MKS);
+            XMLAdapterContext adapterContext = new XMLAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic);
+
+            new XMLKeyCuttingsAdapter(adapterContext).Save();
+            new XMLRemotePDsAdapter(adapterContext).Save();
+
+            Assert.Empty(adapterContext.DataLookups.ImportedKeyLines);
+            Assert.Equal(FileFormatsImportIssueElementType.RemotePD, context.Issues.Issues.Single().ElementType);
+            Assert.Equal(1, adapterContext.MaxIDRemotePDUsed);
+        }
+
+        [Fact]
+        public void ImportXML_StopsOnUnknownCuttingsAndOnMoreRemotePDsThanLicensed()
+        {
+            Assert.Null(new XMLImporter().ParseFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml"), XMLImportMode.FirstImport));
+
+            XMLAdapterContext unknownCutting = new XMLAdapterContext(new XMLImporter().ParseFile(WriteXMLFile(), XMLImportMode.FirstImport), IDSystem, CLIQAPIAACompany.Generic);
+            new XMLKeyCuttingsAdapter(unknownCutting).Save();
+            Assert.Throws<KeyGroupsImportingInvalidDataException>(() => new XMLKeyGroupsAdapter(unknownCutting).Save());
+
+            XMLAdapterContext tooMany = new XMLAdapterContext(new XMLImporter().ParseFile(WriteXMLFile("38_1_1", "38_1_2", "38_1_3", "38_1_4"), XMLImportMode.FirstImport), IDSystem, CLIQAPIAACompany.Generic);
+            Assert.Throws<RemotePDsImportingMaximumPerSystemReachedException>(() => new XMLRemotePDsAdapter(tooMany).Save());
+        }
+    }
+}
