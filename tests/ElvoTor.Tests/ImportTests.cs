@@ -160,7 +160,7 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void MigrateA2B_ParsesTheSelectedSystemAndReportsHandOutsOfUnknownPersons()
+        public void MigrateA2B_SavesScheduleTemplatesOfTheSelectedSystemAndReportsHandOutsOfUnknownPersons()
         {
             string fileName = WriteSGUFIFile(".A2B", Systems("111111", "222222"), Section(SGUFISectionType.HandOuts, 1, 1, 1, w =>
             {
@@ -170,6 +170,15 @@ namespace ElvoTor.Tests
                 w.Write(9);
                 w.Write(DateTime.Now.ToBinary());
                 w.Write(DateTime.Now.ToBinary());
+            }), Section(SGUFISectionType.ExtSchedules, 1, 0, 1, w =>
+            {
+                w.Write(4);
+                for (int day = 0; day < 7; day++)
+                {
+                    w.Write(day == 1);
+                    w.Write((short)570);
+                    w.Write((short)1020);
+                }
             }));
             A2BImporter importer = new A2BImporter();
 
@@ -181,7 +190,11 @@ namespace ElvoTor.Tests
             SGUFIImportContext context = importer.ParseFile(fileName);
             Assert.Equal("222222", context.Data.System.SystemNr);
 
-            new SGUFIA2BHandOutsAdapter(new SGUFIAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic, null)).Save();
+            SGUFIAdapterContext adapterContext = new SGUFIAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic, null);
+            new SGUFIA2BScheduleTemplatesAdapter(adapterContext).Save();
+            new SGUFIA2BHandOutsAdapter(adapterContext).Save();
+
+            Assert.Equal(1, adapterContext.ImportedScheduleTemplates);
 
             Assert.Equal(FileFormatsImportIssueReason.InvalidElement, context.Issues.Issues.Single().Reason);
             Assert.Equal("5", context.Issues.Issues.Single().ElementIdentity);

@@ -1,4 +1,5 @@
 using ElvoTor.DataModel.Base;
+using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Types.Schedules;
 
 namespace ElvoTor.DataModel
@@ -11,7 +12,7 @@ namespace ElvoTor.DataModel
         private string _name = "";
         private string _notes = "";
         private KeyScheduleMode _scheduleMode;
-        private object _scheduleData;
+        private object _scheduleData = new KeyStandardSchedule();
 
         public ScheduleTemplate() : base()
         {
