@@ -129,6 +129,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -142,6 +143,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 

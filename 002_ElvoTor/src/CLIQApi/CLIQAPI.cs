@@ -25,6 +25,16 @@ namespace ElvoTor.CLIQApi
 
         public ICLIQAPILocalPD LocalPD => ServiceLocator.Current.GetService<ICLIQAPILocalPD>();
 
+        public ICLIQAPITime Time => ServiceLocator.Current.GetService<ICLIQAPITime>();
+
+        public ICLIQAPIAuditTrails AuditTrails => ServiceLocator.Current.GetService<ICLIQAPIAuditTrails>();
+
+        public ICLIQAPISoftware Software => ServiceLocator.Current.GetService<ICLIQAPISoftware>();
+
+        public ICLIQAPISystems Systems => ServiceLocator.Current.GetService<ICLIQAPISystems>();
+
+        public ICLIQAPIRemotePD RemotePD => ServiceLocator.Current.GetService<ICLIQAPIRemotePD>();
+
         #endregion
     }
 }

@@ -18,5 +18,15 @@ namespace ElvoTor.CLIQApi.Interfaces
         ICLIQAPIGroups Groups { get; }
 
         ICLIQAPILocalPD LocalPD { get; }
+
+        ICLIQAPITime Time { get; }
+
+        ICLIQAPIAuditTrails AuditTrails { get; }
+
+        ICLIQAPISoftware Software { get; }
+
+        ICLIQAPISystems Systems { get; }
+
+        ICLIQAPIRemotePD RemotePD { get; }
     }
 }

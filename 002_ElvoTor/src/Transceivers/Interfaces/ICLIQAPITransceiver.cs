@@ -12,6 +12,8 @@ namespace ElvoTor.Transceivers.Interfaces
     {
         void CreateSystemInformation(int idSystem, CLIQAPIAACompany aaCompany, string mks, CLIQAPISystemType systemType, ProtectedBytes kdm, ProtectedBytes kdes);
 
+        CLIQAPISoftwareInformation GetSoftwareInformation(int idSystem);
+
         void CreateSoftwareInformation(int idSystem, CLIQAPIAACompany aaCompany, CLIQAPIFCode swFCode, ProtectedBytes kpwd);
 
         void CreateGroup(int idSystem, CLIQAPIFCode fCode, int group, ProtectedBytes sid, ProtectedBytes kgr);

@@ -15,7 +15,6 @@ using ElvoTor.Types.Events;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Keys;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Utils.Flags;
 using ElvoTor.DataModel.SubModel.Cylinders;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using System.Collections.ObjectModel;

@@ -1,0 +1,9 @@
+namespace ElvoTor.CLIQApi.Parts.DataModel.ImportExport
+{
+	/// <summary>
+	/// Systems information of an import file
+	/// </summary>
+	public class CLIQAPIImportSystemInformation
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace ElvoTor.DataModel
+{
+    /// <summary>
+    /// Language keys of the data model texts.
+    /// </summary>
+    public static class StringIdDataModel
+    {
+        public const string CylinderNeedReprogramming = "CylinderNeedReprogramming";
+    }
+}
