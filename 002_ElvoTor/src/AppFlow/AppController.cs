@@ -242,6 +242,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
+            ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
         }
         #endregion
 
