@@ -130,6 +130,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -143,6 +144,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -256,6 +258,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsActions>(new OverdueKeysNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
+            ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
         }
         #endregion
 
