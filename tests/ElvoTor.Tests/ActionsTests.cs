@@ -2,6 +2,10 @@ using System;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
+using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.License;
+using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
@@ -49,6 +53,21 @@ namespace ElvoTor.Tests
 
             Assert.True(actions.CheckForVisitorDeleted(Visitor(1, null)));
             Assert.Null(Get<IOverdueVisitorsNotificationsService>().GetOverdueVisitorNotificationByIDVisitor(IDSystem, 1));
+        }
+
+        [Fact]
+        public void WithoutLicenceTheProgramStartsInDemoMode()
+        {
+            AppController appController = new AppController();
+            appController.RegisterLoginMode(false);
+            Assert.IsType<DatabaseManager>(Get<IDatabaseManager>());
+
+            Assert.True(appController.ChooseLoginMode());
+
+            Assert.IsType<DatabaseDemoManager>(Get<IDatabaseManager>());
+            Assert.IsType<DemoLicenseManager>(Get<ICLIQLicenseManager>());
+            Assert.NotNull(Get<IDemoActions>());
+            Assert.True(appController.ConnectDatabase());
         }
     }
 }

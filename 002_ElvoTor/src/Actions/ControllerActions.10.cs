@@ -32,7 +32,6 @@ using System.Threading.Tasks;
 using System.Net.WebSockets;
 using Newtonsoft.Json;
 
-using Telerik.Windows.Controls;
 
 namespace ElvoTor.Actions
 {

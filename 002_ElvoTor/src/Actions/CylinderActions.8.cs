@@ -19,7 +19,6 @@ using ElvoTor.Utils.Persons;
 using ElvoTor.UIModel.KeyPersonAccesses;
 using ElvoTor.Utils;
 using ElvoTor.Types.Lockchart;
-using Telerik.Windows.Controls;
 using ElvoTor.Types.Accesses;
 using System.Linq;
 using System.Collections.ObjectModel;
@@ -27,7 +26,6 @@ using System.Windows;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Utils.Lockchart;
 using System.CodeDom.Compiler;
-using Telerik.Reporting;
 using System.Windows.Controls;
 using ElvoTor.Views.Dialog.SubViews;
 

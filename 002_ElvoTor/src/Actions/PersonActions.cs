@@ -4,6 +4,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.Conversions;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.DataModel.Lists.KeysInPossessionList;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.Managers;
@@ -132,11 +133,11 @@ namespace ElvoTor.Actions
             if (item.Keys.Count <= 0)
             {
                 string message = "";
-                if (person.Type == Person.PersonType.Employee)
+                if (person.Type == PersonType.Employee)
                 {
                     message = LanguageManager["ReportsKeysForTheEmployee"];
                 }
-                if (person.Type == Person.PersonType.Visitor)
+                if (person.Type == PersonType.Visitor)
                 {
                     message = LanguageManager["ReportsKeysForTheVisitor"];
                 }
@@ -423,12 +424,12 @@ namespace ElvoTor.Actions
                     // straight away, so the next person gets a different ID.
                     person.ID = ServiceLocator.Current.GetService<ISystemCountersService>().GetNextIDPerson(person.IDSystem);
                     ServiceLocator.Current.GetService<ISystemCountersService>().UpdateSystemCounters();
-                    if (person.Type == Person.PersonType.Employee)
+                    if (person.Type == PersonType.Employee)
                     {
                         ServiceLocator.Current.GetService<IEmployeesService>().CreateEmployee(person);
                         LogManager.LogBusiness(new LogBusinessCreateEmployeeMessage(LogManager.GetCurrentUserInformation(), new Managers.Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(new EmployeeCustomIDGenerator().GenerateCustomIdentity(person)), "Import Persons"));
                     }
-                    if (person.Type == Person.PersonType.Visitor)
+                    if (person.Type == PersonType.Visitor)
                     {
                         ServiceLocator.Current.GetService<IVisitorsService>().CreateVisitor(person);
                         LogManager.LogBusiness(new LogBusinessCreateVisitorMessage(LogManager.GetCurrentUserInformation(), new Managers.Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(new VisitorCustomIDGenerator().GenerateCustomIdentity(person)), "Import Persons"));
@@ -449,12 +450,12 @@ namespace ElvoTor.Actions
                     // identity when AssignEntity copies the values across.
                     person.ID = personToModify.ID;
                     personToModify.AssignEntity(person);
-                    if (person.Type == Person.PersonType.Employee)
+                    if (person.Type == PersonType.Employee)
                     {
                         ServiceLocator.Current.GetService<IEmployeesService>().UpdateEmployee(personToModify);
                         LogManager.LogBusiness(new LogBusinessUpdateEmployeeMessage(LogManager.GetCurrentUserInformation(), new Managers.Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(new EmployeeCustomIDGenerator().GenerateCustomIdentity(personToModify)), "Import Persons"));
                     }
-                    if (person.Type == Person.PersonType.Visitor)
+                    if (person.Type == PersonType.Visitor)
                     {
                         ServiceLocator.Current.GetService<IVisitorsService>().UpdateVisitor(personToModify);
                         LogManager.LogBusiness(new LogBusinessUpdateVisitorMessage(LogManager.GetCurrentUserInformation(), new Managers.Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(new VisitorCustomIDGenerator().GenerateCustomIdentity(personToModify)), "Import Persons"));
@@ -639,13 +640,13 @@ namespace ElvoTor.Actions
         {
             bool validated;
             validated = false;
-            if (person.Type == Person.PersonType.Employee)
+            if (person.Type == PersonType.Employee)
             {
                 EmployeeValidator employeeValidator;
                 employeeValidator = new EmployeeValidator();
                 validated = employeeValidator.ValidateCard(person, InformationCardMode.Create, true).Validated;
             }
-            if (person.Type == Person.PersonType.Visitor)
+            if (person.Type == PersonType.Visitor)
             {
                 VisitorValidator visitorValidator;
                 visitorValidator = new VisitorValidator();
@@ -667,27 +668,27 @@ namespace ElvoTor.Actions
         /// </summary>
         /// <param name="columnText">Texto del tipo de la persona</param>
         /// <returns>El tipo de persona</returns>
-        private Person.PersonType GetPersonTypeByColumn(string columnText)
+        private PersonType GetPersonTypeByColumn(string columnText)
         {
-            Person.PersonType type;
-            type = Person.PersonType.Employee;
+            PersonType type;
+            type = PersonType.Employee;
             // "0"/"1" and the localised names are accepted. The later checks take priority, and
             // any other text gives Employee.
             if (columnText.Equals("0"))
             {
-                type = Person.PersonType.Employee;
+                type = PersonType.Employee;
             }
             if (columnText.Equals("1"))
             {
-                type = Person.PersonType.Visitor;
+                type = PersonType.Visitor;
             }
             if (columnText.Equals(LanguageManager["Employee"]))
             {
-                type = Person.PersonType.Employee;
+                type = PersonType.Employee;
             }
             if (columnText.Equals(LanguageManager["Visitor"]))
             {
-                type = Person.PersonType.Visitor;
+                type = PersonType.Visitor;
             }
             return type;
         }
@@ -696,26 +697,26 @@ namespace ElvoTor.Actions
         /// </summary>
         /// <param name="columnText">Texto del estado de la persona</param>
         /// <returns>Estado de la persona</returns>
-        private Person.PersonStatus GetPersonStatusByColumn(string columnText)
+        private PersonStatus GetPersonStatusByColumn(string columnText)
         {
-            Person.PersonStatus status;
-            status = Person.PersonStatus.Active;
+            PersonStatus status;
+            status = PersonStatus.Active;
             // "0"/"1" and the localised names are accepted. Any other text gives Active.
             if (columnText.Equals("0"))
             {
-                status = Person.PersonStatus.Active;
+                status = PersonStatus.Active;
             }
             if (columnText.Equals("1"))
             {
-                status = Person.PersonStatus.Inactive;
+                status = PersonStatus.Inactive;
             }
             if (columnText.Equals(LanguageManager["Active"]))
             {
-                status = Person.PersonStatus.Active;
+                status = PersonStatus.Active;
             }
             if (columnText.Equals(LanguageManager["Inactive"]))
             {
-                status = Person.PersonStatus.Inactive;
+                status = PersonStatus.Inactive;
             }
             return status;
         }
@@ -740,7 +741,7 @@ namespace ElvoTor.Actions
         /// <param name="numberProperty">Número de la persona</param>
         /// <param name="type">Tipo de la persona</param>
         /// <returns>String con el número de la persona generado o el original</returns>
-        private string GetPersonNumber(string numberProperty, Person.PersonType type)
+        private string GetPersonNumber(string numberProperty, PersonType type)
         {
             // A number given in the file is kept as it is, even if it already exists. Duplicates
             // are handled by the caller.
@@ -750,7 +751,7 @@ namespace ElvoTor.Actions
             }
             ICountersService countersService;
             countersService = ServiceLocator.Current.GetService<ICountersService>();
-            if (type == Person.PersonType.Employee)
+            if (type == PersonType.Employee)
             {
                 // Generated numbers are "NE" or "NV" followed by the next counter value. Values
                 // that are already taken are skipped. For example, if NE5 exists, the counter
@@ -761,7 +762,7 @@ namespace ElvoTor.Actions
                     numberProperty = "NE" + countersService.GetNextEmployeeNumber().ToString();
                 }
             }
-            if (type == Person.PersonType.Visitor)
+            if (type == PersonType.Visitor)
             {
                 numberProperty = "NV" + countersService.GetNextVisitorNumber().ToString();
                 while (ServiceLocator.Current.GetService<IPersonsService>().ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, numberProperty))

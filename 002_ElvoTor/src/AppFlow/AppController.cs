@@ -1,5 +1,6 @@
 namespace ElvoTor.AppFlow
 {
+    using System.Windows;
     using ElvoTor.Actions;
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.CLIQApi;
@@ -9,7 +10,10 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Context;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
+    using ElvoTor.Managers.CKeySessions;
+    using ElvoTor.Managers.CKeySessions.Interfaces;
     using ElvoTor.Managers.Database;
+    using ElvoTor.Managers.Database.DataModel;
     using ElvoTor.Managers.Database.Interfaces;
     using ElvoTor.Managers.DBUpdates;
     using ElvoTor.Managers.DBUpdates.Interfaces;
@@ -38,6 +42,9 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Transceivers.DatabaseTransceivers;
     using ElvoTor.Transceivers.Demo;
     using ElvoTor.Transceivers.Interfaces;
+    using ElvoTor.Types.Login;
+    using ElvoTor.Types.Splash;
+    using ElvoTor.Views.General;
     using ElvoTor.Utils.DependencyInjection;
 
     /// <summary>
@@ -46,16 +53,77 @@ namespace ElvoTor.AppFlow
     /// </summary>
     public class AppController
     {
+        #region Constants
+        private const string MainViewID = "VIEW_NAME_MAIN";
+        #endregion
+
         #region Public Methods
         /// <summary>
-        /// Starts the program: puts itself in the program context, registers the managers,
-        /// services and actions, activates the default language and shows the splash screen.
+        /// Starts the program: puts itself in the program context, registers the program for the
+        /// normal mode and shows the splash screen; then chooses the login mode, prepares its
+        /// database, logs in and shows the main window. The program ends where a step fails.
         /// </summary>
         public void Start()
         {
             ProgramContext.Current.AppController = this;
+            ProgramContext.Current.Initialize();
 
+            Application.Current.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+
+            RegisterLoginMode(false);
+
+            if (ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen() != SplashResult.OK
+                || !ChooseLoginMode()
+                || !ConnectDatabase()
+                || !Login())
+            {
+                Application.Current.Shutdown();
+                return;
+            }
+
+            ShowMainView();
+        }
+
+        /// <summary>
+        /// Changes the system: closes the main window and, unless the system key of the current
+        /// system has just been authenticated, logs in again; then shows the main window anew.
+        /// </summary>
+        /// <param name="systemKeyAuthenticated">If the authentication data are already set</param>
+        public void ChangeSystem(bool systemKeyAuthenticated)
+        {
+            ServiceLocator.Current.GetService<IViewManager>().CloseView(MainViewID);
+            ServiceLocator.Current.GetService<ISystemsService>().Reset();
+
+            if (!systemKeyAuthenticated && !Login())
+            {
+                Application.Current.Shutdown();
+                return;
+            }
+
+            ShowMainView();
+        }
+
+        /// <summary>
+        /// Registers the program for a login mode in place of any registered before: the shared
+        /// managers, the mode's managers and transceivers, the services and the actions, and
+        /// activates the default language.
+        /// </summary>
+        /// <param name="demoMode">If the demo mode is registered, else the normal mode</param>
+        public void RegisterLoginMode(bool demoMode)
+        {
             RegisterManagers();
+
+            if (demoMode)
+            {
+                RegisterDemoModeManagers();
+                RegisterDemoModeTransceivers();
+            }
+            else
+            {
+                RegisterNormalModeManagers();
+                RegisterNormalModeTransceivers();
+            }
+
             RegisterServices();
 
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
@@ -64,8 +132,61 @@ namespace ElvoTor.AppFlow
             languageManager.ActivateDefaultLanguage();
 
             RegisterActions();
+        }
 
-            ServiceLocator.Current.GetService<ISplashActions>().ShowSplashScreen();
+        /// <summary>
+        /// Chooses the login mode: the normal mode needs the licence that its licence manager
+        /// finds; without it the program runs in demo mode.
+        /// </summary>
+        /// <returns>If the licence manager of the mode chosen is ready</returns>
+        public bool ChooseLoginMode()
+        {
+            if (!ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsLicenseFileFound())
+            {
+                RegisterLoginMode(true);
+            }
+
+            return ServiceLocator.Current.GetService<ICLIQLicenseManager>().LoadLicense();
+        }
+
+        /// <summary>
+        /// Prepares the database of the login mode; while the server does not answer, asks for
+        /// the connection settings and tries them.
+        /// </summary>
+        /// <returns>If the database is ready</returns>
+        public bool ConnectDatabase()
+        {
+            while (!PrepareDatabase())
+            {
+                DatabaseConnectionInformation databaseConnectionInformation = ServiceLocator.Current.GetService<IDatabaseActions>().ShowDatabaseConnectionSettings();
+
+                if (databaseConnectionInformation == null)
+                {
+                    return false;
+                }
+
+                ((DatabaseManager)ServiceLocator.Current.GetService<IDatabaseManager>()).DatabaseConnectionInformation = databaseConnectionInformation;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Logs in: where the database holds no system yet, first lets the user migrate, import
+        /// or restore one.
+        /// </summary>
+        /// <returns>If the login is valid</returns>
+        public bool Login()
+        {
+            IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
+
+            if (ServiceLocator.Current.GetService<ISystemsService>().GetSystems().Count == 0
+                && !authenticationActions.HandleFirstLogin().CompletedOK)
+            {
+                return false;
+            }
+
+            return authenticationActions.HandleLogin() != LoginModeResult.NotValid;
         }
 
         /// <summary>
@@ -85,6 +206,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
+            ServiceLocator.Current.RegisterService<ICKeySessionManager>(new CKeySessionManager());
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
         }
 
@@ -234,6 +356,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
@@ -243,6 +366,15 @@ namespace ElvoTor.AppFlow
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// Shows the main window; the program ends when it closes.
+        /// </summary>
+        private void ShowMainView()
+        {
+            Application.Current.MainWindow = ServiceLocator.Current.GetService<IViewManager>().ShowView<ViewMain>(MainViewID);
+            Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
+        }
+
         /// <summary>
         /// Registers the database transceivers that have no demo version; both login modes use them.
         /// </summary>
