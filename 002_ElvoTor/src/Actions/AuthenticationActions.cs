@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.CLIQApi.Interfaces;
-using ElvoTor.CLIQApi.Parts.DataModel.API;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.Systems;
@@ -52,7 +51,6 @@ using System.IO;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.Interfaces;
 using ElvoTor.FileFormats.Backup.Types;
-using ElvoTor.FileFormats.InstallerDataPackage.Interfaces;
 using ElvoTor.CLIQ.CLIQObjects;
 
 namespace ElvoTor.Actions

@@ -17,6 +17,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Database.Interfaces;
     using ElvoTor.Managers.DBUpdates;
     using ElvoTor.Managers.DBUpdates.Interfaces;
+    using ElvoTor.Managers.FileDialogs;
+    using ElvoTor.Managers.FileDialogs.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.License;
@@ -207,6 +209,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
             ServiceLocator.Current.RegisterService<ICKeySessionManager>(new CKeySessionManager());
+            ServiceLocator.Current.RegisterService<IFileDialogManager>(new FileDialogManager());
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
         }
 
@@ -360,6 +363,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
+            ServiceLocator.Current.RegisterService<ILocalPDActions>(new LocalPDActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
         }

@@ -1,12 +1,16 @@
 namespace ElvoTor.Actions.Base
 {
+    using ElvoTor.CLIQApi.Interfaces;
     using ElvoTor.Managers.Database.Interfaces;
+    using ElvoTor.Managers.FileDialogs.Interfaces;
     using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.License.Interfaces;
     using ElvoTor.Managers.Locations.Interfaces;
     using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages.Interfaces;
     using ElvoTor.Managers.Parameters.Interfaces;
+    using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Utils.DependencyInjection;
 
@@ -77,6 +81,37 @@ namespace ElvoTor.Actions.Base
             get
             {
                 return ServiceLocator.Current.GetService<IDatabaseManager>();
+            }
+        }
+        protected IFileDialogManager FileDialogManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IFileDialogManager>();
+            }
+        }
+
+        protected IReportManager ReportManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IReportManager>();
+            }
+        }
+
+        protected ICLIQLicenseManager LicenseManager
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<ICLIQLicenseManager>();
+            }
+        }
+
+        protected ICLIQAPI CLIQAPI
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<ICLIQAPI>();
             }
         }
         #endregion

@@ -20,7 +20,7 @@ namespace ElvoTor.Actions.Interfaces
         /// <param name="importIssues">Issues of the import</param>
         /// <param name="systemNumber">System imported</param>
         /// <param name="fileName">File imported</param>
-        /// <param name="onlyIfIssues">If the report is shown only where there are issues</param>
-        void ShowImportingReportView(FileFormatsImportIssues importIssues, string systemNumber, string fileName, bool onlyIfIssues);
+        /// <param name="isExtension">If the import extends a system already there</param>
+        void ShowImportingReportView(FileFormatsImportIssues importIssues, string systemNumber, string fileName, bool isExtension);
     }
 }
