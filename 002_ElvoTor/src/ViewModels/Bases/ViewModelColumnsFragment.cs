@@ -27,7 +27,7 @@ namespace ElvoTor.ViewModels.Bases
         {
             ColumnsSection = columnsSection;
             ColumnsChangedCommand = new ChangeColumnsCommand();
-            ShowSelectColumnsViewCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IColumnsActions>().ShowColumnsView(ColumnsSection, Columns.FieldsAfected));
+            ShowSelectColumnsViewCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IColumnsActions>().ShowColumnsView(ColumnsSection, ListColumns.FieldsAfected));
             MessageManager.Subscribe<ColumnsChangedMessage>(OnColumnsChanged, true);
         }
         #endregion
@@ -38,7 +38,7 @@ namespace ElvoTor.ViewModels.Bases
         /// <summary>
         /// The user's columns of the section in the current system, read on first use.
         /// </summary>
-        public ColumnsDataModel Columns
+        public ColumnsDataModel ListColumns
         {
             get
             {
@@ -52,7 +52,7 @@ namespace ElvoTor.ViewModels.Bases
             set
             {
                 columns = value;
-                Changed("Columns");
+                Changed("ListColumns");
             }
         }
 
@@ -103,7 +103,7 @@ namespace ElvoTor.ViewModels.Bases
         {
             if (message.ColumnsDataModel != null && message.ColumnsDataModel.Collection == ColumnsSection)
             {
-                Columns = message.ColumnsDataModel;
+                ListColumns = message.ColumnsDataModel;
             }
         }
         #endregion

@@ -95,7 +95,7 @@ namespace Telerik.Windows.Controls
         }
 
         /// <summary>
-        /// The cell shows the template that CellTemplateSelector picks, else the bound text; its
+        /// The cell shows the template that CellTemplateSelector picks, if any, else the bound text; its
         /// style comes from CellStyleSelector.
         /// </summary>
         protected override FrameworkElement GenerateElement(DataGridCell cell, object dataItem)
@@ -103,13 +103,14 @@ namespace Telerik.Windows.Controls
             if (CellStyleSelector != null)
                 cell.Style = CellStyleSelector.SelectStyle(dataItem, cell);
 
-            if (CellTemplateSelector == null)
+            DataTemplate template = CellTemplateSelector?.SelectTemplate(dataItem, cell);
+            if (template == null)
                 return base.GenerateElement(cell, dataItem);
 
             return new ContentPresenter
             {
                 Content = dataItem,
-                ContentTemplate = CellTemplateSelector.SelectTemplate(dataItem, cell)
+                ContentTemplate = template
             };
         }
 

@@ -1,6 +1,4 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIAApi.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
 using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
