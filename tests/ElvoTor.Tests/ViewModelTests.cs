@@ -73,6 +73,10 @@ namespace ElvoTor.Tests
             Assert.Equal("Lane", row[table.Headers.IndexOf("LastName")]);
             Assert.Equal("", row[table.Headers.IndexOf("CreationDateTime")]);
             Assert.Empty(new ReportTable("Persons", "", new Person[0]).Headers);
+
+            var named = new ReportTable("Persons", "", new[] { person }, "LastName", "Missing", "ID");
+            Assert.Equal(new[] { "LastName", "ID" }, named.Headers);
+            Assert.Equal(new[] { "Lane", "4" }, named.Rows.Single());
         }
     }
 }

@@ -12,6 +12,7 @@ namespace ElvoTor.Managers.Reports
     using ElvoTor.Managers.Base;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.Reports.DataModel;
+    using ElvoTor.Managers.Reports.DataModel.Users;
     using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.RemoteController.DataModel;
@@ -268,7 +269,8 @@ namespace ElvoTor.Managers.Reports
 
         public void GenerateKeyListReport(bool isLandscape)
         {
-            Show(isLandscape, Table("REPORT_KEY_LIST", "", ServiceLocator.Current.GetService<IKeyListService>().GetKeyListBySystem(CurrentSystemID, true, false)));
+            var items = ServiceLocator.Current.GetService<IKeyListService>().GetKeyListBySystem(CurrentSystemID, true, false).Select(i => new KeyReportItem(i)).ToList();
+            Show(isLandscape, new ReportTable(LanguageManager["REPORT_KEY_LIST"], "", items, "Type", "Name", "Marking", "Status", "KeyHolderFullName", "HandOutDateTime", "DeviceType", "ValidityMode", "ValidityFrom", "ValidityTo"));
         }
 
         public void GenerateCylinderEventStatusChangeListReport(ObservableCollection<ViewEventStatusChangeItem> items, Cylinder cylinder, bool isLandscape)

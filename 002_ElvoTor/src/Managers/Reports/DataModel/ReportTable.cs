@@ -8,12 +8,13 @@ namespace ElvoTor.Managers.Reports.DataModel
 
     /// <summary>
     /// The content of a report: a title, the line naming what it is about, and a table whose
-    /// columns are the plain values (text, numbers, dates, states) of its rows.
+    /// columns are the plain values (text, numbers, dates, states) of its rows, or the properties
+    /// named, in that order.
     /// </summary>
     public class ReportTable
     {
         #region Constructor
-        public ReportTable(string title, string subtitle, IEnumerable items)
+        public ReportTable(string title, string subtitle, IEnumerable items, params string[] columnNames)
         {
             Title = title;
             Subtitle = subtitle ?? "";
@@ -27,6 +28,8 @@ namespace ElvoTor.Managers.Reports.DataModel
             List<PropertyInfo> columns = rows[0].GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
                 .Where(p => p.CanRead && p.GetIndexParameters().Length == 0 && IsPlain(p.PropertyType))
                 .ToList();
+            if (columnNames.Length > 0)
+                columns = columnNames.Select(n => columns.FirstOrDefault(c => c.Name == n)).Where(c => c != null).ToList();
 
             Headers.AddRange(columns.Select(c => c.Name));
             foreach (object row in rows)

@@ -1,5 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.ValueConverters.Cylinders;
 
 namespace ElvoTor.Managers.Reports.DataModel.Jobs
 {
