@@ -3,10 +3,14 @@ using ElvoTor.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Cards;
+using ElvoTor.Parameters.HandOutInTextTemplates;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Configuration;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
 using ElvoTor.ViewModels.Views.KeyBrokenLost;
 using ElvoTor.ViewModels.Views.Persons;
 using Xunit;
@@ -18,7 +22,11 @@ namespace ElvoTor.Tests
     {
         public ViewsTests()
         {
-            new AppController().RegisterManagers();
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
         }
 
         private static IParameterManager Parameters => ServiceLocator.Current.GetService<IParameterManager>();
@@ -56,6 +64,21 @@ namespace ElvoTor.Tests
             options.CloseViewCommand.Execute(null);
 
             Assert.True(Parameters.GetParameter<SelectedOptionsDuplicateRecordParameter>().Canceled);
+        }
+    
+        [Fact]
+        public void LetterTemplateCardCreatesANewHandInTemplate()
+        {
+            Parameters.AddParameter(new ShowNewHandOutTextTemplateCardParameter(new HandOutInTextTemplate() { TemplateType = HandOutInTextTemplateType.HandIn }));
+            ViewModelHandOutInTextTemplateCard card = Open<ViewModelHandOutInTextTemplateCard>();
+
+            Assert.False(card.SaveCommand.CanExecute(null));
+
+            card.Name = "Return";
+            card.TemplateText = "Received back.";
+            card.SaveCommand.Execute(null);
+
+            Assert.Contains(ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>().GetHandInTextTemplates(), t => t.Name == "Return" && t.TemplateText == "Received back.");
         }
     }
 }

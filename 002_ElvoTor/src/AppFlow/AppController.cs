@@ -232,6 +232,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IProgressViewActions>(new ProgressViewActions());
             ServiceLocator.Current.RegisterService<IConfirmationActions>(new ConfirmationActions());
             ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
+            ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesActions>(new HandOutInTextTemplatesActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());

@@ -8,6 +8,10 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IMechanicalKeyActions
     {
+        void CreateMechanicalKey(DataModel.MechanicalKey mechanicalKey);
+
+        void CreateMultipleMechanicalKey(int qtyMechKeys, int idKeyLine, string name, int initialPoint, int interval);
+
         /// <summary>
         /// When no message is given, or it is empty, the default lost-key confirmation text is
         /// used. A lost key is not handed in first, unlike a broken one.
