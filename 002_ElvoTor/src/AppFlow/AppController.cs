@@ -379,7 +379,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesActions>(new HandOutInTextTemplatesActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
-            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
