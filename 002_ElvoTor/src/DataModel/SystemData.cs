@@ -24,6 +24,7 @@ namespace ElvoTor.DataModel
         private bool _dstEnabled;
         private bool _enableApproverCKey;
         private string _controllerIP = "";
+        private int _brandingCode;
 
         public SystemData() : base()
         {
@@ -218,6 +219,21 @@ namespace ElvoTor.DataModel
                     return;
                 _controllerIP = value;
                 Changed(nameof(ControllerIP));
+            }
+        }
+
+        /// <summary>
+        /// AA code whose logo the system shows; 0 when the system has none of its own.
+        /// </summary>
+        public int BrandingCode
+        {
+            get { return _brandingCode; }
+            set
+            {
+                if (_brandingCode == value)
+                    return;
+                _brandingCode = value;
+                Changed(nameof(BrandingCode));
             }
         }
     }

@@ -1,7 +1,6 @@
-using System.Collections.ObjectModel;
+using System.Collections.Generic;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Messages.DataModel;
-using ElvoTor.UIModel.Cylinders;
 
 namespace ElvoTor.Messages.CylinderGroups
 {
@@ -10,13 +9,13 @@ namespace ElvoTor.Messages.CylinderGroups
     /// </summary>
     public class CylinderGroupCreatedMessage : MessageBase
     {
-        public CylinderGroupCreatedMessage(CylinderGroup cylinderGroup, ObservableCollection<CylinderInCylinderGroupItem> mappedCylinders)
+        public CylinderGroupCreatedMessage(CylinderGroup cylinderGroup, List<Cylinder> mappedCylinders)
         {
             CylinderGroup = cylinderGroup;
             MappedCylinders = mappedCylinders;
         }
 
         public CylinderGroup CylinderGroup { get; private set; }
-        public ObservableCollection<CylinderInCylinderGroupItem> MappedCylinders { get; private set; }
+        public List<Cylinder> MappedCylinders { get; private set; }
     }
 }

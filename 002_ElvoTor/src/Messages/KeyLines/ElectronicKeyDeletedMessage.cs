@@ -1,18 +1,18 @@
-using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.Messages.DataModel;
 
 namespace ElvoTor.Messages.KeyLines
 {
     /// <summary>
-    /// Sent when an electronic key has been deleted.
+    /// Sent when an electronic key has been deleted; it carries the key's list row.
     /// </summary>
     public class ElectronicKeyDeletedMessage : MessageBase
     {
-        public ElectronicKeyDeletedMessage(ElectronicKey electronicKey)
+        public ElectronicKeyDeletedMessage(KeyListItemElectronicKeyAdapter electronicKey)
         {
             ElectronicKey = electronicKey;
         }
 
-        public ElectronicKey ElectronicKey { get; private set; }
+        public KeyListItemElectronicKeyAdapter ElectronicKey { get; private set; }
     }
 }
