@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel;
@@ -9,6 +10,7 @@ using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Lockchart;
@@ -398,6 +400,19 @@ namespace ElvoTor.Tests
 
             Assert.Equal(new[] { 1, 3, 5 }, possessionService.GetKeysInPossessionListBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
             Assert.Equal(new[] { 1, 5 }, possessionService.GetKeysInPossessionToMarkAsLostBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
+        }
+        [Fact]
+        public void StatusChangeEventsAreNumberedAndListedByTheirElement()
+        {
+            IEventsStatusChangeService eventsService = Get<IEventsStatusChangeService>();
+            EventStatusChangeInformation first = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 1) { IDSystem = IDSystem });
+            EventStatusChangeInformation other = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 2) { IDSystem = IDSystem });
+            EventStatusChangeInformation second = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 1) { IDSystem = IDSystem });
+
+            Assert.Equal(new[] { first, second }, eventsService.GetEventsByElement(IDSystem, EventElementType.Cylinder, 1).ToArray());
+            Assert.Equal(new[] { other }, eventsService.GetEventsByElement(IDSystem, EventElementType.Cylinder, 2).ToArray());
+            Assert.Empty(eventsService.GetEventsByElement(IDSystem, EventElementType.ElectronicKey, 1));
+            Assert.Equal(3, new[] { first.IDEvent, other.IDEvent, second.IDEvent }.Distinct().Count());
         }
     }
 }
