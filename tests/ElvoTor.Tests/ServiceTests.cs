@@ -414,5 +414,25 @@ namespace ElvoTor.Tests
             Assert.Empty(eventsService.GetEventsByElement(IDSystem, EventElementType.ElectronicKey, 1));
             Assert.Equal(3, new[] { first.IDEvent, other.IDEvent, second.IDEvent }.Distinct().Count());
         }
+        [Fact]
+        public void LockchartKeyListOpensTheLineAndGroupOfAScannedKey()
+        {
+            KeyLinesWith(new KeyLine { ID = 1, IDSystem = IDSystem, MechanicalKeyQty = 1, KeyGroupQty = 1 }, new KeyLine { ID = 2, IDSystem = IDSystem });
+            NewMechanicalKey(1, 1, KeyStatus.InStock, 0);
+            IKeyGroupsService keyGroupsService = Get<IKeyGroupsService>();
+            keyGroupsService.DataLoaded = true;
+            keyGroupsService.CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, ElectronicKeyQty = 1 });
+            ElectronicKey scannedKey = NewElectronicKey(4, 10, KeyStatus.InStock, 0);
+            scannedKey.IDKeyLine = 1;
+            Get<IElectronicKeysService>().CreateElectronicKey(scannedKey);
+            IKeyListLockchartService lockchartService = Get<IKeyListLockchartService>();
+
+            ObservableCollection<KeyListItemAdapter> items = lockchartService.GetKeyListBySystem(IDSystem, SelectionKeyCylinderStates.AllElements, true, SelectionStructure.All);
+            Assert.Equal(new[] { 1, 2 }, items.Select(item => item.ID.ID).ToArray());
+
+            Assert.True(lockchartService.SearchScannedKey(scannedKey));
+            Assert.Equal(new[] { KeyListItemType.KeyLine, KeyListItemType.MechanicalKey, KeyListItemType.KeyGroup, KeyListItemType.ElectronicKey, KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
+            Assert.False(lockchartService.SearchScannedKey(NewElectronicKey(5, 11, KeyStatus.InStock, 0)));
+        }
     }
 }
