@@ -2,6 +2,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel;
@@ -9,6 +10,7 @@ using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Lockchart;
@@ -398,6 +400,39 @@ namespace ElvoTor.Tests
 
             Assert.Equal(new[] { 1, 3, 5 }, possessionService.GetKeysInPossessionListBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
             Assert.Equal(new[] { 1, 5 }, possessionService.GetKeysInPossessionToMarkAsLostBySystem(IDSystem, 7, 0).Select(item => item.ID.ID).ToArray());
+        }
+        [Fact]
+        public void StatusChangeEventsAreNumberedAndListedByTheirElement()
+        {
+            IEventsStatusChangeService eventsService = Get<IEventsStatusChangeService>();
+            EventStatusChangeInformation first = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 1) { IDSystem = IDSystem });
+            EventStatusChangeInformation other = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 2) { IDSystem = IDSystem });
+            EventStatusChangeInformation second = eventsService.CreateEvent(new EventStatusChangeInformation(EventElementType.Cylinder, 1) { IDSystem = IDSystem });
+
+            Assert.Equal(new[] { first, second }, eventsService.GetEventsByElement(IDSystem, EventElementType.Cylinder, 1).ToArray());
+            Assert.Equal(new[] { other }, eventsService.GetEventsByElement(IDSystem, EventElementType.Cylinder, 2).ToArray());
+            Assert.Empty(eventsService.GetEventsByElement(IDSystem, EventElementType.ElectronicKey, 1));
+            Assert.Equal(3, new[] { first.IDEvent, other.IDEvent, second.IDEvent }.Distinct().Count());
+        }
+        [Fact]
+        public void LockchartKeyListOpensTheLineAndGroupOfAScannedKey()
+        {
+            KeyLinesWith(new KeyLine { ID = 1, IDSystem = IDSystem, MechanicalKeyQty = 1, KeyGroupQty = 1 }, new KeyLine { ID = 2, IDSystem = IDSystem });
+            NewMechanicalKey(1, 1, KeyStatus.InStock, 0);
+            IKeyGroupsService keyGroupsService = Get<IKeyGroupsService>();
+            keyGroupsService.DataLoaded = true;
+            keyGroupsService.CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, ElectronicKeyQty = 1 });
+            ElectronicKey scannedKey = NewElectronicKey(4, 10, KeyStatus.InStock, 0);
+            scannedKey.IDKeyLine = 1;
+            Get<IElectronicKeysService>().CreateElectronicKey(scannedKey);
+            IKeyListLockchartService lockchartService = Get<IKeyListLockchartService>();
+
+            ObservableCollection<KeyListItemAdapter> items = lockchartService.GetKeyListBySystem(IDSystem, SelectionKeyCylinderStates.AllElements, true, SelectionStructure.All);
+            Assert.Equal(new[] { 1, 2 }, items.Select(item => item.ID.ID).ToArray());
+
+            Assert.True(lockchartService.SearchScannedKey(scannedKey));
+            Assert.Equal(new[] { KeyListItemType.KeyLine, KeyListItemType.MechanicalKey, KeyListItemType.KeyGroup, KeyListItemType.ElectronicKey, KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
+            Assert.False(lockchartService.SearchScannedKey(NewElectronicKey(5, 11, KeyStatus.InStock, 0)));
         }
     }
 }
