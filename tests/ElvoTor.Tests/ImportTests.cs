@@ -17,6 +17,9 @@ using ElvoTor.FileFormats.XML;
 using ElvoTor.FileFormats.XML.Adapters;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.DataModel;
+using ElvoTor.FileFormats.XML.Types;
+using ElvoTor.DataModel;
+using ElvoTor.Types.RemotePDs;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.EncryptedFirmwares;
 using ElvoTor.UIModel.ViewProgressTasks;
@@ -242,6 +245,24 @@ namespace ElvoTor.Tests
 
             XMLAdapterContext tooMany = new XMLAdapterContext(new XMLImporter().ParseFile(WriteXMLFile("38_1_1", "38_1_2", "38_1_3", "38_1_4"), XMLImportMode.FirstImport), IDSystem, CLIQAPIAACompany.Generic);
             Assert.Throws<RemotePDsImportingMaximumPerSystemReachedException>(() => new XMLRemotePDsAdapter(tooMany).Save());
+        }
+
+        [Fact]
+        public void ExportXML_WritesTheSystemAsTheXMLImporterReadsIt()
+        {
+            ISystemsService systemsService = ServiceLocator.Current.GetService<ISystemsService>();
+            systemsService.DataLoaded = true;
+            SystemData system = systemsService.CreateSystem(new SystemData() { SystemNumber = "765432", Version = 4 });
+            ServiceLocator.Current.GetService<IRemotePDsService>().CreateRemotePD(new RemotePD() { IDSystem = system.ID, ID = 1, Type = RemotePDType.MobilePD, CLIQGroup = 5, CLIQUID = 7, Name = "PD" });
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+
+            Assert.True(new XMLExporter().Export(fileName, system.ID));
+
+            XMLImportContext context = new XMLImporter().ParseFile(fileName, XMLImportMode.Extension);
+            Assert.Equal("765432", context.MKS);
+            Assert.Equal(4, context.Data.ExportVersion);
+            Assert.Equal("39_5_7", context.Data.RemotePDs.Single().ID);
+            Assert.Equal(XMLRemotePDType.MOBILE_PD, context.Data.RemotePDs.Single().DeviceType);
         }
     }
 }
