@@ -29,6 +29,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         private CLIQAPISystemKeyInformationExtendedFieldIndexer mSystemKeyFieldIndexer = new CLIQAPISystemKeyInformationExtendedFieldIndexer();
         private CLIQAPICryptoKeyInformationFieldIndexer mCryptoKeyFieldIndexer = new CLIQAPICryptoKeyInformationFieldIndexer();
         private CLIQAPIRandomModifierInformationFieldIndexer mRandomModifierFieldIndexer = new CLIQAPIRandomModifierInformationFieldIndexer();
+        private CLIQAPISoftwareInformationFieldIndexer mSoftwareFieldIndexer = new CLIQAPISoftwareInformationFieldIndexer();
 
         public CLIQAPITransceiver() : base()
         {
@@ -57,6 +58,16 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 cmd.AddParameter("swFCode", DatabaseParameterFieldType.Byte, (byte)swFCode);
                 cmd.AddParameter("kpwd", DatabaseParameterFieldType.ByteArray, kpwd?.GetData());
             });
+        }
+
+        /// <summary>
+        /// Returns null when the system has no software information.
+        /// </summary>
+        public CLIQAPISoftwareInformation GetSoftwareInformation(int idSystem)
+        {
+            ObservableCollection<CLIQAPISoftwareInformation> result = read(StoredProcedureNames.CLIQAPI.GetSoftwareInformation, mSoftwareFieldIndexer, mSoftwareFieldIndexer.Read, cmd => cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem));
+
+            return result.Count > 0 ? result[0] : null;
         }
 
         public void CreateGroup(int idSystem, CLIQAPIFCode fCode, int group, ProtectedBytes sid, ProtectedBytes kgr)
