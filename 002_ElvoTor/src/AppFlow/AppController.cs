@@ -34,6 +34,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.Views;
     using ElvoTor.Managers.Views.Interfaces;
     using ElvoTor.Services;
+    using ElvoTor.Services.Implementations;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.Transceivers.DatabaseTransceivers;
     using ElvoTor.Transceivers.Demo;
@@ -129,7 +130,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
-            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -143,7 +143,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPISettings>(new CLIQAPISettings());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
-            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -214,6 +213,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsService>(new CylinderFirmwareUpgradeSessionsService());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsService>(new CylinderFirmwareUpgradeSessionItemsService());
             ServiceLocator.Current.RegisterService<IRemotePDsService>(new RemotePDsService());
+            ServiceLocator.Current.RegisterService<IControllersService>(new ControllersService());
             ServiceLocator.Current.RegisterService<IBackupReminderNotificationsService>(new BackupReminderNotificationsService());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsService>(new ControllerTaskReceivedNotificationsService());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsService>(new RevalidatedKeysNotificationsService());
@@ -239,6 +239,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
+            ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
@@ -254,6 +255,7 @@ namespace ElvoTor.AppFlow
         {
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());

@@ -3,19 +3,34 @@ using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.Parts.DataModel.Entities
 {
-    /// <summary>
-    /// Secrets of a group of a system.
-    /// </summary>
-    public class CLIQAPIGroupInformation
-    {
-        public int IDSystem { get; set; }
+	/// <summary>
+	/// Secrets of one group of a system: its SID and its group key.
+	/// </summary>
+	public class CLIQAPIGroupInformation
+	{
+		/// <summary>
+		/// Gets or sets the system ID
+		/// </summary>
+		public int IDSystem { get; set; }
 
-        public CLIQAPIFCode FCode { get; set; }
+		/// <summary>
+		/// Gets or sets the FCode
+		/// </summary>
+		public CLIQAPIFCode FCode { get; set; }
 
-        public int Group { get; set; }
+		/// <summary>
+		/// Gets or sets the group
+		/// </summary>
+		public int Group { get; set; }
 
-        public ProtectedBytes SID { get; set; }
+		/// <summary>
+		/// Gets or sets the SID
+		/// </summary>
+		public ProtectedBytes SID { get; set; }
 
-        public ProtectedBytes KGR { get; set; }
-    }
+		/// <summary>
+		/// Gets or sets the group key
+		/// </summary>
+		public ProtectedBytes KGR { get; set; }
+	}
 }
