@@ -11,6 +11,7 @@ namespace ElvoTor.Tests
     using ElvoTor.Types.Cylinders;
     using ElvoTor.Types.Lockchart;
     using ElvoTor.Utils.Cylinders;
+    using ElvoTor.Utils.Jobs.JobProcessors;
     using ElvoTor.Utils.DependencyInjection;
     using ElvoTor.Utils.Security;
     using Xunit;
@@ -101,6 +102,12 @@ namespace ElvoTor.Tests
             ICLIQAPIAuthentication authentication = ServiceLocator.Current.GetService<ICLIQAPI>().Authentication;
 
             Assert.Equal(CLIQAPIIndirectAuthenticationResult.Authenticated, authentication.AuthenticateIndirect(CLIQAPIPDPort.Cylinder));
+        }
+
+        [Fact]
+        public void KeyPermissionJobReadsListSizeWordsLittleEndian()
+        {
+            Assert.Equal(0x1234, new JobProcessorAddKeyPermission().GetWordFromData(new byte[] { 0xFF, 0x34, 0x12 }, 1));
         }
 
         [Fact]
