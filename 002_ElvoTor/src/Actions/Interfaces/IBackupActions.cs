@@ -18,5 +18,10 @@ namespace ElvoTor.Actions.Interfaces
         /// <param name="filenameToImport"></param>
         /// <returns></returns>
         MigrateImportRestoreResult RestoreFullBackup(string filenameToImport);
+
+        /// <summary>
+        /// Restore system backup
+        /// </summary>
+        MigrateImportRestoreResult RestoreSystemBackup(string filenameToImport, bool terminateApplicationWhenDone, bool systemMustExist, BackupImportMode mode);
     }
 }
