@@ -69,5 +69,19 @@ namespace ElvoTor.Tests
             Assert.NotNull(Get<IDemoActions>());
             Assert.True(appController.ConnectDatabase());
         }
+
+        [Fact]
+        public void LicenceServesASystemOnlyWhereTheLicenceManagerLoadsIt()
+        {
+            AppController appController = new AppController();
+
+            appController.RegisterLoginMode(false);
+            Assert.False(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("123456"));
+
+            appController.RegisterLoginMode(true);
+            Get<ICLIQLicenseManager>().CurrentMKS = "123456";
+            Assert.True(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("123456"));
+            Assert.False(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("654321"));
+        }
     }
 }

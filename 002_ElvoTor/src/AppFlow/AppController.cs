@@ -367,8 +367,10 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
             ServiceLocator.Current.RegisterService<IJobsInControllerNotificationActions>(new JobsInControllerNotificationsActions());
+            ServiceLocator.Current.RegisterService<ILicenseActions>(new LicenseActions());
             ServiceLocator.Current.RegisterService<ILocalPDActions>(new LocalPDActions());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsActions>(new OverdueVisitorsNotificationsActions());
+            ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
         }
         #endregion
