@@ -7,6 +7,10 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IVisitorActions
     {
+        /// <summary>
+        /// Creates the Visitor.
+        /// </summary>
+        /// <param name="Visitor">The Visitor.</param>
         void CreateVisitor(Person visitor);
     }
 }
