@@ -13,6 +13,7 @@ namespace ElvoTor.Utils
             }
         }
 
+        public const string SE0080 = "SE0080";
         public const string SomethingWentWrong = "SomethingWentWrong";
         public const string UpdatingAccesses = "UpdatingAccesses";
         public const string UpdatingPositions = "UpdatingPositions";

@@ -3,6 +3,7 @@ namespace ElvoTor.ViewModels.Bases
     using System;
     using System.Windows.Input;
     using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.License.Interfaces;
     using ElvoTor.Managers.Logs.Interfaces;
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages.Interfaces;
@@ -30,6 +31,8 @@ namespace ElvoTor.ViewModels.Bases
         private IParameterManager parameterManager;
 
         private IViewManager viewManager;
+
+        private ICLIQLicenseManager cliqLicenseManager;
         #endregion
 
         #region Public Properties
@@ -46,6 +49,15 @@ namespace ElvoTor.ViewModels.Bases
         public CloseViewCommandParams CloseViewCommandParams { get; set; }
 
         public bool CloseVisible { get; set; }
+
+        public bool MaximizeVisible { get; set; }
+
+        public bool RestoreVisible { get; set; }
+
+        /// <summary>
+        /// Whether the user may resize the view's window.
+        /// </summary>
+        public bool IsResizable { get; set; }
 
         /// <summary>
         /// Set when the view closes because the program ends.
@@ -101,6 +113,14 @@ namespace ElvoTor.ViewModels.Bases
                 return viewManager ?? (viewManager = ServiceLocator.Current.GetService<IViewManager>());
             }
         }
+
+        protected ICLIQLicenseManager CLIQLicenseManager
+        {
+            get
+            {
+                return cliqLicenseManager ?? (cliqLicenseManager = ServiceLocator.Current.GetService<ICLIQLicenseManager>());
+            }
+        }
         #endregion
 
         #region Public Methods
@@ -116,6 +136,19 @@ namespace ElvoTor.ViewModels.Bases
         /// </summary>
         public virtual void Dispose()
         {
+        }
+        #endregion
+
+        #region Protected Methods
+        /// <summary>
+        /// Writes the text being typed in the focused text box to its binding source, so a command
+        /// reads the value the user sees.
+        /// </summary>
+        protected void ForceToSaveFocusedElement()
+        {
+            var textBox = System.Windows.Input.Keyboard.FocusedElement as System.Windows.Controls.TextBox;
+
+            textBox?.GetBindingExpression(System.Windows.Controls.TextBox.TextProperty)?.UpdateSource();
         }
         #endregion
     }

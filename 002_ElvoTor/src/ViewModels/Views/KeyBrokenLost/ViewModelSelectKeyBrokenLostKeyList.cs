@@ -1,9 +1,8 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.ExceptionHandler;
+using ElvoTor.Utils;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Services.Services;
 using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.UIModel.Lockchart;
@@ -226,7 +225,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                 }
                 catch
                 {
-                    MessageDialogManager.ShowError(LanguageManager[LanguageTags.SE0080]);
+                    MessageDialogManager.ShowError(LanguageManager[LanguageKeys.SE0080]);
                 }
             });
         }
