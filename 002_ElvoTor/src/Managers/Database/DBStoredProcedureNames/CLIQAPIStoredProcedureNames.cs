@@ -11,6 +11,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string CreateSystemInformation => Schema + "CreateSystemInformation";
         public string CreateSoftwareInformation => Schema + "CreateSoftwareInformation";
+        public string GetSoftwareInformation => Schema + "GetSoftwareInformation";
         public string CreateGroup => Schema + "CreateGroup";
         public string GetGroup => Schema + "GetGroup";
         public string GetGroupsBySystem => Schema + "GetGroupsBySystem";
