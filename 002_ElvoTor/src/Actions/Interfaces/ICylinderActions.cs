@@ -1,12 +1,20 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using ElvoTor.DataModel;
     using ElvoTor.DataModel.Lists.CylinderList;
+    using ElvoTor.Types.Cylinders;
 
     /// <summary>
     /// Definition of the Cylinder actions.
     /// </summary>
     public interface ICylinderActions
     {
+        void CreateCylinder(Cylinder cylinder, CylinderGroup cylinderGroup);
+
+        void CreateMultipleCylinders(int qtyCylinders, CylinderType cylinderType, string name, int initialPoint, int interval, CylinderGroup cylinderGroup);
+
+        void UpdateCylinder(Cylinder cylinder, bool isNewManually, bool statusChanged);
+
         /// <summary>
         /// Deletes a cylinder and closes the gap it leaves: its group's count, the group's access
         /// slot, and the positions of later items. showMessage false skips both the confirmation
