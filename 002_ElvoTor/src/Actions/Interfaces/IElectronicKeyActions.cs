@@ -1,5 +1,6 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using System;
     using System.Collections.ObjectModel;
     using ElvoTor.DataModel;
     using ElvoTor.UIModel.CylinderAccesses;
@@ -9,6 +10,8 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IElectronicKeyActions
     {
+        void UpdateDST(DateTime? dstSummer, DateTime? dstWinter);
+
         ObservableCollection<CylinderAccessItem> GetCylinderAccessesForReports( ElectronicKey electronicKey, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical);
 
         void MarkKeyAsLost(ElectronicKey electronicKey, string message = null);

@@ -1,4 +1,9 @@
 using System.Windows;
+using System.Windows.Controls;
+using ElvoTor.CustomControls.Fragments;
+using ElvoTor.Fragments.Keys;
+using ElvoTor.Fragments.Persons;
+using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Utils.DependencyInjection;
@@ -7,7 +12,7 @@ namespace ElvoTor.Views.General
 {
     /// <summary>
     /// Interaction logic for ViewMain.xaml: the main window of the program, that holds its
-    /// fragments and tells them when its size changes.
+    /// fragments, one a tab, and tells them when its size changes.
     /// </summary>
     public partial class ViewMain : CustomControls.Windows.MoveableWindow
     {
@@ -15,12 +20,27 @@ namespace ElvoTor.Views.General
         {
             InitializeComponent();
 
+            PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
+            KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
+            SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
+
             SizeChanged += ViewMain_SizeChanged;
         }
 
         private void ViewMain_SizeChanged(object sender, SizeChangedEventArgs e)
         {
             ServiceLocator.Current.GetService<IMessageManager>().Process(new MainWindowSizeChangedMessage(this, e.NewSize));
+        }
+
+        public override void Dispose()
+        {
+            foreach (TabItem tab in FragmentsTabControl.Items)
+            {
+                (tab.Content as Fragment)?.Dispose();
+                tab.Content = null;
+            }
+
+            base.Dispose();
         }
     }
 }
