@@ -375,7 +375,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IProgressViewActions>(new ProgressViewActions());
             ServiceLocator.Current.RegisterService<IConfirmationActions>(new ConfirmationActions());
             ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
-            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesActions>(new HandOutInTextTemplatesActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
