@@ -184,6 +184,20 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void SystemCountersGiveConsecutiveIDsAndAreWrittenBack()
+        {
+            ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
+
+            int first = systemCountersService.GetNextIDKeyLine(IDSystem);
+
+            Assert.Equal(first + 1, systemCountersService.GetNextIDKeyLine(IDSystem));
+
+            systemCountersService.UpdateSystemCounters();
+
+            Assert.Equal(first + 2, ServiceLocator.Current.GetService<ISystemCountersTransceiver>().GetSystemCountersBySystem(IDSystem).NextIDKeyLine);
+        }
+
+        [Fact]
         public void ConfigurationIsReadAndChanged()
         {
             IConfigurationService configurationService = Get<IConfigurationService>();

@@ -289,6 +289,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersTransceiver());
         }
 
         /// <summary>
@@ -308,6 +309,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersDemoTransceiver());
         }
 
         /// <summary>
@@ -409,6 +411,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());

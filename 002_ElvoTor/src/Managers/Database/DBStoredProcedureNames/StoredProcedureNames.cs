@@ -13,6 +13,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public static CKeyTasksStoredProcedureNames CKeyTasks { get; } = new CKeyTasksStoredProcedureNames("[cKeyTasks].");
         public static CKeysStoredProcedureNames CKeys { get; } = new CKeysStoredProcedureNames("[cKeys].");
         public static CLIQAPIStoredProcedureNames CLIQAPI { get; } = new CLIQAPIStoredProcedureNames("[cliqApi].");
+        public static CLIQSecInfoStoredProcedureNames CLIQSecInfo { get; } = new CLIQSecInfoStoredProcedureNames("[cliqSecInfo].");
         public static ColumnsStoredProcedureNames Columns { get; } = new ColumnsStoredProcedureNames("[columns].");
         public static ConfigurationStoredProcedureNames Configuration { get; } = new ConfigurationStoredProcedureNames("[configuration].");
         public static ControllerTaskReceivedNotificationsStoredProcedureNames ControllerTaskReceivedNotifications { get; } = new ControllerTaskReceivedNotificationsStoredProcedureNames("[controllerTaskReceivedNotifications].");
@@ -40,6 +41,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public static RevalidatedKeysNotificationsStoredProcedureNames RevalidatedKeysNotifications { get; } = new RevalidatedKeysNotificationsStoredProcedureNames("[revalidatedKeysNotifications].");
         public static ScheduleTemplatesStoredProcedureNames ScheduleTemplates { get; } = new ScheduleTemplatesStoredProcedureNames("[scheduleTemplates].");
         public static SystemsStoredProcedureNames Systems { get; } = new SystemsStoredProcedureNames("[systems].");
+        public static SystemCountersStoredProcedureNames SystemCounters { get; } = new SystemCountersStoredProcedureNames("[systemCounters].");
         public static UserConfigurationStoredProcedureNames UserConfiguration { get; } = new UserConfigurationStoredProcedureNames("[userConfiguration].");
         public static UsersStoredProcedureNames Users { get; } = new UsersStoredProcedureNames("[users].");
     }
