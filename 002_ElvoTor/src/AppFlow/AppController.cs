@@ -390,6 +390,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
         }
         #endregion
 
