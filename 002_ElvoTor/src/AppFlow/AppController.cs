@@ -256,6 +256,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -270,6 +275,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 

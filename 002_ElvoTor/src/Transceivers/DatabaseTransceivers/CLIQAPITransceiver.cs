@@ -30,6 +30,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         private CLIQAPICryptoKeyInformationFieldIndexer mCryptoKeyFieldIndexer = new CLIQAPICryptoKeyInformationFieldIndexer();
         private CLIQAPIRandomModifierInformationFieldIndexer mRandomModifierFieldIndexer = new CLIQAPIRandomModifierInformationFieldIndexer();
         private CLIQAPISoftwareInformationFieldIndexer mSoftwareFieldIndexer = new CLIQAPISoftwareInformationFieldIndexer();
+        private CLIQAPISystemInformationFieldIndexer mSystemFieldIndexer = new CLIQAPISystemInformationFieldIndexer();
 
         public CLIQAPITransceiver() : base()
         {
@@ -47,6 +48,24 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 cmd.AddParameter("kdm", DatabaseParameterFieldType.ByteArray, kdm?.GetData());
                 cmd.AddParameter("kdes", DatabaseParameterFieldType.ByteArray, kdes?.GetData());
             });
+        }
+
+        /// <summary>
+        /// Returns null when the system has no system information.
+        /// </summary>
+        public CLIQAPISystemInformation GetSystemInformation(int idSystem)
+        {
+            ObservableCollection<CLIQAPISystemInformation> result = read(StoredProcedureNames.CLIQAPI.GetSystemInformation, mSystemFieldIndexer, mSystemFieldIndexer.Read, cmd => cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem));
+
+            return result.Count > 0 ? result[0] : null;
+        }
+
+        /// <summary>
+        /// Deletes the keys and secrets of the system.
+        /// </summary>
+        public void DeleteSystem(int idSystem)
+        {
+            execute(StoredProcedureNames.CLIQAPI.DeleteSystem, cmd => cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem));
         }
 
         public void CreateSoftwareInformation(int idSystem, CLIQAPIAACompany aaCompany, CLIQAPIFCode swFCode, ProtectedBytes kpwd)

@@ -13,6 +13,8 @@ namespace ElvoTor.Transceivers.Interfaces
         void CreateSystemInformation(int idSystem, CLIQAPIAACompany aaCompany, string mks, CLIQAPISystemType systemType, ProtectedBytes kdm, ProtectedBytes kdes);
 
         CLIQAPISoftwareInformation GetSoftwareInformation(int idSystem);
+        CLIQAPISystemInformation GetSystemInformation(int idSystem);
+        void DeleteSystem(int idSystem);
 
         void CreateSoftwareInformation(int idSystem, CLIQAPIAACompany aaCompany, CLIQAPIFCode swFCode, ProtectedBytes kpwd);
 

@@ -10,6 +10,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public CLIQAPIStoredProcedureNames(string schema) : base(schema) { }
 
         public string CreateSystemInformation => Schema + "CreateSystemInformation";
+        public string GetSystemInformation => Schema + "GetSystemInformation";
+        public string DeleteSystem => Schema + "DeleteSystem";
         public string CreateSoftwareInformation => Schema + "CreateSoftwareInformation";
         public string GetSoftwareInformation => Schema + "GetSoftwareInformation";
         public string CreateGroup => Schema + "CreateGroup";
