@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using ElvoTor.Context;
 using ElvoTor.Messages.CKeys;
@@ -86,7 +87,7 @@ namespace ElvoTor.Actions
 
             // Setup runs before any key check, because the presence checks need a working local
             // device connection.
-            if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+            if (!localPDActions.SetupLocalPDComunication(false))
             {
                 return false;
             }
@@ -149,7 +150,7 @@ namespace ElvoTor.Actions
 
                 // Setup and key presence are checked again on every pass. The key may have been
                 // removed or the device disconnected while the dialog was open.
-                if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+                if (!localPDActions.SetupLocalPDComunication(false))
                 {
                     return false;
                 }
@@ -290,7 +291,7 @@ namespace ElvoTor.Actions
 
             LogManager.LogTechnical("ViewCKeyActions.ShowResetPIN.Setup");
 
-            if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+            if (!localPDActions.SetupLocalPDComunication(false))
             {
                 return false;
             }
@@ -340,7 +341,7 @@ namespace ElvoTor.Actions
 
                 LogManager.LogTechnical("ViewCKeyActions.ShowResetPIN.Setup");
 
-                if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+                if (!localPDActions.SetupLocalPDComunication(false))
                 {
                     return false;
                 }
@@ -455,7 +456,7 @@ namespace ElvoTor.Actions
 
                 LogManager.LogTechnical("ViewCKeyActions.ShowChangePIN.Setup");
 
-                if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+                if (!localPDActions.SetupLocalPDComunication(false))
                 {
                     // Info message already shown in this scenario.
                     return;
@@ -497,7 +498,7 @@ namespace ElvoTor.Actions
 
                     LogManager.LogTechnical("ViewCKeyActions.ShowChangePIN.Setup");
 
-                    if (!localPDActions.SetupLocalPDComunication(showSuccessMessages: false))
+                    if (!localPDActions.SetupLocalPDComunication(false))
                     {
                         // Info message already shown in this scenario
                         return;
@@ -748,7 +749,7 @@ namespace ElvoTor.Actions
                         cKeyTasksService.DeleteCKeyTasksByJob(job);
 
                         // Check if cylinder still has pending jobs
-                        if (cylinderJobsService.GetCylinderJobsBySystem(job.IDSystem).FindAll((c) => { return c.Cylinder.ID == job.Cylinder.ID && c.Status == JobStatus.Pending; }).Count == 0)
+                        if (cylinderJobsService.GetCylinderJobsBySystem(job.IDSystem).ToList().FindAll((c) => { return c.Cylinder.ID == job.Cylinder.ID && c.Status == JobStatus.Pending; }).Count == 0)
                         {
                             // Planned Job
                             job.Cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
@@ -870,7 +871,7 @@ namespace ElvoTor.Actions
                         cKeyTasksService.DeleteCKeyTasksByJob(job);
 
                         // Check if cylinder still has pending jobs
-                        if (cylinderJobsService.GetCylinderJobsBySystem(job.IDSystem).FindAll((c) => { return c.Cylinder.ID == job.Cylinder.ID && c.Status == JobStatus.Pending; }).Count == 0)
+                        if (cylinderJobsService.GetCylinderJobsBySystem(job.IDSystem).ToList().FindAll((c) => { return c.Cylinder.ID == job.Cylinder.ID && c.Status == JobStatus.Pending; }).Count == 0)
                         {
                             // Planned Job
                             job.Cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;

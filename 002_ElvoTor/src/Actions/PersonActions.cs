@@ -25,7 +25,6 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.KeyBrokenLost;
 using ElvoTor.Views.Persons;
 using ElvoTor.Views.Reports;
-using ElvoTor.Views.Sessions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -166,7 +165,7 @@ namespace ElvoTor.Actions
             // the view is shown.
             ParameterManager.AddParameter(new ShowEventLogsParameter(person));
             LogManager.LogTechnical("PersonActions - ShowEventLogsCard. Showing person event logs card.");
-            Views.Events.ViewPersonEventLogs viewPersonEventLogs = ViewManager.ShowViewDialog<Views.Events.ViewPersonEventLogs>();
+            Views.Events.ViewPersonEventLogs viewPersonEventLogs = ViewManager.ShowViewDialog<Views.Events.ViewPersonEventLogs>(nameof(Views.Events.ViewPersonEventLogs));
         }
         /// <summary>
         /// Marca una llave como perdida
@@ -186,7 +185,7 @@ namespace ElvoTor.Actions
             {
                 ParameterManager.AddParameter(new SetupSelectKeyToMarkAsLostParameter());
                 ViewSelectKeyToMarkAsLostCard viewSelectKeyToMarkAsLost;
-                viewSelectKeyToMarkAsLost = ViewManager.ShowViewDialog<ViewSelectKeyToMarkAsLostCard>();
+                viewSelectKeyToMarkAsLost = ViewManager.ShowViewDialog<ViewSelectKeyToMarkAsLostCard>(nameof(ViewSelectKeyToMarkAsLostCard));
                 SetupSelectKeyToMarkAsLostParameter setupSelectKeyToMarkAsLostParameter;
                 setupSelectKeyToMarkAsLostParameter = ParameterManager.GetParameter<SetupSelectKeyToMarkAsLostParameter>();
                 if (!ParameterManager.ExistsParameter<SelectedKeyToMarkAsLostParameter>()) { return; }
@@ -317,7 +316,7 @@ namespace ElvoTor.Actions
                                     LogManager.LogTechnical("PersonActions - ImportPersonsThread. A person with the same ID was detected in the system. Mostrando información de la persona en pantalla...");
                                     ParameterManager.AddParameter(new SetupDuplicateRecordParameter(person));
 #pragma warning disable CA1031
-                                    ViewDuplicateRecordOptions viewDuplicateRecordOptions = ViewManager.ShowViewDialog<ViewDuplicateRecordOptions>();
+                                    ViewDuplicateRecordOptions viewDuplicateRecordOptions = ViewManager.ShowViewDialog<ViewDuplicateRecordOptions>(nameof(ViewDuplicateRecordOptions));
 #pragma warning restore CA1031
                                     SelectedOptionsDuplicateRecordParameter selectedOptionsDuplicateRecordParameter = ParameterManager.GetParameter<SelectedOptionsDuplicateRecordParameter>();
                                     // Answering Yes to the cancel confirmation ends the import. No
@@ -466,7 +465,7 @@ namespace ElvoTor.Actions
                 // returns no option.
                 ParameterManager.AddParameter(new ImportPersonsResultParameter(skippedPersons.Count, invalidPersons.Count, newPersonList.Count, overwritedPersons.Count));
 #pragma warning disable CA1031
-                ViewImportPersonsResult viewImportPersonsResult = ViewManager.ShowViewDialog<ViewImportPersonsResult>();
+                ViewImportPersonsResult viewImportPersonsResult = ViewManager.ShowViewDialog<ViewImportPersonsResult>(nameof(ViewImportPersonsResult));
 #pragma warning restore CA1031
                 reader.Close();
             }

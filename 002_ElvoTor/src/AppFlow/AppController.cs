@@ -388,6 +388,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
+            ServiceLocator.Current.RegisterService<IEmployeeActions>(new EmployeeActions());
+            ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
+            ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
         }
         #endregion
 

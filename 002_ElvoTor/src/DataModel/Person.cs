@@ -392,6 +392,16 @@ namespace ElvoTor.DataModel
         }
 
         /// <summary>
+        /// A copy of this person.
+        /// </summary>
+        public Person CloneEntity()
+        {
+            Person person = new Person();
+            person.AssignEntity(this);
+            return person;
+        }
+
+        /// <summary>
         /// Assign given object to this object
         /// </summary>
         public void AssignEntity(Person person)

@@ -103,5 +103,24 @@ namespace ElvoTor.DataModel
                 Changed(nameof(Notes));
             }
         }
+
+        /// <summary>
+        /// A copy of this user.
+        /// </summary>
+        public User CloneEntity()
+        {
+            return new User
+            {
+                IDSystem = this.IDSystem,
+                ID = this.ID,
+                Name = this.Name,
+                Role = this.Role,
+                Status = this.Status,
+                IDEmployee = this.IDEmployee,
+                IDCKey = this.IDCKey,
+                Language = this.Language,
+                Notes = this.Notes
+            };
+        }
     }
 }

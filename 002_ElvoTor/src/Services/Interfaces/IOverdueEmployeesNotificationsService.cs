@@ -16,5 +16,7 @@ namespace ElvoTor.Services.Interfaces
         /// </summary>
         int CountNewNotifications(int idSystem);
         void CreateOverdueEmployeeNotification(OverdueEmployeeNotification notification);
+        void DeleteOverdueEmployeeNotification(OverdueEmployeeNotification notification);
+        OverdueEmployeeNotification GetOverdueEmployeeNotificationByIDEmployee(int idSystem, int idEmployee);
     }
 }
