@@ -256,6 +256,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -270,6 +273,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 

@@ -1,13 +1,11 @@
 using System.Collections.Generic;
 using ElvoTor.CLIQApi.CLIQAPICommands.Accesses;
-using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.Base;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
-using LogManager = ElvoTor.DataLogger.LogManager;
 
 namespace ElvoTor.CLIQApi.Parts
 {

@@ -1,6 +1,7 @@
 using System;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils.Encryption;
+using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.Utils
 {
@@ -63,6 +64,16 @@ namespace ElvoTor.CLIQApi.Utils
             var key64 = new byte[8];
             new CLIQAPIDESKeyUtils().ExpandDESKey(key, ref key64);
             return key64;
+        }
+    
+
+        /// <summary>
+        /// Stand-in: how the CLIQ programming device shortens a group SID is not in the program's
+        /// source, so the SID is passed on as it is.
+        /// </summary>
+        public ProtectedBytes MakeSIDShortSID(ProtectedBytes sid)
+        {
+            return sid;
         }
     }
 }

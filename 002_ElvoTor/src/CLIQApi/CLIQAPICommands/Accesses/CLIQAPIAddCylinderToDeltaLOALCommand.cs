@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using ElvoTor.CLIQApi.Exceptions.ACK;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Utils.Security;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.Accesses
+{
+    /// <summary>
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
+    /// so this command is answered as one the device does not know.
+    /// </summary>
+    public class CLIQAPIAddCylinderToDeltaLOALCommand
+    {
+        public CLIQAPIAddCylinderToDeltaLOALCommand(int index, int cylinderGroup, List<int> cylinderUIDs, ProtectedBytes sid, ProtectedBytes encryptionKey)
+        {
+        }
+
+        public void Send(CLIQAPIPDPort pdPort)
+        {
+            throw new CLIQAPIACKUnknownCommandCodeException();
+        }
+    }
+}

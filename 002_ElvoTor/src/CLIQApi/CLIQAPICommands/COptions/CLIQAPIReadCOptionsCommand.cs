@@ -1,0 +1,22 @@
+using ElvoTor.CLIQApi.Exceptions.ACK;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Utils.Security;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.COptions
+{
+    /// <summary>
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
+    /// so this command is answered as one the device does not know.
+    /// </summary>
+    public class CLIQAPIReadCOptionsCommand
+    {
+        public CLIQAPIReadCOptionsCommand(ProtectedBytes encryptionKey)
+        {
+        }
+
+        public CLIQAPICOptions Send(CLIQAPIPDPort pdPort)
+        {
+            throw new CLIQAPIACKUnknownCommandCodeException();
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using ElvoTor.CLIQApi.Exceptions.ACK;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
+{
+    /// <summary>
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
+    /// so this command is answered as one the device does not know.
+    /// </summary>
+    public class CLIQAPIReadCKeyListSizesCommand
+    {
+        public CLIQAPIReadCKeyListSizesCommand()
+        {
+        }
+
+        public CLIQAPIReadCKeyListSizes Send(CLIQAPIPDPort pdPort)
+        {
+            throw new CLIQAPIACKUnknownCommandCodeException();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using ElvoTor.CLIQApi.Exceptions.ACK;
+using ElvoTor.CLIQApi.Types;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
+{
+    /// <summary>
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
+    /// so this command is answered as one the device does not know.
+    /// </summary>
+    public class CLIQAPIReadLOALCommand
+    {
+        public CLIQAPIReadLOALCommand(ushort index)
+        {
+        }
+
+        public CLIQAPIListInformation Send(CLIQAPIPDPort pdPort)
+        {
+            throw new CLIQAPIACKUnknownCommandCodeException();
+        }
+    }
+}
