@@ -1,0 +1,120 @@
+using System;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Utils.DateAndTimes;
+using ElvoTor.Utils.DependencyInjection;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    /// <summary>
+    /// The person and C-Key jobs that run without the program context, whose UI part needs WPF.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class PersonTests
+    {
+        private const int IDSystem = 1;
+
+        public PersonTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        private static Configuration Configure(Action<Configuration> change)
+        {
+            Configuration configuration = new Configuration();
+            change(configuration);
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            return configuration;
+        }
+
+        private static Person Employee(int id, PersonStatus status, DateTime? validDateTime)
+        {
+            return new Person { IDSystem = IDSystem, ID = id, Type = PersonType.Employee, Status = status, EmployeeValidDateTime = validDateTime };
+        }
+
+        [Fact]
+        public void OverdueEmployeeIsNotifiedOnceAndTheNoticeGoesWithTheEmployee()
+        {
+            IOverdueEmployeesNotificationsActions actions = Get<IOverdueEmployeesNotificationsActions>();
+            Configure(c => c.Notifications.NotifyOverdueEmployees = true);
+            Person overdue = Employee(1, PersonStatus.Active, DateTime.Now.AddDays(-1));
+
+            Assert.True(actions.CheckForEmployeeCreated(overdue));
+            Assert.False(actions.CheckForEmployeeCreated(overdue));
+            Assert.False(actions.CheckForEmployeeCreated(Employee(2, PersonStatus.Active, DateTime.Now.AddDays(1))));
+            Assert.False(actions.CheckForEmployeeCreated(Employee(3, PersonStatus.Active, null)));
+            Assert.False(actions.CheckForEmployeeActivated(Employee(4, PersonStatus.Inactive, DateTime.Now.AddDays(-1))));
+            Assert.NotNull(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+
+            Assert.False(actions.CheckForEmployeeDeactivated(overdue));
+            overdue.Status = PersonStatus.Inactive;
+            Assert.True(actions.CheckForEmployeeDeactivated(overdue));
+            Assert.Null(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+            Assert.False(actions.CheckForEmployeeDeleted(overdue));
+        }
+
+        [Fact]
+        public void OverdueEmployeesAreNotNotifiedWhileTheNoticeIsOff()
+        {
+            IOverdueEmployeesNotificationsActions actions = Get<IOverdueEmployeesNotificationsActions>();
+            Configure(c => c.Notifications.NotifyOverdueEmployees = false);
+
+            Assert.False(actions.CheckForEmployeeCreated(Employee(1, PersonStatus.Active, DateTime.Now.AddDays(-1))));
+            Assert.Null(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+        }
+
+        [Fact]
+        public void NewEmployeeIsValidForTheConfiguredDaysOrForGood()
+        {
+            DateTime created = new DateTime(2024, 1, 31, 9, 0, 0);
+
+            Configure(c => c.DateTimeSettings.EmployeeValidityDefaultDays = 30);
+            Assert.Equal(new DateTime(2024, 3, 1, 9, 0, 0), new EmployeeValidityUtils().GetFinalEmployeeValidityDateTime(created));
+
+            Configure(c => c.DateTimeSettings.EmployeeValidityDefaultDays = 0);
+            Assert.Null(new EmployeeValidityUtils().GetFinalEmployeeValidityDateTime(created));
+        }
+
+        [Fact]
+        public void CKeyTaskIsNotWrittenWhenTheKeyGivesNoTaskMark()
+        {
+            ICLIQAPICKeyTasks cKeyTasks = Get<ICLIQAPI>().CKeyTasks;
+
+            CLIQAPIWriteTaskToCKeyResultInformation written = cKeyTasks.WriteCKeyTaskReadCOptions(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Level3CKey, 2, 7);
+            Assert.Equal(CLIQAPISendCKeyTaskResult.Error, written.Result);
+            Assert.Equal(0, written.TaskMark);
+
+            Assert.Equal(CLIQAPIReadTaskFromCKeyResult.Error, cKeyTasks.ReadCKeyTask(CLIQAPIPDPort.SystemKey, 1).Result);
+            Assert.ThrowsAny<Exception>(() => cKeyTasks.DeleteCKeyLOT(CLIQAPIPDPort.Key));
+        }
+
+        [Fact]
+        public void CKeyMemorySizeStaysWhenTheKeyCannotBeRead()
+        {
+            CKey cKey = new CKey { IDSystem = IDSystem, ID = 1, TotalMemorySize = 5 };
+
+            ((CKeyActions)Get<ICKeyActions>()).UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey);
+
+            Assert.Equal(5, cKey.TotalMemorySize);
+            Assert.True(Get<ICLIQAPI>().Information.IsElementAuthenticated(CLIQAPIPDPort.SystemKey));
+        }
+    }
+}
