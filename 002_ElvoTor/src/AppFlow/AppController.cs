@@ -261,6 +261,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
             ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -280,6 +283,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
             ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -402,6 +408,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
+            ServiceLocator.Current.RegisterService<IEmployeeActions>(new EmployeeActions());
+            ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
+            ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
         }
         #endregion
 
