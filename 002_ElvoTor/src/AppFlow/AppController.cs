@@ -257,6 +257,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
@@ -279,6 +280,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());

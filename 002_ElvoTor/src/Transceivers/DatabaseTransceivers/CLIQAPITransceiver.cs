@@ -144,6 +144,16 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             return read(StoredProcedureNames.CLIQAPI.GetSystemKeysBySystem, mSystemKeyFieldIndexer, mSystemKeyFieldIndexer.Read, cmd => cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem));
         }
 
+        public void DisableSystemKey(int idSystem, int group, int uid)
+        {
+            execute(StoredProcedureNames.CLIQAPI.DisableSystemKey, cmd =>
+            {
+                cmd.AddParameter("idSystem", DatabaseParameterFieldType.Integer, idSystem);
+                cmd.AddParameter("group", DatabaseParameterFieldType.Integer, group);
+                cmd.AddParameter("uid", DatabaseParameterFieldType.Integer, uid);
+            });
+        }
+
         public void CreateCryptoKey(int idSystem, int idSystemKey, int idFile, ProtectedBytes key)
         {
             execute(StoredProcedureNames.CLIQAPI.CreateCryptoKey, cmd =>

@@ -27,6 +27,7 @@ namespace ElvoTor.Transceivers.Interfaces
         void CreateSystemKey(int idSystem, int idSystemKey, CLIQAPIFCode fCode, int group, int uid, CLIQAPISystemKeyStatus status, ProtectedBytes kswid, ProtectedBytes kswidPwd, ProtectedBytes pin, ProtectedBytes puk, ProtectedBytes kUpdate);
 
         ObservableCollection<CLIQAPISystemKeyInformationExtended> GetSystemKeysBySystem(int idSystem);
+        void DisableSystemKey(int idSystem, int group, int uid);
 
         ProtectedBytes GetCryptoKey(int idSystem, int idSystemKey, int idFile);
 

@@ -19,6 +19,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public string GetGroupsBySystem => Schema + "GetGroupsBySystem";
         public string CreateSystemKey => Schema + "CreateSystemKey";
         public string GetSystemKeysBySystem => Schema + "GetSystemKeysBySystem";
+        public string DisableSystemKey => Schema + "DisableSystemKey";
         public string CreateCryptoKey => Schema + "CreateCryptoKey";
         public string GetCryptoKey => Schema + "GetCryptoKey";
         public string GetCryptoKeysBySystem => Schema + "GetCryptoKeysBySystem";
