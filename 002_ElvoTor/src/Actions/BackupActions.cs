@@ -11,7 +11,6 @@ using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Languages;
 using ElvoTor.Managers.License;
-using ElvoTor.Managers.License.Types;
 using ElvoTor.Managers.Locations;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;

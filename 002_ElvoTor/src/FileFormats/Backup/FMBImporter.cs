@@ -432,7 +432,7 @@ namespace ElvoTor.FileFormats.Backup
 					// Restore system backup data
 					managerBackupContext.RestoreSystemBackupData();
 
-					transactionScope.Complete();
+					transactionScope?.Complete();
 					// Set only after Complete, so any exception or cancel before this point counts
 					// as a rollback in finally.
 					transactionCompleted = true;
