@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using System.Linq;
+using ElvoTor.AppFlow;
+using ElvoTor.DataModel;
+using ElvoTor.FileFormats.Backup;
+using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.DataParts.Sections;
+using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class BackupTests
+    {
+        public BackupTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        /// <summary>
+        /// A backup of the configuration and one system, customer "ACME", with one person.
+        /// </summary>
+        private static MBContext Backup(ManagerBackupType type, string systemNumber)
+        {
+            MBContext context = new MBContext() { BackupType = type };
+            context.Data.Configuration.GetData(context);
+            MBSectionSystem system = new MBSectionSystem() { SystemNumber = systemNumber };
+            system.SystemData.SystemNumber = systemNumber;
+            system.SystemData.CustomerName = "ACME";
+            MBSectionPerson person = new MBSectionPerson();
+            person.GetData(context, new Person() { ID = 3, FirstName = "Ada", LastName = "Lovelace", CreationDateTime = new DateTime(2024, 3, 5, 14, 7, 9) });
+            system.Persons.Persons.Add(person);
+            context.Data.Systems.Systems.Add(system);
+            return context;
+        }
+
+        private static string WriteFullBackup(MBContext context, string password)
+        {
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fmb");
+            using (FileStream stream = File.Create(fileName))
+            {
+                context.WriteFullBackupContent(stream, new ProtectedString(password));
+            }
+            return fileName;
+        }
+
+        private static string WriteSystemBackup(MBContext context)
+        {
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".smb");
+            using (FileStream stream = File.Create(fileName))
+            {
+                context.WriteSystemBackupContent(stream);
+            }
+            return fileName;
+        }
+
+        [Fact]
+        public void FullBackup_WrittenAndLoadedAsDemoData_RestoresItsSystem()
+        {
+            string fileName = WriteFullBackup(Backup(ManagerBackupType.Full, "654321"), "secret");
+
+            Assert.True(new FMBImporter().IsFullBackupFile(fileName));
+
+            Assert.Equal(MBImportResult.OK, new FMBImporter().LoadDemoData(fileName, new ProtectedString("secret")));
+
+            SystemData restored = Get<ISystemsService>().GetSystems().Single(s => s.CustomerName == "ACME");
+            Person person = Get<IPersonsService>().GetPersonsBySystem(restored.ID).Single();
+            Assert.Equal("Lovelace", person.LastName);
+            Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), person.CreationDateTime);
+        }
+
+        [Fact]
+        public void FullBackup_WithAWrongPassword_IsRefusedAsDamaged()
+        {
+            string fileName = WriteFullBackup(Backup(ManagerBackupType.Full, "654321"), "secret");
+
+            Assert.True(new FMBImporter().IsFullBackupFile(fileName));
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreFullBackupContent(stream, new ProtectedString("wrong")));
+            }
+            Assert.Equal(MBImportResult.UnknownError, new FMBImporter().LoadDemoData(fileName, new ProtectedString("wrong")));
+        }
+
+        [Fact]
+        public void SystemBackup_HeaderNamesItsSystem_AndOtherFilesAreNoBackups()
+        {
+            string fileName = WriteSystemBackup(Backup(ManagerBackupType.System, "654321"));
+            string textFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".smb");
+            File.WriteAllText(textFile, "not a backup");
+
+            Assert.Equal("654321", new SMBImporter().ParseSystemNumberFromFile(fileName));
+            Assert.True(new SMBImporter().IsSystemBackupFile(fileName));
+            Assert.False(new FMBImporter().IsFullBackupFile(fileName));
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreFullBackupContent(stream, new ProtectedString("secret")));
+            }
+            Assert.Null(new SMBImporter().ParseSystemNumberFromFile(textFile));
+            Assert.False(new SMBImporter().IsSystemBackupFile(textFile));
+            Assert.False(new FMBImporter().IsFullBackupFile(textFile));
+        }
+
+        [Fact]
+        public void BackupFile_OfANewerFormatVersion_IsRefused()
+        {
+            string fileName = WriteSystemBackup(Backup(ManagerBackupType.System, "654321"));
+            byte[] content = File.ReadAllBytes(fileName);
+            content[MBContext.FileSignature.Length] = MBContext.FileVersion + 1;
+            File.WriteAllBytes(fileName, content);
+
+            Assert.Null(new SMBImporter().ParseSystemNumberFromFile(fileName));
+            Assert.False(new SMBImporter().IsSystemBackupFile(fileName));
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                Assert.Throws<NotSupportedException>(() => new MBContext().GetRestoreSystemBackupContent(stream));
+            }
+        }
+    }
+}
