@@ -8,16 +8,20 @@ using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
-    [Collection("ServiceLocator")]
-    public class BackupTests
+    /// <summary>
+    /// The backup sections keep the services they resolve in static fields, so the tests share
+    /// one demo mode registration, its systems loaded as after the demo data.
+    /// </summary>
+    public class BackupDemoMode
     {
-        public BackupTests()
+        public BackupDemoMode()
         {
             AppController appController = new AppController();
             appController.RegisterManagers();
@@ -25,7 +29,13 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
             appController.RegisterActions();
+            ServiceLocator.Current.GetService<ISystemsService>().DataLoaded = true;
         }
+    }
+
+    [Collection("ServiceLocator")]
+    public class BackupTests : IClassFixture<BackupDemoMode>
+    {
 
         private static T Get<T>()
         {
@@ -33,12 +43,13 @@ namespace ElvoTor.Tests
         }
 
         /// <summary>
-        /// A backup of the configuration and one system, customer "ACME", with one person.
+        /// A backup of one system (and for a full backup the configuration), customer "ACME", with one person.
         /// </summary>
         private static MBContext Backup(ManagerBackupType type, string systemNumber)
         {
             MBContext context = new MBContext() { BackupType = type };
-            context.Data.Configuration.GetData(context);
+            if (type == ManagerBackupType.Full)
+                context.Data.Configuration.GetData(context);
             MBSectionSystem system = new MBSectionSystem() { SystemNumber = systemNumber };
             system.SystemData.SystemNumber = systemNumber;
             system.SystemData.CustomerName = "ACME";
@@ -78,10 +89,33 @@ namespace ElvoTor.Tests
 
             Assert.Equal(MBImportResult.OK, new FMBImporter().LoadDemoData(fileName, new ProtectedString("secret")));
 
-            SystemData restored = Get<ISystemsService>().GetSystems().Single(s => s.CustomerName == "ACME");
+            SystemData restored = Get<ISystemsService>().GetSystems().Single(s => s.SystemNumber == "1005");
+            Assert.Equal("ACME", restored.CustomerName);
             Person person = Get<IPersonsService>().GetPersonsBySystem(restored.ID).Single();
             Assert.Equal("Lovelace", person.LastName);
             Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), person.CreationDateTime);
+        }
+
+        [Fact]
+        public void SystemBackup_ReadBack_RestoresItsSystemUnderANewID()
+        {
+            MBContext backup = Backup(ManagerBackupType.System, "765432");
+            backup.Data.Systems.Systems[0].SystemData.ID = 99;
+            backup.Data.Systems.Systems[0].SystemCounters.NextIDPerson = 4;
+            string fileName = WriteSystemBackup(backup);
+
+            MBContext restore = new MBContext() { BackupType = ManagerBackupType.System };
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                restore.GetRestoreSystemBackupContent(stream);
+            }
+            restore.RestoreSystemBackupData();
+
+            SystemData restored = Get<ISystemsService>().GetSystemInDatabaseBySystemNumber("765432");
+            Assert.NotEqual(99, restored.ID);
+            Assert.Equal(restore.NewSystemID, restored.ID);
+            Assert.Equal("ACME", restored.CustomerName);
+            Assert.Equal(4, Get<ISystemCountersTransceiver>().GetSystemCountersBySystem(restored.ID).NextIDPerson);
         }
 
         [Fact]
