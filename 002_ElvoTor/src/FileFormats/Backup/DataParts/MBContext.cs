@@ -4,7 +4,6 @@ using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using System;
-using System.Collections.ObjectModel;
 using System.IO;
 using System.IO.Compression;
 using System.Security.Cryptography;
