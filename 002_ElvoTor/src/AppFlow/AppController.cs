@@ -257,6 +257,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
             ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -272,6 +280,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
             ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -392,6 +408,13 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
+            ServiceLocator.Current.RegisterService<IEmployeeActions>(new EmployeeActions());
+            ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
+            ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
         }
         #endregion
 
