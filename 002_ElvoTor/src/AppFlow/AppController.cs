@@ -256,6 +256,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
             ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
@@ -279,6 +280,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
             ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
