@@ -51,7 +51,7 @@ namespace ElvoTor.Actions
             LogManager.LogTechnical($"Accion ShowColumnsView");
             // The dialog reads its section and affected fields from this parameter, so it has to
             // be registered before the view is shown.
-            ParameterManager.AddParameter<ColumnsSectionParameter>(new ColumnsSectionParameter(section,fieldsAfected));
+            ParameterManager.AddParameter(new ColumnsSectionParameter(section,fieldsAfected));
             // This blocks until the column selection dialog closes. The view returned is not used.
             var view = ViewManager.ShowViewDialog<ViewSelectColumns>("");
         }

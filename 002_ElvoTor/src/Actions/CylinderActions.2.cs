@@ -1,3 +1,4 @@
+using ElvoTor.Utils.Cylinders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,21 +39,8 @@ using ElvoTor.Managers;
 
 using ElvoTor.UIModel.ViewProgressTasks;
 
-using ElvoTor.Views.CylinderViewer;
 using ElvoTor.Views.Cylinders;
 using ElvoTor.Views.KeyBrokenLost;
-using ElvoTor.Views.Progress;
-using ElvoTor.Views.Accesses;
-using ElvoTor.Views.UDFViewer;
-using ElvoTor.Views.AccessViewer;
-using ElvoTor.Views.AccessGroupViewer;
-using ElvoTor.Views.CylinderGroupViewer;
-using ElvoTor.Views.System;
-using ElvoTor.Views.ViewPersonData;
-using ElvoTor.Views.KeyLocations;
-using ElvoTor.Views.DuplicateGroupAssignmentWindow;
-using ElvoTor.Views.DuplicateAccessAssignmentWindow;
-using ElvoTor.Views.Commands;
 
 
 

@@ -1,3 +1,4 @@
+using ElvoTor.Utils.Cylinders;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;

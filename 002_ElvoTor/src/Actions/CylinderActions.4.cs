@@ -1,3 +1,5 @@
+using ElvoTor.Utils.Lockchart;
+using ElvoTor.Utils.Cylinders;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;

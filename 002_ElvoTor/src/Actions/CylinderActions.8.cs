@@ -27,7 +27,6 @@ using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Utils.Lockchart;
 using System.CodeDom.Compiler;
 using System.Windows.Controls;
-using ElvoTor.Views.Dialog.SubViews;
 
 namespace ElvoTor.Actions
 {

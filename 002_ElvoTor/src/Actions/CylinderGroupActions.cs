@@ -30,6 +30,8 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.CylinderGroups;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Types.Accesses;
 
+using ViewProgressTasks = ElvoTor.UIModel.ViewProgressTasks;
+
 namespace ElvoTor.Actions
 {
     public class CylinderGroupActions : ActionsBase, ICylinderGroupActions

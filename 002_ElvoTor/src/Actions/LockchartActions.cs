@@ -1,3 +1,4 @@
+using ElvoTor.Utils.Cylinders;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -56,7 +57,6 @@ using System.Reflection;
 using System.Windows.Media.Media3D;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Views.Lockchart;
-using ElvoTor.Views.Jobs;
 using ElvoTor.Parameters.Authentication;
 using System.IO.Compression;
 using ElvoTor.Messages;
@@ -66,6 +66,8 @@ using ElvoTor.Types.Events;
 using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.Parameters;
 using System.Windows.Input;
+
+using ViewProgressTasks = ElvoTor.UIModel.ViewProgressTasks;
 
 namespace ElvoTor.Actions
 {

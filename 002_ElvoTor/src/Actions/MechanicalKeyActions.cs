@@ -1,3 +1,6 @@
+using ElvoTor.DataModel;
+using ElvoTor.Utils.Lockchart;
+using ElvoTor.Utils.Cylinders;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

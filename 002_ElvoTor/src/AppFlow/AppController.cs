@@ -388,6 +388,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IColumnsActions>(new ColumnsActions());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesActions>(new ScheduleTemplatesActions());
+            ServiceLocator.Current.RegisterService<ICylinderGroupActions>(new CylinderGroupActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsActions>(new CylinderFirmwareUpgradeSessionsActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsActions>(new CylinderFirmwareUpgradeSessionItemsActions());
+            ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
+            ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
+            ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
         }
         #endregion
 

@@ -20,5 +20,10 @@ namespace ElvoTor.Actions.Interfaces
         /// an exception. A failed access cleanup still returns true.
         /// </summary>
         bool HandInElectronicKey(HandIn handIn, bool accessesCleaned, bool silent);
+
+        /// <summary>
+        /// Hands in a mechanical key. Returns false on a missing right or an exception.
+        /// </summary>
+        bool HandInMechanicalKey(HandIn handIn, bool silent);
     }
 }

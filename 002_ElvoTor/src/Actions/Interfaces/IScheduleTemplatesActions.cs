@@ -1,3 +1,5 @@
+using ElvoTor.DataModel;
+
 namespace ElvoTor.Actions.Interfaces
 {
     /// <summary>
@@ -5,5 +7,8 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IScheduleTemplatesActions
     {
+        void CreateScheduleTemplate(ScheduleTemplate scheduleTemplate);
+
+        void UpdateScheduleTemplate(ScheduleTemplate scheduleTemplate);
     }
 }
