@@ -323,7 +323,7 @@ namespace ElvoTor.Actions
 
                         // The second argument to UpdateCylinderCore marks the cylinder as newly
                         // created by hand. The third marks the status as unchanged.
-                        UpdateCylinderCore(cylinder, true, false);
+                        UpdateCylinderInternally(cylinder, true, false);
                     }
                     else
                     {
@@ -331,7 +331,7 @@ namespace ElvoTor.Actions
                         // example, 12 cylinders, counted after the insert, plus 3 groups gives
                         // Position 15.
                         cylinder.Position = (serviceCylinders.GetCylindersBySystem(cylinder.IDSystem).Count) + (serviceGroups.CountCylinderGroups(cylinder.IDSystem));
-                        UpdateCylinderCore(cylinder, false, false);
+                        UpdateCylinderInternally(cylinder, false, false);
                     }
                 }
 
@@ -387,7 +387,7 @@ namespace ElvoTor.Actions
                     // position steps that follow.
                     ServiceLocator.Current.GetService<ICylindersService>().DeleteCylinder(cylinder.UnderlyingCylinder);
 
-                    if (!ValidateCylinderDeletion(cylinder.UnderlyingCylinder)) return;
+                    if (!DeleteCylinder(cylinder.UnderlyingCylinder)) return;
 
                     if (cylinder.UnderlyingCylinder.IDCylinderGroup != 0)
                     {
@@ -488,7 +488,7 @@ namespace ElvoTor.Actions
         {
             using (DatabaseManager.GenerateTransactionScope())
             {
-                UpdateCylinderCore(cylinder, isNewManually, statusChanged);
+                UpdateCylinderInternally(cylinder, isNewManually, statusChanged);
             }
         }
 
@@ -532,7 +532,7 @@ namespace ElvoTor.Actions
                                                                                                                                     LTransactionOptions,
                                                                                                                                     System.Transactions.TransactionScopeAsyncFlowOption.Enabled))
                                                           {
-                                                              LProgressViewActions.CurrentProgressViewModel.MaximumValue = qtyCylinders;
+                                                              LProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CreateMultipleCylinders, 0, qtyCylinders, 0);
 
                                                               var LSystemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
 
@@ -657,7 +657,7 @@ namespace ElvoTor.Actions
                                                                   // Progress is reported as a count of created
                                                                   // cylinders against MaximumValue, which was set to
                                                                   // qtyCylinders.
-                                                                  LProgressViewActions.UpdateProgress(i + 1);
+                                                                  LProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CreateMultipleCylinders, 0, qtyCylinders, i + 1);
                                                               }
 
                                                               if (cylinderGroup.ID != 0)
@@ -709,16 +709,16 @@ namespace ElvoTor.Actions
                                                                   }
                                                               }
 
-                                                              LProgressViewActions.StopProgressView();
+                                                              LProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.CreateMultipleCylinders, true, true);
                                                               // Each new cylinder then goes through UpdateCylinder
                                                               // as newly created by hand, inside the batch
                                                               // transaction that is still open.
                                                               LCylindersToAdd.ForEach(cyl => UpdateCylinder(cyl, isNewManually: true, statusChanged: false));
-                                                              LProgressViewActions.StopProgressView();
+                                                              LProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.CreateMultipleCylinders, true, true);
 
                                                               asyncTransactionScope.Complete();
                                                           }
-                                                      }, pCanBeCanceled: true);
+                                                      }, true);
                 LogManager.LogTechnical("CreateMultipleCylinders: Showing info message");
                 MessageDialogManager.ShowInformation(LanguageManager["CreateMultipleCylindersDone"]);
             }

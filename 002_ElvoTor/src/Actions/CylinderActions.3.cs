@@ -49,7 +49,7 @@ namespace ElvoTor.Actions
                     return false;
                 }
                 // Authenticate current CKey
-                if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey) != CLIQAPICKeyAuthenticationResult.Authenticated)
+                if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated)
                 {
                     return false;
                 }
@@ -125,7 +125,7 @@ namespace ElvoTor.Actions
                     }
                 }
 
-                Authenticate(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false);
+                CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false);
                 return false;
             }
             catch (Exception ex)
@@ -140,7 +140,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("ReadAuditTrail started");
             // Check if there is already a running job
-            if (c7efa1b284cfd04a581e815ee51b06da6.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(x => x.JobStatus == JobStatus.Running).Count > 0)
+            if (c7efa1b284cfd04a581e815ee51b06da6.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(x => x.Status == JobStatus.Running).Count > 0)
             {
                 MessageDialogManager.ShowInformation(LanguageManager[LanguageKeyDefinitions.Message_RunningJobFound]);
                 return;
@@ -214,7 +214,7 @@ namespace ElvoTor.Actions
                         break;
                 }
                 // Check that the CKey may access the selected side
-                if (!Authenticate(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, true))
+                if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, true))
                 {
                     MessageDialogManager.ShowInformation(LanguageManager[LanguageKeyDefinitions.Message_SelectedCKeyNotAllowed]);
                     return;
@@ -278,9 +278,9 @@ namespace ElvoTor.Actions
                 }
                 if (requestedSide == LockchartAccessSide.Both)
                 {
-                    if (!Authenticate(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
+                    if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
                     {
-                        if (!Authenticate(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false))
+                        if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false))
                         {
                             return;
                         }
@@ -288,7 +288,7 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    if (!Authenticate(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false))
+                    if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false))
                     {
                         return;
                     }
@@ -336,7 +336,7 @@ namespace ElvoTor.Actions
                 using (TransactionScope ts = DatabaseManager.GenerateTransactionScope())
                 {
                     AuditTrailOptionsParameter auditTrailOptions = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-                    JobExtraDataAuditTrailFilter filter = GenerateAuditTrailFilter(auditTrailOptions);
+                    JobExtraDataAuditTrailFilter filter = GetAuditTrailFilter(auditTrailOptions);
 
                     Job existingJob = cylinderJobsService.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.ReadAuditTrail, 0, LockchartAccessSide.A);
                     if (existingJob != null)
@@ -367,7 +367,7 @@ namespace ElvoTor.Actions
             {
                 Job existingJob = cylinderJobsService.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.ReadAuditTrail, 0, requestedSide);
                 AuditTrailOptionsParameter auditTrailOptions = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-                JobExtraDataAuditTrailFilter filter = GenerateAuditTrailFilter(auditTrailOptions);
+                JobExtraDataAuditTrailFilter filter = GetAuditTrailFilter(auditTrailOptions);
                 using (TransactionScope ts = DatabaseManager.GenerateTransactionScope())
                 {
                     if (existingJob != null)

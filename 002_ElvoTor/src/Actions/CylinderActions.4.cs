@@ -190,11 +190,11 @@ namespace ElvoTor.Actions
                     return;
                 }
                 ReportOptionsParameter p = ParameterManager.GetParameter<ReportOptionsParameter>();
-                ReportManager.GenerateCylinderAccessKeyListReport(GetKeyAccesses(cylinder, p.ASideChecked, p.ASideMechanicalChecked, p.BSideChecked, p.BSideMechanicalChecked), cylinder);
+                ReportManager.GenerateCylinderAccessKeyListReport(GetCylindersWithAccessesByKey(cylinder, p.ASideChecked, p.ASideMechanicalChecked, p.BSideChecked, p.BSideMechanicalChecked), cylinder);
             }
             else
             {
-                ReportManager.GenerateCylinderAccessKeyListReport(GetKeyAccesses(cylinder, true, true, true, true), cylinder);
+                ReportManager.GenerateCylinderAccessKeyListReport(GetCylindersWithAccessesByKey(cylinder, true, true, true, true), cylinder);
             }
         }
 
@@ -203,8 +203,8 @@ namespace ElvoTor.Actions
             // The signed-in key must be able to open side A or side B of the target cylinder. If
             // it can open neither, nothing is copied.
             if (
-              !CanKeyOpenCylinder(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, Types.Lockchart.LockchartAccessSide.A, true) &&
-              !CanKeyOpenCylinder(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, Types.Lockchart.LockchartAccessSide.B, true)
+              !CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, Types.Lockchart.LockchartAccessSide.A, true) &&
+              !CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, Types.Lockchart.LockchartAccessSide.B, true)
             )
             {
                 MessageDialogManager.ShowInformation(LanguageManager["A chave atual não pode abrir este cilindro portanto não é possível copiar os acessos"]);
@@ -233,20 +233,7 @@ namespace ElvoTor.Actions
                     LanguageManager["Os acessos do cilindro foram copiados com sucesso!"],
                     () =>
                     {
-                        // This setting decides between two copies. One copies accesses while
-                        // skipping interventions. The other takes a full clone of the source's
-                        // accesses.
-                        if (ProgramContext.Current.Settings.CopyCylinderSkipInterventions)
-                        {
-                            cylinder.SetAccessesWithoutInterventions(param.SelectedCylinder.GetCopyAccesses());
-                        }
-                        else
-                        {
-                            cylinder.Accesses = param.SelectedCylinder.Accesses.ClonePRO();
-                        }
-                        // The cylinder is changed in memory first and saved here, inside the
-                        // progress task.
-                        GetService<ICylindersService>().UpdateCylinder(cylinder);
+                        CopyCylinderAuthorizationsInternally(param.SelectedCylinder, cylinder);
                     },
                     true
                 );

@@ -302,7 +302,7 @@ namespace ElvoTor.Actions
                 // Otherwise it runs as a task shown in a progress view.
                 if (auto)
                 {
-                    RemakeCylinderListPositionsProcess();                    
+                    RemakePositions();                    
                 }
                 else
                 {
@@ -312,7 +312,7 @@ namespace ElvoTor.Actions
                         LanguageManager[CLIQResources.Title],
                         false,
                         LanguageManager[CLIQResources.P_FixingCylinders],
-                        () => { RemakeCylinderListPositionsProcess(); },
+                        () => { RemakePositions(); },
                         true);
                     LogManager.LogTechnical($"/CylinderActions.RemakeCylinderListPositions");
                 }
@@ -347,7 +347,7 @@ namespace ElvoTor.Actions
                 // to the process itself.
                 if (auto)
                 {
-                    FixCylinderExternalIDsProcess(auto);
+                    FixCylindersExternalID(auto);
                 }
                 else
                 {
@@ -356,7 +356,7 @@ namespace ElvoTor.Actions
                         LanguageManager[CLIQResources.Title],
                         false,
                         LanguageManager[CLIQResources.P_FixingCylinderExternalIDs],
-                        () => { FixCylinderExternalIDsProcess(auto); },
+                        () => { FixCylindersExternalID(auto); },
                         true);
                 }
                 LogManager.LogTechnical($"/CylinderActions.FixCylinderExternalIDs");

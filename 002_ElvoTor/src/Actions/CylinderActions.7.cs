@@ -30,7 +30,7 @@ namespace ElvoTor.Actions
                     List<CylinderGroup> movedCylinderGroups = new List<CylinderGroup>();
 
                     List<Cylinder> allCylinders = cylindersService.GetCylindersBySystem(cylinder.IDSystem).OrderBy(c => c.Position).ToList();
-                    List<CylinderGroup> allCylinderGroups = cylinderGroupsService.GetCylinderGroupsBySystem(cylinder.IDSystem);
+                    List<CylinderGroup> allCylinderGroups = cylinderGroupsService.GetCylinderGroupsBySystem(cylinder.IDSystem).ToList();
 
                     if (oldCylinderGroup != null)
                     {

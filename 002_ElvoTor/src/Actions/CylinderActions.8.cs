@@ -73,7 +73,7 @@ namespace ElvoTor.Actions
                             ProgramContext.Current.Authentication.AuthenticatedCKey, "");
                 }
 
-                this._progressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder,
+                this.ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder,
                      LanguageManager[$"{nameof(CylinderActions)}_CylinderUpdatedFromCylinderGroup"],
                     false, LanguageManager["ThisProcessMayTakeSomeTime"], () =>
                     {
@@ -92,7 +92,7 @@ namespace ElvoTor.Actions
             {
                 // On any exception only the update progress view is closed. Nothing is rethrown,
                 // so the caller sees no error.
-                this._progressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                this.ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
             }
         }
 
@@ -125,7 +125,7 @@ namespace ElvoTor.Actions
                 var total = accessesSourceToBeChanged.Count;
 
                 // The progress bar runs from 0 to the number of access rows in the current system.
-                this._progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, total, 0);
+                this.ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, total, 0);
 
                 var progressViewMsgtemplate = "{0}:   {1}/{2}";
 
@@ -133,7 +133,7 @@ namespace ElvoTor.Actions
                 {
                     // The counter is zero-based. With 12 rows the first pass shows
                     // "Authorizations: 0/12" and the last shows "Authorizations: 11/12".
-                    this._progressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations,
+                    this.ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations,
                         string.Format(progressViewMsgtemplate, LanguageManager["Authorizations"], i, total), "");
 
                     var accessesItem = accessesSourceToBeChanged[i];
@@ -179,8 +179,8 @@ namespace ElvoTor.Actions
                         // compares B with B.
                         if (accessSide == 1)
                         {
-                            sourceCylinderAccessSide = this.GetCylinderAccessSide(sourceCylinder);
-                            targetCylinderAccessSide = this.GetCylinderAccessSide(targetCylinder);
+                            sourceCylinderAccessSide = this.GetLockchartAccessSide(sourceCylinder);
+                            targetCylinderAccessSide = this.GetLockchartAccessSide(targetCylinder);
                         }
                         else
                         {
@@ -245,9 +245,9 @@ namespace ElvoTor.Actions
                     if (isTargetCylinderACylinder)
                     {
                         //Does not exist any job with type reprogram and reason reprograming for the target cylinder. So we can create new one
-                        if (jobs.FirstOrDefault(x => x.JobType == ElvoTor.Types.Jobs.JobType.Reprogram &&
-                                                    x.JobReason == ElvoTor.Types.Jobs.JobReason.Reprogramming &&
-                                                    x.IDCylinder == targetCylinder.ID.Value.IntValue && x.DoorTransitionAside == ElvoTor.Types.Lockchart.LockchartAccessSide.A) == null)
+                        if (jobs.FirstOrDefault(x => x.Type == ElvoTor.Types.Jobs.JobType.Reprogram &&
+                                                    x.Reason == ElvoTor.Types.Jobs.JobReason.Reprogramming &&
+                                                    x.IDElement == targetCylinder.ID && x.CylinderSide == ElvoTor.Types.Lockchart.LockchartAccessSide.A) == null)
                         {
 
                             ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(
@@ -262,9 +262,9 @@ namespace ElvoTor.Actions
                     if (isTargetCylinderBCylinder)
                     {
                         //Does not exist any job with type reprogram and reason reprograming for the target cylinder. So we can create new one
-                        if (jobs.FirstOrDefault(x => x.JobType == ElvoTor.Types.Jobs.JobType.Reprogram &&
-                                                    x.JobReason == ElvoTor.Types.Jobs.JobReason.Reprogramming &&
-                                                    x.IDCylinder == targetCylinder.ID.Value.IntValue && x.DoorTransitionAside == ElvoTor.Types.Lockchart.LockchartAccessSide.B) == null)
+                        if (jobs.FirstOrDefault(x => x.Type == ElvoTor.Types.Jobs.JobType.Reprogram &&
+                                                    x.Reason == ElvoTor.Types.Jobs.JobReason.Reprogramming &&
+                                                    x.IDElement == targetCylinder.ID && x.CylinderSide == ElvoTor.Types.Lockchart.LockchartAccessSide.B) == null)
                         {
                             ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(
                                          targetCylinder, ElvoTor.Types.Jobs.JobType.Reprogram,
@@ -289,6 +289,18 @@ namespace ElvoTor.Actions
                 // The failure is logged and handed to the progress view rather than rethrown.
                 progressViewActions.ThrowProgressException(ViewProgressTaskIDs.CopyCylinderAuthorizations, ex);
             }
+        }
+
+        /// <summary>
+        /// Copying onto a cylinder whose access lists are smaller than the source's needs the
+        /// user's consent; otherwise the copy goes ahead without a question.
+        /// </summary>
+        private bool AskForWarningCopyCylinderAuthorizations(Cylinder sourceCylinder, Cylinder targetCylinder)
+        {
+            if (AreCylinderSizesCompatible(sourceCylinder, targetCylinder))
+                return true;
+
+            return MessageDialogManager.ShowQuestion_No_Yes(LanguageManager[$"{nameof(CylinderActions)}_CopyAuthorizationsSizesWarning"]) == Managers.MessageDialogs.Types.MessageDialogButtonType.Yes;
         }
 
         /// <summary>
@@ -392,7 +404,7 @@ namespace ElvoTor.Actions
                         if (electronicKey.KeyHolder.Status != PersonStatus.Active)
                         {
                             //pessoa must appear with status "Deleted".
-                            keyPersonAccessItem.KeyHolderName = LanguageManager[$"{nameof(PersonState)}_Deleted"];
+                            keyPersonAccessItem.KeyHolderName = LanguageManager["PersonState_Deleted"];
                         }
                     }
 
@@ -484,7 +496,7 @@ namespace ElvoTor.Actions
                         if (mechanicalKey.KeyHolder.Status != PersonStatus.Active)
                         {
                             //pessoa must appear with status "Deleted".
-                            keyPersonAccessItem.KeyHolderName = LanguageManager[$"{nameof(PersonState)}_Deleted"];
+                            keyPersonAccessItem.KeyHolderName = LanguageManager["PersonState_Deleted"];
                         }
                     }
                     keyPersonAccessItem.Side = cylinderSide;

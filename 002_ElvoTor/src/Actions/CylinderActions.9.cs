@@ -377,10 +377,10 @@ namespace ElvoTor.Actions
                     }
 
                     //Reset position to have no gaps
-                    cylinderGroupsService.Reset(ProgramContext.Current.System.CurrentSystem.ID);
+                    cylinderGroupsService.Reset(ProgramContext.Current.System.CurrentSystem.ID, false);
                     // The list is read again after Reset, so the second pass works from the order
                     // stored by the first pass.
-                    cylindersService.Reset(ProgramContext.Current.System.CurrentSystem.ID);
+                    cylindersService.Reset(ProgramContext.Current.System.CurrentSystem.ID, false);
 
                     List<CylinderListItemAdapter> list = ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                     // Second pass: each group takes the next number and its cylinders follow in
@@ -428,7 +428,7 @@ namespace ElvoTor.Actions
                 }
 
                 cylinderGroupsService.Reset(ProgramContext.Current.System.CurrentSystem.ID, false);
-                cylindersService.Reset(ProgramContext.Current.System.CurrentSystem.ID);
+                cylindersService.Reset(ProgramContext.Current.System.CurrentSystem.ID, false);
 
                 // The progress view closes and the done message shows only on success. On failure
                 // the exception goes to the progress view instead.

@@ -68,6 +68,22 @@ namespace ElvoTor.Actions
         private ICylinderJobsService cylinderJobsService;
 
         /// <summary>
+        /// Service to manage the cylinders jobs.
+        /// </summary>
+        private ICylinderJobsService c7efa1b284cfd04a581e815ee51b06da6
+        {
+            get { return CylinderJobsService; }
+        }
+
+        /// <summary>
+        /// Actions to the view managing the application progress.
+        /// </summary>
+        private IProgressViewActions c80da91718b8b1b86ec01eea3147239ef
+        {
+            get { return ProgressViewActions; }
+        }
+
+        /// <summary>
         /// Constructor.
         /// </summary>
         public CylinderActions()
@@ -171,7 +187,7 @@ namespace ElvoTor.Actions
 
                     // The C-Key is checked against side A even when the job is planned for side B;
                     // if the check fails, nothing is planned and no message is shown here.
-                    if (!AuthenticateCKeyForKeyAction(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, false))
+                    if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, false))
                         return;
 
                     // The planned job is looked up per side, so an earlier switch request for the
@@ -180,7 +196,7 @@ namespace ElvoTor.Actions
                     Job switchAuditTrailJob = cylinderJobsService.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, lockchartSide);
 
                     JobExtraDataSwitchAuditTrail switchAuditTrailExtraData = null;
-                    switchAuditTrailExtraData = GenerateCylinderSwitchAuditTrailJobExtraData(parameter.EnableAuditTrail);
+                    switchAuditTrailExtraData = GetSwitchWebAccessAuditTrail(parameter.EnableAuditTrail);
 
                     // Deleting the previous job, creating the new one and marking the cylinder as
                     // planned run inside one database transaction scope, so these writes are meant
@@ -236,11 +252,11 @@ namespace ElvoTor.Actions
                     {
                         if (cylinder.ProgrammedModeA == CLIQAPIProgrammingMode.Functional)
                         {
-                            if (AuthenticateCKeyForKeyAction(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, false))
+                            if (CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, false))
                             {
                                 Job switchAuditTrailJob = cylinderJobsService.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, LockchartAccessSide.A);
                                 JobExtraDataSwitchAuditTrail switchAuditTrailExtraData = null;
-                                switchAuditTrailExtraData = GenerateCylinderSwitchAuditTrailJobExtraData(parameter.EnableAuditTrail);
+                                switchAuditTrailExtraData = GetSwitchWebAccessAuditTrail(parameter.EnableAuditTrail);
 
                                 if (switchAuditTrailJob != null)
                                 {
@@ -268,11 +284,11 @@ namespace ElvoTor.Actions
                         // EnableAuditTrail.
                         if (cylinder.ProgrammedModeB == CLIQAPIProgrammingMode.Functional)
                         {
-                            if (AuthenticateCKeyForKeyAction(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false))
+                            if (CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false))
                             {
                                 Job switchAuditTrailJob = cylinderJobsService.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, LockchartAccessSide.B);
                                 JobExtraDataSwitchAuditTrail switchAuditTrailExtraData = null;
-                                switchAuditTrailExtraData = GenerateCylinderSwitchAuditTrailJobExtraData(parameter.EnableAuditTrailB);
+                                switchAuditTrailExtraData = GetSwitchWebAccessAuditTrail(parameter.EnableAuditTrailB);
 
                                 if (switchAuditTrailJob != null)
                                 {

@@ -946,7 +946,7 @@ namespace ElvoTor.Actions
                         // Checks the rebuilt list on the key against the expected full list. A
                         // reply of 1 is treated as a mismatch and thrown, so the catch below rolls
                         // the database back to the plain state.
-                        ushort crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
+                        int crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
                         if (crcser == 1)
                         {
                             throw new Exception();
@@ -1057,7 +1057,7 @@ namespace ElvoTor.Actions
                 // the checksum differs even when the contents are the same.
                 newLoalListToCheckCRC = newLoalListToCheckCRC.OrderBy(element => element.Cylinder.CLIQGroupA == 0 ? element.Cylinder.CLIQGroupB : element.Cylinder.CLIQGroupA).ToList();
                 ushort crc = CalculateCrc(newLoalListToCheckCRC);
-                ushort crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
+                int crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
                 if (crcser != 0)
                 {
                     return false;

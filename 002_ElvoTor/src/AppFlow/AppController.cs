@@ -390,6 +390,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
             ServiceLocator.Current.RegisterService<IColumnsActions>(new ColumnsActions());
             ServiceLocator.Current.RegisterService<IScheduleTemplatesActions>(new ScheduleTemplatesActions());
+            ServiceLocator.Current.RegisterService<ICylinderActions>(new CylinderActions());
             ServiceLocator.Current.RegisterService<ICylinderGroupActions>(new CylinderGroupActions());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsActions>(new CylinderFirmwareUpgradeSessionsActions());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsActions>(new CylinderFirmwareUpgradeSessionItemsActions());

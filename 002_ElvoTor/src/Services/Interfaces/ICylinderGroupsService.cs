@@ -35,8 +35,8 @@ namespace ElvoTor.Services.Interfaces
         /// Positions can be shifted in the database or in memory; keep the two in step when
         /// reordering groups.
         /// </summary>
-        void MoveCylinderGroupPositionsInDB(int idSystem, int fromPosition, int offset);
-        void MoveCylinderGroupPositionsInMemory(int idSystem, int fromPosition, int offset);
+        void MoveCylinderGroupPositionsInDB(int idSystem, int fromPosition, int count);
+        void MoveCylinderGroupPositionsInMemory(int idSystem, int fromPosition, int count);
 
         void Reset(int idSystem, bool forceReload);
     }

@@ -25,8 +25,8 @@ namespace ElvoTor.Services.Interfaces
         /// Shifts positions from fromPosition by offset; the database and memory copies have
         /// separate calls and must be moved together.
         /// </summary>
-        void MoveCylinderPositionsInDB(int idSystem, int fromPosition, int offset);
-        void MoveCylinderPositionsInMemory(int idSystem, int fromPosition, int offset);
+        void MoveCylinderPositionsInDB(int idSystem, int fromPosition, int count);
+        void MoveCylinderPositionsInMemory(int idSystem, int fromPosition, int count);
         /// <summary>
         /// The inverse variant shifts in the other direction.
         /// </summary>

@@ -18,6 +18,10 @@ namespace ElvoTor.DataModel.SubModel.Cylinders
 
         private int _SysLogMaxSize;
         private int _SysLogCurrentSize;
+        private int _AGIdMaxSize;
+        private int _AGIdCurrentSize;
+        private int _CKAGIdMaxSize;
+        private int _CKAGIdCurrentSize;
 
         public CylinderListSizes()
         {
@@ -63,6 +67,10 @@ namespace ElvoTor.DataModel.SubModel.Cylinders
 
         public int SysLogMaxSize { get => _SysLogMaxSize; set => _SysLogMaxSize = value; }
         public int SysLogCurrentSize { get => _SysLogCurrentSize; set => _SysLogCurrentSize = value; }
+        public int AGIdMaxSize { get => _AGIdMaxSize; set => _AGIdMaxSize = value; }
+        public int AGIdCurrentSize { get => _AGIdCurrentSize; set => _AGIdCurrentSize = value; }
+        public int CKAGIdMaxSize { get => _CKAGIdMaxSize; set => _CKAGIdMaxSize = value; }
+        public int CKAGIdCurrentSize { get => _CKAGIdCurrentSize; set => _CKAGIdCurrentSize = value; }
 
         public CylinderListSizes CloneEntity()
         {

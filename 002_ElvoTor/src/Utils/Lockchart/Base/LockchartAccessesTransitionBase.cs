@@ -671,6 +671,80 @@ namespace ElvoTor.Utils.Lockchart.Base
             }
             return true;
         }
+
+        /// <summary>
+        /// The access of one side of a cell: side B reads B, A and Both read A.
+        /// </summary>
+        protected static AccessType GetSideAccess(AccessTypes accessTypes, LockchartAccessSide side)
+        {
+            return side == LockchartAccessSide.B ? accessTypes.B : accessTypes.A;
+        }
+
+        /// <summary>
+        /// Splits a side access into its key (dynamic) part and its cylinder part: a combined
+        /// value such as Plus_ON is key part Plus and cylinder part ON, a plain value is cylinder
+        /// part only (key part OFF). False for the marks that are neither.
+        /// </summary>
+        protected static bool SplitAccess(AccessType accessType, out AccessType keyPart, out AccessType cylinderPart)
+        {
+            keyPart = AccessType.OFF;
+            cylinderPart = accessType == AccessType.None ? AccessType.OFF : accessType;
+            string[] parts = accessType.ToString().Split('_');
+            if (parts.Length == 2)
+            {
+                return Enum.TryParse(parts[0], out keyPart) && IsPartValue(keyPart)
+                    && Enum.TryParse(parts[1], out cylinderPart) && IsPartValue(cylinderPart);
+            }
+            return IsPartValue(cylinderPart);
+        }
+
+        /// <summary>
+        /// Joins a key part and a cylinder part into one side access: with key part OFF the plain
+        /// cylinder part is kept, unless the original value was already a combined one.
+        /// </summary>
+        protected static AccessType JoinAccess(AccessType keyPart, AccessType cylinderPart, bool combined)
+        {
+            if (!combined && keyPart == AccessType.OFF)
+            {
+                return cylinderPart;
+            }
+            return (AccessType)Enum.Parse(typeof(AccessType), keyPart + "_" + cylinderPart);
+        }
+
+        /// <summary>
+        /// One click on a part: OFF asks for the access (Plus), Plus cancels that request (OFF),
+        /// ON asks for the removal (Minus), Minus cancels it (ON). adding tells whether a request
+        /// is made (true) or cancelled (false), removing whether it is about a removal.
+        /// </summary>
+        protected static AccessType TogglePart(AccessType part, out bool adding, out bool removing)
+        {
+            adding = part == AccessType.OFF || part == AccessType.ON;
+            removing = part == AccessType.ON || part == AccessType.Minus;
+            switch (part)
+            {
+                case AccessType.OFF:
+                    return AccessType.Plus;
+                case AccessType.Plus:
+                    return AccessType.OFF;
+                case AccessType.ON:
+                    return AccessType.Minus;
+                default:
+                    return AccessType.ON;
+            }
+        }
+
+        /// <summary>
+        /// Whether a part opens, or will open once its jobs are done (ON or Plus).
+        /// </summary>
+        protected static bool PartOpens(AccessType part)
+        {
+            return part == AccessType.ON || part == AccessType.Plus;
+        }
+
+        private static bool IsPartValue(AccessType part)
+        {
+            return part == AccessType.OFF || part == AccessType.ON || part == AccessType.Plus || part == AccessType.Minus;
+        }
         #endregion
 
         #region private methods
