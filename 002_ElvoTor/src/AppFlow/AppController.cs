@@ -289,6 +289,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersTransceiver());
         }
 
         /// <summary>
@@ -308,6 +309,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersDemoTransceiver());
         }
 
         /// <summary>
@@ -397,6 +399,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
             ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
             ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
         }
         #endregion
 
@@ -418,6 +422,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
