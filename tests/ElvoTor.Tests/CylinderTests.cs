@@ -1,0 +1,285 @@
+using System;
+using System.Linq;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.Keys;
+using ElvoTor.UIModel.CylinderAccesses;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Lockchart;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    /// <summary>
+    /// The cylinder, group, key line and key group jobs, and the lockchart rules they rest on, in
+    /// demo mode. Their confirmation dialogs need WPF, so the jobs are checked by what they stored.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class CylinderTests
+    {
+        private const int IDSystem = 1;
+
+        public CylinderTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { Type = CKeyType.Master };
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters() { IDSystem = IDSystem, NextIDCylinder = 10, NextCylinderAccessesIndex = 10, NextIDKeyLine = 5, NextIDJob = 1, NextIDScheduleTemplate = 7 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<ICylindersService>().DataLoaded = true;
+            Get<ICylinderGroupsService>().DataLoaded = true;
+            Get<IAccessesService>().DataLoaded = true;
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        private static Cylinder NewCylinder(int id, CylinderType type, int position, int idCylinderGroup = 0)
+        {
+            Cylinder cylinder = new Cylinder
+            {
+                ID = id, IDSystem = IDSystem, Type = type, Position = position, AccessesIndex = id, IDCylinderGroup = idCylinderGroup, Status = CylinderStatus.Installed,
+                COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]),
+                ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 1, CLIQUIDA = id,
+                ProgrammedModeB = CLIQAPIProgrammingMode.Functional, CLIQGroupB = 1, CLIQUIDB = id + 100
+            };
+            Get<ICylindersService>().CreateCylinder(cylinder);
+            return cylinder;
+        }
+
+        private static Accesses AccessesOf(AccessesKeyType keyType, int idKey)
+        {
+            return Get<IAccessesService>().GetAccessesByID(IDSystem, keyType, idKey) ?? Get<IAccessesService>().CreateAccesses(IDSystem, keyType, idKey);
+        }
+
+        private static ElectronicKey NewElectronicKey(int id)
+        {
+            Get<IElectronicKeysService>().DataLoaded = true;
+            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = id };
+            Get<IElectronicKeysService>().CreateElectronicKey(key);
+            return key;
+        }
+
+        [Fact]
+        public void CylinderCreatedGoesInStockWithTheNextCountersAfterTheOthers()
+        {
+            NewCylinder(1, CylinderType.MM, 1);
+            Cylinder cylinder = new Cylinder { Name = "Door", Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
+
+            // The confirmation dialog needs WPF; the cylinder is stored before it.
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(cylinder, null));
+
+            Assert.Same(cylinder, Get<ICylindersService>().GetCylinderByID(IDSystem, 10));
+            Assert.Equal(10, cylinder.AccessesIndex);
+            Assert.Equal(CylinderStatus.InStock, cylinder.Status);
+            Assert.Equal(CylinderCreationMode.Manually, cylinder.CreationMode);
+            Assert.Equal(2, cylinder.Position);
+        }
+
+        [Fact]
+        public void CylinderUpdatedInItsGroupIsSavedWithoutMovingIt()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.MM, 1);
+            cylinder.Name = "Gate";
+
+            Get<ICylinderActions>().UpdateCylinder(cylinder, false, false);
+
+            Assert.Equal("Gate", Get<ICylindersService>().GetCylinderByID(IDSystem, 1).Name);
+            Assert.Equal(1, cylinder.Position);
+        }
+
+        [Fact]
+        public void CylinderDeletedLeavesItsGroupItsAccessesAndThePositionsBehindIt()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 1, CylinderQty = 2, AccessesIndex = 3 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder deleted = NewCylinder(1, CylinderType.EE, 2, 3);
+            NewCylinder(2, CylinderType.EE, 3, 3);
+            Cylinder after = NewCylinder(4, CylinderType.EE, 4);
+            Accesses keyAccesses = AccessesOf(AccessesKeyType.ElectronicKey, 1);
+            keyAccesses.SetAccess(1, AccessTypes.Get(AccessType.ON, AccessType.ON));
+            keyAccesses.SetAccess(2, AccessTypes.Get(AccessType.ON, AccessType.OFF));
+            Get<IAccessesService>().UpdateAccesses(keyAccesses);
+
+            Get<ICylinderActions>().DeleteCylinder(new CylinderListItemCylinderAdapter(deleted), false, true);
+
+            Assert.Null(Get<ICylindersService>().GetCylinderByID(IDSystem, 1));
+            Assert.Equal(1, group.CylinderQty);
+            Assert.True(keyAccesses.GetAccess(1).IsEmpty());
+            Assert.Equal(AccessType.ON, keyAccesses.GetAccess(2).A);
+            Assert.Equal(3, after.Position);
+        }
+
+        [Fact]
+        public void CylinderGroupCardListsItsCylindersCheckedFirstThenTheUngroupedOnes()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 2, CylinderQty = 2 };
+            NewCylinder(1, CylinderType.MM, 1);
+            NewCylinder(5, CylinderType.MM, 4, 3);
+            NewCylinder(4, CylinderType.MM, 3, 3);
+            NewCylinder(6, CylinderType.MM, 5, 7);
+
+            var items = Get<ICylinderGroupActions>().GetGroupedAndUngroupedCylinders(group);
+
+            Assert.Equal(new[] { 4, 5, 1 }, items.Select(i => i.Cylinder.ID).ToArray());
+            Assert.Equal(new[] { true, true, false }, items.Select(i => i.Checked).ToArray());
+        }
+
+        [Fact]
+        public void KeyLineCreatedTakesTheNextIDItsPositionAndItsAccesses()
+        {
+            Get<IKeyLinesService>().DataLoaded = true;
+            KeyLine keyLine = new KeyLine { Name = "Line", Marking = "L1" };
+
+            // The confirmation dialog needs WPF; the key line is stored before it.
+            Record.Exception(() => Get<IKeyLineActions>().CreateKeyLine(keyLine));
+
+            Assert.Equal(5, keyLine.ID);
+            Assert.Equal(100004, keyLine.LinePosition);
+            Assert.Equal(KeyCreationMode.Manually, keyLine.CreationMode);
+            Assert.Same(keyLine, Get<IKeyLinesService>().GetKeyLineByID(IDSystem, 5));
+            Assert.NotNull(Get<IAccessesService>().GetAccessesByID(IDSystem, AccessesKeyType.KeyLine, 5));
+        }
+
+        [Fact]
+        public void KeyGroupListsTheCylindersItOpensWithTheirSides()
+        {
+            KeyGroup keyGroup = new KeyGroup { ID = 2, IDSystem = IDSystem };
+            NewCylinder(1, CylinderType.E_, 1);
+            NewCylinder(2, CylinderType.EE, 2);
+            NewCylinder(3, CylinderType.EE, 3);
+            Accesses accesses = AccessesOf(AccessesKeyType.KeyGroup, 2);
+            accesses.SetAccess(1, AccessTypes.Get(AccessType.ON));
+            accesses.SetAccess(2, AccessTypes.Get(AccessType.OFF, AccessType.Plus));
+            accesses.SetAccess(3, AccessTypes.Get(AccessType.OFF, AccessType.Minus));
+
+            var items = ((KeyGroupActions)Get<IKeyGroupActions>()).GetCylinderAccesses(keyGroup);
+
+            Assert.Equal(new[] { 1, 2 }, items.Select(i => i.IDCylinder).ToArray());
+            Assert.Equal(new[] { CylinderSide.None, CylinderSide.BSide }, items.Select(i => i.Side).ToArray());
+        }
+
+        [Fact]
+        public void MechanicalKeyReportCountsOnlyTheMechanicalSidesChosen()
+        {
+            MechanicalKey mechanicalKey = new MechanicalKey { ID = 1, IDSystem = IDSystem, IDKeyLine = 4 };
+            NewCylinder(1, CylinderType.EM, 1);
+            NewCylinder(2, CylinderType.MM, 2);
+            Accesses accesses = AccessesOf(AccessesKeyType.KeyLine, 4);
+            accesses.SetAccess(1, AccessTypes.Get(AccessType.ON, AccessType.ON));
+            accesses.SetAccess(2, AccessTypes.Get(AccessType.ON, AccessType.ON));
+
+            var bothSides = Get<IMechanicalKeyActions>().GetCylinderAccessesForReports(mechanicalKey, true, true);
+            var sideAOnly = Get<IMechanicalKeyActions>().GetCylinderAccessesForReports(mechanicalKey, true, false);
+
+            Assert.Equal(new[] { CylinderSide.BSide, CylinderSide.Both }, bothSides.Select(i => i.Side).ToArray());
+            Assert.Equal(new[] { 2 }, sideAOnly.Select(i => i.IDCylinder).ToArray());
+            Assert.Equal(CylinderSide.ASide, sideAOnly[0].Side);
+        }
+
+        [Fact]
+        public void ScheduleTemplateCreatedTakesTheNextIDOfTheCurrentSystem()
+        {
+            ScheduleTemplate template = new ScheduleTemplate { Name = "Nights" };
+
+            // The confirmation dialog needs WPF; the template is stored before it.
+            Record.Exception(() => Get<IScheduleTemplatesActions>().CreateScheduleTemplate(template));
+
+            Assert.Equal(7, template.ID);
+            Assert.Equal(IDSystem, template.IDSystem);
+            Assert.Contains(template, Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(IDSystem));
+        }
+
+        [Fact]
+        public void KeyOpensOnlyTheSidesItHasOnOrPlusOn()
+        {
+            LockchartAccessesUtils utils = new LockchartAccessesUtils();
+            Cylinder single = new Cylinder { Type = CylinderType._E };
+            Cylinder electronicMechanical = new Cylinder { Type = CylinderType.EM };
+
+            Assert.Equal(CanKeyOpenCylinderType.Yes, utils.CanElectronicKeyOpenCylinder(single, AccessTypes.Get(AccessType.None, AccessType.Plus)));
+            Assert.Equal(CanKeyOpenCylinderType.No, utils.CanElectronicKeyOpenCylinder(single, AccessTypes.Get(AccessType.ON, AccessType.Minus)));
+            Assert.Equal(CanKeyOpenCylinderType.Both, utils.CanElectronicKeyOpenCylinder(electronicMechanical, AccessTypes.Get(AccessType.ON, AccessType.ON)));
+            Assert.Equal(CanKeyOpenCylinderType.BSide, utils.CanMechanicalKeyOpenCylinder(electronicMechanical, AccessTypes.Get(AccessType.ON, AccessType.ON)));
+            Assert.Equal(CanKeyOpenCylinderType.ASide, utils.CanElectronicKeyOpenCylinderForReports(electronicMechanical, AccessTypes.Get(AccessType.ON, AccessType.ON), true, false, false, false));
+            Assert.Equal(CanKeyOpenCylinderType.BSide, utils.CanElectronicKeyOpenCylinderForReports(electronicMechanical, AccessTypes.Get(AccessType.ON, AccessType.ON), false, false, false, true));
+        }
+
+        [Fact]
+        public void ClickOnARequestedKeyCellCancelsTheRequestAndFreesThePlannedCylinder()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
+            ElectronicKey key = NewElectronicKey(6);
+            Accesses accesses = AccessesOf(AccessesKeyType.ElectronicKey, 6);
+            accesses.SetAccess(1, AccessTypes.Get(AccessType.ON, AccessType.Plus));
+
+            Assert.True(new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, key, LockchartAccessSide.B, true));
+
+            Assert.Equal(AccessType.ON, accesses.GetAccessA(1));
+            Assert.Equal(AccessType.OFF, accesses.GetAccessB(1));
+            Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+
+        [Fact]
+        public void ClickOnAKeyCellIsRefusedWhereTheSideIsNotProgrammedOrTheCKeyHasNoAccess()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            cylinder.ProgrammedModeA = CLIQAPIProgrammingMode.None;
+            ElectronicKey key = NewElectronicKey(6);
+            LockchartAccessesElectronicKeyForCylinderEditModeTransition transition = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { Type = CKeyType.SubMaster };
+            Accesses cKeyAccesses = new Accesses();
+            cKeyAccesses.SetAccess(1, AccessTypes.Get(AccessType.NormalCKeyON, AccessType.CKeyOFF));
+            ProgramContext.Current.Authentication.CKeyAccesses = cKeyAccesses;
+
+            Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.A, true));
+            Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.B, true));
+            Assert.True(AccessesOf(AccessesKeyType.ElectronicKey, 6).GetAccess(1).IsEmpty());
+        }
+
+        [Fact]
+        public void HandInTakesBackOnlyTheKeyPartOfEachCell()
+        {
+            LockchartAccessesTransitionManagerRemoveDynamic transition = new LockchartAccessesTransitionManagerRemoveDynamic();
+
+            AccessTypes result = transition.Transition(AccessTypes.Get(AccessType.ON_Plus, AccessType.Plus_OFF));
+            AccessTypes plain = transition.Transition(AccessTypes.Get(AccessType.ON, AccessType.OFF_ON));
+
+            Assert.Equal(AccessType.Minus_Plus, result.A);
+            Assert.Equal(AccessType.OFF_OFF, result.B);
+            Assert.Equal(AccessType.ON, plain.A);
+            Assert.Equal(AccessType.OFF_ON, plain.B);
+        }
+
+        [Fact]
+        public void CopiedKeyPartFollowsTheSourceAndKeepsTheCylinderPart()
+        {
+            LockchartAccessesElectronicKeyForCopyDynamicKeyAuthorizationsTransition transition = new LockchartAccessesElectronicKeyForCopyDynamicKeyAuthorizationsTransition();
+
+            Assert.Equal(AccessType.Plus_ON, transition.Transition(AccessType.ON_OFF, AccessType.ON));
+            Assert.Equal(AccessType.Minus_OFF, transition.Transition(AccessType.OFF_ON, AccessType.ON_OFF));
+            Assert.Equal(AccessType.Plus_Minus, transition.Transition(AccessType.Plus_OFF, AccessType.Plus_Minus));
+        }
+    }
+}
