@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Columns;
+
 namespace ElvoTor.Views.Columns
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.Columns
         public ViewSelectColumns()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelSelectColumns>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
