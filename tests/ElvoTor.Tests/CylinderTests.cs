@@ -18,6 +18,13 @@ using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Messages.Columns;
+using ElvoTor.Parameters.Columns;
+using ElvoTor.UIModel.Columns;
+using ElvoTor.ViewModels.Views.Columns;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -208,6 +215,25 @@ namespace ElvoTor.Tests
             Assert.Equal(7, template.ID);
             Assert.Equal(IDSystem, template.IDSystem);
             Assert.Contains(template, Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(IDSystem));
+        }
+
+        [Fact]
+        public void ColumnsChosenForAListAreSavedForTheUserAndAnnounced()
+        {
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 2, IDSystem = IDSystem };
+            Get<IColumnsService>().Initialize();
+            ColumnsDataModel announced = null;
+            Get<IMessageManager>().Subscribe<ColumnsChangedMessage>(m => announced = m.ColumnsDataModel);
+            Get<IParameterManager>().AddParameter(new ColumnsSectionParameter(ColumnsSection.LockchartCylinders, null));
+            ViewModelSelectColumns viewModel = Get<IViewModelManager>().CreateViewModel<ViewModelSelectColumns>("ViewSelectColumns");
+            ColumnsInformation removed = viewModel.SelectedColumns[0];
+
+            viewModel.RemoveCommand.Execute(removed);
+            viewModel.SaveCommand.Execute(null);
+
+            Assert.DoesNotContain(removed, Get<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartCylinders, IDSystem, 2).Fields);
+            Assert.Contains(removed, Get<IColumnsService>().GetAvailableColumnsByUser(ColumnsSection.LockchartCylinders, IDSystem, 2).Fields);
+            Assert.Equal(ColumnsSection.LockchartCylinders, announced.Collection);
         }
 
         [Fact]
