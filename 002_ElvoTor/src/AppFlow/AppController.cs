@@ -256,6 +256,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -270,6 +278,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -401,6 +417,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
+            ServiceLocator.Current.RegisterService<IEmployeeActions>(new EmployeeActions());
+            ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
+            ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
         }
         #endregion
 
