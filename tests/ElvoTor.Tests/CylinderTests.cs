@@ -25,6 +25,9 @@ using ElvoTor.Messages.Columns;
 using ElvoTor.Parameters.Columns;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.ViewModels.Views.Columns;
+using ElvoTor.ViewModels.Views.Events;
+using ElvoTor.Parameters.Events;
+using ElvoTor.Types.Events;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -234,6 +237,26 @@ namespace ElvoTor.Tests
             Assert.DoesNotContain(removed, Get<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartCylinders, IDSystem, 2).Fields);
             Assert.Contains(removed, Get<IColumnsService>().GetAvailableColumnsByUser(ColumnsSection.LockchartCylinders, IDSystem, 2).Fields);
             Assert.Equal(ColumnsSection.LockchartCylinders, announced.Collection);
+        }
+
+        [Fact]
+        public void CylinderEventLogsListItsStatusChangesAndTheKeysWhoseAccessChanged()
+        {
+            Get<IEventsStatusChangeService>().DataLoaded = true;
+            Get<IEventsAccessChangeService>().DataLoaded = true;
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            cylinder.Status = CylinderStatus.Broken;
+            ElectronicKey key = NewElectronicKey(6);
+            key.Name = "Anna's key";
+            Get<IEventActions>().GenerateCylinderStatusChangeEvent(cylinder, DateTime.Now, new CKey(), "Dropped");
+            Get<IEventActions>().GenerateCylinderAccessChangeEvent(cylinder, LockchartAccessSide.B, DateTime.Now, new CKey(), EventAccessChangedElementType.ElectronicKey, 6, EventAccessChangeType.SettingAccessRequired);
+            Get<IParameterManager>().AddParameter(new ShowEventLogsParameter(cylinder));
+
+            ViewModelEventLogs viewModel = Get<IViewModelManager>().CreateViewModel<ViewModelEventLogs>("ViewEventLogs");
+
+            Assert.Equal("Dropped", viewModel.StatusItems.Single().Comments);
+            Assert.Equal("Anna's key", viewModel.AccessItems.Single().Name);
+            Assert.Equal("B", viewModel.AccessItems.Single().Side);
         }
 
         [Fact]

@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Events;
+
 namespace ElvoTor.Views.Events
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.Events
         public ViewEventLogs()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelEventLogs>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
