@@ -1,3 +1,4 @@
+using ElvoTor.Utils.Cylinders;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -56,7 +57,6 @@ using System.Reflection;
 using System.Windows.Media.Media3D;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Views.Lockchart;
-using ElvoTor.Views.Jobs;
 using ElvoTor.Parameters.Authentication;
 using System.IO.Compression;
 using ElvoTor.Messages;
@@ -66,6 +66,8 @@ using ElvoTor.Types.Events;
 using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.Parameters;
 using System.Windows.Input;
+
+using ViewProgressTasks = ElvoTor.UIModel.ViewProgressTasks;
 
 namespace ElvoTor.Actions
 {
@@ -944,7 +946,7 @@ namespace ElvoTor.Actions
                         // Checks the rebuilt list on the key against the expected full list. A
                         // reply of 1 is treated as a mismatch and thrown, so the catch below rolls
                         // the database back to the plain state.
-                        ushort crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
+                        int crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
                         if (crcser == 1)
                         {
                             throw new Exception();
@@ -1055,7 +1057,7 @@ namespace ElvoTor.Actions
                 // the checksum differs even when the contents are the same.
                 newLoalListToCheckCRC = newLoalListToCheckCRC.OrderBy(element => element.Cylinder.CLIQGroupA == 0 ? element.Cylinder.CLIQGroupB : element.Cylinder.CLIQGroupA).ToList();
                 ushort crc = CalculateCrc(newLoalListToCheckCRC);
-                ushort crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
+                int crcser = CLIQAPI.Accesses.DeltaLOALCRC((CLIQAPIPDPort.Key), crc);
                 if (crcser != 0)
                 {
                     return false;

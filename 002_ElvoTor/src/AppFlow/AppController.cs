@@ -410,6 +410,15 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IColumnsActions>(new ColumnsActions());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesActions>(new ScheduleTemplatesActions());
+            ServiceLocator.Current.RegisterService<ICylinderActions>(new CylinderActions());
+            ServiceLocator.Current.RegisterService<ICylinderGroupActions>(new CylinderGroupActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsActions>(new CylinderFirmwareUpgradeSessionsActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsActions>(new CylinderFirmwareUpgradeSessionItemsActions());
+            ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
+            ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
+            ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
             ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
