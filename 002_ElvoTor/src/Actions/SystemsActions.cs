@@ -38,6 +38,8 @@ using ElvoTor.UIModel.Migration;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Exceptions;
+using ElvoTor.Utils.Limits;
+using ElvoTor.Utils.Users;
 using ElvoTor.Views.Migration;
 using ElvoTor.Views.Systems;
 using System;

@@ -8,6 +8,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.CLIQApi.Parts;
     using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
+    using ElvoTor.Managers;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
     using ElvoTor.Managers.CKeySessions;
@@ -31,6 +32,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
     using ElvoTor.Managers.Messages.Interfaces;
+    using ElvoTor.Managers.Notifications;
+    using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Managers.Parameters;
     using ElvoTor.Managers.Parameters.Interfaces;
     using ElvoTor.Managers.Reports;
@@ -212,6 +215,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICKeySessionManager>(new CKeySessionManager());
             ServiceLocator.Current.RegisterService<IFileDialogManager>(new FileDialogManager());
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
+            ServiceLocator.Current.RegisterService<INotificationsManager>(new NotificationsManager());
+            ServiceLocator.Current.RegisterService<IArchivalManager>(new ArchivalManager());
         }
 
         /// <summary>
@@ -388,6 +393,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
         }
         #endregion
 
