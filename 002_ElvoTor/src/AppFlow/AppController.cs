@@ -394,6 +394,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
             ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
         }
         #endregion
 

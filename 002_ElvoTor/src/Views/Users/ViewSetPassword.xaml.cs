@@ -1,14 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ElvoTor.CustomControls.Buttons;
 using ElvoTor.Globalization;
-using ElvoTor.Managers.Utils.Settings.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Managers.Views.Interfaces;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Views.MobileApplications;
 using ElvoTor.ViewModels.Views.Users;
 
 namespace ElvoTor.Views.Users

@@ -2,9 +2,7 @@ using System.Windows;
 using ElvoTor.Globalization;
 using ElvoTor.Managers.Views.Interfaces;
 using ElvoTor.Types.UI;
-using ElvoTor.Types.Users;
 using ElvoTor.Managers.ViewModels.Interfaces;
-using ElvoTor.Fillers.UI.UserRights;
 using ElvoTor.ViewModels.Views.Users;
 
 namespace ElvoTor.Views.Users

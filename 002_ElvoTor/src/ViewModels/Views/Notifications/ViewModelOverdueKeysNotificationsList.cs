@@ -3,7 +3,6 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.Managers.MessageDialogManager;
 using ElvoTor.Utils.Language;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.UIModel.Columns;
@@ -15,7 +14,6 @@ using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Types.HandOutIn;
-using ElvoTor.Managers.Navigation.NavigationParameters;
 using ElvoTor.Services;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.DataModel;
@@ -23,7 +21,6 @@ using ElvoTor.Context;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Commands;
 using ElvoTor.DataModel.Lists.OverdueKeyNotificationList;
-using ElvoTor.Managers.ViewManager;
 
 
 namespace ElvoTor.ViewModels.Views.Notifications

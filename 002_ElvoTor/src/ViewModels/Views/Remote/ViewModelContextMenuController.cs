@@ -1,13 +1,10 @@
 using System.Windows.Input;
 using ElvoTor.Commands;
-using ElvoTor.Context.UserSettings;
-using ElvoTor.Managers.Resources;
 using ElvoTor.Managers.Views;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.Lists.RemoteList;
-using ElvoTor.Managers.Frontend;
 using ElvoTor.Managers.Parameters;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.ContextMenu;
@@ -15,7 +12,6 @@ using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.Views.Commands;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Managers.Users.Events;
 
 namespace ElvoTor.ViewModels.Views.Remote
 {

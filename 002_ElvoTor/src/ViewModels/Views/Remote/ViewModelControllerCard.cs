@@ -3,16 +3,12 @@ using System.Windows.Input;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Commands;
 using ElvoTor.Managers.Parameters;
-using ElvoTor.Managers.Resources;
 using ElvoTor.Managers.Views;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.DataStates;
 using ElvoTor.DataModel.Lists.RemoteList;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Managers.Exceptions;
-using ElvoTor.Managers.Frontend;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.RemoteController.DataModel;
@@ -20,18 +16,9 @@ using ElvoTor.RestUtils;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.MessageDialogs;
-using ElvoTor.Utils.RestData;
 using ElvoTor.Managers.Views.Commands;
-using ElvoTor.RestUtils.Interfaces;
-using ElvoTor.Types.DataStates;
-using ElvoTor.Types.LogConfig;
 using ElvoTor.Types.RemotePDs;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Utils.RestData.Exceptions;
-using ElvoTor.CLIQApi.Download.Interfaces;
-using ElvoTor.Managers.Files.Types;
-using ElvoTor.Commands.Props;
-using ElvoTor.Managers.Param;
 
 namespace ElvoTor.ViewModels.Views.Remote
 {
