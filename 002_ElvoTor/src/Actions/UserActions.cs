@@ -14,6 +14,7 @@ using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using ElvoTor.Views.Users;
+using ElvoTor.Globalization;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 
@@ -336,7 +337,7 @@ namespace ElvoTor.Actions
         public void ShowSetPassword()
         {
             LogManager.LogTechnical("ShowSetPassword");
-            ViewSetPassword setPassword = ViewManager.ShowViewDialog<ViewSetPassword>("Set Password");
+            ViewSetPassword setPassword = ViewManager.ShowViewDialog<ViewSetPassword>(strings.UI_SET_PASSWORD_CAPTION_TXT);
 
         }
 

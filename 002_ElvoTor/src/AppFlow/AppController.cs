@@ -397,6 +397,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
+            ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
+            ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
         }
         #endregion
 

@@ -1,6 +1,7 @@
 namespace ElvoTor.Actions.Interfaces
 {
     using ElvoTor.DataModel;
+    using ElvoTor.Utils.Security;
 
     /// <summary>
     /// Definition of the User actions.
@@ -12,5 +13,20 @@ namespace ElvoTor.Actions.Interfaces
         /// only test for null and must not show another message.
         /// </summary>
         CKey GetApproverCKey();
+
+        /// <summary>
+        /// Show the views of the user given before in a ShowCardParameter.
+        /// </summary>
+        void ShowCard();
+        void ShowSetPassword();
+        void ShowSetUserRights();
+
+        /// <summary>
+        /// Each checks its rules first, shows its own dialog and returns without throwing.
+        /// </summary>
+        void ActivateUser(User user);
+        void DeactivateUser(User user);
+        void DeleteUser(User user);
+        bool SetUserPassword(User user, ProtectedString newPassword);
     }
 }

@@ -1,5 +1,6 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using ElvoTor.DataModel;
     using ElvoTor.Types.UserRights;
 
     /// <summary>
@@ -16,5 +17,11 @@ namespace ElvoTor.Actions.Interfaces
         /// Returns if the user may view the item; where not, tells so if asked.
         /// </summary>
         bool CheckViewUserRight(UserRightItemType itemType, bool showMessage);
+
+        /// <summary>
+        /// Returns the rights of a user as stored, or the tree of all rights set to No where none
+        /// are stored.
+        /// </summary>
+        UserRightItems GetUserRights(User user);
     }
 }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.Managers;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Notifications.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Login;
+using ElvoTor.Types.User;
+using ElvoTor.Types.UserRights;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    [Collection("ServiceLocator")]
+    public class AuthenticationTests
+    {
+        private const int IDSystem = 1;
+
+        public AuthenticationTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        /// <summary>
+        /// Adds a user to the demo users, as the demo data loader does.
+        /// </summary>
+        private static User DemoUser(int id, UserRole role)
+        {
+            User user = new User() { IDSystem = IDSystem, ID = id, Name = "User " + id, Role = role, Status = UserStatus.Active };
+            Get<IUsersService>().DataLoaded = true;
+            Get<IUsersService>().AddDemoUser(user);
+            return user;
+        }
+
+        [Fact]
+        public void DemoUserLogsInOnlyWithThePasswordSetForHim()
+        {
+            User user = DemoUser(2, UserRole.Approver);
+            IUsersTransceiver usersTransceiver = Get<IUsersTransceiver>();
+            Assert.False(usersTransceiver.AuthenticateUserPassword(user, new ProtectedString("secret")));
+
+            // The action confirms with a message dialog, which needs WPF; the password is set before.
+            Record.Exception(() => Get<IUserActions>().SetUserPassword(user, new ProtectedString("secret")));
+
+            Assert.True(usersTransceiver.AuthenticateUserPassword(user, new ProtectedString("secret")));
+            Assert.False(usersTransceiver.AuthenticateUserPassword(user, new ProtectedString("Secret")));
+            Assert.False(usersTransceiver.AuthenticateUserPassword(DemoUser(3, UserRole.Approver), new ProtectedString("secret")));
+        }
+
+        [Fact]
+        public void CKeyLoginSetsTheSystemTheCKeyAndItsUserOfTheSession()
+        {
+            SystemData system = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "100200" });
+            ProgramContext.Current.System.CurrentSystem = system;
+            User user = new User() { IDSystem = system.ID, ID = 5, Name = "Supervisor", Role = UserRole.Supervisor };
+            Get<IUsersService>().DataLoaded = true;
+            Get<IUsersService>().AddDemoUser(user);
+            Get<ICKeysService>().CreateCKey(new CKey() { IDSystem = system.ID, IDUser = user.ID, Type = CKeyType.Master, CLIQGroup = 1, CLIQUID = 2 });
+
+            Get<IAuthenticationActions>().SetAuthenticationData("100200", new CLIQAPIElementIdentity() { MKS = "100200", Group = 1, UID = 2 });
+
+            Assert.Same(system, ProgramContext.Current.System.CurrentSystem);
+            Assert.Equal(2, ProgramContext.Current.Authentication.AuthenticatedCKey.CLIQUID);
+            Assert.Same(user, ProgramContext.Current.Authentication.AuthenticatedUser);
+            Assert.Equal(LoginMode.CKey, ProgramContext.Current.LoginMode);
+        }
+
+        [Fact]
+        public void SupervisorHoldsEveryRightAndOtherUsersOnlyThoseSetForThem()
+        {
+            User user = DemoUser(2, UserRole.Approver);
+            IUserRightsActions userRightsActions = Get<IUserRightsActions>();
+
+            ProgramContext.Current.Authentication.AuthenticatedUser = DemoUser(1, UserRole.Supervisor);
+            Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
+
+            ProgramContext.Current.Authentication.AuthenticatedUser = user;
+            Assert.False(userRightsActions.CheckViewUserRight(UserRightItemType.JobList, false));
+
+            UserRightItems rights = userRightsActions.GetUserRights(user);
+            rights.Items.Single(item => item.ItemType == UserRightItemType.JobList).HideNoChecked = false;
+            UserRightItem printKeyList = rights.Items.Single(item => item.ItemType == UserRightItemType.PrintKeyList);
+            printKeyList.HideNoChecked = false;
+            printKeyList.ViewChecked = true;
+            Get<IUsersService>().SetUserRights(user.ID, rights);
+
+            Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
+            Assert.True(userRightsActions.CheckViewUserRight(UserRightItemType.PrintKeyList, false));
+            Assert.False(userRightsActions.CheckEditUserRight(UserRightItemType.PrintKeyList, false));
+            Assert.False(userRightsActions.CheckViewUserRight(UserRightItemType.SendJobsToCKey, false));
+        }
+
+        [Fact]
+        public void NotificationsManagerCountsEnabledNotificationsAndTellsBindingsOfNewOnes()
+        {
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueVisitors = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            INotificationsManager notificationsManager = Get<INotificationsManager>();
+            List<string> changed = new List<string>();
+            ((INotifyPropertyChanged)notificationsManager).PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            Assert.False(notificationsManager.AvailableNotifications);
+
+            Get<IOverdueVisitorsNotificationsActions>().CheckForVisitorCreated(new Person() { IDSystem = IDSystem, ID = 1, VisitorOutDateTime = DateTime.Now.AddHours(-1) });
+
+            Assert.True(notificationsManager.AvailableNotifications);
+            Assert.Contains("AvailableNotifications", changed);
+            Assert.Equal(1, notificationsManager.GetNotificationsSummary().HeaderNotificationSummaryItem.NotificationsQty);
+
+            configuration.Notifications.NotifyOverdueVisitors = false;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            Assert.False(notificationsManager.AvailableNotifications);
+            Assert.Equal(0, notificationsManager.GetNotificationsSummary().HeaderNotificationSummaryItem.NotificationsQty);
+        }
+
+        [Fact]
+        public void ArchivalDeletesOnlyTheLogFilesOlderThanTheRetentionKeepsThem()
+        {
+            string logs = Get<ILocationManager>().GetLogsLocation();
+            Directory.CreateDirectory(logs);
+            string oldLog = Path.Combine(logs, DateTime.Today.AddDays(-40).ToString("yyyyMMdd") + "_Technical.log");
+            string newLog = Path.Combine(logs, DateTime.Today.AddDays(-5).ToString("yyyyMMdd") + "_ElvoTor.log");
+            File.WriteAllText(oldLog, "");
+            File.WriteAllText(newLog, "");
+            Configuration configuration = new Configuration();
+            configuration.Retention.DaysToDeleteLogFiles = 30;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            ArchivalManager archivalManager = (ArchivalManager)Get<IArchivalManager>();
+
+            archivalManager.DeleteOldLogFiles();
+            Assert.True(File.Exists(oldLog));
+
+            configuration.Retention.AutomaticallyDeleteLogFiles = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            archivalManager.DeleteOldLogFiles();
+
+            Assert.False(File.Exists(oldLog));
+            Assert.True(File.Exists(newLog));
+            File.Delete(newLog);
+        }
+    }
+}
