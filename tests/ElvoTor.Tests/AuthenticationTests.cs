@@ -8,6 +8,7 @@ using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
@@ -73,6 +74,8 @@ namespace ElvoTor.Tests
         [Fact]
         public void CKeyLoginSetsTheSystemTheCKeyAndItsUserOfTheSession()
         {
+            Get<ISystemsService>().DataLoaded = true;
+            Get<ICKeysService>().DataLoaded = true;
             SystemData system = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "100200" });
             ProgramContext.Current.System.CurrentSystem = system;
             User user = new User() { IDSystem = system.ID, ID = 5, Name = "Supervisor", Role = UserRole.Supervisor };
@@ -124,7 +127,10 @@ namespace ElvoTor.Tests
             ((INotifyPropertyChanged)notificationsManager).PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             Assert.False(notificationsManager.AvailableNotifications);
 
-            Get<IOverdueVisitorsNotificationsActions>().CheckForVisitorCreated(new Person() { IDSystem = IDSystem, ID = 1, VisitorOutDateTime = DateTime.Now.AddHours(-1) });
+            Get<IPersonsService>().DataLoaded = true;
+            Get<IPersonsService>().CreatePerson(new Person() { IDSystem = IDSystem, ID = 1, Number = "V1", Type = PersonType.Visitor, VisitorOutDateTime = DateTime.Now.AddHours(-1) });
+
+            notificationsManager.CheckOverdueVisitors();
 
             Assert.True(notificationsManager.AvailableNotifications);
             Assert.Contains("AvailableNotifications", changed);

@@ -398,6 +398,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
             ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
+            ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
             ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
         }
         #endregion

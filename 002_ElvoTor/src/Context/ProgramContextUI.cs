@@ -20,7 +20,7 @@ namespace ElvoTor.Context
         /// </summary>
         private bool _IsLowResolution;
 
-        private Window _LoginWindow;
+        private object _LoginWindow;
 
         public ProgramContextUI()
         {
@@ -106,7 +106,7 @@ namespace ElvoTor.Context
         {
             get
             {
-                return _LoginWindow;
+                return (Window)_LoginWindow;
             }
 
             set
