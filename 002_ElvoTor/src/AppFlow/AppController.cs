@@ -405,10 +405,13 @@ namespace ElvoTor.AppFlow
 
         #region Private Methods
         /// <summary>
-        /// Shows the main window; the program ends when it closes.
+        /// Starts the notification and archival checks of the system logged in and shows the main
+        /// window; the program ends when it closes.
         /// </summary>
         private void ShowMainView()
         {
+            ServiceLocator.Current.GetService<INotificationsManager>().Start();
+            ServiceLocator.Current.GetService<IArchivalManager>().Start();
             Application.Current.MainWindow = ServiceLocator.Current.GetService<IViewManager>().ShowView<ViewMain>(MainViewID);
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
         }

@@ -5,6 +5,7 @@ using ElvoTor.Fragments.Keys;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Main;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Utils.DependencyInjection;
 
@@ -25,6 +26,18 @@ namespace ElvoTor.Views.General
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
 
             SizeChanged += ViewMain_SizeChanged;
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
+        }
+
+        private void ChangeMenuMessage_Received(ChangeMenuMessage message)
+        {
+            foreach (TabItem tab in FragmentsTabControl.Items)
+            {
+                if ((tab.Header as string) == message.Menu)
+                {
+                    tab.IsSelected = true;
+                }
+            }
         }
 
         private void ViewMain_SizeChanged(object sender, SizeChangedEventArgs e)
@@ -34,6 +47,7 @@ namespace ElvoTor.Views.General
 
         public override void Dispose()
         {
+            ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
             foreach (TabItem tab in FragmentsTabControl.Items)
             {
                 (tab.Content as Fragment)?.Dispose();
