@@ -19,6 +19,7 @@ using ElvoTor.CLIQApi.Exceptions;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.UserRights;
 using ElvoTor.ViewModels.Bases;
 using System;
@@ -358,7 +359,7 @@ namespace ElvoTor.ViewModels.Views.Jobs
 
             // The first check reports a missing key to the user. The authentication check then
             // returns silently on failure.
-            if (!authenticationActions.IsCKeyInserted(CLIQAPIPDPort.SystemKey, showError: true))
+            if (!authenticationActions.IsCKeyInserted(CLIQAPIPDPort.SystemKey, silent: false))
             {
                 return;
             }
