@@ -12,6 +12,11 @@ namespace ElvoTor.Actions.Interfaces
     public interface IControllerActions
     {
         /// <summary>
+        /// Shows the card of the controller given before in a ShowCardParameter.
+        /// </summary>
+        void ShowCard();
+
+        /// <summary>
         /// Reads controller status and copies it onto the current controller record, node alarms
         /// and unread notification counts. Returns null when the network is down or the request
         /// fails, and in that case no controller fields are changed except IsConnected.

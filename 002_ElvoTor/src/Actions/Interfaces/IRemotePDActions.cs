@@ -8,5 +8,10 @@ namespace ElvoTor.Actions.Interfaces
     public interface IRemotePDActions
     {
         void SwitchActive(RemotePD remotePD);
+
+        /// <summary>
+        /// Shows the card of the remote PD given before in a ShowCardParameter.
+        /// </summary>
+        void ShowCard();
     }
 }

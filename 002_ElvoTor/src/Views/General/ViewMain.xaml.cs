@@ -20,13 +20,31 @@ namespace ElvoTor.Views.General
         public ViewMain()
         {
             InitializeComponent();
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
 
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
 
             SizeChanged += ViewMain_SizeChanged;
-            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
+        }
+
+        private void ViewMain_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            ServiceLocator.Current.GetService<IMessageManager>().Process(new MainWindowSizeChangedMessage(this, e.NewSize));
+        }
+
+        public override void Dispose()
+        {
+            foreach (TabItem tab in FragmentsTabControl.Items)
+            {
+                (tab.Content as Fragment)?.Dispose();
+                tab.Content = null;
+            }
+
+            ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
+
+            base.Dispose();
         }
 
         private void ChangeMenuMessage_Received(ChangeMenuMessage message)
@@ -38,23 +56,6 @@ namespace ElvoTor.Views.General
                     tab.IsSelected = true;
                 }
             }
-        }
-
-        private void ViewMain_SizeChanged(object sender, SizeChangedEventArgs e)
-        {
-            ServiceLocator.Current.GetService<IMessageManager>().Process(new MainWindowSizeChangedMessage(this, e.NewSize));
-        }
-
-        public override void Dispose()
-        {
-            ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
-            foreach (TabItem tab in FragmentsTabControl.Items)
-            {
-                (tab.Content as Fragment)?.Dispose();
-                tab.Content = null;
-            }
-
-            base.Dispose();
         }
     }
 }

@@ -17,6 +17,7 @@ using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.Views.Commands;
+using ElvoTor.Utils.RestData;
 using ElvoTor.Types.RemotePDs;
 using ElvoTor.Services.Interfaces;
 

@@ -15,6 +15,7 @@ using ElvoTor.Parameters.Cards;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Logs;
 using ElvoTor.Managers.MessageDialogs;
 using System.Globalization;
 using System.Windows.Controls;
