@@ -11,6 +11,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
+    using ElvoTor.Managers.Branding;
+    using ElvoTor.Managers.Branding.Interfaces;
     using ElvoTor.Managers.CKeySessions;
     using ElvoTor.Managers.CKeySessions.Interfaces;
     using ElvoTor.Managers.Database;
@@ -217,6 +219,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
             ServiceLocator.Current.RegisterService<INotificationsManager>(new NotificationsManager());
             ServiceLocator.Current.RegisterService<IArchivalManager>(new ArchivalManager());
+            ServiceLocator.Current.RegisterService<IBrandingManager>(new BrandingManager());
         }
 
         /// <summary>

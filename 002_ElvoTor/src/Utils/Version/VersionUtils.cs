@@ -14,5 +14,14 @@ namespace ElvoTor.Utils.Version
         {
             return Assembly.GetExecutingAssembly().GetName().Version.ToString();
         }
+
+        /// <summary>
+        /// Copyright of the program's assembly; empty where it has none.
+        /// </summary>
+        public string GetCopyright()
+        {
+            AssemblyCopyrightAttribute copyright = Assembly.GetExecutingAssembly().GetCustomAttribute<AssemblyCopyrightAttribute>();
+            return copyright == null ? string.Empty : copyright.Copyright;
+        }
     }
 }

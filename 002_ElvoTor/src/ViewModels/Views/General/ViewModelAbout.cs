@@ -1,4 +1,6 @@
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
+using ElvoTor.Managers.Branding.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Properties;
 using ElvoTor.Services.Interfaces;
@@ -26,6 +28,12 @@ namespace ElvoTor.ViewModels.Views.General
 
         private ICommand _showLicenseViewCommand;
         private ICommand _showLicenseFeaturesViewCommand;
+        #endregion
+
+        #region Managers
+        private IBrandingManager BrandingManager => ServiceLocator.Current.GetService<IBrandingManager>();
+
+        private IConfigurationActions ConfigurationActions => ServiceLocator.Current.GetService<IConfigurationActions>();
         #endregion
 
         #region Constructors
