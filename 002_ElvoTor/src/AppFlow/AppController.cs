@@ -8,8 +8,11 @@ namespace ElvoTor.AppFlow
     using ElvoTor.CLIQApi.Parts;
     using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
+    using ElvoTor.Managers;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
+    using ElvoTor.Managers.Branding;
+    using ElvoTor.Managers.Branding.Interfaces;
     using ElvoTor.Managers.CKeySessions;
     using ElvoTor.Managers.CKeySessions.Interfaces;
     using ElvoTor.Managers.Database;
@@ -31,6 +34,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
     using ElvoTor.Managers.Messages.Interfaces;
+    using ElvoTor.Managers.Notifications;
+    using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Managers.Parameters;
     using ElvoTor.Managers.Parameters.Interfaces;
     using ElvoTor.Managers.Reports;
@@ -212,6 +217,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICKeySessionManager>(new CKeySessionManager());
             ServiceLocator.Current.RegisterService<IFileDialogManager>(new FileDialogManager());
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
+            ServiceLocator.Current.RegisterService<INotificationsManager>(new NotificationsManager());
+            ServiceLocator.Current.RegisterService<IArchivalManager>(new ArchivalManager());
+            ServiceLocator.Current.RegisterService<IBrandingManager>(new BrandingManager());
         }
 
         /// <summary>
@@ -426,15 +434,25 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
             ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
+            ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
+            ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
+            ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
+            ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
         }
         #endregion
 
         #region Private Methods
         /// <summary>
-        /// Shows the main window; the program ends when it closes.
+        /// Starts the notification and archival checks of the system logged in and shows the main
+        /// window; the program ends when it closes.
         /// </summary>
         private void ShowMainView()
         {
+            ServiceLocator.Current.GetService<INotificationsManager>().Start();
+            ServiceLocator.Current.GetService<IArchivalManager>().Start();
             Application.Current.MainWindow = ServiceLocator.Current.GetService<IViewManager>().ShowView<ViewMain>(MainViewID);
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
         }

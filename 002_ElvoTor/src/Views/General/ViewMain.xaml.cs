@@ -5,6 +5,7 @@ using ElvoTor.Fragments.Keys;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Main;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Utils.DependencyInjection;
 
@@ -19,6 +20,7 @@ namespace ElvoTor.Views.General
         public ViewMain()
         {
             InitializeComponent();
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
 
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
@@ -40,7 +42,20 @@ namespace ElvoTor.Views.General
                 tab.Content = null;
             }
 
+            ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
+
             base.Dispose();
+        }
+
+        private void ChangeMenuMessage_Received(ChangeMenuMessage message)
+        {
+            foreach (TabItem tab in FragmentsTabControl.Items)
+            {
+                if ((tab.Header as string) == message.Menu)
+                {
+                    tab.IsSelected = true;
+                }
+            }
         }
     }
 }
