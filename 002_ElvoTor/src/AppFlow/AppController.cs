@@ -19,6 +19,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.FileDialogs;
     using ElvoTor.Managers.FileDialogs.Interfaces;
+    using ElvoTor.Managers.Fragments;
+    using ElvoTor.Managers.Fragments.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.License;
@@ -206,6 +208,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
+            ServiceLocator.Current.RegisterService<IFragmentManager>(new FragmentManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());

@@ -10,6 +10,12 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IElectronicKeyActions
     {
+        /// <summary>
+        /// Shows the context menu of the electronic key in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+
         void UpdateDST(DateTime? dstSummer, DateTime? dstWinter);
 
         ObservableCollection<CylinderAccessItem> GetCylinderAccessesForReports( ElectronicKey electronicKey, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical);

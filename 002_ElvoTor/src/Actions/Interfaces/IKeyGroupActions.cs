@@ -5,5 +5,9 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IKeyGroupActions
     {
+        /// <summary>
+        /// Shows the context menu of the key group in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
     }
 }

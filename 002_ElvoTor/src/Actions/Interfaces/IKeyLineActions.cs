@@ -7,6 +7,13 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IKeyLineActions
     {
+        /// <summary>
+        /// Shows the context menu of the key line in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        void DeleteKeyLine(DataModel.Lists.KeyList.KeyListItemKeyLineAdapter keyLine);
+
         void CreateKeyLine(KeyLine keyLine);
     }
 }

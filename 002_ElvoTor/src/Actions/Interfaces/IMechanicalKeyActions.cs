@@ -8,6 +8,13 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IMechanicalKeyActions
     {
+        /// <summary>
+        /// Shows the context menu of the mechanical key in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        void DeleteMechanicalKey(DataModel.Lists.KeyList.KeyListItemMechanicalKeyAdapter mechanicalKey);
+
         void CreateMechanicalKey(DataModel.MechanicalKey mechanicalKey);
 
         void CreateMultipleMechanicalKey(int qtyMechKeys, int idKeyLine, string name, int initialPoint, int interval);

@@ -1,14 +1,11 @@
 using ElvoTor.CustomControls.Fragments;
 using ElvoTor.CustomControls.Utils;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.ExternalSystems;
-using ElvoTor.ExternalSystems.Interface;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Fragments;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.General;
 using ElvoTor.ViewModels.Fragments.Cylinders;
 using System;
 using System.Linq;

@@ -35,6 +35,25 @@ namespace ElvoTor.Managers.Languages
         /// </summary>
         private string m_DefaultLanguage = LanguageTypes.Spanish;
 
+        /// <summary>
+        /// Numbers of the texts asked for by number (this[int]); the language files hold none of
+        /// them, so they come back as not found.
+        /// </summary>
+        public enum LABELS
+        {
+            CYLINDERLIST_FIX_EXTERNAL_ID,
+            CYLINDERLIST_REMAKE_CONFIRM_QUESTION,
+            CYLINDERS_CANNOT_MOVE_UNTIL_ALL_SELECTED_IN_GROUP,
+            CYLINDERS_CYLINDER_GROUPS_CONFIRM_QUESTION,
+            CYLINDERS_DB_CONNECT_ERROR,
+            CYLINDERS_DELETION_FINISHED,
+            CYLINDERS_NOT_ALLOWED_FILTERED,
+            LIMIT_CYLINDERS_EXCEEDED,
+            MESSAGE_DIALOG_FEATURE_DEMO,
+            VIEW_PROGRESS_WAIT_PROCESS_DELETING_CYLINDERS,
+            VIEW_PROGRESS_WAIT_PROCESS_MESSAGE,
+        }
+
         //
         // Constructors
         //

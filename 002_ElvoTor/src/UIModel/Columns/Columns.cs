@@ -351,5 +351,14 @@ namespace ElvoTor.UIModel.Columns {
         HandOut_Type = 1360,
         HandOut_Name = 1361,
         HandOut_Marking = 1362,
+        CylinderListModel = 1370,
+        CylinderListCount = 1371,
+        CylinderListExternalID = 1372,
+        CylinderListExternalIDFormat = 1373,
+        CylinderListExternalIDLength = 1374,
+        CylinderListExternalIDInvert = 1375,
+        CylinderListMinimumKeyAccessLevel = 1376,
+        CylinderListMinimumKeyAccessLevelKey = 1377,
+        CylinderListCylinderGroup = 1378,
     }
 }

@@ -1,10 +1,30 @@
 namespace ElvoTor.ViewModels.Bases
 {
+    using ElvoTor.Managers.Fragments.Interfaces;
+    using ElvoTor.Utils.DependencyInjection;
+
     /// <summary>
     /// Base of the view models of the main window's fragments.
     /// </summary>
     public class ViewModelFragment : ViewModelBase
     {
+        #region Private Fields
+        private IFragmentManager fragmentManager;
+        #endregion
+
+        #region Protected Properties
+        /// <summary>
+        /// The slots where the windows show their fragments.
+        /// </summary>
+        protected IFragmentManager FragmentManager
+        {
+            get
+            {
+                return fragmentManager ?? (fragmentManager = ServiceLocator.Current.GetService<IFragmentManager>());
+            }
+        }
+        #endregion
+
         #region Public Methods
         /// <summary>
         /// Reloads the fragment's data.

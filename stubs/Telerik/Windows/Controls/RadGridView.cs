@@ -63,6 +63,15 @@ namespace Telerik.Windows.Controls
 
         #region Methods
 
+        /// <summary>
+        /// Reads the rows again from the bound source.
+        /// </summary>
+        public void Rebind()
+        {
+            GetBindingExpression(ItemsSourceProperty)?.UpdateTarget();
+            Items.Refresh();
+        }
+
         private void Columns_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)

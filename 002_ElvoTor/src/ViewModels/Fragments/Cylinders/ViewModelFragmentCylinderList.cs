@@ -1,4 +1,4 @@
-using static ElvoTor.Managers.Language.LanguageManager;
+using static ElvoTor.Managers.Languages.LanguageManager;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 
@@ -20,20 +20,13 @@ using ElvoTor.Types.Fragments;
 using ElvoTor.Types.Login;
 using ElvoTor.Types.Lists;
 using System.IO.Compression;
-using System.ServiceProcess;
 using ElvoTor.Utils;
 using ElvoTor.Types.UI;
 using ElvoTor.Themes;
 using ElvoTor.Utils.Search;
 using ElvoTor.DataModel;
-using ElvoTor.UIModel.Configuration.Schemas;
-using ElvoTor.DataModel.SystemsImport;
 using ElvoTor.Managers.MessageDialogs;
-using ElvoTor.Managers.Database.Constants;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Utils.Time;
-using ElvoTor.Views.AccessPoints;
-using ElvoTor.Utils.Iterators;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Managers.Parameters;
 using ElvoTor.Actions.Interfaces;
@@ -50,16 +43,12 @@ using ElvoTor.Messages.Systems;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Types.UserRights;
 using ElvoTor.Actions;
-using ElvoTor.Types.Administrator;
-using ElvoTor.Utils.Internationalization;
-using ElvoTor.Services.Exceptions;
 using ElvoTor.Messages.CylinderGroups;
 using System.Windows.Controls;
 using ElvoTor.Parameters.Reports;
 using ElvoTor.Parameters.Cylinders;
 using System.Runtime.Remoting.Channels;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.UI;
 
 namespace ElvoTor.ViewModels.Fragments.Cylinders
 {
@@ -355,13 +344,13 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// </summary>
         public override void Activated()
         {
-            if (Application.Current.Windows[0] != null && Application.Current.Windows[0] is Views.General.ViewMain)
+            if (Application.Current.Windows[0] != null && Application.Current.Windows[0] is ElvoTor.Views.General.ViewMain)
             {
 
                 var diference = Themes.Utils.MainButtonsMinWidth.MinResolution - 50;
 
 
-                if (LanguageManager.IDLanguage == 2)
+                if (LanguageManager.IDLanguage == LanguageManager.ItalianId)
                 {
                     diference = Themes.Utils.MainButtonsMinWidth.MinResolution;
                 }
@@ -1382,7 +1371,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 return;
             }
 
-            var v = ViewManager.ShowViewDialog<Views.Cylinders.ViewNewMultipleCylinderCard>(LANGUAGE_SCOPE.VIEWS, (int)LABELS.VIEW_NEW_MULTIPLE_CYLINDER_TITLE);
+            var v = ViewManager.ShowViewDialog<ElvoTor.Views.Cylinders.ViewNewMultipleCylinderCard>(nameof(ElvoTor.Views.Cylinders.ViewNewMultipleCylinderCard));
         }
 
         private void ShowNewCylinderGroupCommand_Executed(object obj)
@@ -1393,7 +1382,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 return;
             }
 
-            var v = ViewManager.ShowViewDialog<Views.Cylinders.ViewNewCylinderGroupCard>(LANGUAGE_SCOPE.VIEWS, (int)LABELS.VIEW_NEW_CYLINDER_GROUP);
+            var v = ViewManager.ShowViewDialog<ElvoTor.Views.Cylinders.ViewNewCylinderGroupCard>(nameof(ElvoTor.Views.Cylinders.ViewNewCylinderGroupCard));
         }
 
         private void ShowNewCylinderCommand_Executed(object obj)
@@ -1410,7 +1399,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 return;
             }
 
-            var v = ViewManager.ShowViewDialog<Views.Cylinders.ViewNewCylinderCard>(LANGUAGE_SCOPE.VIEWS, (int)LABELS.VIEW_NEW_CYLINDER_TITLE);
+            var v = ViewManager.ShowViewDialog<ElvoTor.Views.Cylinders.ViewNewCylinderCard>(nameof(ElvoTor.Views.Cylinders.ViewNewCylinderCard));
         }
 
         /// <summary>
@@ -1942,7 +1931,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// </summary>
         private void MainWindowSizeChangedMessageReceived(MainWindowSizeChangedMessage message)
         {
-            if (message.Window is Views.General.ViewMain)
+            if (message.Window is ElvoTor.Views.General.ViewMain)
             {
                 if (FragmentManager.GetSlot(FRAGMENTS.SLOT_LIST).CurrentFragment.FragmentType == Types.Fragments.FragmentType.CylinderList)
                 {
@@ -1951,16 +1940,16 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     // a MinResolution of 1000, the threshold is 1180.
                     int diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 70;
 
-                    if (LanguageManager.IDLanguage == 3)
+                    if (LanguageManager.IDLanguage == LanguageManager.GermanId)
                         diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 270;
 
-                    if (LanguageManager.IDLanguage == 2)
+                    if (LanguageManager.IDLanguage == LanguageManager.ItalianId)
                         diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 180;
 
-                    if (LanguageManager.IDLanguage == 1 || LanguageManager.IDLanguage == 4)
+                    if (LanguageManager.IDLanguage == LanguageManager.SpanishId || LanguageManager.IDLanguage == LanguageManager.PortugueseId)
                         diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 170;
 
-                    if (LanguageManager.IDLanguage == 5 || LanguageManager.IDLanguage == 6)
+                    if (LanguageManager.IDLanguage == LanguageManager.RussianId || LanguageManager.IDLanguage == LanguageManager.TurkishId)
                         diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 130;
 
                     // Without the firmware button, the toolbar needs 100 less. In the example

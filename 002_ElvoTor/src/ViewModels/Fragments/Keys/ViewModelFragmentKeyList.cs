@@ -1,4 +1,6 @@
 using ElvoTor.Actions.Interfaces;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
@@ -484,18 +486,8 @@ namespace ElvoTor.ViewModels.Fragments.Keys
             {
                 case Columns.KeyList_Type:
                     return false;
-                case Columns.KeyList_SerialNumber:
-                case Columns.KeyList_ExpirationDate:
-                case Columns.KeyList_StartDate:
-                case Columns.KeyList_StartHour:
                 case Columns.KeyList_Status:
-                case Columns.KeyList_CountryCode:
-                case Columns.KeyList_Validated:
                     return true;
-                case Columns.KeyList_PinCode:
-                    return false;
-                case Columns.KeyList_SoftwareVersion:
-                    return false;
                 default:
                     return true;
             }

@@ -1,10 +1,8 @@
 using ElvoTor.CustomControls.Buttons;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Parameters.KeySchedules;
-using ElvoTor.Resources.Strings;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Constants;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.Limits;
 using ElvoTor.Utils.MemoryManagement;
