@@ -292,6 +292,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersTransceiver());
         }
 
         /// <summary>
@@ -311,6 +312,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersDemoTransceiver());
         }
 
         /// <summary>
@@ -391,6 +393,8 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
         }
         #endregion
 
@@ -412,6 +416,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
