@@ -27,6 +27,8 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Schedules;
 using ElvoTor.UIModel.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Hexadecimal;
+using ElvoTor.Utils.Keys;
 using ElvoTor.Utils.Security;
 using ElvoTor.Types.Accesses;
 
@@ -35,46 +37,9 @@ namespace ElvoTor.Actions
 {
     public partial class ControllerActions : ActionsBase, IControllerActions
     {
-        /// <summary>
-        /// Returns false only when the REST call itself failed. A reply that arrived still returns
-        /// true, even if the lock reports it did not close.
-        /// </summary>
-        private async Task<bool> CheckControllerStatusResult(RestResult<ControllerStatus> result, Controller remoteController)
-        {
-            if (!result.ExecutionOK)
-            {
-                remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingError;
+        private static List<string> ca5b3a07bf302298f5ec5ff90a4273c16;
 
-                return false;
-            }
-
-            // A positive remaining delay means closing is still pending. The refresh mark is set
-            // and NextClosingTime is set to now plus that many milliseconds, for example 5000 ms
-            // gives now plus 5 seconds. When there is no delay, the mark is cleared and
-            // NextClosingTime is reset to DateTime.MinValue before the lock state is read.
-            if (result.Response.ClosingRemainingDelay > 0)
-            {
-                remoteController.ConnectionStatus = ControllerConnectionStatus.DelayedClosing;
-                remoteController.ConnectionStatusRefreshMark = true;
-                remoteController.NextClosingTime = DateTime.Now.AddMilliseconds(result.Response.ClosingRemainingDelay);
-            }
-            else
-            {
-                remoteController.ConnectionStatusRefreshMark = false;
-                remoteController.NextClosingTime = new DateTime();
-
-                if (result.Response.IsLocked)
-                {
-                    remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingOK;
-                }
-                else
-                {
-                    remoteController.ConnectionStatus = ControllerConnectionStatus.ClosingError;
-                }
-            }
-
-            return true;
-        }
+        private static CountdownEvent c47439516559788ee3165bfcf0aca1a84;
 
         /// <summary>
         /// Only a reply with Success status adds the controller ID. The Signal call runs for every
@@ -94,63 +59,6 @@ namespace ElvoTor.Actions
             }
 
             var obsoleteBool = c47439516559788ee3165bfcf0aca1a84.Signal();
-        }
-
-        /// <summary>
-        /// Pings every CLIQConnectG2 controller with the controller ID as UserState, then passes
-        /// the list of responding IDs to SessionContext.Redis. The list and the CountdownEvent are
-        /// created anew on each run, before any ping is sent.
-        /// </summary>
-        private async Task<bool> UpdateControllerRealtimeConnectivity()
-        {
-            await Task.Run(() =>
-            {
-                try
-                {
-                    ca5b3a07bf302298f5ec5ff90a4273c16 = new List<string>();
-
-                    ISystemsService systemsService = ServiceLocator.Current.GetService<ISystemsService>();
-                    var remoteControllers = systemsService.GetRemoteControllersByType(ControllerType.CLIQConnectG2, false);
-
-                    var remoteControllerSize = remoteControllers.Count;
-
-                    c47439516559788ee3165bfcf0aca1a84 = new CountdownEvent(remoteControllerSize);
-
-                    for (var i = 0; i < remoteControllerSize; i++)
-                    {
-                        // Each ping's wait loop stops either when the countdown's CurrentCount
-                        // equals the controller count, or when this counter completes. The loop
-                        // polls every 50 ms.
-                        var counter = new EasyCounter(50);
-
-                        Action process = () =>
-                        {
-                            while (true)
-                            {
-                                if (c47439516559788ee3165bfcf0aca1a84.CurrentCount == remoteControllerSize)
-                                    break;
-
-                                Thread.Sleep(50);
-
-                                if (counter.IsCompleted() == true)
-                                    break;
-                            }
-                        };
-
-                        var remoteController = remoteControllers[i];
-                        var ping = ElvoTor.Utils.Ping.Ping.CreateGlobal(remoteController.DnsName,
-                            process, Ping_Process_OnCompleted);
-                        ping.Send(remoteController.ID);
-                    }
-
-                    SessionContext.Redis.BeginUpdateControllerRealtimeConnectivity(ca5b3a07bf302298f5ec5ff90a4273c16);
-                }
-                catch
-                {
-                }
-            });
-
-            return true;
         }
 
         private CLIQAPIFCode ConvertRemoteDeviceTypeToCLIQAPIFCode(Types.RemotePDs.RemotePDType remotePDType)
@@ -235,31 +143,6 @@ namespace ElvoTor.Actions
             }
 
             return false;
-        }
-
-        private async Task<LockControllerResult> RunLockControllerAction(byte lockControllerAction, string optionalParam)
-        {
-            LockControllerResult result = new LockControllerResult();
-            result.Exceptions = new CommonValidationException();
-
-            try
-            {
-                return result;
-            }
-            catch (CLIQAPIErrorException cliqApiErrorEx)
-            {
-                result.Exceptions.SystemExceptions.Add(cliqApiErrorEx);
-            }
-            catch (CLIQAPICommunicationException cliqApiCeEx)
-            {
-                result.Exceptions.SystemExceptions.Add(cliqApiCeEx);
-            }
-            catch (Exception ex)
-            {
-                result.Exceptions.SystemExceptions.Add(ex);
-            }
-
-            return result;
         }
 
         /// <summary>

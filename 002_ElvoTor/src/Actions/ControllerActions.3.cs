@@ -38,7 +38,6 @@ using System.IO.Compression;
 using ElvoTor.Types.CLIQ;
 using System.Windows.Media.Animation;
 using System.Security.Cryptography.X509Certificates;
-using ElvoTor.CLIQApi.Utils.Certificates;
 using ElvoTor.CLIQApi.Utils.Encryption;
 
 
@@ -201,114 +200,10 @@ namespace ElvoTor.Actions
             return false;
         }
 
-        private async void FinishingImportingProcess(List<RevalidableElectronicKey> electronicKeysToRevalidate)
-        {
-            ImportClass cmd = new ImportClass();
-
-            cmd.paths = App.pathsToImports;
-
-            cmd.handleAssignKeys = App.handleAssignKeys;
-            cmd.handleRegisterKeys = App.handleRegisterKeys;
-            cmd.handleAddKeysTree = App.handleAddKeysTree;
-            cmd.handleUpdateKeysTree = App.handleUpdateKeysTree;
-
-            //we do this in order to RE-generate the requirements and pass them with the ImportClass
-            var requirements = new ImportRequirements();
-
-            // Requirements are rebuilt here, and shouldRegenerateRequirements is set to false so
-            // the import uses this set instead of building its own.
-            requirements = ServiceLocator.Current.GetService<IImportService>().GetImportRequirements();
-
-            cmd.requirements = requirements;
-            cmd.shouldRegenerateRequirements = false;
-
-            if (cmd.paths.ToArray().Length == 0)
-            {
-                var result = ServiceLocator.Current.GetService<IImportService>().Import(cmd, null);
-            }
-            
-            // Import completed
-
-            if (electronicKeysToRevalidate.Count > 0)
-            {
-                // Revalidation runs only after the import step. A null list throws here.
-                await RevalidateKeysAsync(electronicKeysToRevalidate);
-            }
-
-            // These flags and the path list are reset so the next import does not reuse this run's
-            // state.
-            App.handleAddKeysTree = false;
-            App.handleUpdateKeysTree = false;
-            App.pathsToImports = new List<string>();
-        }
-
-        private bool GetAuditTrailFilterFromKey(ElectronicKey electronicKey, DateTime auditTrailSearchTime)
-        {
-            try
-            {
-                ////audit trail getting from key for all possible audit trails
-                JobExtraDataAuditTrailFilter auditTrailFilter = null;
-
-                // DateTime.MinValue means no start time: the default filter is used. Otherwise the
-                // window runs one year from the search time.
-                if (auditTrailSearchTime == DateTime.MinValue)
-                {
-                    auditTrailFilter = new JobExtraDataAuditTrailFilter();                                                                                                       
-                }
-
-                else
-                {
-                    auditTrailFilter = new JobExtraDataAuditTrailFilter(auditTrailSearchTime, auditTrailSearchTime.AddYears(1));
-                }
-
-                var jobActions = ServiceLocator.Current.GetService<IJobActions>();
-
-                //remove outdated Read AT jobs
-                Job keyAuditTrailJob = ServiceLocator.Current.GetService<IDynamicKeyJobsService>().GetDynamicKeyJob(
-                        electronicKey.IDSystem,
-                        electronicKey.ID,
-                        JobType.AuditTrail,
-                        JobReason.ReadAuditTrail);
-
-                if (keyAuditTrailJob != null)
-                {
-                    // A job already sent to the controller is left alone and the request is
-                    // refused, so a key never has two pending audit-trail reads.
-                    if(keyAuditTrailJob.Status == JobStatus.SentToController)
-                    {
-                        MessageDialogManager.ShowInformation(LanguageManager["KEY_ALREADY_PENDING_AUDIT_TRAIL"]);
-                        return false;
-                    }
-
-                    // An existing job that has not been sent is replaced, so the new filter takes
-                    // effect.
-                    ServiceLocator.Current.GetService<IDynamicKeyJobsService>().DeleteJob(keyAuditTrailJob);
-
-                    jobActions.CreateElectronicKeyReadAuditTrailJob(electronicKey, JobType.AuditTrail, JobReason.ReadAuditTrail, auditTrailFilter.Serialize());
-                }
-                else
-                {
-                    jobActions.CreateElectronicKeyReadAuditTrailJob(electronicKey, JobType.AuditTrail, JobReason.ReadAuditTrail, auditTrailFilter.Serialize());
-                }
-
-                //sending job to controller
-                ObservableCollection<Job> allJobs = ServiceLocator.Current.GetService<IDynamicKeyJobsService>().GetKeyJobsNotInControllerByKey(electronicKey, true);
-                // The send is not awaited. A true result means the job was created and sending was
-                // started, not that the controller received it.
-                var send = ServiceLocator.Current.GetService<IControllerActions>().SendJobsToControllerAsync(allJobs, false);
-
-                return true;
-            }
-            catch (Exception ex)
-            {
-                LogManager.LogException(ex);
-                return false;
-            }
-        }
         #endregion
 
         #region Remote controller actions
-        private async Task<ControllerStatus> SyncController()
+        public async Task<ControllerStatus> GetControllerStatusAsync()
         {
             LogManager.LogRemote("START_SYNC_INSERT_KEY");
 
@@ -358,7 +253,7 @@ namespace ElvoTor.Actions
                 if (result.Data.ControllerCertificateRenewed || result.Data.CLMCertificateRenewed || result.Data.WallPDCertificatesRenewed)
                 {
                     // Certificate renewal is handled whether or not the lock step ran.
-                    SyncGeneratedCertificates(result, controller);
+                    await RenewCertificatesAsync(result, controller);
                 }
 
                 //check controller IP address

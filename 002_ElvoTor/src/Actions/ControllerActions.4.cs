@@ -33,7 +33,7 @@ namespace ElvoTor.Actions
         /// a single request. Only jobs are marked SentToController, and only when the controller
         /// answers OK; on failure or exception nothing is changed locally and false is returned.
         /// </summary>
-        public async Task<bool> SendDynamicJobsToController(ObservableCollection<Job> keys, bool showNotifications)
+        public async Task<bool> SendJobsToControllerAsync(ObservableCollection<Job> keys, bool showNotifications = true)
         {
             try
             {
@@ -50,12 +50,12 @@ namespace ElvoTor.Actions
                 {
                     Job currentDynamicKey = keys[i];
                     // The list is re-sorted here, so the order of commands inside the session
-                    // follows SortJobsByDynamicKeys, not the order the service returns.
+                    // follows Compare_ControllerJobsAndAccessJobs, not the order the service returns.
                     List<Job> jobsNotInController = dynamicKeyJobsService.GetKeyJobsNotInControllerByKey(currentDynamicKey.ElectronicKey, false).ToList();
-                    jobsNotInController.Sort(SortJobsByDynamicKeys);
+                    jobsNotInController.Sort(Compare_ControllerJobsAndAccessJobs);
                     // The session open/close commands are generated only when this check returns
                     // true; when it is false the bundle carries just the per-job operation data.
-                    bool hayErrores = ComprobarTrabajosModificanAsignacionesGestionesATrabajoQueModificaPermisosEnCilindros(jobsNotInController);
+                    bool hayErrores = Is_ControllerJobsAwareInJobList(jobsNotInController);
 
                     bool haSidoOperacionOffline = false;
                     int sequenceNumber = 0;
@@ -181,7 +181,7 @@ namespace ElvoTor.Actions
                         List<byte[]> responseResult = null;
                         if (enviarEsteJobSensible && isSensibleJob)
                         {
-                            responseResult = GenerateOfflineRemoteProgrammingOrder(jobsNotInController[j], timeStamp, remoteKey, ref sequenceNumber);
+                            responseResult = GenerateCLIQAPIJobCommand(jobsNotInController[j], timeStamp, remoteKey, ref sequenceNumber);
                         }
 
                         if (responseResult != null)
@@ -198,7 +198,7 @@ namespace ElvoTor.Actions
                             {
                                 // Only the newest schedule job is encoded; the older ones are
                                 // marked sent as linked jobs without being transmitted.
-                                responseResult = GenerateOfflineRemoteProgrammingOrder(dynamicKeyScheduleJobs[dynamicKeyScheduleJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
+                                responseResult = GenerateCLIQAPIJobCommand(dynamicKeyScheduleJobs[dynamicKeyScheduleJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
                                 if (responseResult != null)
                                 {
                                     for (int k = 0, m = responseResult.Count; k < m; k++)
@@ -213,7 +213,7 @@ namespace ElvoTor.Actions
                         {
                             if (dynamicKeyTreatmentJobs.Count > 0)
                             {
-                                responseResult = GenerateOfflineRemoteProgrammingOrder(dynamicKeyTreatmentJobs[dynamicKeyTreatmentJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
+                                responseResult = GenerateCLIQAPIJobCommand(dynamicKeyTreatmentJobs[dynamicKeyTreatmentJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
                                 if (responseResult != null)
                                 {
                                     for (int k = 0, m = responseResult.Count; k < m; k++)
@@ -231,7 +231,7 @@ namespace ElvoTor.Actions
                                 // Flags the carrier job so the controller knows this bundle
                                 // requests audit trails.
                                 hasauditrails = true;
-                                responseResult = GenerateOfflineRemoteProgrammingOrder(dynamicKeyAuditTrailJobs[dynamicKeyAuditTrailJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
+                                responseResult = GenerateCLIQAPIJobCommand(dynamicKeyAuditTrailJobs[dynamicKeyAuditTrailJobs.Count - 1], timeStamp, remoteKey, ref sequenceNumber);
                                 if (responseResult != null)
                                 {
                                     for (int k = 0, m = responseResult.Count; k < m; k++)
@@ -258,7 +258,7 @@ namespace ElvoTor.Actions
 
                         if (j + 1 == l)
                         {
-                            jobToSend.RemoteCommandData = ConcatenateAll(openCommandData, otherOperationsCommandData, closeCommandData);
+                            jobToSend.RemoteCommandData = JoinByteVector(openCommandData, otherOperationsCommandData, closeCommandData);
                             // remoteKey is assigned only when a session was opened; when
                             // hayErrores is false it is still null at this point, and the
                             // exception is caught by the outer handler.
@@ -312,7 +312,7 @@ namespace ElvoTor.Actions
 
                             for (int k = 0; k < cantidad2; k++)
                             {
-                                jobLinks = jobLinks + ElvoTor.Utils.Constants.Symbols.Comma + jobSensiblesQuedanPendientes[k].ID;
+                                jobLinks = jobLinks + "," + jobSensiblesQuedanPendientes[k].ID;
                             }
 
                             jobToSend.LinkedJobs = jobLinks;
@@ -323,7 +323,7 @@ namespace ElvoTor.Actions
                 IControllersService controllerService = ServiceLocator.Current.GetService<IControllersService>();
                 Controller controller = controllerService.GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 LogManager.LogRemote("CALL: SendJobsToController_Start");
-                RestUtils.RestResult<bool> sent = await controllerService.SendJobsToController(AppHostInstanceUtils.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, jobsDynamicKeyToSend);
+                RestUtils.RestResult<bool> sent = await controllerService.SendJobsToController(ConfigurationService.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, jobsDynamicKeyToSend);
                 LogManager.LogRemote("CALL: SendJobsToController_End Code:" + sent.StatusCode);
                 // Status is updated only after the controller confirms; withheld and linked jobs
                 // are marked sent as well, because their data is covered by a carrier job.
@@ -347,14 +347,14 @@ namespace ElvoTor.Actions
 
                     if (showNotifications)
                     {
-                        MessageDialogManager.ShowInformation(LanguageManager[LanguageManagerConstants.ManagerPendingJobsSent]);
+                        MessageDialogManager.ShowInformation(LanguageManager["ManagerPendingJobsSent"]);
                     }
                     return true;
                 }
 
                 if (showNotifications)
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[LanguageManagerConstants.ManagerControllerConnectionFailed]);
+                    MessageDialogManager.ShowInformation(LanguageManager["ManagerControllerConnectionFailed"]);
                 }
                 return false;
             }
@@ -363,7 +363,7 @@ namespace ElvoTor.Actions
                 LogManager.LogException(ex);
                 if (showNotifications)
                 {
-                    MessageDialogManager.ShowError(LanguageManager[LanguageManagerConstants.ManagerControllerConnectionFailed]);
+                    MessageDialogManager.ShowError(LanguageManager["ManagerControllerConnectionFailed"]);
                 }
                 return false;
             }
@@ -373,7 +373,7 @@ namespace ElvoTor.Actions
         /// Returns whatever ID list the controller reports; the status code is only logged, so
         /// callers must handle a null or partial list themselves.
         /// </summary>
-        private async Task<List<int>> SendDeleteCommandToController(List<int> local)
+        public async Task<List<int>> DeleteJobsFromControllerAsync(List<int> local)
         {
             LogManager.LogRemote("CALL: SendDeleteCommandToController sending " + local.Count + " remove commands");
             IControllersService controllerService = ServiceLocator.Current.GetService<IControllersService>();
@@ -384,74 +384,5 @@ namespace ElvoTor.Actions
             return remove.Data;
         }
 
-        public async Task<ObservableCollection<ControllerJob>> GetControllerJobs()
-        {
-            return new ObservableCollection<ControllerJob>();
-        }
-
-        /// <summary>
-        /// Opens the scan progress view with an empty close callback, then resumes the
-        /// connection-status timer.
-        /// </summary>
-        public async Task<bool> InvokeScanNetwork()
-        {
-            try
-            {
-                IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                LogManager.LogRemote("CALL: InvokeScanNetwork_ProgressView");
-                progressViewActions.ShowProgressView(ViewProgressTaskIDs.ScanNetwork, LanguageManager[LanguageManagerConstants.ProgressViewFormTitle], true, LanguageManager[LanguageManagerConstants.LabelClose], () =>
-                {
-                },
-                true);
-
-                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
-                return true;
-            }
-            catch (System.Reflection.TargetInvocationException ex)
-            {
-                LogManager.LogException(ex.InnerException);
-                if (ex.InnerException is CustomException)
-                {
-                    MessageDialogManager.ShowError(((CustomException)ex.InnerException).ToUserText());
-                }
-                else if (ex.InnerException is OperationCanceledException)
-                {
-                    MessageDialogManager.ShowInformation(LanguageManager[LanguageManagerConstants.ManagerActionCanceledByUser]);
-                }
-                else
-                {
-                    MessageDialogManager.ShowError(LanguageManager[LanguageManagerConstants.DeviceConnectionManagerFailToRetriveInformationConnectedDevice]);
-                }
-
-                return false;
-            }
-        }
-
-        /// <summary>
-        /// The status timer is paused first so polling does not interfere while the controller is
-        /// locked; it is resumed only on the administrator path.
-        /// </summary>
-        public async Task<bool> InvokeRunAsAdmin()
-        {
-            MessageManager.Send(new PauseConnectionStatusTimerRequestMessage());
-            if (new ApplicationInstanceUtils().IsAdministrator())
-            {
-                ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.LockController, LanguageManager[LanguageManagerConstants.ProgressViewFormTitle], false, LanguageManager[LanguageManagerConstants.ProgressViewCloseButton], AbortControllerConnection, true);
-                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
-                return true;
-            }
-            else
-            {
-                // The administrator-rights hint is shown at most once: the flag is cleared after
-                // the first non-admin attempt, and the timer stays paused on this path.
-                if (ProgramContext.Current.Remote.ShowRunAsAdmin)
-                {
-                    MessageDialogManager.ShowInformation(LanguageManager[LanguageManagerConstants.DeviceConnectionForcePermissionsMessage]);
-                }
-
-                ProgramContext.Current.Remote.ShowRunAsAdmin = false;
-                return false;
-            }
-        }
     }
 }

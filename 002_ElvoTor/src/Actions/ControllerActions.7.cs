@@ -10,7 +10,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using System;
 using System.Threading.Tasks;
-using ElvoTor.CLIQApi.DataModel;
 using ElvoTor.Utils;
 
 namespace ElvoTor.Actions
@@ -25,7 +24,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public async void ResetControllerToFactorySettings()
         {
-            LogManager.LogRemote(Messages.CommandForResetingControllerSentLog);
+            LogManager.LogRemote("Command for resetting the controller sent");
             await ServiceLocator.Current?.GetService<IControllersService>()?.ResetControllerToFactorySettings();
         }
 
@@ -34,9 +33,9 @@ namespace ElvoTor.Actions
         /// </summary>
         public async void GetControllerLogs()
         {
-            LogManager.LogRemote(Messages.CommandForGettingControllerLogsSentLog);
+            LogManager.LogRemote("Command for getting the controller logs sent");
             var response = await ServiceLocator.Current?.GetService<IControllersService>()?.GetControllerLogs();
-            LogManager.LogRemote(Messages.CommandForGettingControllerLogsReceivedLog + response.StatusCode);
+            LogManager.LogRemote("Controller logs received, status code: " + response.StatusCode);
             if (response.IsOK())
             {
                 var logsLocation = LocationManager.GetLogsLocation();
@@ -47,7 +46,7 @@ namespace ElvoTor.Actions
                 // name unchanged, and ".." segments can climb out of the logs folder.
                 if (!IsInsideFolder(logsLocation, filePath))
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[LocalizedKeys.ControllerLogsSaveFailed]);
+                    MessageDialogManager.ShowInformation(LanguageManager["ControllerLogsSaveFailed"]);
                     return;
                 }
 
@@ -63,11 +62,11 @@ namespace ElvoTor.Actions
                     stream.Write(bytes, 0, bytes.Length);
                 }
 
-                MessageDialogManager.ShowInformation(LanguageManager[LocalizedKeys.ControllerLogsSaved]);
+                MessageDialogManager.ShowInformation(LanguageManager["ControllerLogsSaved"]);
             }
             else
             {
-                MessageDialogManager.ShowInformation(LanguageManager[LocalizedKeys.ControllerLogsSaveFailed]);
+                MessageDialogManager.ShowInformation(LanguageManager["ControllerLogsSaveFailed"]);
             }
         }
 
@@ -85,11 +84,11 @@ namespace ElvoTor.Actions
         /// <summary>
         /// Command for retrieving the revalidated keys report
         /// </summary>
-        public async Task<RevalidatedKeysInformation> GetRevalidatedKeysReport()
+        public async Task<RevalidatedKeysInformation> GetRevalidatedKeysReportAsync()
         {
-            LogManager.LogRemote(Messages.CommandForRevalidatedKeysReportSentLog);
+            LogManager.LogRemote("Command for the revalidated keys report sent");
             var response = await ServiceLocator.Current?.GetService<IControllersService>()?.GetRevalidatedKeysReportAsync();
-            LogManager.LogRemote(Messages.CommandForRevalidatedKeysReportReceivedLog + response.StatusCode);
+            LogManager.LogRemote("Revalidated keys report received, status code: " + response.StatusCode);
 
             if (response.IsOK())
             {
@@ -117,11 +116,11 @@ namespace ElvoTor.Actions
         /// <summary>
         /// Command for confirming revalidated keys
         /// </summary>
-        public async Task<bool> ConfirmRevalidatedKeys(string transactionId)
+        public async Task<bool> ConfirmRevalidatedKeysAsync(string transactionId)
         {
-            LogManager.LogRemote(Messages.CommandForConfirmRevalidatedKeysSentLog);
+            LogManager.LogRemote("Command for confirming the revalidated keys sent");
             var response = await ServiceLocator.Current?.GetService<IControllersService>()?.ConfirmRevalidatedKeysAsync(transactionId);
-            LogManager.LogRemote(Messages.CommandForConfirmRevalidatedKeysReceivedLog + response.StatusCode);
+            LogManager.LogRemote("Revalidated keys confirmation received, status code: " + response.StatusCode);
 
             // Returns true only when the response status is OK.
             return response.IsOK();

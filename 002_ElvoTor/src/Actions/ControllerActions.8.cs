@@ -88,7 +88,7 @@ namespace ElvoTor.Actions
                                 // to byte keeps only the low 8 bits of the value.
                                 wallPDCertificateRenewalConfirmation.AACode = (byte)ConfigurationService.GetConfigurationAACode().Value;
                                 wallPDCertificateRenewalConfirmation.MKS = ProgramContext.Current.System.CurrentSystem.SystemNumber;
-                                wallPDCertificateRenewalConfirmation.FCode = ((byte)GetRemotePDTypeFCode(remotePD.Type));
+                                wallPDCertificateRenewalConfirmation.FCode = ((byte)ConvertRemoteDeviceTypeToCLIQAPIFCode(remotePD.Type));
                                 wallPDCertificateRenewalConfirmation.Group = remotePD.BRISANIAGroup;
                                 wallPDCertificateRenewalConfirmation.UID = remotePD.CLIQUID;
                                 wallPDCertificateRenewalConfirmation.RenewalParameters = renewalParameters;
@@ -206,7 +206,7 @@ namespace ElvoTor.Actions
 
                 // This message is shown whenever no exception occurred, even if a step above got a
                 // non-OK reply or an unconfirmed renewal and did nothing.
-                MessageDialogManager.ShowInformation(LanguageManager[CaptionsKeys.MsgCaption_NotifyRenewalResult_Success]);
+                MessageDialogManager.ShowInformation(LanguageManager["MsgCaption_NotifyRenewalResult_Success"]);
                 MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
                 ServiceLocator.Current.GetService<INotificationsManager>().Start();
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.RenewCertificates);
@@ -217,7 +217,7 @@ namespace ElvoTor.Actions
             {
                 LogManager.LogRemote("Exception: Renewal failed.");
 
-                MessageDialogManager.ShowInformation(LanguageManager[CaptionsKeys.MsgCaption_NotifyRenewalResult_Failure]);
+                MessageDialogManager.ShowInformation(LanguageManager["MsgCaption_NotifyRenewalResult_Failure"]);
 
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.RenewCertificates);
 

@@ -95,7 +95,7 @@ namespace ElvoTor.Actions
 
                     LogManager.LogRemote("backup done...");
 
-                    MessageDialogManager.ShowInformation(LanguageManager[Language.CONTROLLER_LOCK_SUCESS]);
+                    MessageDialogManager.ShowInformation(LanguageManager["CONTROLLER_LOCK_SUCESS"]);
 
                     progressViewActions.CloseViewProgress(UIModel.ViewProgressTasks.ViewProgressTaskIDs.LockController);
 
@@ -105,7 +105,7 @@ namespace ElvoTor.Actions
                 {
                     LogManager.LogException(ex);
 
-                    MessageDialogManager.ShowInformation(LanguageManager[Language.LOCK_CONTROLLER_ERROR]);
+                    MessageDialogManager.ShowInformation(LanguageManager["LOCK_CONTROLLER_ERROR"]);
 
                     progressViewActions.CloseViewProgress(UIModel.ViewProgressTasks.ViewProgressTaskIDs.LockController);
 
@@ -114,7 +114,7 @@ namespace ElvoTor.Actions
             }
             else
             {
-                MessageDialogManager.ShowInformation(LanguageManager[Language.LOCK_CONTROLLER_ERROR]);
+                MessageDialogManager.ShowInformation(LanguageManager["LOCK_CONTROLLER_ERROR"]);
 
                 progressViewActions.CloseViewProgress(UIModel.ViewProgressTasks.ViewProgressTaskIDs.LockController);
 

@@ -44,6 +44,9 @@ using ElvoTor.UIModel.AuditTrail;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Keys;
+using ElvoTor.Utils.Cylinders;
+using ElvoTor.CLIQ.CLIQObjects;
+using ViewProgressTasks = ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.Lockchart;
 using CsvHelper;
 using System;
@@ -1658,7 +1661,7 @@ namespace ElvoTor.Actions
                     {
                         bool canSafelyCopyAccess = true;
 
-                        var firmwareUtils = new BRISANIAFirmwareUtils();
+                        var firmwareUtils = new CLIQFirmwareUtils();
 
                         var authentication = ServiceLocator.Current
                             .GetService<IAuthenticationActions>();
@@ -1831,7 +1834,7 @@ namespace ElvoTor.Actions
                         var authentication = ServiceLocator.Current
                             .GetService<IAuthenticationActions>();
 
-                        var firmwareUtils = new BRISANIAFirmwareUtils();
+                        var firmwareUtils = new CLIQFirmwareUtils();
                         var keyScheduleUtils = new KeyScheduleUtils();
 
                         if (authentication.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated)
@@ -2059,7 +2062,7 @@ namespace ElvoTor.Actions
 
             bool canSafelyCopyAccess = true;
 
-            var firmwareUtils = new BRISANIAFirmwareUtils();
+            var firmwareUtils = new CLIQFirmwareUtils();
             var keyScheduleUtils = new KeyScheduleUtils();
 
             if (copySchedule)
@@ -2756,7 +2759,7 @@ namespace ElvoTor.Actions
         {
             bool canSafelyCopySchedule = true;
 
-            var firmwareUtils = new BRISANIAFirmwareUtils();
+            var firmwareUtils = new CLIQFirmwareUtils();
             var keyScheduleUtils = new KeyScheduleUtils();
 
             if (copySchedule)

@@ -21,6 +21,7 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Types.UserRights;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Keys;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Views.HandIn;
 using System.Collections.Generic;
@@ -127,7 +128,7 @@ namespace ElvoTor.Actions
                 LogManager.LogTechnical("Messaging action");
                 MessageManager.Send<CKeyUpdatedMessage>(new CKeyUpdatedMessage(cKey));
 
-                Employee employee = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(user.IDSystem, user.IDEmployee);
+                Person employee = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(user.IDSystem, user.IDEmployee);
 
                 return true;
             }

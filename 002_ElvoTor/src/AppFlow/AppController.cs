@@ -438,12 +438,15 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
             ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
             ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
-            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
-            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
             ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
             ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
             ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
+            ServiceLocator.Current.RegisterService<IJobActions>(new JobActions());
+            ServiceLocator.Current.RegisterService<IHandInActions>(new HandInActions());
+            ServiceLocator.Current.RegisterService<IElectronicKeyActions>(new ElectronicKeyActions());
+            ServiceLocator.Current.RegisterService<IRemotePDActions>(new RemotePDActions());
+            ServiceLocator.Current.RegisterService<IControllerActions>(new ControllerActions());
         }
         #endregion
 

@@ -283,6 +283,14 @@ namespace ElvoTor.Services
         }
 
         /// <summary>
+        /// The job of the key itself, bound to no cylinder (no auxiliary element, side None).
+        /// </summary>
+        public Job GetDynamicKeyJob(Int32 idSystem, Int32 idDynamicKey, JobType type, JobReason reason)
+        {
+            return GetDynamicKeyJob(idSystem, idDynamicKey, type, reason, 0, LockchartAccessSide.None);
+        }
+
+        /// <summary>
         /// Returns the first job matching all five fields, or null. All five must be equal, so a
         /// caller cannot pass a wildcard.
         /// </summary>

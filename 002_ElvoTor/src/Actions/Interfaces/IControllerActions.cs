@@ -17,38 +17,35 @@ namespace ElvoTor.Actions.Interfaces
         void ShowCard();
 
         /// <summary>
-        /// Reads controller status and copies it onto the current controller record, node alarms
-        /// and unread notification counts. Returns null when the network is down or the request
-        /// fails, and in that case no controller fields are changed except IsConnected.
+        /// Reads the controller status; an unlocked controller is locked and brought up to date
+        /// first. A failed request gives a status with every flag false.
         /// </summary>
         Task<ControllerStatus> GetControllerStatusAsync();
 
         Task<bool> SendLostKeysAsync(List<ElectronicKey> lostElectronicKeys);
 
         /// <summary>
-        /// Pauses the connection-status timer for the whole send, so polling does not run at the
-        /// same time. The finally block always resumes it, including after the early return.
+        /// Bundles each key's pending jobs into one remote command session and sends all bundles in
+        /// a single request. Only when the controller answers OK are the jobs marked as sent.
         /// </summary>
         Task<bool> SendJobsToControllerAsync(ObservableCollection<Job> summarizedJobs, bool showMessage = true);
 
         /// <summary>
-        /// Returns null when the controller call fails, not an empty list. Otherwise it returns
-        /// only the ids that were also found and removed from the local job cache. This method does
-        /// not catch exceptions.
+        /// Returns the IDs of the jobs the controller deleted, null when the call fails.
         /// </summary>
         Task<List<int>> DeleteJobsFromControllerAsync(List<int> jobIds);
 
         /// <summary>
-        /// Replaces the local job cache with the jobs the controller returns. On an exception the
-        /// cache is left untouched and the result may be null, taken from the failed call.
+        /// Returns the jobs the controller has executed and clears them there; with
+        /// createNotification each one is also stored as a received-task notification.
         /// </summary>
         Task<ObservableCollection<ControllerJob>> ReceiveJobsFromController(bool createNotification = false);
 
         Task GetLastRemoteUpdate();
 
         /// <summary>
-        /// This is async void, so the caller cannot await it. Any exception from the awaited calls
-        /// is not caught here and goes to the synchronization context.
+        /// This is async void, so the caller cannot await it. The revalidated keys become
+        /// notifications and the report is then confirmed to the controller.
         /// </summary>
         void ReceiveRevalidatedKeys();
     }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ElvoTor.CLIQApi.Types
 {
     /// <summary>
@@ -10,5 +12,8 @@ namespace ElvoTor.CLIQApi.Types
         public int Group { get; set; }
 
         public int UID { get; set; }
+        public DateTime DateTime { get; set; }
+        public byte Command { get; set; }
+        public byte CommandResult { get; set; }
     }
 }

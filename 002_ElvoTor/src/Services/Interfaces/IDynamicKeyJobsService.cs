@@ -30,6 +30,7 @@ namespace ElvoTor.Services.Interfaces
         bool AreThereJobsInControllerForDynamicKey(int idSystem, int idDynamicKey, params JobType[] jobTypesToSearch);
         bool AreThereJobsInControllerForDynamicKeys(int idSystem);
         Job GetDynamicKeyJob(int idSystem, int idDynamicKey, JobType type, JobReason reason, int idAuxElement, LockchartAccessSide cylinderSide);
+        Job GetDynamicKeyJob(int idSystem, int idDynamicKey, JobType type, JobReason reason);
         void DeleteJob(Job job);
         /// <summary>
         /// Removes only the access jobs of that key, not its other jobs.

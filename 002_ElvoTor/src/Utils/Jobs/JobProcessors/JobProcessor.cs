@@ -1,14 +1,10 @@
 using ElvoTor.DataModel;
 using ElvoTor.Context;
-using ElvoTor.Exceptions;
-using ElvoTor.Types.Exceptions;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Files;
-using ElvoTor.Types.Import;
 using ElvoTor.Types.Jobs;
 
 namespace ElvoTor.Utils.Jobs.JobProcessors

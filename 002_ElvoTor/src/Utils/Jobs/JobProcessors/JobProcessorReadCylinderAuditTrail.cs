@@ -13,7 +13,6 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.AuditTrail;
 using ElvoTor.Types.Keys;
-using ElvoTor.Types.CLIQAPI;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 using System.Collections.Generic;
