@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.DataModel.SubModel.Accesses;
@@ -21,6 +24,7 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobProcessors;
 using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Jobs.JobTaskGenerators;
+using ElvoTor.Utils.LazyFinders;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -38,6 +42,15 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
             appController.RegisterActions();
+
+            // The lazy finders keep the first services they find; these tests register new ones.
+            foreach (Type finder in new[] { typeof(ElectronicKeyLazyFinder), typeof(CylinderLazyFinder) })
+            {
+                foreach (FieldInfo field in finder.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
+                {
+                    field.SetValue(null, null);
+                }
+            }
         }
 
         private static T Get<T>()
@@ -181,6 +194,23 @@ namespace ElvoTor.Tests
 
             Assert.Equal(1, item.IDCylinder);
             Assert.Equal(CylinderSide.ASide, item.Side);
+        }
+
+        [Fact]
+        public void DemoSystemWithoutControllerReceivesNoJobsAndKeepsTheKeyJobsUnsent()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            IControllerActions controllerActions = Get<IControllerActions>();
+            ElectronicKey key = new ElectronicKey { ID = 6, IDSystem = IDSystem, CLIQFCode = CLIQAPIFCode.DynamicKey, DeviceType = KeyDeviceType.DynamicKey, BRISANIAGroup = 7, CLIQGroup = 7, CLIQUID = 9 };
+            Get<IElectronicKeysService>().CreateElectronicKey(key);
+            Get<IJobActions>().CreateElectronicKeyUpdateValidityJob(key, JobType.Validity, JobReason.UpdateValidity, null);
+            Job job = Get<IJobActions>().GetDynamicKeyJobsBySystem(IDSystem).Single();
+            JobStatus status = job.Status;
+
+            Assert.Empty(controllerActions.ReceiveJobsFromController(true).Result);
+            Assert.Equal(0, Get<IControllerTaskReceivedNotificationsService>().CountNotifications(IDSystem));
+            Assert.False(controllerActions.SendJobsToControllerAsync(new ObservableCollection<Job>() { job }, false).Result);
+            Assert.Equal(status, Get<IJobActions>().GetDynamicKeyJobsBySystem(IDSystem).Single().Status);
         }
     }
 }
