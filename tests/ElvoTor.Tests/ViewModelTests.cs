@@ -2,15 +2,34 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Managers.Reports.DataModel;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Configuration;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Limits;
 using ElvoTor.Utils.Search;
+using ElvoTor.ViewModels.Fragments.Settings;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
+    [Collection("ServiceLocator")]
     public class ViewModelTests
     {
+        private static void StartDemo()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+        }
+
         private static ObservableCollection<Person> Persons()
         {
             return new ObservableCollection<Person>
@@ -77,6 +96,40 @@ namespace ElvoTor.Tests
             var named = new ReportTable("Persons", "", new[] { person }, "LastName", "Missing", "ID");
             Assert.Equal(new[] { "LastName", "ID" }, named.Headers);
             Assert.Equal(new[] { "Lane", "4" }, named.Rows.Single());
+        }
+
+        [Fact]
+        public void GeneralSettingsListTheHandOutAndTheHandInTexts()
+        {
+            StartDemo();
+            IHandOutInTextTemplatesService templates = ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>();
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "Given", TemplateText = "Handed out.", TemplateType = HandOutInTextTemplateType.HandOut });
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "Back", TemplateText = "Handed in.", TemplateType = HandOutInTextTemplateType.HandIn });
+
+            var settings = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelFragmentGeneralSettings>("TestFragment");
+
+            Assert.Contains(settings.HandOutTextTemplates, t => t.Name == "Given");
+            Assert.DoesNotContain(settings.HandOutTextTemplates, t => t.Name == "Back");
+            Assert.Contains(settings.HandInTextTemplates, t => t.Name == "Back");
+        }
+
+        [Fact]
+        public void NewCylindersAndScheduleSlotsAreAllowedWhileThereIsRoom()
+        {
+            StartDemo();
+            ICylindersService cylinders = ServiceLocator.Current.GetService<ICylindersService>();
+            cylinders.DataLoaded = true;
+            cylinders.CreateCylinder(new Cylinder { ID = 1, IDSystem = 1, Position = 1, AccessesIndex = 1, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) });
+
+            Assert.True(ApplicationLimits.Current.CanCreateAmmountOfCylinders(1, ushort.MaxValue - 1));
+            Assert.False(ApplicationLimits.Current.CanCreateAmmountOfCylinders(1, ushort.MaxValue));
+
+            var schedule = new KeyAdvancedSchedule();
+            for (int i = 0; i < byte.MaxValue - 1; i++)
+                schedule.Slots.Add(new KeyAdvancedScheduleSlot());
+            Assert.True(ApplicationLimits.Current.CanCreateKeyAdvancedScheduleSlot(schedule));
+            schedule.Slots.Add(new KeyAdvancedScheduleSlot());
+            Assert.False(ApplicationLimits.Current.CanCreateKeyAdvancedScheduleSlot(schedule));
         }
     }
 }

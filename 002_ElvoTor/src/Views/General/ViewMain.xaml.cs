@@ -1,13 +1,17 @@
 using System.Windows;
 using System.Windows.Controls;
 using ElvoTor.CustomControls.Fragments;
+using ElvoTor.Fragments.Cylinders;
 using ElvoTor.Fragments.Keys;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
+using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.Main;
 using ElvoTor.Messages.Windows;
+using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Bases;
 
 namespace ElvoTor.Views.General
 {
@@ -23,10 +27,32 @@ namespace ElvoTor.Views.General
             ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
 
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
+            KeysTab.Content = new FragmentKeyList(nameof(FragmentKeyList));
+            CylindersTab.Content = new FragmentCylinderList(nameof(FragmentCylinderList));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
+            GeneralSettingsTab.Content = new FragmentGeneralSettings(nameof(FragmentGeneralSettings));
+            ShowSelectedFragment();
 
             SizeChanged += ViewMain_SizeChanged;
+        }
+
+        /// <summary>
+        /// The fragment of the selected tab is the one the main window's slot shows; its view
+        /// model is told it is shown again.
+        /// </summary>
+        private void FragmentsTabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (e.Source == FragmentsTabControl)
+                ShowSelectedFragment();
+        }
+
+        private void ShowSelectedFragment()
+        {
+            Fragment fragment = (FragmentsTabControl.SelectedItem as TabItem)?.Content as Fragment;
+
+            ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(FragmentSlot.ApplicationNavigation).CurrentFragment = fragment;
+            (fragment?.DataContext as ViewModelFragment)?.Activated();
         }
 
         private void ViewMain_SizeChanged(object sender, SizeChangedEventArgs e)
