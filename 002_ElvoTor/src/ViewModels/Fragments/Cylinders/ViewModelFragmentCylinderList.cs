@@ -338,7 +338,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
         /// <summary>
         /// Sets the compact layout from the main window width when the screen is activated. The
-        /// threshold is MinResolution minus 50, or MinResolution itself for language ID 2. For
+        /// threshold is MinResolution minus 50, or MinResolution itself for Italian. For
         /// example, with a MinResolution of 1000 the threshold is 950, and a 940 wide window is
         /// compact.
         /// </summary>
@@ -1936,7 +1936,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 if (FragmentManager.GetSlot(FRAGMENTS.SLOT_LIST).CurrentFragment.FragmentType == Types.Fragments.FragmentType.CylinderList)
                 {
                     // The width below which the screen switches to the compact layout depends on
-                    // the language ID, with 70 added by default. For example, with language 2 and
+                    // the language ID, with 70 added by default. For example, with Italian and
                     // a MinResolution of 1000, the threshold is 1180.
                     int diference = Themes.Utils.MainButtonsMinWidth.MinResolution + 70;
 
