@@ -15,9 +15,11 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.User;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.DependencyInjection;
@@ -44,7 +46,7 @@ namespace ElvoTor.Tests
             appController.RegisterActions();
 
             // The lazy finders keep the first services they find; these tests register new ones.
-            foreach (Type finder in new[] { typeof(ElectronicKeyLazyFinder), typeof(CylinderLazyFinder) })
+            foreach (Type finder in new[] { typeof(ElectronicKeyLazyFinder), typeof(CylinderLazyFinder), typeof(HandOutLazyFinder) })
             {
                 foreach (FieldInfo field in finder.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
                 {
@@ -211,6 +213,33 @@ namespace ElvoTor.Tests
             Assert.Equal(0, Get<IControllerTaskReceivedNotificationsService>().CountNotifications(IDSystem));
             Assert.False(controllerActions.SendJobsToControllerAsync(new ObservableCollection<Job>() { job }, false).Result);
             Assert.Equal(status, Get<IJobActions>().GetDynamicKeyJobsBySystem(IDSystem).Single().Status);
+        }
+
+        [Fact]
+        public void HandedInElectronicKeyGoesBackToStockWithoutHolderAndClosesItsHandOut()
+        {
+            SystemData system = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Get<ISystemsService>().DataLoaded = true;
+            Get<ISystemsService>().CreateSystemExtended(system);
+            ProgramContext.Current.System.CurrentSystem = system;
+            Get<IConfigurationService>().UpdateConfiguration(new Configuration());
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = IDSystem, Role = UserRole.Supervisor };
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey { ID = 9, IDSystem = IDSystem };
+            IPersonsService personsService = Get<IPersonsService>();
+            personsService.DataLoaded = true;
+            personsService.CreatePerson(new Person { ID = 4, IDSystem = IDSystem, KeyMarking = "K-6" });
+            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, Status = KeyStatus.HandedOut, IDKeyHolder = 4 });
+            Get<IHandOutsService>().CreateHandOut(new HandOut { ID = 3, IDSystem = IDSystem, KeyType = HandOutKeyType.ElectronicKey, IDKey = 6, IDPerson = 4, PersonType = HandOutPersonType.Employee });
+            HandIn handIn = new HandIn { IDSystem = IDSystem, IDHandOut = 3 };
+
+            Assert.True(Get<IHandInActions>().HandInElectronicKey(handIn, false, true));
+
+            ElectronicKey key = Get<IElectronicKeysService>().GetElectronicKeyByID(IDSystem, 6);
+            Assert.Equal(KeyStatus.InStock, key.Status);
+            Assert.Equal(0, key.IDKeyHolder);
+            Assert.Equal(handIn.ID, key.IDHandIn);
+            Assert.Equal(handIn.ID, Get<IHandOutsService>().GetHandOutByID(IDSystem, 3).IDHandIn);
+            Assert.Equal("", personsService.GetPersonByID(IDSystem, 4).KeyMarking);
         }
     }
 }
