@@ -46,7 +46,7 @@ namespace ElvoTor.Tests
             appController.RegisterActions();
 
             // The lazy finders keep the first services they find; these tests register new ones.
-            foreach (Type finder in new[] { typeof(ElectronicKeyLazyFinder), typeof(CylinderLazyFinder), typeof(HandOutLazyFinder) })
+            foreach (Type finder in new[] { typeof(ElectronicKeyLazyFinder), typeof(CylinderLazyFinder), typeof(HandOutLazyFinder), typeof(KeyGroupLazyFinder) })
             {
                 foreach (FieldInfo field in finder.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
                 {
@@ -240,6 +240,28 @@ namespace ElvoTor.Tests
             Assert.Equal(handIn.ID, key.IDHandIn);
             Assert.Equal(handIn.ID, Get<IHandOutsService>().GetHandOutByID(IDSystem, 3).IDHandIn);
             Assert.Equal("", personsService.GetPersonByID(IDSystem, 4).KeyMarking);
+        }
+
+        [Fact]
+        public void ProcessedKeyGroupGrantProgramsThePendingPlusOfTheGroupAndOfItsKeys()
+        {
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey { ID = 9, IDSystem = IDSystem };
+            Get<IKeyGroupsService>().DataLoaded = true;
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem });
+            Cylinder cylinder = CylinderAndKey(AccessTypes.Get(AccessType.OFF, AccessType.ON_Plus));
+            ElectronicKey key = Get<IElectronicKeysService>().GetElectronicKeyByID(IDSystem, 5);
+            key.IDKeyGroup = 10;
+            Get<IElectronicKeysService>().UpdateEntity(key);
+            Accesses groupAccesses = Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 10);
+            groupAccesses.SetAccess(cylinder.AccessesIndex, AccessTypes.Get(AccessType.OFF, AccessType.Plus));
+            Get<IAccessesService>().UpdateAccesses(groupAccesses);
+            Get<IJobActions>().CreateCylinderJob(cylinder, JobType.Authorizations, JobReason.AddKeyGroupPermission, 10, LockchartAccessSide.B);
+            Job job = Get<ICylinderJobsService>().GetPlannedJobsByCylinder(cylinder, LockchartAccessSide.B).Single();
+
+            Assert.True(new JobProcessor().ProcessJob(job, 1));
+
+            Assert.True(Get<IAccessesService>().GetAccessesByID(IDSystem, AccessesKeyType.KeyGroup, 10).GetAccess(cylinder.AccessesIndex) == AccessTypes.Get(AccessType.OFF, AccessType.ON));
+            Assert.True(AccessOfKey(cylinder) == AccessTypes.Get(AccessType.OFF, AccessType.ON_ON));
         }
     }
 }
