@@ -200,6 +200,69 @@ namespace ElvoTor.Actions
             return false;
         }
 
+        private bool GetAuditTrailFilterFromKey(ElectronicKey electronicKey, DateTime auditTrailSearchTime)
+        {
+            try
+            {
+                ////audit trail getting from key for all possible audit trails
+                JobExtraDataAuditTrailFilter auditTrailFilter = null;
+
+                // DateTime.MinValue means no start time: the default filter is used. Otherwise the
+                // window runs one year from the search time.
+                if (auditTrailSearchTime == DateTime.MinValue)
+                {
+                    auditTrailFilter = new JobExtraDataAuditTrailFilter();                                                                                                       
+                }
+
+                else
+                {
+                    auditTrailFilter = new JobExtraDataAuditTrailFilter(auditTrailSearchTime, auditTrailSearchTime.AddYears(1));
+                }
+
+                var jobActions = ServiceLocator.Current.GetService<IJobActions>();
+
+                //remove outdated Read AT jobs
+                Job keyAuditTrailJob = ServiceLocator.Current.GetService<IDynamicKeyJobsService>().GetDynamicKeyJob(
+                        electronicKey.IDSystem,
+                        electronicKey.ID,
+                        JobType.AuditTrail,
+                        JobReason.ReadAuditTrail);
+
+                if (keyAuditTrailJob != null)
+                {
+                    // A job already sent to the controller is left alone and the request is
+                    // refused, so a key never has two pending audit-trail reads.
+                    if(keyAuditTrailJob.Status == JobStatus.SentToController)
+                    {
+                        MessageDialogManager.ShowInformation(LanguageManager["KEY_ALREADY_PENDING_AUDIT_TRAIL"]);
+                        return false;
+                    }
+
+                    // An existing job that has not been sent is replaced, so the new filter takes
+                    // effect.
+                    ServiceLocator.Current.GetService<IDynamicKeyJobsService>().DeleteJob(keyAuditTrailJob);
+
+                    jobActions.CreateElectronicKeyReadAuditTrailJob(electronicKey, JobType.AuditTrail, JobReason.ReadAuditTrail, auditTrailFilter.Serialize());
+                }
+                else
+                {
+                    jobActions.CreateElectronicKeyReadAuditTrailJob(electronicKey, JobType.AuditTrail, JobReason.ReadAuditTrail, auditTrailFilter.Serialize());
+                }
+
+                //sending job to controller
+                ObservableCollection<Job> allJobs = ServiceLocator.Current.GetService<IDynamicKeyJobsService>().GetKeyJobsNotInControllerByKey(electronicKey, true);
+                // The send is not awaited. A true result means the job was created and sending was
+                // started, not that the controller received it.
+                var send = ServiceLocator.Current.GetService<IControllerActions>().SendJobsToControllerAsync(allJobs, false);
+
+                return true;
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogException(ex);
+                return false;
+            }
+        }
         #endregion
 
         #region Remote controller actions

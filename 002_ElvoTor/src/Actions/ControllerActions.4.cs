@@ -384,5 +384,42 @@ namespace ElvoTor.Actions
             return remove.Data;
         }
 
+        /// <summary>
+        /// Opens the scan progress view with an empty close callback, then resumes the
+        /// connection-status timer.
+        /// </summary>
+        public async Task<bool> InvokeScanNetwork()
+        {
+            try
+            {
+                IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
+                LogManager.LogRemote("CALL: InvokeScanNetwork_ProgressView");
+                progressViewActions.ShowProgressView(ViewProgressTaskIDs.ScanNetwork, LanguageManager["ProgressViewFormTitle"], true, LanguageManager["LabelClose"], () =>
+                {
+                },
+                true);
+
+                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
+                return true;
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                LogManager.LogException(ex.InnerException);
+                if (ex.InnerException is CustomException)
+                {
+                    MessageDialogManager.ShowError(((CustomException)ex.InnerException).ToUserText());
+                }
+                else if (ex.InnerException is OperationCanceledException)
+                {
+                    MessageDialogManager.ShowInformation(LanguageManager["ManagerActionCanceledByUser"]);
+                }
+                else
+                {
+                    MessageDialogManager.ShowError(LanguageManager["DeviceConnectionManagerFailToRetriveInformationConnectedDevice"]);
+                }
+
+                return false;
+            }
+        }
     }
 }
