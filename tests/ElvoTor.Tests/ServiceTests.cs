@@ -142,7 +142,7 @@ namespace ElvoTor.Tests
         public void CreatedSystemIsFoundByItsNumber()
         {
             ISystemsService systemsService = Get<ISystemsService>();
-            systemsService.DataLoaded = true;
+            Assert.Empty(systemsService.GetSystems());
             SystemData system = new SystemData { ID = IDSystem, SystemNumber = "1005" };
 
             systemsService.CreateSystemExtended(system);

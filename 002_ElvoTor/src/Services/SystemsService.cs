@@ -104,7 +104,7 @@ namespace ElvoTor.Services
 
         private void LoadCache()
         {
-            if (DataLoaded)
+            if (DataLoaded || LoadingData)
                 return;
 
             try
