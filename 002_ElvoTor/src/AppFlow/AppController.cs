@@ -410,6 +410,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IPasswordActions>(new PasswordActions());
             ServiceLocator.Current.RegisterService<IHandOutInTextTemplatesActions>(new HandOutInTextTemplatesActions());
             ServiceLocator.Current.RegisterService<IBackupRemindersNotificationsActions>(new BackupRemindersNotificationsActions());
+            ServiceLocator.Current.RegisterService<IBackupActions>(new BackupActions());
             ServiceLocator.Current.RegisterService<IConfigurationActions>(new ConfigurationActions());
             ServiceLocator.Current.RegisterService<IDemoActions>(new DemoActions());
             ServiceLocator.Current.RegisterService<IEventActions>(new EventActions());
