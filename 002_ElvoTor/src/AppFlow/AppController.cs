@@ -264,6 +264,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -278,6 +286,14 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
+            ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
+            ServiceLocator.Current.RegisterService<ICLIQAPIRemotePD>(new CLIQAPIRemotePD());
+            ServiceLocator.Current.RegisterService<ICLIQAPIInformation>(new CLIQAPIInformation());
+            ServiceLocator.Current.RegisterService<ICLIQAPICKeyTasks>(new CLIQAPICKeyTasks());
+            ServiceLocator.Current.RegisterService<ICLIQAPIAccesses>(new CLIQAPIAccesses());
             ServiceLocator.Current.RegisterService<ICLIQAPI>(new CLIQAPI());
         }
 
@@ -297,6 +313,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersTransceiver());
         }
 
         /// <summary>
@@ -316,6 +333,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ISystemsTransceiver>(new SystemsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersDemoTransceiver());
         }
 
         /// <summary>
@@ -397,12 +415,17 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
             ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
-            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
-            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
             ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
             ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
             ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
+            ServiceLocator.Current.RegisterService<IEmployeeActions>(new EmployeeActions());
+            ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
+            ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
+            ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
         }
         #endregion
 
@@ -427,6 +450,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
