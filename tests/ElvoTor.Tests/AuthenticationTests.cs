@@ -117,6 +117,19 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void SystemDeletedFromTheDatabaseLeavesTheSystemList()
+        {
+            Get<ISystemsService>().DataLoaded = true;
+            SystemData kept = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "100200" });
+            SystemData deleted = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "300400" });
+
+            Get<ISystemsActions>().DeleteSystemFromDatabase(deleted.ID);
+
+            Assert.Equal(new[] { kept }, Get<ISystemsService>().GetSystems().ToArray());
+            Assert.False(Get<ISystemsService>().ExistsSystemInDatabaseBySystemNumber("300400"));
+        }
+
+        [Fact]
         public void NotificationsManagerCountsEnabledNotificationsAndTellsBindingsOfNewOnes()
         {
             Configuration configuration = new Configuration();
