@@ -6,6 +6,7 @@ namespace ElvoTor.ViewModels.Views.Systems
     using ElvoTor.DataModel;
     using ElvoTor.Managers.Views.Commands.CommandsParameters;
     using ElvoTor.Messages.List;
+    using ElvoTor.Parameters.Authentication;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.Types.UI;
     using ElvoTor.Utils.Commands;
@@ -13,7 +14,9 @@ namespace ElvoTor.ViewModels.Views.Systems
     using ElvoTor.ViewModels.Bases;
 
     /// <summary>
-    /// View model of the list of the systems in the database, where one is deleted from it.
+    /// View model of the list of the systems in the database, where one is deleted from it or
+    /// chosen to log in: the choice, none where the list is closed, is left in an
+    /// AuthenticationSystemParameter.
     /// </summary>
     public class ViewModelSystemList : ViewModelBase
     {
@@ -54,6 +57,11 @@ namespace ElvoTor.ViewModels.Views.Systems
         /// Deletes the selected system from the database.
         /// </summary>
         public ICommand DeleteSystemCommand { get; private set; }
+
+        /// <summary>
+        /// Chooses the selected system to log in.
+        /// </summary>
+        public ICommand SelectSystemCommand { get; private set; }
         #endregion
 
         #region Public Methods
@@ -62,6 +70,8 @@ namespace ElvoTor.ViewModels.Views.Systems
             CloseVisible = true;
             CloseViewCommandParams = new CloseViewCommandParams(ViewID);
             DeleteSystemCommand = new RelayCommand(ExecuteDeleteSystem, p => SelectedItem != null);
+            SelectSystemCommand = new RelayCommand(p => CloseWithSystem(SelectedItem), p => SelectedItem != null);
+            CloseViewCommand = new RelayCommand(p => CloseWithSystem(null));
             LoadSystems();
         }
         #endregion
@@ -72,6 +82,12 @@ namespace ElvoTor.ViewModels.Views.Systems
             MessageManager.Send(new ListDataLoadedMessage(ListEntityType.Systems, true));
             DataItems = ServiceLocator.Current.GetService<ISystemsService>().GetSystems();
             MessageManager.Send(new ListDataLoadedMessage(ListEntityType.Systems, false));
+        }
+
+        private void CloseWithSystem(SystemData system)
+        {
+            ParameterManager.AddParameter(new AuthenticationSystemParameter(false, system));
+            ViewManager.CloseView(ViewID);
         }
 
         private void ExecuteDeleteSystem(object parameter)
