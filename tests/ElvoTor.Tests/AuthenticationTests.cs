@@ -92,6 +92,19 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void ApproverCKeyIsTheCKeyHandedOutToTheApproverUser()
+        {
+            Get<ICKeysService>().DataLoaded = true;
+            CKey cKey = new CKey() { IDSystem = IDSystem, ID = 7, Type = CKeyType.Normal, Status = CKeyStatus.HandedOut };
+            Get<ICKeysService>().CreateCKey(cKey);
+            DemoUser(1, UserRole.Supervisor);
+            User approver = DemoUser(2, UserRole.Approver);
+            approver.IDCKey = cKey.ID;
+
+            Assert.Same(cKey, Get<IUserActions>().GetApproverCKey());
+        }
+
+        [Fact]
         public void SupervisorHoldsEveryRightAndOtherUsersOnlyThoseSetForThem()
         {
             User user = DemoUser(2, UserRole.Approver);
