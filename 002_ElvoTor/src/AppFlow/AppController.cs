@@ -22,6 +22,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.FileDialogs;
     using ElvoTor.Managers.FileDialogs.Interfaces;
+    using ElvoTor.Managers.Fragments;
+    using ElvoTor.Managers.Fragments.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.License;
@@ -211,6 +213,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
+            ServiceLocator.Current.RegisterService<IFragmentManager>(new FragmentManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
@@ -264,7 +267,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
@@ -286,7 +291,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
@@ -414,11 +421,15 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IStatusChangedActions>(new StatusChangedActions());
             ServiceLocator.Current.RegisterService<IUserConfigurationActions>(new UserConfigurationActions());
             ServiceLocator.Current.RegisterService<IFirmwareActions>(new FirmwareActions());
-            ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
-            ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
-            ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
-            ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
-            ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
+            ServiceLocator.Current.RegisterService<IColumnsActions>(new ColumnsActions());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesActions>(new ScheduleTemplatesActions());
+            ServiceLocator.Current.RegisterService<ICylinderActions>(new CylinderActions());
+            ServiceLocator.Current.RegisterService<ICylinderGroupActions>(new CylinderGroupActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsActions>(new CylinderFirmwareUpgradeSessionsActions());
+            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsActions>(new CylinderFirmwareUpgradeSessionItemsActions());
+            ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
+            ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
+            ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
             ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
@@ -426,6 +437,11 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
             ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
+            ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
+            ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
+            ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
+            ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
+            ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
         }
         #endregion
 
