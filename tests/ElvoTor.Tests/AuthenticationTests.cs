@@ -114,6 +114,7 @@ namespace ElvoTor.Tests
             Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
 
             ProgramContext.Current.Authentication.AuthenticatedUser = user;
+            ProgramContext.Current.Authentication.UserRights = Get<IUsersService>().GetUserRights(user.ID, user.Role);
             Assert.False(userRightsActions.CheckViewUserRight(UserRightItemType.JobList, false));
 
             UserRightItems rights = userRightsActions.GetUserRights(user);
@@ -122,6 +123,7 @@ namespace ElvoTor.Tests
             printKeyList.HideNoChecked = false;
             printKeyList.ViewChecked = true;
             Get<IUsersService>().SetUserRights(user.ID, rights);
+            ProgramContext.Current.Authentication.UserRights = Get<IUsersService>().GetUserRights(user.ID, user.Role);
 
             Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
             Assert.True(userRightsActions.CheckViewUserRight(UserRightItemType.PrintKeyList, false));

@@ -13,7 +13,7 @@ namespace ElvoTor.Actions
 {
     /// <summary>
     /// Checks the rights of the user logged in: a supervisor holds them all; any other user holds
-    /// what his rights tree gives, each right set to No until it is set otherwise.
+    /// what the rights tree loaded at his login gives, each right No until it is set otherwise.
     /// </summary>
     public class UserRightsActions : ActionsBase, IUserRightsActions
     {
@@ -61,7 +61,8 @@ namespace ElvoTor.Actions
                 return true;
             }
 
-            UserRightItem item = GetUserRights(user).Items.FirstOrDefault(right => right.ItemType == itemType);
+            UserRightItems rights = ProgramContext.Current.Authentication.UserRights;
+            UserRightItem item = rights == null ? null : rights.Items.FirstOrDefault(right => right.ItemType == itemType);
             if (item != null && granted(item))
             {
                 return true;
