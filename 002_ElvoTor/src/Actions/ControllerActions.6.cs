@@ -16,54 +16,54 @@ using System.Threading.Tasks;
 
 namespace ElvoTor.Actions
 {
-    public partial class ControllerActions : ActionsBase, IControllerActions
-    {
+	public partial class ControllerActions : ActionsBase, IControllerActions
+	{
 
-        public async Task<bool> MakeWallPDPartial()
-        {
-            bool isPartial = false;
+		public async Task<bool> MakeWallPDPartial()
+		{
+			bool isPartial = false;
 
-            return isPartial;
-        }
+			return isPartial;
+		}
 
-        /// <summary>
-        /// Callers cannot await this method and get no result back from it.
-        /// </summary>
-        public async void ReceiveRevalidatedKeys()
-        {
+		/// <summary>
+		/// Callers cannot await this method and get no result back from it.
+		/// </summary>
+		public async void ReceiveRevalidatedKeys()
+		{
             IRevalidatedKeysNotificationsService revKeysNotificationsServ = ServiceLocator.Current.GetService<IRevalidatedKeysNotificationsService>();
             IElectronicKeysService keysService = ServiceLocator.Current.GetService<IElectronicKeysService>();
             int systemId = ProgramContext.Current.System.CurrentSystem.ID;
 
-            RevalidatedKeysInformation information = await GetRevalidatedKeysReportAsync();
-            if (information != null)
-            {
-                int nRevalidatedKeys = information.RevalidatedKeys.Count;
-                for (int i = 0; i < nRevalidatedKeys; i++)
-                {
-                    RevalidatedKey report = information.RevalidatedKeys[i];
+			RevalidatedKeysInformation information = await GetRevalidatedKeysReportAsync();
+			if (information != null)
+			{
+				int nRevalidatedKeys = information.RevalidatedKeys.Count;
+				for (int i = 0; i < nRevalidatedKeys; i++)
+				{
+					RevalidatedKey report = information.RevalidatedKeys[i];
 
-                    RevalidatedKeyNotification notification = new RevalidatedKeyNotification();
-                    notification.IDSystem = systemId;
-                    // Reports identify keys by group and UID; these are mapped back to the local
-                    // key ID.
-                    notification.IDKey = keysService.GetElectronicKeyByCLIQOIdentity(systemId, report.Group, report.UID).ID;
-                    notification.Status = Types.Notifications.NotificationStatus.New;
-                    notification.DateOfRevalidation = report.RevalidatedDateTime;
-                    revKeysNotificationsServ.CreateRevalidatedKeyNotification(notification);
-                }
+					RevalidatedKeyNotification notification = new RevalidatedKeyNotification();
+					notification.IDSystem = systemId;
+					// Reports identify keys by group and UID; these are mapped back to the local
+					// key ID.
+					notification.IDKey = keysService.GetElectronicKeyByCLIQOIdentity(systemId, report.Group, report.UID).ID;
+					notification.Status = Types.Notifications.NotificationStatus.New;
+					notification.DateOfRevalidation = report.RevalidatedDateTime;
+					revKeysNotificationsServ.CreateRevalidatedKeyNotification(notification);
+				}
 
-                // A single message is sent per report, and only when at least one notification was
-                // stored.
-                if (nRevalidatedKeys > 0)
-                {
-                    MessageManager.Send(new RevalidatedKeyNotificationDeletedMessage());
-                }
+				// A single message is sent per report, and only when at least one notification was
+				// stored.
+				if (nRevalidatedKeys > 0)
+				{
+					MessageManager.Send(new RevalidatedKeyNotificationDeletedMessage());
+				}
 
-                // The report is confirmed by its transaction ID after the notifications are
-                // stored, including when it contains no keys.
-                bool result = await ConfirmRevalidatedKeysAsync(information.TransactionID);
-            }
-        }
-    }
+				// The report is confirmed by its transaction ID after the notifications are
+				// stored, including when it contains no keys.
+				bool result = await ConfirmRevalidatedKeysAsync(information.TransactionID);
+			}
+		}
+	}
 }
