@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.AppFlow;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Messages.CKeys;
+using ElvoTor.Messages.HandIns;
+using ElvoTor.Messages.HandOuts;
+using ElvoTor.Messages.Notifications;
+using ElvoTor.Parameters.Cards;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Configuration;
+using ElvoTor.Types.User;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Persons;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    /// <summary>
+    /// The jobs of persons, C-Keys, settings and text templates through their actions, in demo
+    /// mode. Their closing message dialogs need WPF, so the jobs are checked by what they stored
+    /// and announced before the dialog.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class JobsTests
+    {
+        private const int IDSystem = 1;
+
+        public JobsTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters() { IDSystem = IDSystem, NextIDPerson = 20 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IPersonsService>().DataLoaded = true;
+            // As the demo data loader does: the counters are kept by the service.
+            Get<ICountersService>().DataLoaded = true;
+            Get<ICountersService>().CreateCounters(new Counters() { NextEmployeeNumber = 41, NextVisitorNumber = 7 });
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        private static List<object> Received<T>() where T : Managers.Messages.DataModel.MessageBase
+        {
+            List<object> received = new List<object>();
+            Get<IMessageManager>().Subscribe<T>(message => received.Add(message));
+            return received;
+        }
+
+        private static Person NewPerson(int id, string number, PersonType type)
+        {
+            Person person = new Person { IDSystem = IDSystem, ID = id, Number = number, Type = type, Status = PersonStatus.Active, LastName = "Doe" };
+            Get<IPersonsService>().CreatePerson(person);
+            return person;
+        }
+
+        [Fact]
+        public void EmployeeCreatedWithATakenNumberGetsAFreeOneTheNextIDAndItsOverdueNotice()
+        {
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueEmployees = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            NewPerson(1, "E1", PersonType.Employee);
+            NewPerson(2, "MD41", PersonType.Visitor);
+            List<object> notified = Received<OverdueEmployeesNewNotificationsMessage>();
+            Person employee = new Person { Number = "e1", Type = PersonType.Employee, Status = PersonStatus.Active, LastName = "Roe", EmployeeValidDateTime = DateTime.Now.AddDays(-1) };
+
+            // The closing information dialog needs WPF; the employee is stored before it.
+            Record.Exception(() => Get<IEmployeeActions>().CreateEmployee(employee));
+
+            Assert.Equal("MD42", employee.Number);
+            Assert.Equal(20, employee.ID);
+            Assert.Same(employee, Get<IPersonsService>().GetPersonByID(IDSystem, 20));
+            Assert.Contains(employee, Get<IEmployeesService>().GetEmployeesBySystem(IDSystem));
+            Assert.NotNull(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 20));
+            Assert.Single(notified);
+        }
+
+        [Fact]
+        public void EmployeeEditedOnItsCardIsSavedUnlessItsNumberIsAnothersOne()
+        {
+            NewPerson(1, "E1", PersonType.Employee);
+            Person employee = NewPerson(2, "E2", PersonType.Employee);
+            Get<IParameterManager>().AddParameter(new ShowCardParameter(employee));
+            ViewModelPersonCard card = Get<IViewModelManager>().CreateViewModel<ViewModelPersonCard>("EmployeeCard");
+
+            card.Person.LastName = "Poe";
+            card.Person.Number = "E1";
+            // The refusal is told in a dialog, which needs WPF.
+            Record.Exception(() => card.SaveCommand.Execute(null));
+            Assert.Equal("Doe", employee.LastName);
+
+            card.Person.Number = "E3";
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal("Poe", employee.LastName);
+            Assert.Same(employee, Get<IPersonsService>().GetPersonByNumber(IDSystem, "E3"));
+        }
+
+        [Fact]
+        public void EmployeeIsDeactivatedOnlyOnceItsUserIsNoLongerActiveAndItsOverdueNoticeGoes()
+        {
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueEmployees = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            Get<IUsersService>().DataLoaded = true;
+            Get<IUsersService>().AddDemoUser(new User { ID = 3, IDSystem = IDSystem, Name = "clerk", Role = UserRole.Approver, Status = UserStatus.Active });
+            Person employee = NewPerson(1, "E1", PersonType.Employee);
+            employee.IDUser = 3;
+            employee.EmployeeValidDateTime = DateTime.Now.AddDays(-1);
+            Get<IOverdueEmployeesNotificationsActions>().CheckForEmployeeCreated(employee);
+            EmployeeActions actions = (EmployeeActions)Get<IEmployeeActions>();
+
+            // The refusal and the closing information are dialogs, which need WPF.
+            Record.Exception(() => actions.DeactivateEmployee(employee));
+            Assert.NotNull(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+
+            Get<IUsersService>().GetUserByID(IDSystem, 3).Status = UserStatus.Inactive;
+            Record.Exception(() => actions.DeactivateEmployee(employee));
+
+            Assert.Null(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+        }
+
+        [Fact]
+        public void VisitorCreatedWithoutNumberTakesTheNextFreeVisitorNumber()
+        {
+            NewPerson(1, "V7", PersonType.Employee);
+            List<object> created = Received<Messages.Visitors.VisitorCreatedMessage>();
+            Person visitor = new Person { Type = PersonType.Visitor, Status = PersonStatus.Active, LastName = "Guest", VisitorInDateTime = DateTime.Now };
+
+            Record.Exception(() => Get<IVisitorActions>().CreateVisitor(visitor));
+
+            Assert.Equal("V8", visitor.Number);
+            Assert.Equal(20, visitor.ID);
+            Assert.Equal(IDSystem, visitor.IDSystem);
+            Assert.Contains(visitor, Get<IVisitorsService>().GetVisitorsBySystem(IDSystem));
+        }
+
+        [Fact]
+        public void CKeyDisabledIsStoredDisabledAndTheSessionIsTold()
+        {
+            Get<ICKeysService>().DataLoaded = true;
+            CKey cKey = new CKey { IDSystem = IDSystem, ID = 4, Type = CKeyType.Normal, Status = CKeyStatus.HandedOut, CLIQGroup = 1, CLIQUID = 4 };
+            Get<ICKeysService>().CreateCKey(cKey);
+            List<object> told = Received<AuthenticatedCKeyDisabledMessage>();
+
+            Get<ICKeyActions>().DisableCKey(cKey);
+
+            Assert.Equal(CKeyStatus.Disabled, Get<ICKeysService>().GetCKeyByID(IDSystem, 4).Status);
+            Assert.Single(told);
+        }
+
+        [Fact]
+        public void ConfigurationChangedThroughItsActionsIsWhatTheProgramReadsAndStores()
+        {
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueVisitors = true;
+
+            ((ConfigurationActions)Get<IConfigurationActions>()).UpdateConfiguration(configuration);
+
+            Assert.Same(configuration, Get<IConfigurationActions>().GetConfiguration());
+            Assert.True(Get<IConfigurationTransceiver>().GetConfiguration().Notifications.NotifyOverdueVisitors);
+        }
+
+        [Fact]
+        public void UserConfigurationDeletedThroughItsActionsIsGoneForThatUserOnly()
+        {
+            IUserConfigurationService service = Get<IUserConfigurationService>();
+            UserConfiguration kept = new UserConfiguration();
+            service.UpdateUserConfiguration(IDSystem, 3, new UserConfiguration());
+            service.UpdateUserConfiguration(IDSystem, 4, kept);
+
+            Get<IUserConfigurationActions>().DeleteUserConfiguration(IDSystem, 3);
+
+            Assert.Null(service.GetUserConfiguration(IDSystem, 3));
+            Assert.Same(kept, service.GetUserConfiguration(IDSystem, 4));
+        }
+
+        [Fact]
+        public void HandInTextTemplateCreatedAndChangedIsStoredAndAnnouncedAsHandInOnly()
+        {
+            HandOutInTextTemplatesActions actions = (HandOutInTextTemplatesActions)Get<IHandOutInTextTemplatesActions>();
+            List<object> handIn = Received<HandInTextTemplateCreatedMessage>();
+            List<object> handInChanged = Received<HandInTextTemplateChangedMessage>();
+            List<object> handOut = Received<HandOutTextTemplateCreatedMessage>();
+            HandOutInTextTemplate template = new HandOutInTextTemplate { Name = "Back", TemplateText = "Handed in.", TemplateType = HandOutInTextTemplateType.HandIn };
+
+            actions.CreateHandOutInTextTemplate(template);
+            template.TemplateText = "Returned.";
+            actions.UpdateHandOutInTextTemplate(template);
+
+            HandOutInTextTemplate stored = Get<IHandOutInTextTemplatesService>().GetHandInTextTemplates().Single(t => t.Name == "Back");
+            Assert.Equal("Returned.", stored.TemplateText);
+            Assert.DoesNotContain(Get<IHandOutInTextTemplatesService>().GetHandOutTextTemplates(), t => t.Name == "Back");
+            Assert.Single(handIn);
+            Assert.Single(handInChanged);
+            Assert.Empty(handOut);
+        }
+    }
+}
