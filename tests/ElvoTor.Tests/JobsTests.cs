@@ -1,12 +1,18 @@
 using System;
+using ClosedXML.Excel;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Configuration;
+using ElvoTor.DataModel.SubModel.Configuration.Sub;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Reports;
+using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -19,6 +25,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Configuration;
+using ElvoTor.Types.Notifications;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.Persons;
@@ -214,6 +221,50 @@ namespace ElvoTor.Tests
             Assert.Single(handIn);
             Assert.Single(handInChanged);
             Assert.Empty(handOut);
+        }
+
+        [Fact]
+        public void BackupReminderIsRaisedOnceForEachSystemAtTheLastReminderTimePassed()
+        {
+            DateTime yesterday = DateTime.Today.AddDays(-1);
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyBackupReminders = true;
+            ConfigurationBackupReminderDay day = (ConfigurationBackupReminderDay)typeof(ConfigurationBackupReminderWeek).GetProperty(yesterday.DayOfWeek.ToString()).GetValue(configuration.BackupReminders);
+            day.Enabled = true;
+            day.FromTime = new DateTime(2000, 1, 1, 9, 30, 0);
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            Get<ISystemsService>().DataLoaded = true;
+            Get<ISystemsService>().CreateSystemExtended(new SystemData { ID = IDSystem, SystemNumber = "100200" });
+            List<object> notified = Received<BackupReminderNewNotificationsMessage>();
+
+            Get<IBackupRemindersNotificationsActions>().CheckForBackupReminders();
+            Get<IBackupRemindersNotificationsActions>().CheckForBackupReminders();
+
+            BackupReminderNotification reminder = Get<IBackupReminderNotificationsService>().GetBackupReminderNotificationByID(IDSystem);
+            Assert.Equal(yesterday.AddHours(9.5), reminder.ReminderDateTime);
+            Assert.Equal(NotificationStatus.New, reminder.Status);
+            Assert.Equal(yesterday.AddHours(9.5), Get<IConfigurationService>().Configuration.Notifications.LastBackupRemindersGeneratedDateTime);
+            Assert.Single(notified);
+        }
+
+        [Fact]
+        public void ReportSavedAsExcelHoldsTitleHeadersAndRowsOfItsTables()
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            Person person = new Person { ID = 4, LastName = "Lane", Number = "E4" };
+
+            ReportRenderer.SaveExcel(new List<ReportTable> { new ReportTable("Persons", "All", new[] { person }, "Number", "LastName") }, true, path);
+
+            using (XLWorkbook workbook = new XLWorkbook(path))
+            {
+                IXLWorksheet sheet = workbook.Worksheet(1);
+                Assert.Equal("Persons", sheet.Cell(1, 1).GetString());
+                Assert.Equal("All", sheet.Cell(2, 1).GetString());
+                Assert.Equal("LastName", sheet.Cell(3, 2).GetString());
+                Assert.Equal("E4", sheet.Cell(4, 1).GetString());
+                Assert.Equal("Lane", sheet.Cell(4, 2).GetString());
+                Assert.Equal(XLPageOrientation.Landscape, sheet.PageSetup.PageOrientation);
+            }
         }
     }
 }
