@@ -102,7 +102,7 @@ namespace ElvoTor.Managers.Reports
 
         public void GenerateOverdueKeysReport()
         {
-            throw new NotImplementedException();
+            Show(false, Table("REPORT_OVERDUE_KEYS", "", ServiceLocator.Current.GetService<IOverdueKeysNotificationsService>().GetOverdueKeysNotificationListAdaptersBySystem(CurrentSystemID)));
         }
 
         public void GenerateOverdueVisitorsReport()
