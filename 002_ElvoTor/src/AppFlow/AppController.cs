@@ -8,8 +8,11 @@ namespace ElvoTor.AppFlow
     using ElvoTor.CLIQApi.Parts;
     using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
+    using ElvoTor.Managers;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
+    using ElvoTor.Managers.Branding;
+    using ElvoTor.Managers.Branding.Interfaces;
     using ElvoTor.Managers.CKeySessions;
     using ElvoTor.Managers.CKeySessions.Interfaces;
     using ElvoTor.Managers.Database;
@@ -19,6 +22,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.DBUpdates.Interfaces;
     using ElvoTor.Managers.FileDialogs;
     using ElvoTor.Managers.FileDialogs.Interfaces;
+    using ElvoTor.Managers.Fragments;
+    using ElvoTor.Managers.Fragments.Interfaces;
     using ElvoTor.Managers.Languages;
     using ElvoTor.Managers.Languages.Interfaces;
     using ElvoTor.Managers.License;
@@ -31,6 +36,8 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.MessageDialogs.Interfaces;
     using ElvoTor.Managers.Messages;
     using ElvoTor.Managers.Messages.Interfaces;
+    using ElvoTor.Managers.Notifications;
+    using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Managers.Parameters;
     using ElvoTor.Managers.Parameters.Interfaces;
     using ElvoTor.Managers.Reports;
@@ -206,12 +213,16 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
+            ServiceLocator.Current.RegisterService<IFragmentManager>(new FragmentManager());
             ServiceLocator.Current.RegisterService<IViewModelManager>(new ViewModelManager());
             ServiceLocator.Current.RegisterService<IDBUpdatesManager>(new DBUpdatesManager());
             ServiceLocator.Current.RegisterService<IBackwardsStorageManager>(new BackwardsStorageManager());
             ServiceLocator.Current.RegisterService<ICKeySessionManager>(new CKeySessionManager());
             ServiceLocator.Current.RegisterService<IFileDialogManager>(new FileDialogManager());
             ServiceLocator.Current.RegisterService<IReportManager>(new ReportManager());
+            ServiceLocator.Current.RegisterService<INotificationsManager>(new NotificationsManager());
+            ServiceLocator.Current.RegisterService<IArchivalManager>(new ArchivalManager());
+            ServiceLocator.Current.RegisterService<IBrandingManager>(new BrandingManager());
         }
 
         /// <summary>
@@ -256,7 +267,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIComPort>(new CLIQAPIComPort());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
@@ -278,7 +291,9 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICLIQAPIAuthentication>(new CLIQAPIAuthenticationDemo());
             ServiceLocator.Current.RegisterService<ICLIQAPIDatabaseEncryption>(new CLIQAPIDatabaseEncryption());
             ServiceLocator.Current.RegisterService<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+            ServiceLocator.Current.RegisterService<ICLIQAPISoftware>(new CLIQAPISoftware());
             ServiceLocator.Current.RegisterService<ICLIQAPISystems>(new CLIQAPISystems());
+            ServiceLocator.Current.RegisterService<ICLIQAPISystemKeys>(new CLIQAPISystemKeys());
             ServiceLocator.Current.RegisterService<ICLIQAPIGroups>(new CLIQAPIGroups());
             ServiceLocator.Current.RegisterService<ICLIQAPITime>(new CLIQAPITime());
             ServiceLocator.Current.RegisterService<ICLIQAPIAuditTrails>(new CLIQAPIAuditTrails());
@@ -422,15 +437,25 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IVisitorActions>(new VisitorActions());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
             ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
+            ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
+            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
+            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
+            ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
+            ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
+            ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
+            ServiceLocator.Current.RegisterService<IUserRightsActions>(new UserRightsActions());
         }
         #endregion
 
         #region Private Methods
         /// <summary>
-        /// Shows the main window; the program ends when it closes.
+        /// Starts the notification and archival checks of the system logged in and shows the main
+        /// window; the program ends when it closes.
         /// </summary>
         private void ShowMainView()
         {
+            ServiceLocator.Current.GetService<INotificationsManager>().Start();
+            ServiceLocator.Current.GetService<IArchivalManager>().Start();
             Application.Current.MainWindow = ServiceLocator.Current.GetService<IViewManager>().ShowView<ViewMain>(MainViewID);
             Application.Current.ShutdownMode = ShutdownMode.OnMainWindowClose;
         }

@@ -14,13 +14,12 @@ using ElvoTor.UIModel.Columns;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.Jobs.JobTaskGenerators;
 using ElvoTor.CLIQApi.Exceptions;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.Tools;
 using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.UserRights;
 using ElvoTor.ViewModels.Bases;
 using System;
@@ -360,7 +359,7 @@ namespace ElvoTor.ViewModels.Views.Jobs
 
             // The first check reports a missing key to the user. The authentication check then
             // returns silently on failure.
-            if (!authenticationActions.IsCKeyInserted(CLIQAPIPDPort.SystemKey, showError: true))
+            if (!authenticationActions.IsCKeyInserted(CLIQAPIPDPort.SystemKey, silent: false))
             {
                 return;
             }
