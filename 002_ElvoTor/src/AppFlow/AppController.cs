@@ -438,8 +438,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsActions>(new OverdueEmployeesNotificationsActions());
             ServiceLocator.Current.RegisterService<ICKeyActions>(new CKeyActions());
             ServiceLocator.Current.RegisterService<ISystemsActions>(new SystemsActions());
-            ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
-            ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<IMigrationImportRestoreActions>(new MigrationImportRestoreActions());
             ServiceLocator.Current.RegisterService<IUserActions>(new UserActions());
             ServiceLocator.Current.RegisterService<IAuthenticationActions>(new AuthenticationActions());
