@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
@@ -18,6 +19,7 @@ using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
+using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -57,6 +59,13 @@ namespace ElvoTor.Tests
             Get<ICylindersService>().DataLoaded = true;
             Get<ICylinderGroupsService>().DataLoaded = true;
             Get<IAccessesService>().DataLoaded = true;
+
+            // The lockchart transitions keep the services they resolve in static fields; each test
+            // registers new ones, so the transitions are made to resolve them again.
+            foreach (FieldInfo field in typeof(LockchartAccessesTransitionBase).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                field.SetValue(null, null);
+            }
         }
 
         private static T Get<T>()
@@ -82,10 +91,10 @@ namespace ElvoTor.Tests
             return Get<IAccessesService>().GetAccessesByID(IDSystem, keyType, idKey) ?? Get<IAccessesService>().CreateAccesses(IDSystem, keyType, idKey);
         }
 
-        private static ElectronicKey NewElectronicKey(int id)
+        private static ElectronicKey NewElectronicKey(int id, int idKeyGroup = 0)
         {
             Get<IElectronicKeysService>().DataLoaded = true;
-            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = id };
+            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, IDKeyGroup = idKeyGroup, ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = id };
             Get<IElectronicKeysService>().CreateElectronicKey(key);
             return key;
         }
@@ -305,6 +314,27 @@ namespace ElvoTor.Tests
             Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.A, true));
             Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.B, true));
             Assert.True(AccessesOf(AccessesKeyType.ElectronicKey, 6).GetAccess(1).IsEmpty());
+        }
+
+        [Fact]
+        public void CancelledKeyGroupRequestIsCancelledOnTheKeysOfTheGroupOnly()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.E_, 1);
+            KeyGroup keyGroup = new KeyGroup { ID = 2, IDSystem = IDSystem, CLIQGroup = 3 };
+            NewElectronicKey(6, 2);
+            NewElectronicKey(7, 2);
+            NewElectronicKey(8);
+            AccessesOf(AccessesKeyType.KeyGroup, 2).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+            AccessesOf(AccessesKeyType.ElectronicKey, 6).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+            AccessesOf(AccessesKeyType.ElectronicKey, 7).SetAccess(1, AccessTypes.Get(AccessType.ON));
+            AccessesOf(AccessesKeyType.ElectronicKey, 8).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+
+            Assert.True(new LockchartAccessesKeyGroupForCylinderEditModeTransition().Transition(cylinder, keyGroup, LockchartAccessSide.Both, true));
+
+            Assert.Equal(AccessType.OFF, AccessesOf(AccessesKeyType.KeyGroup, 2).GetAccessA(1));
+            Assert.Equal(AccessType.OFF, AccessesOf(AccessesKeyType.ElectronicKey, 6).GetAccessA(1));
+            Assert.Equal(AccessType.ON, AccessesOf(AccessesKeyType.ElectronicKey, 7).GetAccessA(1));
+            Assert.Equal(AccessType.Plus, AccessesOf(AccessesKeyType.ElectronicKey, 8).GetAccessA(1));
         }
 
         [Fact]
