@@ -57,6 +57,7 @@ using System.Reflection;
 using System.Windows.Media.Media3D;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Views.Lockchart;
+using ElvoTor.Views.Jobs;
 using ElvoTor.Parameters.Authentication;
 using System.IO.Compression;
 using ElvoTor.Messages;
