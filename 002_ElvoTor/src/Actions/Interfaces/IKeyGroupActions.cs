@@ -9,5 +9,7 @@ namespace ElvoTor.Actions.Interfaces
         /// Shows the context menu of the key group in the ShowContextMenuParameter.
         /// </summary>
         void ShowContextMenu();
+
+        void ShowCard();
     }
 }

@@ -12,6 +12,8 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         void ShowContextMenu();
 
+        void ShowCard();
+
         void DeleteKeyLine(DataModel.Lists.KeyList.KeyListItemKeyLineAdapter keyLine);
 
         void CreateKeyLine(KeyLine keyLine);

@@ -12,6 +12,11 @@ namespace ElvoTor.Actions.Interfaces
         /// Shows the context menu of the mechanical key in the ShowContextMenuParameter.
         /// </summary>
         void ShowContextMenu();
+        void ShowCard();
+        void ShowEventLogsCard(DataModel.MechanicalKey MechanicalKey);
+        void MarkKeyAsBroken(DataModel.MechanicalKey mechanicalKey);
+        void ReturnToSystem(DataModel.MechanicalKey mechanicalKey);
+        void ShowMechanicalKeyAccessCylinderListReport(DataModel.MechanicalKey mechanicalKey);
 
         void DeleteMechanicalKey(DataModel.Lists.KeyList.KeyListItemMechanicalKeyAdapter mechanicalKey);
 
