@@ -28,6 +28,9 @@ using ElvoTor.Parameters.Columns;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.ViewModels.Views.Columns;
 using ElvoTor.ViewModels.Views.Events;
+using ElvoTor.ViewModels.Views.Keys;
+using ElvoTor.Parameters.Cards;
+using ElvoTor.Messages.KeyLines;
 using ElvoTor.Parameters.Events;
 using ElvoTor.Types.Events;
 using Xunit;
@@ -214,6 +217,48 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { CylinderSide.BSide, CylinderSide.Both }, bothSides.Select(i => i.Side).ToArray());
             Assert.Equal(new[] { 2 }, sideAOnly.Select(i => i.IDCylinder).ToArray());
             Assert.Equal(CylinderSide.ASide, sideAOnly[0].Side);
+        }
+
+        private static MechanicalKey NewMechanicalKey(int id, int idKeyLine)
+        {
+            Get<IMechanicalKeysService>().DataLoaded = true;
+            MechanicalKey mechanicalKey = new MechanicalKey { ID = id, IDSystem = IDSystem, IDKeyLine = idKeyLine, Name = "Key", CreationMode = KeyCreationMode.Manually };
+            Get<IMechanicalKeysService>().CreateMechanicalKey(mechanicalKey);
+            return mechanicalKey;
+        }
+
+        [Fact]
+        public void MechanicalKeyEditedOnItsCardIsSavedAndAnnounced()
+        {
+            MechanicalKey mechanicalKey = NewMechanicalKey(1, 4);
+            MechanicalKey announced = null;
+            Get<IMessageManager>().Subscribe<MechanicalKeyUpdatedMessage>(m => announced = m.MechanicalKey);
+            Get<IParameterManager>().AddParameter(new ShowCardParameter(mechanicalKey));
+            ViewModelMechanicalKeyCard card = Get<IViewModelManager>().CreateViewModel<ViewModelMechanicalKeyCard>("ViewMechanicalKeyCard");
+
+            card.Name = "Cellar";
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal("Cellar", Get<IMechanicalKeysService>().GetMechanicalKeyByID(IDSystem, 1).Name);
+            Assert.Same(mechanicalKey, announced);
+        }
+
+        [Fact]
+        public void MechanicalKeyMovedToAnotherKeyLineIsCountedThere()
+        {
+            Get<IKeyLinesService>().DataLoaded = true;
+            KeyLine from = new KeyLine { ID = 4, IDSystem = IDSystem, MechanicalKeyQty = 2 };
+            KeyLine to = new KeyLine { ID = 5, IDSystem = IDSystem, MechanicalKeyQty = 0 };
+            Get<IKeyLinesService>().CreateKeyLine(from);
+            Get<IKeyLinesService>().CreateKeyLine(to);
+            MechanicalKey mechanicalKey = NewMechanicalKey(1, 4);
+
+            mechanicalKey.IDKeyLine = 5;
+            Get<IMechanicalKeyActions>().UpdateMechanicalKey(mechanicalKey);
+
+            Assert.Equal(1, from.MechanicalKeyQty);
+            Assert.Equal(1, to.MechanicalKeyQty);
+            Assert.Equal(5, Get<IMechanicalKeysService>().GetPreviousAssignedKeyLine(mechanicalKey));
         }
 
         [Fact]

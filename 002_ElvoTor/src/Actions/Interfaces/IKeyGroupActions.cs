@@ -1,5 +1,9 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using System.Collections.ObjectModel;
+    using ElvoTor.DataModel;
+    using ElvoTor.UIModel.CylinderAccesses;
+
     /// <summary>
     /// Definition of the Key group actions.
     /// </summary>
@@ -11,5 +15,10 @@ namespace ElvoTor.Actions.Interfaces
         void ShowContextMenu();
 
         void ShowCard();
+
+        /// <summary>
+        /// The cylinders the key group opens, with the side it opens.
+        /// </summary>
+        ObservableCollection<CylinderAccessItem> GetCylinderAccesses(KeyGroup keyGroup);
     }
 }

@@ -13,6 +13,7 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         void ShowContextMenu();
         void ShowCard();
+        void UpdateMechanicalKey(DataModel.MechanicalKey mechanicalKey);
         void ShowEventLogsCard(DataModel.MechanicalKey MechanicalKey);
         void MarkKeyAsBroken(DataModel.MechanicalKey mechanicalKey);
         void ReturnToSystem(DataModel.MechanicalKey mechanicalKey);
