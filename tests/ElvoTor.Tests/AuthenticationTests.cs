@@ -92,6 +92,19 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void ApproverCKeyIsTheCKeyHandedOutToTheApproverUser()
+        {
+            Get<ICKeysService>().DataLoaded = true;
+            CKey cKey = new CKey() { IDSystem = IDSystem, ID = 7, Type = CKeyType.Normal, Status = CKeyStatus.HandedOut };
+            Get<ICKeysService>().CreateCKey(cKey);
+            DemoUser(1, UserRole.Supervisor);
+            User approver = DemoUser(2, UserRole.Approver);
+            approver.IDCKey = cKey.ID;
+
+            Assert.Same(cKey, Get<IUserActions>().GetApproverCKey());
+        }
+
+        [Fact]
         public void SupervisorHoldsEveryRightAndOtherUsersOnlyThoseSetForThem()
         {
             User user = DemoUser(2, UserRole.Approver);
@@ -101,6 +114,7 @@ namespace ElvoTor.Tests
             Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
 
             ProgramContext.Current.Authentication.AuthenticatedUser = user;
+            ProgramContext.Current.Authentication.UserRights = Get<IUsersService>().GetUserRights(user.ID, user.Role);
             Assert.False(userRightsActions.CheckViewUserRight(UserRightItemType.JobList, false));
 
             UserRightItems rights = userRightsActions.GetUserRights(user);
@@ -109,11 +123,25 @@ namespace ElvoTor.Tests
             printKeyList.HideNoChecked = false;
             printKeyList.ViewChecked = true;
             Get<IUsersService>().SetUserRights(user.ID, rights);
+            ProgramContext.Current.Authentication.UserRights = Get<IUsersService>().GetUserRights(user.ID, user.Role);
 
             Assert.True(userRightsActions.CheckEditUserRight(UserRightItemType.JobList, false));
             Assert.True(userRightsActions.CheckViewUserRight(UserRightItemType.PrintKeyList, false));
             Assert.False(userRightsActions.CheckEditUserRight(UserRightItemType.PrintKeyList, false));
             Assert.False(userRightsActions.CheckViewUserRight(UserRightItemType.SendJobsToCKey, false));
+        }
+
+        [Fact]
+        public void SystemDeletedFromTheDatabaseLeavesTheSystemList()
+        {
+            Get<ISystemsService>().DataLoaded = true;
+            SystemData kept = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "100200" });
+            SystemData deleted = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "300400" });
+
+            Get<ISystemsActions>().DeleteSystemFromDatabase(deleted.ID);
+
+            Assert.Equal(new[] { kept }, Get<ISystemsService>().GetSystems().ToArray());
+            Assert.False(Get<ISystemsService>().ExistsSystemInDatabaseBySystemNumber("300400"));
         }
 
         [Fact]
