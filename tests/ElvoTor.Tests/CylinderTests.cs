@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
@@ -18,6 +19,7 @@ using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
+using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -26,6 +28,9 @@ using ElvoTor.Parameters.Columns;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.ViewModels.Views.Columns;
 using ElvoTor.ViewModels.Views.Events;
+using ElvoTor.ViewModels.Views.Keys;
+using ElvoTor.Parameters.Cards;
+using ElvoTor.Messages.KeyLines;
 using ElvoTor.Parameters.Events;
 using ElvoTor.Types.Events;
 using Xunit;
@@ -57,6 +62,13 @@ namespace ElvoTor.Tests
             Get<ICylindersService>().DataLoaded = true;
             Get<ICylinderGroupsService>().DataLoaded = true;
             Get<IAccessesService>().DataLoaded = true;
+
+            // The lockchart transitions keep the services they resolve in static fields; each test
+            // registers new ones, so the transitions are made to resolve them again.
+            foreach (FieldInfo field in typeof(LockchartAccessesTransitionBase).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                field.SetValue(null, null);
+            }
         }
 
         private static T Get<T>()
@@ -82,10 +94,10 @@ namespace ElvoTor.Tests
             return Get<IAccessesService>().GetAccessesByID(IDSystem, keyType, idKey) ?? Get<IAccessesService>().CreateAccesses(IDSystem, keyType, idKey);
         }
 
-        private static ElectronicKey NewElectronicKey(int id)
+        private static ElectronicKey NewElectronicKey(int id, int idKeyGroup = 0)
         {
             Get<IElectronicKeysService>().DataLoaded = true;
-            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = id };
+            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, IDKeyGroup = idKeyGroup, ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = id };
             Get<IElectronicKeysService>().CreateElectronicKey(key);
             return key;
         }
@@ -207,6 +219,48 @@ namespace ElvoTor.Tests
             Assert.Equal(CylinderSide.ASide, sideAOnly[0].Side);
         }
 
+        private static MechanicalKey NewMechanicalKey(int id, int idKeyLine)
+        {
+            Get<IMechanicalKeysService>().DataLoaded = true;
+            MechanicalKey mechanicalKey = new MechanicalKey { ID = id, IDSystem = IDSystem, IDKeyLine = idKeyLine, Name = "Key", CreationMode = KeyCreationMode.Manually };
+            Get<IMechanicalKeysService>().CreateMechanicalKey(mechanicalKey);
+            return mechanicalKey;
+        }
+
+        [Fact]
+        public void MechanicalKeyEditedOnItsCardIsSavedAndAnnounced()
+        {
+            MechanicalKey mechanicalKey = NewMechanicalKey(1, 4);
+            MechanicalKey announced = null;
+            Get<IMessageManager>().Subscribe<MechanicalKeyUpdatedMessage>(m => announced = m.MechanicalKey);
+            Get<IParameterManager>().AddParameter(new ShowCardParameter(mechanicalKey));
+            ViewModelMechanicalKeyCard card = Get<IViewModelManager>().CreateViewModel<ViewModelMechanicalKeyCard>("ViewMechanicalKeyCard");
+
+            card.Name = "Cellar";
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal("Cellar", Get<IMechanicalKeysService>().GetMechanicalKeyByID(IDSystem, 1).Name);
+            Assert.Same(mechanicalKey, announced);
+        }
+
+        [Fact]
+        public void MechanicalKeyMovedToAnotherKeyLineIsCountedThere()
+        {
+            Get<IKeyLinesService>().DataLoaded = true;
+            KeyLine from = new KeyLine { ID = 4, IDSystem = IDSystem, MechanicalKeyQty = 2 };
+            KeyLine to = new KeyLine { ID = 5, IDSystem = IDSystem, MechanicalKeyQty = 0 };
+            Get<IKeyLinesService>().CreateKeyLine(from);
+            Get<IKeyLinesService>().CreateKeyLine(to);
+            MechanicalKey mechanicalKey = NewMechanicalKey(1, 4);
+
+            mechanicalKey.IDKeyLine = 5;
+            Get<IMechanicalKeyActions>().UpdateMechanicalKey(mechanicalKey);
+
+            Assert.Equal(1, from.MechanicalKeyQty);
+            Assert.Equal(1, to.MechanicalKeyQty);
+            Assert.Equal(5, Get<IMechanicalKeysService>().GetPreviousAssignedKeyLine(mechanicalKey));
+        }
+
         [Fact]
         public void ScheduleTemplateCreatedTakesTheNextIDOfTheCurrentSystem()
         {
@@ -305,6 +359,27 @@ namespace ElvoTor.Tests
             Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.A, true));
             Assert.False(transition.Transition(cylinder, key, LockchartAccessSide.B, true));
             Assert.True(AccessesOf(AccessesKeyType.ElectronicKey, 6).GetAccess(1).IsEmpty());
+        }
+
+        [Fact]
+        public void CancelledKeyGroupRequestIsCancelledOnTheKeysOfTheGroupOnly()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.E_, 1);
+            KeyGroup keyGroup = new KeyGroup { ID = 2, IDSystem = IDSystem, CLIQGroup = 3 };
+            NewElectronicKey(6, 2);
+            NewElectronicKey(7, 2);
+            NewElectronicKey(8);
+            AccessesOf(AccessesKeyType.KeyGroup, 2).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+            AccessesOf(AccessesKeyType.ElectronicKey, 6).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+            AccessesOf(AccessesKeyType.ElectronicKey, 7).SetAccess(1, AccessTypes.Get(AccessType.ON));
+            AccessesOf(AccessesKeyType.ElectronicKey, 8).SetAccess(1, AccessTypes.Get(AccessType.Plus));
+
+            Assert.True(new LockchartAccessesKeyGroupForCylinderEditModeTransition().Transition(cylinder, keyGroup, LockchartAccessSide.Both, true));
+
+            Assert.Equal(AccessType.OFF, AccessesOf(AccessesKeyType.KeyGroup, 2).GetAccessA(1));
+            Assert.Equal(AccessType.OFF, AccessesOf(AccessesKeyType.ElectronicKey, 6).GetAccessA(1));
+            Assert.Equal(AccessType.ON, AccessesOf(AccessesKeyType.ElectronicKey, 7).GetAccessA(1));
+            Assert.Equal(AccessType.Plus, AccessesOf(AccessesKeyType.ElectronicKey, 8).GetAccessA(1));
         }
 
         [Fact]
