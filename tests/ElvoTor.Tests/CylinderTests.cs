@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using ElvoTor.Actions;
@@ -17,6 +18,7 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.CylinderAccesses;
+using ElvoTor.UIModel.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Lockchart.Base;
@@ -342,6 +344,41 @@ namespace ElvoTor.Tests
             Assert.Equal(AccessType.ON, accesses.GetAccessA(1));
             Assert.Equal(AccessType.OFF, accesses.GetAccessB(1));
             Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+
+        [Fact]
+        public void DynamicKeyListHoldsItsGrantedSidesAndTheChangesToWrite()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            Cylinder unprogrammed = NewCylinder(2, CylinderType.E_, 2);
+            unprogrammed.ProgrammedModeA = CLIQAPIProgrammingMode.None;
+            ElectronicKey key = NewElectronicKey(6);
+            Accesses accesses = AccessesOf(AccessesKeyType.ElectronicKey, 6);
+            accesses.SetAccess(1, AccessTypes.Get(AccessType.ON_OFF, AccessType.Plus_ON));
+            accesses.SetAccess(2, AccessTypes.Get(AccessType.ON_ON));
+            List<LOALListItem> added = new List<LOALListItem>();
+            List<LOALListItem> removed = new List<LOALListItem>();
+
+            var list = Get<ILockchartActions>().GenerateDynamicKeyLOALList(key, ref added, ref removed);
+
+            Assert.Equal(new[] { LockchartAccessSide.A, LockchartAccessSide.B }, list.Select(i => i.CylinderSide).ToArray());
+            Assert.Equal(LockchartAccessSide.B, added.Single().CylinderSide);
+            Assert.Empty(removed);
+        }
+
+        [Fact]
+        public void ClickOnAKeyCellPlansTheCylinderJobOfItsSide()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            ElectronicKey key = NewElectronicKey(6);
+            Accesses accesses = AccessesOf(AccessesKeyType.ElectronicKey, 6);
+            accesses.SetAccess(1, AccessTypes.Get(AccessType.ON, AccessType.OFF));
+
+            Assert.True(new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, key, LockchartAccessSide.A, true));
+
+            Assert.Equal(AccessType.Minus, accesses.GetAccessA(1));
+            Assert.Equal(JobElementStatus.CylinderPlanned, cylinder.JobElementStatus);
+            Assert.NotNull(Get<ICylinderJobsService>().GetCylinderJob(IDSystem, 1, JobType.Authorizations, JobReason.RemoveElectronicKeyPermission, 6, LockchartAccessSide.A));
         }
 
         [Fact]

@@ -431,6 +431,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
             ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
             ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
+            ServiceLocator.Current.RegisterService<ILockchartActions>(new LockchartActions());
             ServiceLocator.Current.RegisterService<IDatabaseActions>(new DatabaseActions());
             ServiceLocator.Current.RegisterService<ICLIQAPIActions>(new CLIQAPIActions());
             ServiceLocator.Current.RegisterService<IPersonActions>(new PersonActions());
