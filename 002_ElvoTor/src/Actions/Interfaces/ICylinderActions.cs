@@ -9,6 +9,33 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface ICylinderActions
     {
+        /// <summary>
+        /// Shows the context menu of the cylinder in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        void ShowCard();
+
+        void ShowEventLogsCard(Cylinder cylinder);
+
+        void ShowSwitchAuditTrailCard(Cylinder cylinder);
+
+        void MarkAsBroken(Cylinder cylinder);
+
+        void MarkAsLost(Cylinder cylinder);
+
+        void ReturnToSystem(Cylinder cylinder);
+
+        bool ReprogramCylinder(Cylinder cylinder);
+
+        void ReadAuditTrail(Cylinder cylinder);
+
+        void ViewAuditTrail(Cylinder cylinder);
+
+        void ShowCylinderAccessKeyListReport(Cylinder cylinder);
+
+        void CopyCylinderAuthorizations(Cylinder cylinder);
+
         void CreateCylinder(Cylinder cylinder, CylinderGroup cylinderGroup);
 
         void CreateMultipleCylinders(int qtyCylinders, CylinderType cylinderType, string name, int initialPoint, int interval, CylinderGroup cylinderGroup);

@@ -10,6 +10,13 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface ICylinderGroupActions
     {
+        /// <summary>
+        /// Shows the context menu of the cylinder group in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        void ShowCard();
+
         ObservableCollection<CylinderInCylinderGroupItem> GetUngroupedCylinders(int idSystem);
 
         ObservableCollection<CylinderInCylinderGroupItem> GetGroupedAndUngroupedCylinders(CylinderGroup cylinderGroup);

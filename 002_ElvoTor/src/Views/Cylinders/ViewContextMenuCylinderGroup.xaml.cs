@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Cylinders;
+
 namespace ElvoTor.Views.Cylinders
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.Cylinders
         public ViewContextMenuCylinderGroup()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelContextMenuCylinderGroup>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
