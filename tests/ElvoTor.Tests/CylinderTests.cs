@@ -31,6 +31,10 @@ using ElvoTor.UIModel.Columns;
 using ElvoTor.ViewModels.Views.Columns;
 using ElvoTor.ViewModels.Views.Events;
 using ElvoTor.ViewModels.Views.Keys;
+using ElvoTor.ViewModels.Views.AuditTrail;
+using ElvoTor.Parameters.AuditTrail;
+using ElvoTor.Parameters.Cylinders;
+using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Parameters.Events;
@@ -313,6 +317,23 @@ namespace ElvoTor.Tests
             Assert.Equal("Dropped", viewModel.StatusItems.Single().Comments);
             Assert.Equal("Anna's key", viewModel.AccessItems.Single().Name);
             Assert.Equal("B", viewModel.AccessItems.Single().Side);
+        }
+
+        [Fact]
+        public void CylinderAuditTrailListsTheEventsOfTheSideChosen()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+            ElectronicKey key = NewElectronicKey(6);
+            key.Name = "Anna's key";
+            IAuditTrailCylindersService auditTrails = Get<IAuditTrailCylindersService>();
+            auditTrails.CreateAuditTrailItem(new CylinderAuditTrailItem { IDSystem = IDSystem, IDCylinder = 1, IDElectronicKey = 6, DateTime = DateTime.Now });
+            auditTrails.CreateAuditTrailItem(new CylinderAuditTrailItem { IDSystem = IDSystem, IDCylinder = 1, CylinderSide = (byte)LockchartAccessSide.B, DateTime = DateTime.Now });
+            Get<IParameterManager>().AddParameter(new CylinderAuditTrailCylinderParameter(cylinder));
+            Get<IParameterManager>().AddParameter(new CylinderSideSelectedParameter(true, false));
+
+            ViewModelCylinderAuditTrailList viewModel = Get<IViewModelManager>().CreateViewModel<ViewModelCylinderAuditTrailList>("ViewCylinderAuditTrailList");
+
+            Assert.Equal("Anna's key", viewModel.Items.Single().ElementName);
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 namespace ElvoTor.Actions.Interfaces
 {
+    using System.Collections.ObjectModel;
     using ElvoTor.DataModel;
     using ElvoTor.DataModel.Lists.CylinderList;
     using ElvoTor.Types.Cylinders;
+    using ElvoTor.UIModel.AuditTrail;
 
     /// <summary>
     /// Definition of the Cylinder actions.
@@ -31,6 +33,8 @@ namespace ElvoTor.Actions.Interfaces
         void ReadAuditTrail(Cylinder cylinder);
 
         void ViewAuditTrail(Cylinder cylinder);
+
+        void ExportAuditTrailCSV(ObservableCollection<ViewAuditTrailCylinderItem> items, Cylinder cylinder);
 
         void ShowCylinderAccessKeyListReport(Cylinder cylinder);
 
