@@ -231,7 +231,7 @@ namespace ElvoTor.Actions
 
                     // Without Complete, disposing the scope rolls back both the job deletion and
                     // the access updates.
-                    ts.Complete();
+                    ts?.Complete();
                 }
 
                 MessageManager.Send(new DynamicKeyJobElementStatusChangedMessage(dynamicKey));

@@ -1364,7 +1364,7 @@ namespace ElvoTor.Actions
 
                     ServiceLocator.Current.GetService<IElectronicKeysService>().DeleteElectronicKey(electronicKey.UnderlyingElectronicKey);
 
-                    scope.Complete();
+                    scope?.Complete();
                 }
 
                 MessageManager.Send<ElectronicKeyDeletedMessage>(new ElectronicKeyDeletedMessage(electronicKey));
@@ -2205,7 +2205,7 @@ namespace ElvoTor.Actions
                     electronicKey.LastAuditTrailSavingDateTime = DateTime.Now;
                     electronicKeysService.UpdateElectronicKey(electronicKey);
 
-                    transaction.Complete();
+                    transaction?.Complete();
                 }
 
                 MessageDialogManager.ShowInformation(LanguageManager["TextAuditTrailHasBeenSaved"]);

@@ -1268,7 +1268,7 @@ namespace ElvoTor.Actions
                     }
 
                     // Finaliza la transacción
-                    transactionScope.Complete();
+                    transactionScope?.Complete();
                 }
 
                 // Notifica al progress que ha concluido el trabajo
