@@ -137,6 +137,38 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void CylinderMovedDownSwapsWithTheNextCylinderOrGoesBelowTheNextGroup()
+        {
+            Cylinder first = NewCylinder(1, CylinderType.MM, 1);
+            Cylinder second = NewCylinder(2, CylinderType.MM, 2);
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 3, CylinderQty = 1 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder member = NewCylinder(4, CylinderType.MM, 4, 3);
+
+            Get<ICylinderActions>().MoveCylinderDown(new CylinderListItemCylinderAdapter(first), true);
+            Assert.Equal(new[] { 2, 1 }, new[] { first.Position, second.Position });
+
+            Get<ICylinderActions>().MoveCylinderDown(new CylinderListItemCylinderAdapter(first), true);
+            Assert.Equal(new[] { 2, 3, 4 }, new[] { group.Position, member.Position, first.Position });
+        }
+
+        [Fact]
+        public void CylinderMovedUpSwapsWithThePreviousCylinderOrGoesAboveThePreviousGroup()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 1, CylinderQty = 1 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder member = NewCylinder(4, CylinderType.MM, 2, 3);
+            Cylinder first = NewCylinder(1, CylinderType.MM, 3);
+            Cylinder second = NewCylinder(2, CylinderType.MM, 4);
+
+            Get<ICylinderActions>().MoveCylinderUp(new CylinderListItemCylinderAdapter(second), true);
+            Assert.Equal(new[] { 4, 3 }, new[] { first.Position, second.Position });
+
+            Get<ICylinderActions>().MoveCylinderUp(new CylinderListItemCylinderAdapter(second), true);
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { second.Position, group.Position, member.Position });
+        }
+
+        [Fact]
         public void CylinderDeletedLeavesItsGroupItsAccessesAndThePositionsBehindIt()
         {
             CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 1, CylinderQty = 2, AccessesIndex = 3 };

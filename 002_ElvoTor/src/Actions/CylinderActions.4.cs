@@ -306,18 +306,18 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    // The cylinder is treated as a simple swap only when the item is not a group
-                    // and the next cylinder is not in a group. Otherwise the next block is a whole
+                    // The cylinder is treated as a simple swap only when the next item is not a
+                    // group and the next cylinder is not in a group. Otherwise the next block is a whole
                     // cylinder group.
                     if (
-                        adapters.Find(c => c.ID == cylinderAdapter.ID).Type != CylinderListItemTypeType.G &&
+                        adapters[adapters.FindIndex(c => c.ID.CompareTo(cylinderAdapter.ID) == 0) + 1].Type != CylinderListItemTypeType.G &&
                         all[all.IndexOf(cylinder) + 1].IDCylinderGroup == 0
                     )
                     {
                         // Here we are moving a normal cylinder down
                         LogManager.LogTechnical("O cilindro não está em um grupo de cilindros...");
 
-                        Cylinder downCylinderAdapter = (adapters.Find(c => c.ID == cylinderAdapter.ID) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                        Cylinder downCylinderAdapter = (adapters[adapters.FindIndex(c => c.ID.CompareTo(cylinderAdapter.ID) == 0) + 1] as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                         cylinder.Position -= 1000000;
                         cylinderService.UpdateCylinder(cylinder);
@@ -339,9 +339,9 @@ namespace ElvoTor.Actions
                     {
                         // Here are we are moving the cylinder from a normal cylinder position to a grupo of cylinders
                         LogManager.LogTechnical("Estamos movendo o cilindro de um grupo de cilindros para baixo...");
-                        // In this branch the item found by the cylinder's ID is expected to be a
-                        // group adapter.
-                        CylinderGroup nextCylinderGroup = (adapters.Find(c => c.ID == cylinderAdapter.ID) as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+                        // In this branch the item after the cylinder is expected to be a group
+                        // adapter.
+                        CylinderGroup nextCylinderGroup = (adapters[adapters.FindIndex(c => c.ID.CompareTo(cylinderAdapter.ID) == 0) + 1] as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
 
                         cylinder.Position -= 1000000;
                         cylinderService.UpdateCylinder(cylinder);
@@ -417,14 +417,14 @@ namespace ElvoTor.Actions
                 else
                 {
                     if (
-                        adapters.Find(c => c.ID == cylinderAdapter.ID).Type != CylinderListItemTypeType.G &&
+                        adapters[adapters.FindIndex(c => c.ID.CompareTo(cylinderAdapter.ID) == 0) - 1].Type != CylinderListItemTypeType.G &&
                         all[all.IndexOf(cylinder) - 1].IDCylinderGroup == 0
                     )
                     {
                         // Here we are moving a normal cylinder up
                         LogManager.LogTechnical("O cilindro não está em um grupo de cilindros...");
 
-                        Cylinder downCylinderAdapter = (adapters.Find(c => c.ID == cylinderAdapter.ID) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                        Cylinder downCylinderAdapter = (adapters[adapters.FindIndex(c => c.ID.CompareTo(cylinderAdapter.ID) == 0) - 1] as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                         cylinder.Position -= 1000000;
                         cylinderService.UpdateCylinder(cylinder);
