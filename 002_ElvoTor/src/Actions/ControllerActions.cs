@@ -162,6 +162,11 @@ namespace ElvoTor.Actions
                                 Status = Types.Notifications.NotificationStatus.New
                             });
                         }
+
+                        if (status.Count > 0)
+                        {
+                            MessageManager.Send(new ElvoTor.Messages.Notifications.ControllerTaskCompletedNotificationDeletedMessage());
+                        }
                     }
 
                     await controllersService.ClearExecutedJobsFromController(result.Data.TransactionID);

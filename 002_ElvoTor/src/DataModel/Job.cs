@@ -1,6 +1,9 @@
 using ElvoTor.DataModel.Base;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Jobs;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
 using System;
 
@@ -221,6 +224,7 @@ namespace ElvoTor.DataModel
                     return;
                 _selected = value;
                 Changed(nameof(Selected));
+                ServiceLocator.Current.GetService<IMessageManager>().Process(new SelectedChangedJobMessage(this));
             }
         }
 
