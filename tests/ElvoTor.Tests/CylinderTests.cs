@@ -22,6 +22,7 @@ using ElvoTor.UIModel.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Lockchart.Base;
+using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -69,11 +70,14 @@ namespace ElvoTor.Tests
             Get<ICylinderGroupsService>().DataLoaded = true;
             Get<IAccessesService>().DataLoaded = true;
 
-            // The lockchart transitions keep the services they resolve in static fields; each test
-            // registers new ones, so the transitions are made to resolve them again.
-            foreach (FieldInfo field in typeof(LockchartAccessesTransitionBase).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            // The lockchart transitions and the lazy finders keep the services they resolve in
+            // static fields; each test registers new ones, so they are made to resolve them again.
+            foreach (Type type in new[] { typeof(LockchartAccessesTransitionBase), typeof(CKeyLazyFinder), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder), typeof(KeyGroupLazyFinder), typeof(MechanicalKeyLazyFinder), typeof(PersonLazyFinder), typeof(UserLazyFinder) })
             {
-                field.SetValue(null, null);
+                foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                {
+                    field.SetValue(null, null);
+                }
             }
         }
 
