@@ -46,6 +46,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Managers.ViewModels.Interfaces;
     using ElvoTor.Managers.Views;
     using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Messages.General;
     using ElvoTor.Services;
     using ElvoTor.Services.Implementations;
     using ElvoTor.Services.Interfaces;
@@ -210,6 +211,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ILocationManager>(new LocationManager());
             ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
             ServiceLocator.Current.RegisterService<IMessageManager>(new MessageManager());
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<RequestTerminateApplicationMessage>(OnRequestTerminateApplication);
             ServiceLocator.Current.RegisterService<IMessageDialogManager>(new MessageDialogManager());
             ServiceLocator.Current.RegisterService<IParameterManager>(new ParameterManager());
             ServiceLocator.Current.RegisterService<IViewManager>(new ViewManager());
@@ -457,6 +459,14 @@ namespace ElvoTor.AppFlow
         /// Starts the notification and archival checks of the system logged in and shows the main
         /// window; the program ends when it closes.
         /// </summary>
+        /// <summary>
+        /// Ends the program where a job asks for it.
+        /// </summary>
+        private void OnRequestTerminateApplication(RequestTerminateApplicationMessage message)
+        {
+            Application.Current.Shutdown();
+        }
+
         private void ShowMainView()
         {
             ServiceLocator.Current.GetService<INotificationsManager>().Start();
