@@ -716,8 +716,11 @@ namespace ElvoTor.Actions
                                                               LCylindersToAdd.ForEach(cyl => UpdateCylinder(cyl, isNewManually: true, statusChanged: false));
                                                               LProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.CreateMultipleCylinders, true, true);
 
-                                                              asyncTransactionScope.Complete();
+                                                              asyncTransactionScope?.Complete();
                                                           }
+                                                          var multipleCylinders = new MultipleCylinderCreatedMessage();
+                                                          multipleCylinders.Cylinders.AddRange(LCylindersToAdd);
+                                                          MessageManager.Send(multipleCylinders);
                                                       }, true);
                 LogManager.LogTechnical("CreateMultipleCylinders: Showing info message");
                 MessageDialogManager.ShowInformation(LanguageManager["CreateMultipleCylindersDone"]);

@@ -360,7 +360,7 @@ namespace ElvoTor.Actions
                         ServiceLocator.Current.GetService<ICylindersService>().UpdateCylinder(cylinder);
                     }
 
-                    ts.Complete();
+                    ts?.Complete();
                 }
             }
             else
@@ -381,7 +381,7 @@ namespace ElvoTor.Actions
                         cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
                         ServiceLocator.Current.GetService<ICylindersService>().UpdateCylinder(cylinder);
                     }
-                    ts.Complete();
+                    ts?.Complete();
                 }
             }
             MessageManager.Send(new RefreshLockchartRequestMessage());

@@ -459,7 +459,7 @@ namespace ElvoTor.Actions
                         // Saved once per cylinder, after both sides have been set.
                         accessesService.UpdateAccesses(accesses);
                     }
-                    transactionScope.Complete();
+                    transactionScope?.Complete();
                 }
                 if (jobIDsDelete.Count > 0)
                 {

@@ -117,7 +117,7 @@ namespace ElvoTor.AppFlow
         /// <summary>
         /// Registers the program for a login mode in place of any registered before: the shared
         /// managers, the mode's managers and transceivers, the services and the actions, and
-        /// activates the default language.
+        /// activates the default language and the columns of the lists.
         /// </summary>
         /// <param name="demoMode">If the demo mode is registered, else the normal mode</param>
         public void RegisterLoginMode(bool demoMode)
@@ -141,6 +141,7 @@ namespace ElvoTor.AppFlow
 
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+            ServiceLocator.Current.GetService<IColumnsService>().Initialize();
 
             RegisterActions();
         }
