@@ -118,7 +118,7 @@ namespace ElvoTor.Managers.Reports
         public void GenerateToDoListReport(ObservableCollection<ToDoListCylinderInformationItem> items)
         {
             todoList = items;
-            Show(false, Table("REPORT_TODO_LIST", "", items));
+            Show(false, Table("REPORT_TO_DO_LIST", "", items));
         }
 
         public ObservableCollection<ToDoListCylinderInformationItem> GetTodoList()
