@@ -65,27 +65,27 @@ namespace ElvoTor.Tests
         [Fact]
         public void DemoDatabaseKeepsCallerIDsAndGivesNotificationsNewOnes()
         {
-            Person person = ServiceLocator.Current.GetService<IPersonsTransceiver>().CreatePerson(new Person() { IDSystem = 1, ID = 7 });
+            Person person = new PersonsTransceiver().CreatePerson(new Person() { IDSystem = 1, ID = 7 });
             RevalidatedKeyNotification notification = ServiceLocator.Current.GetService<IRevalidatedKeysNotificationsTransceiver>().CreateRevalidatedKeyNotification(new RevalidatedKeyNotification() { IDSystem = 1, IDKey = 3 });
 
             Assert.Equal(7, person.ID);
             Assert.NotEqual(0, notification.ID);
-            Assert.Empty(ServiceLocator.Current.GetService<IPersonsTransceiver>().GetPersonsBySystem(1));
-            Assert.False(ServiceLocator.Current.GetService<IElectronicKeysTransceiver>().HasElectronicKeysInPossessionByPerson(7, 1));
+            Assert.Empty(new PersonsTransceiver().GetPersonsBySystem(1));
+            Assert.False(new ElectronicKeysTransceiver().HasElectronicKeysInPossessionByPerson(7, 1));
         }
 
         [Fact]
         public void KeyLinesMechanicalKeysAndJobsAreSavedThroughTheDemoDatabase()
         {
-            KeyLine keyLine = ServiceLocator.Current.GetService<IKeyLinesTransceiver>().CreateKeyLine(new KeyLine() { IDSystem = 1, ID = 4, Name = "Line" });
-            MechanicalKey mechanicalKey = ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().CreateMechanicalKey(new MechanicalKey() { IDSystem = 1, ID = 9, IDKeyLine = 4 });
+            KeyLine keyLine = new KeyLinesTransceiver().CreateKeyLine(new KeyLine() { IDSystem = 1, ID = 4, Name = "Line" });
+            MechanicalKey mechanicalKey = new MechanicalKeysTransceiver().CreateMechanicalKey(new MechanicalKey() { IDSystem = 1, ID = 9, IDKeyLine = 4 });
             Job job = ServiceLocator.Current.GetService<IJobsTransceiver>().CreateJob(new Job() { IDSystem = 1, ID = 2 });
             ServiceLocator.Current.GetService<IJobsTransceiver>().UpdateJob(job);
 
             Assert.Equal(new[] { 4, 9, 2 }, new[] { keyLine.ID, mechanicalKey.ID, job.ID });
-            Assert.Empty(ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem(1));
+            Assert.Empty(new KeyLinesTransceiver().GetKeyLinesBySystem(1));
             Assert.Empty(ServiceLocator.Current.GetService<IJobsTransceiver>().GetCylinderJobsBySystem(1));
-            Assert.False(ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().HasMechanicalKeysInPossessionByPerson(7, 1));
+            Assert.False(new MechanicalKeysTransceiver().HasMechanicalKeysInPossessionByPerson(7, 1));
         }
 
         [Fact]
@@ -141,7 +141,7 @@ namespace ElvoTor.Tests
         [Fact]
         public void PersonSaveFailureIsReportedAsDatabaseError()
         {
-            DatabaseManagerBaseException exception = Assert.Throws<DatabaseManagerBaseException>(() => ServiceLocator.Current.GetService<IPersonsTransceiver>().UpdatePerson(null));
+            DatabaseManagerBaseException exception = Assert.Throws<DatabaseManagerBaseException>(() => new PersonsTransceiver().UpdatePerson(null));
 
             Assert.Equal("The persons cannot be saved.", exception.Message);
             Assert.IsType<NullReferenceException>(exception.InnerException);

@@ -324,6 +324,21 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationTransceiver());
             ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersTransceiver());
+            ServiceLocator.Current.RegisterService<ICountersTransceiver>(new CountersTransceiver());
+            ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesTransceiver());
+            ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<IElectronicKeysTransceiver>(new ElectronicKeysTransceiver());
+            ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
+            ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsTransceiver());
+            ServiceLocator.Current.RegisterService<ICylindersTransceiver>(new CylindersTransceiver());
+            ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsTransceiver());
+            ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesTransceiver>(new ScheduleTemplatesTransceiver());
+            ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());
+            ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
         }
 
         /// <summary>
@@ -344,6 +359,21 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IUsersTransceiver>(new UsersDemoTransceiver());
             ServiceLocator.Current.RegisterService<IUserConfigurationTransceiver>(new UserConfigurationDemoTransceiver());
             ServiceLocator.Current.RegisterService<ISystemCountersTransceiver>(new SystemCountersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICountersTransceiver>(new CountersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IElectronicKeysTransceiver>(new ElectronicKeysDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICylindersTransceiver>(new CylindersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IScheduleTemplatesTransceiver>(new ScheduleTemplatesDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPIDemoTransceiver());
         }
 
         /// <summary>
@@ -481,33 +511,18 @@ namespace ElvoTor.AppFlow
         /// </summary>
         private void RegisterDatabaseTransceivers()
         {
-            ServiceLocator.Current.RegisterService<IAccessesTransceiver>(new AccessesTransceiver());
             ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
-            ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
             ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
-            ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
-            ServiceLocator.Current.RegisterService<ICountersTransceiver>(new CountersTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsTransceiver>(new CylinderFirmwareUpgradeSessionItemsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsTransceiver>(new CylinderFirmwareUpgradeSessionsTransceiver());
-            ServiceLocator.Current.RegisterService<ICylinderGroupsTransceiver>(new CylinderGroupsTransceiver());
-            ServiceLocator.Current.RegisterService<ICylindersTransceiver>(new CylindersTransceiver());
-            ServiceLocator.Current.RegisterService<IElectronicKeysTransceiver>(new ElectronicKeysTransceiver());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
-            ServiceLocator.Current.RegisterService<IHandInsTransceiver>(new HandInsTransceiver());
-            ServiceLocator.Current.RegisterService<IHandOutsTransceiver>(new HandOutsTransceiver());
             ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
-            ServiceLocator.Current.RegisterService<IKeyGroupsTransceiver>(new KeyGroupsTransceiver());
-            ServiceLocator.Current.RegisterService<IKeyLinesTransceiver>(new KeyLinesTransceiver());
-            ServiceLocator.Current.RegisterService<IMechanicalKeysTransceiver>(new MechanicalKeysTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsTransceiver>(new OverdueKeysNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
-            ServiceLocator.Current.RegisterService<IPersonsTransceiver>(new PersonsTransceiver());
-            ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());
             ServiceLocator.Current.RegisterService<IRevalidatedKeysNotificationsTransceiver>(new RevalidatedKeysNotificationsTransceiver());
-            ServiceLocator.Current.RegisterService<IScheduleTemplatesTransceiver>(new ScheduleTemplatesTransceiver());
         }
         #endregion
     }

@@ -173,8 +173,8 @@ namespace ElvoTor.Services
         {
             LogManager.LogTechnical(LogCategory.AccessesService + " - SetDemoAccesses()");
 
-            // Touches only the in-memory maps and base list; nothing is sent to the transceiver
-            // and no load is triggered.
+            // No load is triggered; the demo transceiver keeps the accesses too, for the next load.
+            Transceiver.CreateAccesses(accesses);
             AddMaps(accesses.ID.KeyType, accesses.ID.IDKey, accesses);
         }
 

@@ -240,7 +240,8 @@ namespace ElvoTor.Services
         // Adds a demo user
         public void AddDemoUser(User user)
         {
-            // Adds only to the cache; nothing is sent to the transceiver.
+            // The demo transceiver keeps the user too, for the next load.
+            Transceiver.CreateUser(user);
             AddEntity(user);
         }
 

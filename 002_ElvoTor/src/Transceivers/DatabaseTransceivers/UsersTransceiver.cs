@@ -1,4 +1,5 @@
 using ElvoTor.DataModel;
+using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
@@ -227,6 +228,25 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             catch (Exception ex)
             {
                 throw new DatabaseManagerBaseException(ManagerStrings.ErrorTransceiver_SaveUsers, ex);
+            }
+        }
+
+        /// <summary>
+        /// The BCrypt hash that SetUserPassword wrote; only the first column of the first row is
+        /// read.
+        /// </summary>
+        public string GetUserPassword(User user)
+        {
+            using (IDatabaseConnection databaseConnection = DatabaseManager.GenerateDatabaseConnection(true))
+            {
+                IDatabaseCommand cmd = databaseConnection.CreateCommand(StoredProcedureNames.Users.GetPassword);
+                cmd.AddParameter(USERS.IDSYSTEM, DatabaseParameterFieldType.Integer, user.IDSystem);
+                cmd.AddParameter(USERS.ID, DatabaseParameterFieldType.Integer, user.ID);
+                IDatabaseRows rows = cmd.ExecuteQuery();
+
+                string password = rows.GetString(0);
+                rows.Close();
+                return password;
             }
         }
 

@@ -4,6 +4,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 
@@ -16,6 +17,11 @@ namespace ElvoTor.Transceivers.Demo
     /// </summary>
     public class SystemsDemoTransceiver : SystemsTransceiver, ISystemsTransceiver
     {
+        /// <summary>
+        /// The systems of the demo, kept in memory; the systems service loads them from here.
+        /// </summary>
+        private readonly List<SystemData> mSystems = new List<SystemData>();
+
         public SystemsDemoTransceiver() : base()
         {
 
@@ -45,9 +51,35 @@ namespace ElvoTor.Transceivers.Demo
 
         public ObservableCollection<SystemData> GetSystems()
         {
-            // Returns the service's collection itself, so changes a caller makes to it are seen by
-            // the service.
-            return ServiceLocator.Current.GetService<ISystemsService>().GetSystems();
+            return new ObservableCollection<SystemData>(mSystems);
+        }
+
+        public SystemData GetSystemByID(int idSystem)
+        {
+            return mSystems.FirstOrDefault(s => s.ID == idSystem);
+        }
+
+        /// <summary>
+        /// The system gets a new ID, as the database gives it.
+        /// </summary>
+        public SystemData CreateSystem(SystemData system)
+        {
+            return CreateSystemExtended(base.CreateSystem(system));
+        }
+
+        /// <summary>
+        /// The system keeps its ID.
+        /// </summary>
+        public SystemData CreateSystemExtended(SystemData system)
+        {
+            DeleteSystem(system.ID);
+            mSystems.Add(system);
+            return system;
+        }
+
+        public void DeleteSystem(int idSystem)
+        {
+            mSystems.RemoveAll(s => s.ID == idSystem);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using ElvoTor.ViewModels.Views.Users;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 
 namespace ElvoTor.Transceivers.Demo
@@ -23,7 +24,8 @@ namespace ElvoTor.Transceivers.Demo
         /// only the same object reference finds the entry.
         /// </summary>
         private Dictionary<User, ProtectedString> mUsersPasswords = new Dictionary<User, ProtectedString>();
-        private Dictionary<User, byte[]> mUsersRights = new Dictionary<User, byte[]>();
+        private Dictionary<int, byte[]> mUsersRights = new Dictionary<int, byte[]>();
+        private readonly DemoRows<User, int> mRows = new DemoRows<User, int>();
 
         public UsersDemoTransceiver()
         {
@@ -35,6 +37,12 @@ namespace ElvoTor.Transceivers.Demo
             // The stored value is compared as a BCrypt hash in authentication, so callers must
             // pass the hashed password here.
             mUsersPasswords[user] = newPassword;
+        }
+
+        public string GetUserPassword(User user)
+        {
+            mUsersPasswords.TryGetValue(user, out ProtectedString password);
+            return password?.GetData();
         }
 
         public bool AuthenticateUserPassword(User user, ProtectedString password)
@@ -57,28 +65,49 @@ namespace ElvoTor.Transceivers.Demo
 
         public void SetUserRights(int idUser, UserRightItems items)
         {
-            // Rights are keyed by the User from the service for the current system, so the
-            // idSystem in effect is always the current one.
-            var user = GetUserByID(Context.ProgramContext.Current.System.CurrentSystem.ID, idUser);
-
+            // Rights are keyed by the user ID only, so they can be set while no system is current,
+            // as a restore does.
             byte[] newRawValue = UserRightsParser.DataToRaw(items);
 
-            mUsersRights[user] = newRawValue;
+            mUsersRights[idUser] = newRawValue;
         }
 
         public UserRightItems GetUserRights(int idUser, Types.User.UserRole userRole)
         {
-            var user = GetUserByID(Context.ProgramContext.Current.System.CurrentSystem.ID, idUser);
-
             byte[] currentRawValue;
             // When no rights were stored, currentRawValue stays null and RawToData receives null;
             // what that yields depends on the parser.
-            bool b = mUsersRights.TryGetValue(user, out currentRawValue);
+            bool b = mUsersRights.TryGetValue(idUser, out currentRawValue);
 
             UserRightItems userRightItems = new UserRightItems(idUser, userRole);
             UserRightsParser.RawToData(currentRawValue, idUser, userRole, ref userRightItems);
 
             return userRightItems;
+        }
+
+        public ObservableCollection<User> GetUsersBySystem(int idSystem)
+        {
+            return mRows.GetBySystem(idSystem);
+        }
+
+        public User CreateUser(User user)
+        {
+            return mRows.Save(user);
+        }
+
+        public void UpdateUser(User user)
+        {
+            mRows.Save(user);
+        }
+
+        public void DeleteUser(User user)
+        {
+            mRows.Delete(user.IDSystem, user.ID);
+        }
+
+        public void DeleteUsersBySystem(int idSystem)
+        {
+            mRows.DeleteBySystem(idSystem);
         }
     }
 

@@ -17,6 +17,7 @@ namespace ElvoTor.Transceivers.Interfaces
         void DeleteUser(User user);
         void DeleteUsersBySystem(int idSystem);
         void SetUserPassword(User user, ProtectedString newPassword);
+        string GetUserPassword(User user);
         bool AuthenticateUserPassword(User user, ProtectedString password);
         void SetUserRights(int idUser, UserRightItems items);
         UserRightItems GetUserRights(int idUser, UserRole userRole);

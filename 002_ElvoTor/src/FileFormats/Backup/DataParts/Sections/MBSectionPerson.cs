@@ -199,6 +199,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 AddressState = this.AddressState,
                 AddressCountry = this.AddressCountry,
             };
+            PersonsTransceiver.CreatePerson(person);
             PersonsService.CreatePerson(person);
         }
 

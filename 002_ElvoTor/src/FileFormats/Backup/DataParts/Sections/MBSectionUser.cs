@@ -156,18 +156,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			Language = user.Language;
 			IDCKey = user.IDCKey;
 
-			using (IDatabaseConnection db = DatabaseManager.GenerateDatabaseConnection(true))
-			{
-				IDatabaseCommand command = db.CreateCommand(StoredProcedureNames.Users.GetPassword);
-				command.AddParameter(USERS.IDSYSTEM, Managers.Database.Types.DatabaseParameterFieldType.Integer, user.IDSystem);
-				command.AddParameter(USERS.ID, Managers.Database.Types.DatabaseParameterFieldType.Integer, user.ID);
-				IDatabaseRows rows = command.ExecuteQuery();
-
-				// Only the first column of the first row is read; the stored hash is carried over
-				// as-is, so a restore sets the same password without knowing it.
-				PasswordHash = rows.GetString(0);
-				rows.Close();
-			}
+			// The stored hash is carried over as-is, so a restore sets the same password without
+			// knowing it.
+			PasswordHash = UsersTransceiver.GetUserPassword(user);
 
 			// Supervisors also keep a separately stored password, which is written into the backup
 			// as hex of the bytes returned for backup; if those bytes are null the field stays

@@ -1,0 +1,232 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Types.Accesses;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.DataParts.Base;
+using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Keys;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using ElvoTor.FileFormats.XML;
+using ElvoTor.FileFormats.XML.Adapters;
+using ElvoTor.FileFormats.XML.AdapterUtils;
+using ElvoTor.FileFormats.XML.DataModel;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CKeys;
+using ElvoTor.Types.User;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    /// <summary>
+    /// The jobs of the demo mode keep what they write: the demo transceivers hold it where the
+    /// services don't. Each test starts the demo mode anew through AppController's registrations.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class DemoModeTests : IDisposable
+    {
+        private SystemData _system;
+
+        public DemoModeTests()
+        {
+            StartDemoMode();
+            _system = new SystemData() { ID = 7, SystemNumber = "300400", CustomerName = "ACME" };
+            Get<ISystemsService>().CreateSystemExtended(_system);
+            ProgramContext.Current.System.CurrentSystem = _system;
+        }
+
+        public void Dispose()
+        {
+            ForgetBackupServices();
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        /// <summary>
+        /// Registers the demo mode as the program does; the backup sections keep what they resolve
+        /// in static fields, so they are made to resolve it again.
+        /// </summary>
+        private static void StartDemoMode()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+            ForgetBackupServices();
+        }
+
+        private static void ForgetBackupServices()
+        {
+            foreach (FieldInfo field in typeof(MBDataPart).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                field.SetValue(null, null);
+            }
+        }
+
+        private Person NewEmployee(string lastName)
+        {
+            Person employee = new Person() { FirstName = "Ada", LastName = lastName, Type = PersonType.Employee, Status = PersonStatus.Active, CreationDateTime = new DateTime(2024, 3, 5) };
+            // The success message needs WPF; the employee is stored before it.
+            Record.Exception(() => Get<IEmployeeActions>().CreateEmployee(employee));
+            return employee;
+        }
+
+        [Fact]
+        public void NewEmployeeGetsTheNextNumber()
+        {
+            Person first = NewEmployee("Lovelace");
+            Person second = NewEmployee("Byron");
+
+            Assert.Equal("MD1", first.Number);
+            Assert.Equal("MD2", second.Number);
+            Assert.Equal(2, Get<IPersonsService>().GetEmployeesBySystem(_system.ID).Count);
+        }
+
+        [Fact]
+        public void SystemsAndControllerStayWhenTheSystemIsChanged()
+        {
+            Controller controller = Get<IControllersService>().GetControllerBySystem(_system.ID);
+            controller.Name = "Hall";
+            Get<IControllersService>().UpdateController(controller);
+
+            // As the change of system resets the systems; the controller is loaded anew.
+            Get<ISystemsService>().Reset();
+            Get<IControllersService>().Reset(_system.ID, true);
+
+            Assert.Equal("300400", Get<ISystemsService>().GetSystems().Single().SystemNumber);
+            Assert.Equal("Hall", Get<IControllersService>().GetControllerBySystem(_system.ID).Name);
+        }
+
+        [Fact]
+        public void PersonHoldingAKeyIsKeptFromDeletion()
+        {
+            Person holder = NewEmployee("Lovelace");
+            Person other = NewEmployee("Byron");
+            Get<IKeyLinesService>().CreateKeyLine(new KeyLine() { IDSystem = _system.ID, ID = 1, Name = "Line" });
+            Get<IMechanicalKeysService>().CreateMechanicalKey(new MechanicalKey() { IDSystem = _system.ID, ID = 1, IDKeyLine = 1, IDKeyHolder = holder.ID, Status = KeyStatus.HandedOut });
+            Get<ICKeysService>().CreateCKey(new CKey() { IDSystem = _system.ID, ID = 1, IDUser = 4 });
+
+            // The employee's deletion asks this before it deletes.
+            Assert.True(Get<IKeysInPossessionListService>().HasKeysInPossession(holder.ID, 0, _system.ID));
+            Assert.False(Get<IKeysInPossessionListService>().HasKeysInPossession(other.ID, 0, _system.ID));
+            Assert.True(Get<IKeysInPossessionListService>().HasKeysInPossession(other.ID, 4, _system.ID));
+        }
+
+        [Fact]
+        public void ImportedXMLFileLandsItsKeyLinesKeyGroupsAndRemotePDsInTheServices()
+        {
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName,
+                "<lockingSystem exportVersion=\"2\"><mksInfo><mksName>300400</mksName></mksInfo>" +
+                "<keyCuttings><keyCutting id=\"KC1\"><name>Main</name></keyCutting></keyCuttings>" +
+                "<keyGroups><keyGroup id=\"KG1\"><name>Staff</name><deviceType>NK</deviceType><gr>3</gr><cutting ref=\"KC1\"/></keyGroup></keyGroups>" +
+                "<remotePds><remotePd id=\"38_1_1\"><name>Hall</name><deviceType>WALL_PD</deviceType></remotePd></remotePds>" +
+                "</lockingSystem>");
+            XMLImportContext context = new XMLImporter().ParseFile(fileName, XMLImportMode.FirstImport);
+            XMLAdapterContext adapterContext = new XMLAdapterContext(context, _system.ID, CLIQAPIAACompany.Generic);
+
+            // As the import saves the system's elements.
+            new XMLKeyCuttingsAdapter(adapterContext).Save();
+            new XMLKeyGroupsAdapter(adapterContext).Save();
+            new XMLRemotePDsAdapter(adapterContext).Save();
+
+            KeyLine keyLine = Get<IKeyLinesService>().GetKeyLinesBySystem(_system.ID).Single();
+            Assert.Equal("Main", keyLine.Name);
+            KeyGroup keyGroup = Get<IKeyGroupsService>().GetKeyGroupsBySystem(_system.ID).Single();
+            Assert.Equal("Staff", keyGroup.Name);
+            Assert.Equal(keyLine.ID, keyGroup.IDKeyLine);
+            Assert.Equal("Hall", Get<IRemotePDsService>().GetRemotePDsBySystem(_system.ID).Single().Name);
+        }
+
+        [Fact]
+        public void FullBackupRestoredBringsBackTheSystemWithItsPersonsKeysAndCylinders()
+        {
+            Get<ICLIQAPITransceiver>().CreateSoftwareInformation(_system.ID, CLIQAPIAACompany.Generic, CLIQAPIFCode.Level3CKey, new ProtectedBytes(new byte[] { 1, 2 }));
+            Get<ICLIQAPITransceiver>().CreateSystemInformation(_system.ID, CLIQAPIAACompany.Generic, "300400", CLIQAPISystemType.None, new ProtectedBytes(new byte[] { 3 }), new ProtectedBytes(new byte[] { 4 }));
+            Get<ICLIQAPITransceiver>().CreateGroup(_system.ID, CLIQAPIFCode.NormalKey, 3, new ProtectedBytes(new byte[] { 5 }), new ProtectedBytes(new byte[] { 6 }));
+            Get<IUsersService>().AddDemoUser(new User() { IDSystem = _system.ID, ID = 1, Name = "Supervisor", Role = UserRole.Supervisor, IDCKey = 1 });
+            Get<IUserConfigurationTransceiver>().CreateUserConfiguration(_system.ID, 1, new UserConfiguration());
+            Get<ICKeysService>().CreateCKey(new CKey() { IDSystem = _system.ID, ID = 1, IDUser = 1, Type = CKeyType.Master });
+            Person holder = NewEmployee("Lovelace");
+            NewEmployee("Byron");
+            Get<IKeyLinesService>().CreateKeyLine(new KeyLine() { IDSystem = _system.ID, ID = 1, Name = "Line" });
+            Get<IMechanicalKeysService>().CreateMechanicalKey(new MechanicalKey() { IDSystem = _system.ID, ID = 1, IDKeyLine = 1, IDKeyHolder = holder.ID });
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup() { IDSystem = _system.ID, ID = 1, Name = "Staff", CLIQGroup = 3, CLIQFCode = CLIQAPIFCode.NormalKey });
+            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey() { IDSystem = _system.ID, ID = 1, IDKeyGroup = 1, CLIQGroup = 3, CLIQUID = 1 });
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(NewCylinder("Door"), null));
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(NewCylinder("Gate"), null));
+
+            // As the full backup's export and then its restore into an empty demo database.
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fmb");
+            MBContext backup = new MBContext();
+            backup.GetFullBackupContent();
+            using (FileStream stream = File.Create(fileName))
+            {
+                backup.WriteFullBackupContent(stream, new ProtectedString("secret"));
+            }
+            StartDemoMode();
+            MBContext restore = new MBContext() { BackupType = ManagerBackupType.Full };
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                restore.GetRestoreFullBackupContent(stream, new ProtectedString("secret"));
+            }
+            restore.RestoreSystemBackupData();
+
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            Assert.Equal("300400", system.SystemNumber);
+            Assert.Equal(new[] { "Byron", "Lovelace" }, Get<IPersonsService>().GetPersonsBySystem(system.ID).Select(p => p.LastName).OrderBy(n => n));
+            Assert.Equal(holder.ID, Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).Single().IDKeyHolder);
+            Assert.Equal(3, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single().CLIQGroup);
+            Assert.Equal(new[] { "Door", "Gate" }, Get<ICylindersService>().GetCylindersBySystem(system.ID).Select(c => c.Name));
+            Assert.Equal("Supervisor", Get<IUsersService>().GetUserByID(system.ID, 1).Name);
+            Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCKeyByID(system.ID, 1).Type);
+            Assert.Equal(new byte[] { 6 }, Get<ICLIQAPI>().Groups.GetKrm(system.ID, CLIQAPIFCode.NormalKey, 3, 1).GetData());
+            Assert.Equal(3, Get<ICountersService>().GetNextEmployeeNumber());
+        }
+
+        [Fact]
+        public void CylinderAuthorizationsCopiedOntoANewCylinderGiveItTheAccesses()
+        {
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { IDSystem = _system.ID, ID = 1, Type = CKeyType.Master };
+            Cylinder source = NewCylinder("Door");
+            Cylinder target = NewCylinder("Gate");
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(source, null));
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(target, null));
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup() { IDSystem = _system.ID, ID = 1, Name = "Staff", CLIQGroup = 3, CLIQFCode = CLIQAPIFCode.NormalKey });
+            Accesses accesses = Get<IAccessesService>().CreateAccesses(_system.ID, AccessesKeyType.KeyGroup, 1);
+            accesses.SetAccess(source.AccessesIndex, AccessTypes.Get(AccessType.ON));
+            Get<IAccessesService>().UpdateAccesses(accesses);
+
+            // What the copy runs once the source cylinder is chosen; its messages need WPF.
+            Record.Exception(() => typeof(CylinderActions).GetMethod("CopyCylinderAuthorizationsInternally", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Get<ICylinderActions>(), new object[] { source, target }));
+
+            Accesses copied = Get<IAccessesService>().GetAccessesByID(_system.ID, AccessesKeyType.KeyGroup, 1);
+            Assert.Equal(AccessType.ON, copied.GetAccessA(source.AccessesIndex));
+            Assert.False(copied.GetAccess(target.AccessesIndex).IsEmpty());
+        }
+
+        private static Cylinder NewCylinder(string name)
+        {
+            return new Cylinder { Name = name, Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
+        }
+    }
+}
