@@ -16,8 +16,12 @@ using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.LazyFinders;
+using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Utils.Security;
 using ElvoTor.FileFormats.XML;
 using ElvoTor.FileFormats.XML.Adapters;
@@ -59,8 +63,9 @@ namespace ElvoTor.Tests
         }
 
         /// <summary>
-        /// Registers the demo mode as the program does; the backup sections keep what they resolve
-        /// in static fields, so they are made to resolve it again.
+        /// Registers the demo mode as the program does; the backup sections, the lazy finders and
+        /// the lockchart transitions keep what they resolve in static fields, so they are made to
+        /// resolve it again.
         /// </summary>
         private static void StartDemoMode()
         {
@@ -75,9 +80,14 @@ namespace ElvoTor.Tests
 
         private static void ForgetBackupServices()
         {
-            foreach (FieldInfo field in typeof(MBDataPart).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            foreach (Type type in new[] { typeof(MBDataPart), typeof(LockchartAccessesTransitionBase), typeof(CKeyLazyFinder), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder),
+                typeof(EmployeeLazyFinder), typeof(HandInLazyFinder), typeof(HandOutLazyFinder), typeof(KeyGroupLazyFinder), typeof(MechanicalKeyLazyFinder), typeof(PersonLazyFinder),
+                typeof(RemotePDLazyFinder), typeof(UserLazyFinder) })
             {
-                field.SetValue(null, null);
+                foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(f => f.FieldType.IsInterface))
+                {
+                    field.SetValue(null, null);
+                }
             }
         }
 
@@ -171,8 +181,10 @@ namespace ElvoTor.Tests
             Get<IMechanicalKeysService>().CreateMechanicalKey(new MechanicalKey() { IDSystem = _system.ID, ID = 1, IDKeyLine = 1, IDKeyHolder = holder.ID });
             Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup() { IDSystem = _system.ID, ID = 1, Name = "Staff", CLIQGroup = 3, CLIQFCode = CLIQAPIFCode.NormalKey });
             Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey() { IDSystem = _system.ID, ID = 1, IDKeyGroup = 1, CLIQGroup = 3, CLIQUID = 1 });
-            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(NewCylinder("Door"), null));
+            Cylinder door = NewCylinder("Door");
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(door, null));
             Record.Exception(() => Get<ICylinderActions>().CreateCylinder(NewCylinder("Gate"), null));
+            Get<IJobActions>().CreateCylinderJob(door, JobType.Reprogram, JobReason.Reprogramming, 0, LockchartAccessSide.A);
 
             // As the full backup's export and then its restore into an empty demo database.
             string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fmb");
@@ -196,6 +208,7 @@ namespace ElvoTor.Tests
             Assert.Equal(holder.ID, Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).Single().IDKeyHolder);
             Assert.Equal(3, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single().CLIQGroup);
             Assert.Equal(new[] { "Door", "Gate" }, Get<ICylindersService>().GetCylindersBySystem(system.ID).Select(c => c.Name));
+            Assert.Equal(door.ID, Get<IJobsTransceiver>().GetCylinderJobsBySystem(system.ID).Single().IDElement);
             Assert.Equal("Supervisor", Get<IUsersService>().GetUserByID(system.ID, 1).Name);
             Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCKeyByID(system.ID, 1).Type);
             Assert.Equal(new byte[] { 6 }, Get<ICLIQAPI>().Groups.GetKrm(system.ID, CLIQAPIFCode.NormalKey, 3, 1).GetData());

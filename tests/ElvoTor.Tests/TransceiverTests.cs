@@ -79,12 +79,12 @@ namespace ElvoTor.Tests
         {
             KeyLine keyLine = new KeyLinesTransceiver().CreateKeyLine(new KeyLine() { IDSystem = 1, ID = 4, Name = "Line" });
             MechanicalKey mechanicalKey = new MechanicalKeysTransceiver().CreateMechanicalKey(new MechanicalKey() { IDSystem = 1, ID = 9, IDKeyLine = 4 });
-            Job job = ServiceLocator.Current.GetService<IJobsTransceiver>().CreateJob(new Job() { IDSystem = 1, ID = 2 });
-            ServiceLocator.Current.GetService<IJobsTransceiver>().UpdateJob(job);
+            Job job = new JobsTransceiver().CreateJob(new Job() { IDSystem = 1, ID = 2 });
+            new JobsTransceiver().UpdateJob(job);
 
             Assert.Equal(new[] { 4, 9, 2 }, new[] { keyLine.ID, mechanicalKey.ID, job.ID });
             Assert.Empty(new KeyLinesTransceiver().GetKeyLinesBySystem(1));
-            Assert.Empty(ServiceLocator.Current.GetService<IJobsTransceiver>().GetCylinderJobsBySystem(1));
+            Assert.Empty(new JobsTransceiver().GetCylinderJobsBySystem(1));
             Assert.False(new MechanicalKeysTransceiver().HasMechanicalKeysInPossessionByPerson(7, 1));
         }
 

@@ -339,6 +339,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
+            ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
         }
 
         /// <summary>
@@ -374,6 +375,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IRemotePDsTransceiver>(new RemotePDsDemoTransceiver());
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersDemoTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPIDemoTransceiver());
+            ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsDemoTransceiver());
         }
 
         /// <summary>
@@ -518,7 +520,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsTransceiver>(new CylinderFirmwareUpgradeSessionItemsTransceiver());
             ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsTransceiver>(new CylinderFirmwareUpgradeSessionsTransceiver());
             ServiceLocator.Current.RegisterService<IEncryptedFirmwaresTransceiver>(new EncryptedFirmwaresTransceiver());
-            ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueEmployeesNotificationsTransceiver>(new OverdueEmployeesNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsTransceiver>(new OverdueKeysNotificationsTransceiver());
             ServiceLocator.Current.RegisterService<IOverdueVisitorsNotificationsTransceiver>(new OverdueVisitorsNotificationsTransceiver());
