@@ -11,9 +11,11 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
@@ -235,6 +237,23 @@ namespace ElvoTor.Tests
             Accesses copied = Get<IAccessesService>().GetAccessesByID(_system.ID, AccessesKeyType.KeyGroup, 1);
             Assert.Equal(AccessType.ON, copied.GetAccessA(source.AccessesIndex));
             Assert.False(copied.GetAccess(target.AccessesIndex).IsEmpty());
+        }
+
+        [Fact]
+        public void DemoDataBesideTheProgramLoadsItsSystem()
+        {
+            string fileName = Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb");
+
+            Assert.Equal(MBImportResult.OK, new FMBImporter().LoadDemoData(fileName, new ProtectedString("demo")));
+
+            SystemData system = Get<ISystemsService>().GetSystems().Single(s => s.SystemNumber == "1005");
+            Assert.Equal(new[] { "MD1", "MD2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(system.ID).Select(p => p.Number).OrderBy(n => n));
+            Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Type);
+            Assert.Equal(UserRole.Supervisor, Get<IUsersService>().GetUserByID(system.ID, 1).Role);
+            Assert.Single(Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID), k => k.Status == KeyStatus.HandedOut);
+            Assert.Equal(2, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Count);
+            Assert.Equal(3, Get<ICylindersService>().GetCylindersBySystem(system.ID).Count);
+            Assert.Single(Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(system.ID));
         }
 
         private static Cylinder NewCylinder(string name)
