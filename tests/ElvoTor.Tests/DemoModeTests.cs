@@ -256,6 +256,28 @@ namespace ElvoTor.Tests
             Assert.Single(Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(system.ID));
         }
 
+        [Fact]
+        public void FullBackupRestoredOverTheDemoDataTakesItsPlace()
+        {
+            string fileName = Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb");
+            new FMBImporter().LoadDemoData(fileName, new ProtectedString("demo"));
+            MBContext restore = new MBContext() { BackupType = ManagerBackupType.Full };
+            using (FileStream stream = File.OpenRead(fileName))
+            {
+                restore.GetRestoreFullBackupContent(stream, new ProtectedString("demo"));
+            }
+
+            // As the full restore deletes all systems, then saves the backup's.
+            typeof(FMBImporter).GetMethod("DeleteAllSystems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new FMBImporter(), new object[0]);
+            restore.RestoreSystemBackupData();
+
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            Assert.Equal("Demo Company", system.CustomerName);
+            Assert.Equal(3, Get<IPersonsService>().GetPersonsBySystem(system.ID).Count);
+            Assert.NotNull(Get<IUserConfigurationTransceiver>().GetUserConfiguration(system.ID, 1));
+            Assert.Equal("M1", Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Marking);
+        }
+
         private static Cylinder NewCylinder(string name)
         {
             return new Cylinder { Name = name, Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };

@@ -51,6 +51,12 @@ namespace ElvoTor.Transceivers.Demo
             // Removing a user with no configuration is silently ignored.
             bool b = mUserConfigurationsList.Remove(idUser);
         }
+
+        public void DeleteUserConfigurationBySystem(int idSystem)
+        {
+            // Keyed by user ID only, so the configurations of every system go.
+            mUserConfigurationsList.Clear();
+        }
     }
 
     // @endcond
