@@ -187,6 +187,8 @@ namespace ElvoTor.Tests
             Record.Exception(() => Get<ICylinderActions>().CreateCylinder(door, null));
             Record.Exception(() => Get<ICylinderActions>().CreateCylinder(NewCylinder("Gate"), null));
             Get<IJobActions>().CreateCylinderJob(door, JobType.Reprogram, JobReason.Reprogramming, 0, LockchartAccessSide.A);
+            Job job = Get<ICylinderJobsService>().GetCylinderJobsBySystem(_system.ID).Single();
+            Get<ICKeyTasksService>().CreateCKeyTask(new CKeyTask(_system.ID, job.ID, 5));
 
             // As the full backup's export and then its restore into an empty demo database.
             string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".fmb");
@@ -211,6 +213,7 @@ namespace ElvoTor.Tests
             Assert.Equal(3, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single().CLIQGroup);
             Assert.Equal(new[] { "Door", "Gate" }, Get<ICylindersService>().GetCylindersBySystem(system.ID).Select(c => c.Name));
             Assert.Equal(door.ID, Get<IJobsTransceiver>().GetCylinderJobsBySystem(system.ID).Single().IDElement);
+            Assert.Equal(5, Get<ICKeyTasksTransceiver>().GetCKeyTasksByJob(system.ID, job.ID).Single().TaskMark);
             Assert.Equal("Supervisor", Get<IUsersService>().GetUserByID(system.ID, 1).Name);
             Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCKeyByID(system.ID, 1).Type);
             Assert.Equal(new byte[] { 6 }, Get<ICLIQAPI>().Groups.GetKrm(system.ID, CLIQAPIFCode.NormalKey, 3, 1).GetData());

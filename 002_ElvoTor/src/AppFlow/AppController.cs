@@ -340,6 +340,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPITransceiver());
             ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsTransceiver());
+            ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
         }
 
         /// <summary>
@@ -376,6 +377,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IControllersTransceiver>(new ControllersDemoTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQAPITransceiver>(new CLIQAPIDemoTransceiver());
             ServiceLocator.Current.RegisterService<IJobsTransceiver>(new JobsDemoTransceiver());
+            ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksDemoTransceiver());
         }
 
         /// <summary>
@@ -513,7 +515,6 @@ namespace ElvoTor.AppFlow
         /// </summary>
         private void RegisterDatabaseTransceivers()
         {
-            ServiceLocator.Current.RegisterService<ICKeyTasksTransceiver>(new CKeyTasksTransceiver());
             ServiceLocator.Current.RegisterService<ICLIQSecInfoTransceiver>(new CLIQSecInfoTransceiver());
             ServiceLocator.Current.RegisterService<IColumnsTransceiver>(new ColumnsTransceiver());
             ServiceLocator.Current.RegisterService<IControllerTaskReceivedNotificationsTransceiver>(new ControllerTaskReceivedNotificationsTransceiver());
