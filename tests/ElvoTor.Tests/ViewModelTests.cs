@@ -2,18 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.DataModel.SubModel.Validity;
+using ElvoTor.Managers.Parameters.DataModel;
+using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.Cards;
+using ElvoTor.Parameters.Keys;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Limits;
 using ElvoTor.Utils.Search;
+using ElvoTor.ViewModels.Bases;
 using ElvoTor.ViewModels.Fragments.Settings;
+using ElvoTor.ViewModels.Views.Keys;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -130,6 +142,113 @@ namespace ElvoTor.Tests
             Assert.True(ApplicationLimits.Current.CanCreateKeyAdvancedScheduleSlot(schedule));
             schedule.Slots.Add(new KeyAdvancedScheduleSlot());
             Assert.False(ApplicationLimits.Current.CanCreateKeyAdvancedScheduleSlot(schedule));
+        }
+
+        /// <summary>
+        /// Demo mode with the actions, and an electronic key (ID 5) of the given kind, always
+        /// valid, with a standard schedule.
+        /// </summary>
+        private static ElectronicKey StartDemoWithKey(KeyDeviceType deviceType)
+        {
+            StartDemo();
+            new AppController().RegisterActions();
+            ElectronicKey key = new ElectronicKey { ID = 5, IDSystem = 1, DeviceType = deviceType, ScheduleMode = KeyScheduleMode.Standard, ScheduleData = new KeyStandardSchedule() };
+            ServiceLocator.Current.GetService<IElectronicKeysService>().CreateElectronicKey(key);
+            return key;
+        }
+
+        private static T OpenFromMenu<T>(ParameterBase parameter) where T : ViewModelBase, new()
+        {
+            ServiceLocator.Current.GetService<IParameterManager>().AddParameter(parameter);
+            return ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<T>("TestView");
+        }
+
+        private static ObservableCollection<Job> KeyJobs()
+        {
+            return ServiceLocator.Current.GetService<IJobActions>().GetDynamicKeyJobsBySystem(1);
+        }
+
+        [Fact]
+        public void ValidityCardSavesTheKeyAndPlansOneValidityJobWithTheOldValidity()
+        {
+            ElectronicKey key = StartDemoWithKey(KeyDeviceType.DynamicKey);
+            var card = OpenFromMenu<ViewModelElectronicKeyValidityCard>(new ShowCardParameter(key));
+            card.ValidityMode = KeyValidityMode.FromTo;
+            card.ValidityFrom = new DateTime(2026, 1, 1);
+
+            Assert.False(card.SaveCommand.CanExecute(null));
+
+            card.ValidityTo = new DateTime(2026, 2, 1);
+            card.SaveCommand.Execute(null);
+
+            ElectronicKey saved = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(1, 5);
+            Assert.Equal(KeyValidityMode.FromTo, saved.ValidityMode);
+            Assert.Equal(new DateTime(2026, 2, 1), saved.ValidityTo);
+            Job job = Assert.Single(KeyJobs());
+            Assert.Equal(JobType.Validity, job.Type);
+            Assert.Equal(JobReason.UpdateValidity, job.Reason);
+            var original = new JobExtraDataOriginalValidity();
+            original.Deserialize(job.ExtraData);
+            Assert.Equal(KeyValidityMode.Always, original.ValidityMode);
+
+            card = OpenFromMenu<ViewModelElectronicKeyValidityCard>(new ShowCardParameter(key));
+            card.ValidityMode = KeyValidityMode.Never;
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal(KeyValidityMode.Never, saved.ValidityMode);
+            Assert.Null(saved.ValidityFrom);
+            Assert.Single(KeyJobs());
+        }
+
+        [Fact]
+        public void NormalKeyValidityCardRefusesAFromToRange()
+        {
+            ElectronicKey key = StartDemoWithKey(KeyDeviceType.NormalKey);
+            var card = OpenFromMenu<ViewModelElectronicKeyValidityCard>(new ShowCardParameter(key));
+            card.ValidityMode = KeyValidityMode.FromTo;
+            card.ValidityFrom = new DateTime(2026, 1, 1);
+            card.ValidityTo = new DateTime(2026, 2, 1);
+
+            Assert.False(card.SaveCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void SyncTimeCardSavesTheDaylightSavingDatesAndPlansAValidityJob()
+        {
+            ElectronicKey key = StartDemoWithKey(KeyDeviceType.DynamicKey);
+            var card = OpenFromMenu<ViewModelElectronicKeySyncTimeCard>(new ShowCardParameter(key));
+            card.DSTSummer = new DateTime(2026, 10, 25);
+            card.DSTWinter = new DateTime(2026, 3, 29);
+
+            Assert.False(card.SaveCommand.CanExecute(null));
+
+            card.DSTSummer = new DateTime(2026, 3, 29);
+            card.DSTWinter = new DateTime(2026, 10, 25);
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal(new DateTime(2026, 10, 25), ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(1, 5).DSTWinter);
+            Assert.Equal(JobType.Validity, Assert.Single(KeyJobs()).Type);
+        }
+
+        [Fact]
+        public void ScheduleCardEditsACopyAndOnSaveGivesTheKeyItsScheduleAndPlansAScheduleJob()
+        {
+            ElectronicKey key = StartDemoWithKey(KeyDeviceType.DynamicKey);
+            var card = OpenFromMenu<ViewModelElectronicKeyScheduleCard>(new ShowKeyScheduleCardParameter(new KeyListItemElectronicKeyAdapter(key)));
+            card.Schedule.KeyStandardSchedule.Monday.Enabled = true;
+
+            Assert.False(((KeyStandardSchedule)key.ScheduleData).Monday.Enabled);
+
+            card.SaveCommand.Execute(null);
+
+            IParameterManager parameters = ServiceLocator.Current.GetService<IParameterManager>();
+            Assert.True(parameters.ExistsParameter<ScheduleUpdatedParameter>());
+            Assert.True(((KeyStandardSchedule)key.ScheduleData).Monday.Enabled);
+            Job job = Assert.Single(KeyJobs());
+            Assert.Equal(JobReason.UpdateSchedule, job.Reason);
+            var original = new JobExtraDataOriginalSchedule();
+            original.Deserialize(job.ExtraData);
+            Assert.False(original.MondayEnabled);
         }
     }
 }

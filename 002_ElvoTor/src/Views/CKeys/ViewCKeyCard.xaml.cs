@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.CKeys;
+
 namespace ElvoTor.Views.CKeys
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.CKeys
         public ViewCKeyCard()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelCKeyCard>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
