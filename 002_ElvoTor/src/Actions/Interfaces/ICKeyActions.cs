@@ -10,6 +10,16 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface ICKeyActions
     {
+        /// <summary>
+        /// Shows the context menu of the C-Key in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        /// <summary>
+        /// Shows the card of the C-Key in the ShowCardParameter.
+        /// </summary>
+        void ShowCard();
+
         bool ShowResetPIN(CLIQAPIPDPort pdPort, CLIQAPIElementIdentity cKeyIdentity, bool isApproverCKey);
 
         bool ShowResetPIN(CLIQAPIPDPort pdPort, CLIQAPIElementIdentity cKeyIdentity, ProtectedBytes kswid);

@@ -17,6 +17,11 @@ namespace ElvoTor.Actions.Interfaces
         void ShowCard();
 
         /// <summary>
+        /// Shows the context menu of the controller in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        /// <summary>
         /// Reads the controller status; an unlocked controller is locked and brought up to date
         /// first. A failed request gives a status with every flag false.
         /// </summary>

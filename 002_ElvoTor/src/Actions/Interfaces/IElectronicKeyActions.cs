@@ -15,6 +15,16 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         void ShowContextMenu();
 
+        /// <summary>
+        /// Shows the card of the electronic key in the ShowCardParameter.
+        /// </summary>
+        void ShowCard();
+
+        void ShowEventLogsCard(ElectronicKey electronicKey);
+
+        void ReadAuditTrail(ElectronicKey electronicKey);
+
+        void ViewAuditTrail(ElectronicKey electronicKey);
 
         void UpdateDST(DateTime? dstSummer, DateTime? dstWinter);
 

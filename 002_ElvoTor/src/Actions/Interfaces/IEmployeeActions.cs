@@ -7,6 +7,24 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IEmployeeActions
     {
+        /// <summary>
+        /// Shows the context menu of the employee in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        /// <summary>
+        /// Shows the card of the employee in the ShowCardParameter.
+        /// </summary>
+        void ShowCard();
+
+        void ShowNewCard();
+
         void CreateEmployee(Person employee);
+
+        void DeleteEmployee(Person employee);
+
+        void DeactivateEmployee(Person employee);
+
+        void ActivateEmployee(Person employee);
     }
 }

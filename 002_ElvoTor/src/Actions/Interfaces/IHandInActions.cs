@@ -25,5 +25,11 @@ namespace ElvoTor.Actions.Interfaces
         /// Hands in a mechanical key. Returns false on a missing right or an exception.
         /// </summary>
         bool HandInMechanicalKey(HandIn handIn, bool silent);
+
+        void ShowSelectHandInCKeyList();
+
+        void ShowSelectHandInKeyList();
+
+        void ShowSelectHandInTextTemplateList();
     }
 }

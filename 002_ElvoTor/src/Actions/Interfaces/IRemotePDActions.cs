@@ -13,5 +13,10 @@ namespace ElvoTor.Actions.Interfaces
         /// Shows the card of the remote PD given before in a ShowCardParameter.
         /// </summary>
         void ShowCard();
+
+        /// <summary>
+        /// Shows the context menu of the remote PD in the ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
     }
 }

@@ -37,6 +37,31 @@ namespace ElvoTor.Fragments.Cylinders
 			listDataLoadedListener = new ListDataLoadedListener(radGridView_Cylinders, ListEntityType.CylinderList);
 
 			radGridView_Cylinders.Sorting += RadGridView_Sorting;
+			radGridView_Cylinders.SelectionChanged += RadGridView_SelectionChanged;
+		}
+
+		/// <summary>
+		/// The rows selected in the grid are the view model's SelectedGridItems, which the move and
+		/// delete commands work on.
+		/// </summary>
+		private void RadGridView_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+		{
+			var selectedGridItems = (DataContext as ViewModelFragmentCylinderList)?.SelectedGridItems;
+			if (selectedGridItems == null || e.OriginalSource != radGridView_Cylinders)
+				return;
+
+			selectedGridItems.Clear();
+			foreach (object item in radGridView_Cylinders.SelectedItems)
+				selectedGridItems.Add(item);
+		}
+
+		/// <summary>
+		/// Runs the move command of the button's tag on its click only: the command's check tells
+		/// the user why a filtered or sorted list can't be moved, so it is not asked on each requery.
+		/// </summary>
+		private void MoveButton_Click(object sender, System.Windows.RoutedEventArgs e)
+		{
+			((System.Windows.Input.ICommand)((System.Windows.FrameworkElement)sender).Tag)?.Execute(null);
 		}
 
 		/// <summary>

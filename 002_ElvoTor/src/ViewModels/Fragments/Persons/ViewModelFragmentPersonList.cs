@@ -1,18 +1,26 @@
 namespace ElvoTor.ViewModels.Fragments.Persons
 {
+    using System;
     using System.Collections.ObjectModel;
+    using System.Windows.Input;
+    using ElvoTor.Actions.Interfaces;
+    using ElvoTor.Commands;
     using ElvoTor.Context;
     using ElvoTor.DataModel;
+    using ElvoTor.DataModel.SubModel.Person;
+    using ElvoTor.Messages.Employees;
     using ElvoTor.Messages.Visitors;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.UIModel.Columns;
+    using ElvoTor.Utils.Commands;
     using ElvoTor.Utils.DependencyInjection;
     using ElvoTor.Utils.Search;
     using ElvoTor.ViewModels.Bases;
 
     /// <summary>
     /// View model of the person list fragment: the employees and visitors of the current system,
-    /// searched with the fragment's search box.
+    /// searched with the fragment's search box, and the jobs of the selected person, run through
+    /// the employee, visitor or person actions.
     /// </summary>
     public class ViewModelFragmentPersonList : ViewModelSearchable<Person>
     {
@@ -57,6 +65,36 @@ namespace ElvoTor.ViewModels.Fragments.Persons
                 Changed("SelectedItem");
             }
         }
+
+        /// <summary>
+        /// The card and the context menu of a row, given the row's person.
+        /// </summary>
+        public ICommand ShowCardCommand { get; } = new ShowCardCommand();
+
+        public ICommand ShowContextMenuCommand { get; } = new ShowContextCardCommand();
+
+        public ICommand ShowNewEmployeeCommand { get; private set; }
+
+        public ICommand ShowNewVisitorCommand { get; private set; }
+
+        /// <summary>
+        /// Jobs of the selected person; the list is reloaded after the first three.
+        /// </summary>
+        public ICommand DeleteCommand { get; private set; }
+
+        public ICommand ActivateCommand { get; private set; }
+
+        public ICommand DeactivateCommand { get; private set; }
+
+        public ICommand ShowEventLogsCommand { get; private set; }
+
+        public ICommand ShowKeyCylinderAccessReportCommand { get; private set; }
+
+        public ICommand MarkKeyAsLostCommand { get; private set; }
+
+        public ICommand ImportPersonsCommand { get; private set; }
+
+        public ICommand ExportTemplateCommand { get; private set; }
         #endregion
 
         #region Private Properties
@@ -72,18 +110,29 @@ namespace ElvoTor.ViewModels.Fragments.Persons
                 return personsService;
             }
         }
+
+        private IPersonActions PersonActions
+        {
+            get
+            {
+                return ServiceLocator.Current.GetService<IPersonActions>();
+            }
+        }
         #endregion
 
         #region Public Methods
         public override void DeferredConstructor()
         {
+            CreateCommands();
             Refresh();
             MessageManager.Subscribe<VisitorCreatedMessage>(OnVisitorCreated, true);
+            MessageManager.Subscribe<EmployeeCreatedMessage>(OnEmployeeCreated, true);
         }
 
         public override void Dispose()
         {
             MessageManager.Unsubscribe<VisitorCreatedMessage>(OnVisitorCreated);
+            MessageManager.Unsubscribe<EmployeeCreatedMessage>(OnEmployeeCreated);
             base.Dispose();
         }
 
@@ -113,7 +162,55 @@ namespace ElvoTor.ViewModels.Fragments.Persons
         #endregion
 
         #region Private Methods
+        private void CreateCommands()
+        {
+            int idSystem = ProgramContext.Current.System.CurrentSystem.ID;
+
+            ShowNewEmployeeCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IEmployeeActions>().ShowNewCard());
+            ShowNewVisitorCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IVisitorActions>().ShowNewCard());
+            DeleteCommand = PersonCommand(
+                employee => ServiceLocator.Current.GetService<IEmployeeActions>().DeleteEmployee(employee),
+                visitor => ServiceLocator.Current.GetService<IVisitorActions>().DeleteVisitor(visitor));
+            ActivateCommand = PersonCommand(
+                employee => ServiceLocator.Current.GetService<IEmployeeActions>().ActivateEmployee(employee),
+                visitor => ServiceLocator.Current.GetService<IVisitorActions>().ActivateVisitor(visitor));
+            DeactivateCommand = PersonCommand(
+                employee => ServiceLocator.Current.GetService<IEmployeeActions>().DeactivateEmployee(employee),
+                visitor => ServiceLocator.Current.GetService<IVisitorActions>().DeactivateVisitor(visitor));
+            ShowEventLogsCommand = new RelayCommand(p => PersonActions.ShowEventLogsCard(SelectedItem), p => SelectedItem != null);
+            ShowKeyCylinderAccessReportCommand = new RelayCommand(p => PersonActions.ShowKeyCylinderAccessReport(idSystem, SelectedItem.ID, SelectedItem), p => SelectedItem != null);
+            MarkKeyAsLostCommand = new RelayCommand(p => PersonActions.MarkKeyAsLost(idSystem, SelectedItem.ID, 0), p => SelectedItem != null);
+            ImportPersonsCommand = new RelayCommand(p =>
+            {
+                PersonActions.ImportPersons();
+                Refresh();
+            });
+            ExportTemplateCommand = new RelayCommand(p => PersonActions.ExportTemplate());
+        }
+
+        /// <summary>
+        /// A job on the selected person through the actions of its kind; the list is reloaded
+        /// after it.
+        /// </summary>
+        private ICommand PersonCommand(Action<Person> employeeJob, Action<Person> visitorJob)
+        {
+            return new RelayCommand(p =>
+            {
+                if (SelectedItem.Type == PersonType.Visitor)
+                    visitorJob(SelectedItem);
+                else
+                    employeeJob(SelectedItem);
+
+                Refresh();
+            }, p => SelectedItem != null);
+        }
+
         private void OnVisitorCreated(VisitorCreatedMessage message)
+        {
+            Refresh();
+        }
+
+        private void OnEmployeeCreated(EmployeeCreatedMessage message)
         {
             Refresh();
         }
