@@ -387,6 +387,7 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IKeyLinesService>(new KeyLinesService());
             ServiceLocator.Current.RegisterService<IMechanicalKeysService>(new MechanicalKeysService());
             ServiceLocator.Current.RegisterService<IKeysInPossessionListService>(new KeysInPossessionListService());
+            ServiceLocator.Current.RegisterService<IRemoteListService>(new RemoteListService());
             ServiceLocator.Current.RegisterService<IOverdueKeysNotificationsService>(new OverdueKeysNotificationsService());
             ServiceLocator.Current.RegisterService<ICylinderJobsService>(new CylinderJobsService());
             ServiceLocator.Current.RegisterService<IDynamicKeyJobsService>(new DynamicKeyJobsService());

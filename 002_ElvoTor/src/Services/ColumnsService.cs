@@ -67,8 +67,6 @@ namespace ElvoTor.Services
 
             // Builds a fresh dictionary and replaces the old one rather than adding to it, so
             // Initialize may be called again (Reset does this) without duplicate-key exceptions.
-            // RemoteList gets no entry here, so lookups by section for RemoteList throw
-            // KeyNotFoundException even though GetDefaultColumnsByCollection handles it.
             _availableColumnsPerSection = new Dictionary<ColumnsSection, ObservableCollection<ColumnsInformation>>
             {
                 { ColumnsSection.SystemList, new SystemListColumnGenerator().AvailableColumns() },
@@ -106,7 +104,8 @@ namespace ElvoTor.Services
                 { ColumnsSection.EventLogsAccessListPortrait, new EventLogsAccessListPortraitColumnGenerator().AvailableColumns() },
                 { ColumnsSection.EventLogsStatusListPortrait, new EventLogsStatusListPortraitColumnGenerator().AvailableColumns() },
                 { ColumnsSection.HandOut, new HandOutColumnGenerator().AvailableColumns() },
-                { ColumnsSection.EventLogsHandOutList, new EventLogsHandOutListColumnGenerator().AvailableColumns() }
+                { ColumnsSection.EventLogsHandOutList, new EventLogsHandOutListColumnGenerator().AvailableColumns() },
+                { ColumnsSection.RemoteList, new RemoteListColumnGenerator().AvailableColumns() }
             };
             LogManager.LogTechnical(StringHelper.COLUMNSSERVICE_INITIALIZED);
         }
@@ -159,8 +158,7 @@ namespace ElvoTor.Services
 
             ColumnsDataModel availableColumnsResult = new ColumnsDataModel(section);
 
-            // Throws KeyNotFoundException for a section that Initialize does not register, such as
-            // RemoteList.
+            // Throws KeyNotFoundException for a section that Initialize does not register.
             ColumnsDataModel availableColumns = GetAvailableColumnsBySection(section);
 
             if (_userColumns.TryGetValue(section, out ObservableCollection<ColumnsInformation> userColumns))
@@ -258,8 +256,6 @@ namespace ElvoTor.Services
                 case ColumnsSection.EventLogsAccessListPortrait: return new ColumnsDataModel(collection, new EventLogsAccessListPortraitColumnGenerator().DefaultColumns());
                 case ColumnsSection.EventLogsStatusListPortrait: return new ColumnsDataModel(collection, new EventLogsStatusListPortraitColumnGenerator().DefaultColumns());
                 case ColumnsSection.HandOut: return new ColumnsDataModel(collection, new HandOutColumnGenerator().DefaultColumns());
-                // RemoteList has defaults here but no available columns, so
-                // GetAvailableColumnsByUser and GetFieldInformation throw for it.
                 case ColumnsSection.RemoteList: return new ColumnsDataModel(collection, new RemoteListColumnGenerator().DefaultColumns());
                 default: return new ColumnsDataModel(collection, _availableColumnsPerSection[collection]);
             }

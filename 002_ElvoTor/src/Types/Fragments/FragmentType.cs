@@ -11,6 +11,7 @@ namespace ElvoTor.Types.Fragments
         KeyList,
         KeysInPossessionList,
         Settings,
-        GeneralSettings
+        GeneralSettings,
+        RemoteList
     }
 }
