@@ -3,9 +3,11 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers;
 using ElvoTor.Messages.CKeys;
+using ElvoTor.Messages.HandIns;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Notifications;
@@ -411,11 +413,42 @@ namespace ElvoTor.Actions
             ViewSelectHandInCKeyList viewSelectHandInCKeyList = ViewManager.ShowViewDialog<ViewSelectHandInCKeyList>(LanguageGroupType.TITLE_SELECT_CKEY_HAND_IN);
         }
 
+        /// <summary>
+        /// The key selected in the list (HandInKeySelectedMessage) is handed in once the list
+        /// closes, closing its hand-out.
+        /// </summary>
         public void ShowSelectHandInKeyList()
         {
             LogManager.LogTechnical("Start");
 
-            ViewSelectHandInKeyList viewSelectHandInKeyList = ViewManager.ShowViewDialog<ViewSelectHandInKeyList>(LanguageGroupType.TITLE_SELECT_HANDIN_KEY);
+            KeyListItemAdapter selectedKey = null;
+            Action<HandInKeySelectedMessage> keySelected = message => selectedKey = message.SelectedItem;
+
+            MessageManager.Subscribe(keySelected);
+            try
+            {
+                ViewSelectHandInKeyList viewSelectHandInKeyList = ViewManager.ShowViewDialog<ViewSelectHandInKeyList>(LanguageGroupType.TITLE_SELECT_HANDIN_KEY);
+            }
+            finally
+            {
+                MessageManager.Unsubscribe(keySelected);
+            }
+
+            if (selectedKey is KeyListItemMechanicalKeyAdapter mechanicalKey)
+                HandInMechanicalKey(CreateHandIn(mechanicalKey.IDSystem, mechanicalKey.UnderlyingMechanicalKey.IDHandOut), false);
+            else if (selectedKey is KeyListItemElectronicKeyAdapter electronicKey)
+                HandInElectronicKey(CreateHandIn(electronicKey.IDSystem, electronicKey.UnderlyingElectronicKey.IDHandOut), false, false);
+        }
+
+        private HandIn CreateHandIn(int idSystem, int idHandOut)
+        {
+            return new HandIn()
+            {
+                IDSystem = idSystem,
+                CreationDateTime = DateTime.Now,
+                IDHandOut = idHandOut,
+                HandInText = string.Empty
+            };
         }
 
         #region Text Templates

@@ -1,18 +1,21 @@
 namespace ElvoTor.ViewModels.Fragments.Keys
 {
     using System.Collections.ObjectModel;
+    using System.Windows.Input;
+    using ElvoTor.Actions.Interfaces;
     using ElvoTor.Context;
     using ElvoTor.DataModel;
     using ElvoTor.DataModel.Lists.KeysInPossessionList;
     using ElvoTor.Parameters.Cards;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.UIModel.Columns;
+    using ElvoTor.Utils.Commands;
     using ElvoTor.Utils.DependencyInjection;
     using ElvoTor.ViewModels.Bases;
 
     /// <summary>
     /// View model of the list of the keys that the person or user of the card shown holds and may
-    /// report as lost.
+    /// report as lost, or hand in.
     /// </summary>
     public class ViewModelFragmentKeysInPossessionList : ViewModelColumnsFragment
     {
@@ -55,11 +58,28 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 Changed("SelectedItem");
             }
         }
+
+        /// <summary>
+        /// Hand in a key or a C-Key chosen in the hand-in lists; the list is reloaded after it.
+        /// </summary>
+        public ICommand HandInKeyCommand { get; private set; }
+
+        public ICommand HandInCKeyCommand { get; private set; }
         #endregion
 
         #region Public Methods
         public override void DeferredConstructor()
         {
+            HandInKeyCommand = new RelayCommand(p =>
+            {
+                ServiceLocator.Current.GetService<IHandInActions>().ShowSelectHandInKeyList();
+                Refresh();
+            });
+            HandInCKeyCommand = new RelayCommand(p =>
+            {
+                ServiceLocator.Current.GetService<IHandInActions>().ShowSelectHandInCKeyList();
+                Refresh();
+            });
             Refresh();
         }
 

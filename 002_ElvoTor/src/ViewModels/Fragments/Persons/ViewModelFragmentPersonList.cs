@@ -1,6 +1,7 @@
 namespace ElvoTor.ViewModels.Fragments.Persons
 {
     using System;
+    using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Windows.Input;
     using ElvoTor.Actions.Interfaces;
@@ -10,6 +11,7 @@ namespace ElvoTor.ViewModels.Fragments.Persons
     using ElvoTor.DataModel.SubModel.Person;
     using ElvoTor.Messages.Employees;
     using ElvoTor.Messages.Visitors;
+    using ElvoTor.Parameters.HandOutIn;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.UIModel.Columns;
     using ElvoTor.Utils.Commands;
@@ -91,6 +93,8 @@ namespace ElvoTor.ViewModels.Fragments.Persons
         public ICommand ShowKeyCylinderAccessReportCommand { get; private set; }
 
         public ICommand MarkKeyAsLostCommand { get; private set; }
+
+        public ICommand HandInKeyCommand { get; private set; }
 
         public ICommand ImportPersonsCommand { get; private set; }
 
@@ -180,6 +184,11 @@ namespace ElvoTor.ViewModels.Fragments.Persons
             ShowEventLogsCommand = new RelayCommand(p => PersonActions.ShowEventLogsCard(SelectedItem), p => SelectedItem != null);
             ShowKeyCylinderAccessReportCommand = new RelayCommand(p => PersonActions.ShowKeyCylinderAccessReport(idSystem, SelectedItem.ID, SelectedItem), p => SelectedItem != null);
             MarkKeyAsLostCommand = new RelayCommand(p => PersonActions.MarkKeyAsLost(idSystem, SelectedItem.ID, 0), p => SelectedItem != null);
+            HandInKeyCommand = new RelayCommand(p =>
+            {
+                ParameterManager.AddParameter(new SetupHandInKeyListParameter(SelectedItem.ID, new List<object>()));
+                ServiceLocator.Current.GetService<IHandInActions>().ShowSelectHandInKeyList();
+            }, p => SelectedItem != null);
             ImportPersonsCommand = new RelayCommand(p =>
             {
                 PersonActions.ImportPersons();
