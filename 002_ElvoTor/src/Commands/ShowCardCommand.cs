@@ -64,12 +64,7 @@ namespace ElvoTor.Commands
                 showCard = Get<ICKeyActions>().ShowCard;
             }
             else if (element is Person person)
-            {
-                if (person.Type == PersonType.Visitor)
-                    showCard = Get<IVisitorActions>().ShowCard;
-                else
-                    showCard = Get<IEmployeeActions>().ShowCard;
-            }
+                showCard = person.Type == PersonType.Visitor ? (Action)Get<IVisitorActions>().ShowCard : Get<IEmployeeActions>().ShowCard;
 
             if (showCard == null)
                 return;

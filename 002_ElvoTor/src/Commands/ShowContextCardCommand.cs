@@ -56,12 +56,7 @@ namespace ElvoTor.Commands
             else if (element is RemoteListItemRemotePDAdapter)
                 showContextMenu = Get<IRemotePDActions>().ShowContextMenu;
             else if (element is Person person)
-            {
-                if (person.Type == PersonType.Visitor)
-                    showContextMenu = Get<IVisitorActions>().ShowContextMenu;
-                else
-                    showContextMenu = Get<IEmployeeActions>().ShowContextMenu;
-            }
+                showContextMenu = person.Type == PersonType.Visitor ? (Action)Get<IVisitorActions>().ShowContextMenu : Get<IEmployeeActions>().ShowContextMenu;
 
             if (showContextMenu == null)
                 return;
