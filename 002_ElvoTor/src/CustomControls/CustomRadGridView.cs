@@ -31,6 +31,7 @@ namespace ElvoTor.CustomControls
             SetBinding(SelectedItemProperty, new Binding("SelectedItem") { Mode = BindingMode.TwoWay });
             SetBinding(ColumnsAttachedProperty.ColumnsProperty, new Binding("ListColumns"));
             SetBinding(ColumnsAttachedProperty.ColumnsChangedCommandProperty, new Binding("ColumnsChangedCommand"));
+            AddHandler(MouseRightButtonUpEvent, new MouseButtonEventHandler((sender, e) => ExecuteOnRow(RowContextMenuCommand, e)), true);
         }
         #endregion
 
@@ -59,12 +60,6 @@ namespace ElvoTor.CustomControls
         {
             base.OnMouseDoubleClick(e);
             ExecuteOnRow(RowDoubleClickCommand, e);
-        }
-
-        protected override void OnMouseRightButtonUp(MouseButtonEventArgs e)
-        {
-            base.OnMouseRightButtonUp(e);
-            ExecuteOnRow(RowContextMenuCommand, e);
         }
         #endregion
 
