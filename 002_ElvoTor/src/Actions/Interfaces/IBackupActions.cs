@@ -8,6 +8,11 @@ namespace ElvoTor.Actions.Interfaces
     public interface IBackupActions
     {
         /// <summary>
+        /// Full database backup
+        /// </summary>
+        void DoFullDatabaseBackup(bool automatic = false);
+
+        /// <summary>
         /// System backup
         /// </summary>
         void DoSystemBackup(bool automatic = false);

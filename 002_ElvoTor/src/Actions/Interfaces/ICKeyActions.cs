@@ -14,6 +14,10 @@ namespace ElvoTor.Actions.Interfaces
 
         bool ShowResetPIN(CLIQAPIPDPort pdPort, CLIQAPIElementIdentity cKeyIdentity, ProtectedBytes kswid);
 
+        void ShowChangePIN(CLIQAPIPDPort pdPort);
+
+        void ShowLockchart();
+
         void DisableCKey(CKey cKey);
 
         void MarkCKeyAsLost(CKey cKey, string message = null);

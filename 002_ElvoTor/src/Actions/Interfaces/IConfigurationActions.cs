@@ -8,5 +8,7 @@ namespace ElvoTor.Actions.Interfaces
     public interface IConfigurationActions
     {
         Configuration GetConfiguration();
+
+        void UpdateConfiguration(Configuration configuration);
     }
 }

@@ -7,6 +7,14 @@ namespace ElvoTor.Actions.Interfaces
     /// </summary>
     public interface IScheduleTemplatesActions
     {
+        void ShowScheduleTemplateCard(ScheduleTemplate scheduleTemplate);
+
+        void ShowNewScheduleTemplateCard();
+
+        void ShowScheduleTemplateSelectionList();
+
+        void DeleteScheduleTemplate(ScheduleTemplate scheduleTemplate);
+
         void CreateScheduleTemplate(ScheduleTemplate scheduleTemplate);
 
         void UpdateScheduleTemplate(ScheduleTemplate scheduleTemplate);

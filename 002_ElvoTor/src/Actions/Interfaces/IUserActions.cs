@@ -15,6 +15,11 @@ namespace ElvoTor.Actions.Interfaces
         CKey GetApproverCKey();
 
         /// <summary>
+        /// Shows the context menu of the user given before in a ShowContextMenuParameter.
+        /// </summary>
+        void ShowContextMenu();
+
+        /// <summary>
         /// Show the views of the user given before in a ShowCardParameter.
         /// </summary>
         void ShowCard();

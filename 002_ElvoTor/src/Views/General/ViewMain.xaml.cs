@@ -7,11 +7,13 @@ using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Messages.Main;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
+using ElvoTor.ViewModels.Views.General;
 
 namespace ElvoTor.Views.General
 {
@@ -24,6 +26,7 @@ namespace ElvoTor.Views.General
         public ViewMain()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelMain>();
             ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
 
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
@@ -69,6 +72,10 @@ namespace ElvoTor.Views.General
             }
 
             ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
+
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
 
             base.Dispose();
         }

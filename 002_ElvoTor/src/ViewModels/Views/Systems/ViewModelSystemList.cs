@@ -92,7 +92,7 @@ namespace ElvoTor.ViewModels.Views.Systems
 
         private void ExecuteDeleteSystem(object parameter)
         {
-            ServiceLocator.Current.GetService<ISystemsActions>().DeleteSystemFromDatabase(SelectedItem.ID);
+            ServiceLocator.Current.GetService<ISystemsActions>().DeleteSystem(SelectedItem.ID);
             LoadSystems();
         }
         #endregion
