@@ -6,14 +6,17 @@ using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.HandOutInTextTemplates;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Limits;
 using ElvoTor.Utils.Search;
 using ElvoTor.ViewModels.Fragments.Settings;
+using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -28,6 +31,7 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeManagers();
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
+            appController.RegisterActions();
         }
 
         private static ObservableCollection<Person> Persons()
@@ -111,6 +115,26 @@ namespace ElvoTor.Tests
             Assert.Contains(settings.HandOutTextTemplates, t => t.Name == "Given");
             Assert.DoesNotContain(settings.HandOutTextTemplates, t => t.Name == "Back");
             Assert.Contains(settings.HandInTextTemplates, t => t.Name == "Back");
+        }
+
+        [Fact]
+        public void TextTemplateCardSavesANewTemplateThatTheGeneralSettingsListShows()
+        {
+            StartDemo();
+            IViewModelManager viewModels = ServiceLocator.Current.GetService<IViewModelManager>();
+            var settings = viewModels.CreateViewModel<ViewModelFragmentGeneralSettings>("TestFragment");
+            var changed = new List<string>();
+            settings.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+            ServiceLocator.Current.GetService<IParameterManager>().AddParameter(new ShowNewHandOutTextTemplateCardParameter(new HandOutInTextTemplate { TemplateType = HandOutInTextTemplateType.HandOut }));
+            var card = viewModels.CreateViewModel<ViewModelHandOutInTextTemplateCard>("TestCard");
+
+            card.Name = "Lent";
+            card.TemplateText = "Lent out.";
+            card.SaveCommand.Execute(null);
+
+            Assert.Contains(nameof(settings.HandOutTextTemplates), changed);
+            Assert.Contains(settings.HandOutTextTemplates, t => t.Name == "Lent" && t.TemplateText == "Lent out.");
+            Assert.DoesNotContain(settings.HandInTextTemplates, t => t.Name == "Lent");
         }
 
         [Fact]

@@ -1,10 +1,8 @@
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Messages.HandIns;
-using ElvoTor.Messages.HandOuts;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Parameters.HandOutInTextTemplates;
-using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
@@ -16,7 +14,7 @@ namespace ElvoTor.ViewModels.Views.HandOutInTextTemplates
     /// <summary>
     /// Card of a hand-out or hand-in letter template: a new one (ShowNewHandOutTextTemplateCardParameter,
     /// ShowNewHandInTextTemplateCardParameter) is created, an existing one (ShowCardParameter) is
-    /// updated on save, and the created or changed message of its type is sent.
+    /// updated on save through the text template actions.
     /// </summary>
     public class ViewModelHandOutInTextTemplateCard : ViewModelBase
     {
@@ -76,41 +74,18 @@ namespace ElvoTor.ViewModels.Views.HandOutInTextTemplates
         #region Private Methods
         private void OnSaveCommand(object parameter)
         {
-            IHandOutInTextTemplatesService service = ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>();
+            IHandOutInTextTemplatesActions actions = ServiceLocator.Current.GetService<IHandOutInTextTemplatesActions>();
 
             _template.Name = Name;
             _template.TemplateText = TemplateText;
 
             if (_isNew)
             {
-                _template = service.CreateHandOutInTextTemplate(_template);
+                actions.CreateHandOutInTextTemplate(_template);
             }
             else
             {
-                service.UpdateHandOutInTextTemplate(_template);
-            }
-
-            if (_template.TemplateType == HandOutInTextTemplateType.HandOut)
-            {
-                if (_isNew)
-                {
-                    MessageManager.Send(new HandOutTextTemplateCreatedMessage(_template));
-                }
-                else
-                {
-                    MessageManager.Send(new HandOutTextTemplateChangedMessage(_template));
-                }
-            }
-            else if (_template.TemplateType == HandOutInTextTemplateType.HandIn)
-            {
-                if (_isNew)
-                {
-                    MessageManager.Send(new HandInTextTemplateCreatedMessage(_template));
-                }
-                else
-                {
-                    MessageManager.Send(new HandInTextTemplateChangedMessage(_template));
-                }
+                actions.UpdateHandOutInTextTemplate(_template);
             }
 
             ViewManager.CloseView(ViewID);
