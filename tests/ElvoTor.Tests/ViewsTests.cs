@@ -27,6 +27,7 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeManagers();
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
+            appController.RegisterActions();
         }
 
         private static IParameterManager Parameters => ServiceLocator.Current.GetService<IParameterManager>();
