@@ -48,7 +48,7 @@ namespace ElvoTor.ViewModels.Fragments.Settings
         }
 
         /// <summary>
-        /// The general configuration that the fragment edits.
+        /// The general configuration that the fragment edits, read again each time it is shown.
         /// </summary>
         public Configuration Configuration { get; private set; }
 
@@ -61,15 +61,20 @@ namespace ElvoTor.ViewModels.Fragments.Settings
         #region Public Methods
         public override void DeferredConstructor()
         {
-            Configuration = ConfigurationActions.GetConfiguration();
             ShowHandOutTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandOutTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             ShowHandInTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandInTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             DeleteTextTemplateCommand = new RelayCommand(p => HandOutInTextTemplatesActions.DeleteHandOutInTextTemplate((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
-            SaveConfigurationCommand = new RelayCommand(p => ConfigurationActions.UpdateConfiguration(Configuration));
+            SaveConfigurationCommand = new RelayCommand(p => ConfigurationActions.UpdateConfiguration(Configuration), p => Configuration != null);
             MessageManager.Subscribe<HandOutTextTemplateCreatedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandOutTextTemplateDeletedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandInTextTemplateCreatedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandInTextTemplateDeletedMessage>(TemplatesChanged, true);
+        }
+
+        public override void Activated()
+        {
+            Configuration = ConfigurationActions.GetConfiguration();
+            Changed(nameof(Configuration));
         }
 
         public override void Dispose()
