@@ -24,6 +24,10 @@ namespace ElvoTor.Actions.Interfaces
 
         bool ShowResetPIN(CLIQAPIPDPort pdPort, CLIQAPIElementIdentity cKeyIdentity, ProtectedBytes kswid);
 
+        void ShowChangePIN(CLIQAPIPDPort pdPort);
+
+        void ShowLockchart();
+
         void DisableCKey(CKey cKey);
 
         void MarkCKeyAsLost(CKey cKey, string message = null);
@@ -31,7 +35,5 @@ namespace ElvoTor.Actions.Interfaces
         void MarkCKeyAsBroken(CKey cKey);
 
         void ReturnCKeyToSystem(CKey cKey);
-
-        void ShowLockchart();
     }
 }
