@@ -3,17 +3,25 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.DataParts.Base;
+using ElvoTor.FileFormats.Backup.DataParts.Sections;
+using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Login;
 using ElvoTor.Types.User;
@@ -56,6 +64,98 @@ namespace ElvoTor.Tests
             return user;
         }
 
+        /// <summary>
+        /// Starts as the program does without a licence, on demo data of its own in the demo data
+        /// file: a system with its supervisor, who holds the master C-Key, an employee with an
+        /// electronic key, and a cylinder. A demo data file already there is put back afterwards.
+        /// </summary>
+        private static void StartOnDemoData(Action started)
+        {
+            MBContext context = new MBContext() { BackupType = ManagerBackupType.Full };
+            context.Data.Configuration.GetData(context);
+            MBSectionSystem system = new MBSectionSystem();
+            system.Users.Users.Add(new MBSectionUser() { ID = 1, Name = "Supervisor", Role = (byte)UserRole.Supervisor, IDCKey = 1 });
+            MBSectionCKey masterCKey = new MBSectionCKey();
+            masterCKey.GetData(context, new CKey() { ID = 1, IDUser = 1, Marking = "M1", Type = CKeyType.Master, Status = CKeyStatus.HandedOut, CLIQGroup = MasterCKeyGroup.Value, CLIQUID = 2 });
+            system.CKeys.CKeys.Add(masterCKey);
+            MBSectionPerson person = new MBSectionPerson();
+            person.GetData(context, new Person() { ID = 3, FirstName = "Ada", LastName = "Lovelace", Type = PersonType.Employee });
+            system.Persons.Persons.Add(person);
+            MBSectionElectronicKey electronicKey = new MBSectionElectronicKey();
+            electronicKey.GetData(context, new ElectronicKey() { ID = 4, Marking = "E4", IDKeyHolder = 3 });
+            system.ElectronicKeys.ElectronicKeys.Add(electronicKey);
+            system.Cylinders.Cylinders.Add(new MBSectionCylinder() { ID = 5, Name = "Main door" });
+            context.Data.Systems.Systems.Add(system);
+
+            string fileName = Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb");
+            string kept = fileName + ".kept";
+            if (File.Exists(fileName))
+                File.Move(fileName, kept);
+            try
+            {
+                using (FileStream stream = File.Create(fileName))
+                {
+                    context.WriteFullBackupContent(stream, new ProtectedString("demo"));
+                }
+                AppController appController = new AppController();
+                appController.RegisterLoginMode(false);
+                ResetBackupParts();
+
+                Assert.True(appController.ChooseLoginMode());
+                started();
+            }
+            finally
+            {
+                ResetBackupParts();
+                File.Delete(fileName);
+                if (File.Exists(kept))
+                    File.Move(kept, fileName);
+            }
+        }
+
+        /// <summary>
+        /// The backup parts keep the services they resolve in static fields; they are made to
+        /// resolve those of the mode registered now.
+        /// </summary>
+        private static void ResetBackupParts()
+        {
+            foreach (FieldInfo field in typeof(MBDataPart).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                field.SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void DemoModeChosenWithoutALicenceLoadsTheDemoData()
+        {
+            StartOnDemoData(() =>
+            {
+                SystemData system = Get<ISystemsService>().GetSystems().Single();
+                Assert.Equal("Lovelace", Get<IPersonsService>().GetPersonsBySystem(system.ID).Single().LastName);
+                Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Type);
+                Assert.Equal("E4", Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single().Marking);
+                Assert.Equal("Main door", Get<ICylindersService>().GetCylindersBySystem(system.ID).Single().Name);
+            });
+        }
+
+        [Fact]
+        public void DemoLoginAuthenticatesTheMasterCKeyAndSetsTheSessionOfItsUser()
+        {
+            StartOnDemoData(() =>
+            {
+                Assert.True(Get<IAuthenticationActions>().IsMasterCKeyInserted(CLIQAPIPDPort.SystemKey));
+                CLIQAPIElementIdentity identity = Get<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey);
+                Assert.Equal(CLIQAPICKeyAuthenticationResult.Authenticated, Get<ICLIQAPI>().Authentication.AuthenticateCKey(CLIQAPIPDPort.SystemKey, new ProtectedString(ProgramContext.Current.Demo.CurrentCKeyPIN)));
+                Assert.Equal(CLIQAPICKeyAuthenticationResult.InvalidPIN, Get<ICLIQAPI>().Authentication.AuthenticateCKey(CLIQAPIPDPort.SystemKey, new ProtectedString("999999")));
+
+                Get<IAuthenticationActions>().SetAuthenticationData(identity.MKS, identity);
+
+                Assert.Same(Get<ISystemsService>().GetSystems().Single(), ProgramContext.Current.System.CurrentSystem);
+                Assert.Equal("M1", ProgramContext.Current.Authentication.AuthenticatedCKey.Marking);
+                Assert.Equal("Supervisor", ProgramContext.Current.Authentication.AuthenticatedUser.Name);
+            });
+        }
+
         [Fact]
         public void DemoUserLogsInOnlyWithThePasswordSetForHim()
         {
@@ -89,6 +189,34 @@ namespace ElvoTor.Tests
             Assert.Equal(2, ProgramContext.Current.Authentication.AuthenticatedCKey.CLIQUID);
             Assert.Same(user, ProgramContext.Current.Authentication.AuthenticatedUser);
             Assert.Equal(LoginMode.CKey, ProgramContext.Current.LoginMode);
+        }
+
+        [Fact]
+        public void UserWithoutStoredConfigurationGetsTheDefaultOneAtLogin()
+        {
+            Get<ISystemsService>().DataLoaded = true;
+            Get<ICKeysService>().DataLoaded = true;
+            SystemData system = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = "100200" });
+            ProgramContext.Current.System.CurrentSystem = system;
+            foreach (int id in new[] { 5, 6 })
+            {
+                Get<IUsersService>().DataLoaded = true;
+                Get<IUsersService>().AddDemoUser(new User() { IDSystem = system.ID, ID = id, Name = "User " + id, Role = UserRole.Supervisor });
+                Get<ICKeysService>().CreateCKey(new CKey() { IDSystem = system.ID, IDUser = id, Type = CKeyType.Normal, CLIQGroup = 1, CLIQUID = id });
+            }
+            UserConfiguration stored = new UserConfiguration();
+            stored.Lockchart.ZoomValue = 7;
+            Get<IUserConfigurationTransceiver>().CreateUserConfiguration(system.ID, 5, stored);
+
+            Get<IAuthenticationActions>().SetAuthenticationData("100200", new CLIQAPIElementIdentity() { MKS = "100200", Group = 1, UID = 6 });
+
+            UserConfiguration created = Get<IUserConfigurationService>().UserConfiguration;
+            Assert.Equal(new UserConfiguration().Lockchart.ZoomValue, created.Lockchart.ZoomValue);
+            Assert.Same(created, Get<IUserConfigurationTransceiver>().GetUserConfiguration(system.ID, 6));
+
+            Get<IAuthenticationActions>().SetAuthenticationData("100200", new CLIQAPIElementIdentity() { MKS = "100200", Group = 1, UID = 5 });
+
+            Assert.Same(stored, Get<IUserConfigurationService>().UserConfiguration);
         }
 
         [Fact]

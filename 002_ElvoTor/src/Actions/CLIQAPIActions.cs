@@ -27,7 +27,12 @@ namespace ElvoTor.Actions
             try
             {
                 // Any exception from the read is swallowed and reported as null, so callers cannot
-                // tell a read failure from an empty port.
+                // tell a read failure from an empty port. The SystemKey port holds the master
+                // C-Key that IDemoActions gives, as in IsSameElementInserted.
+                if (pdPort == CLIQAPIPDPort.SystemKey)
+                {
+                    return ServiceLocator.Current.GetService<IDemoActions>().GetMasterCKeyElementIdentity();
+                }
                 return CLIQAPI.Information.ReadElementIdentity(pdPort);
             }
             catch (Exception)

@@ -1,5 +1,6 @@
 namespace ElvoTor.AppFlow
 {
+    using System.IO;
     using System.Windows;
     using ElvoTor.Actions;
     using ElvoTor.Actions.Interfaces;
@@ -8,6 +9,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.CLIQApi.Parts;
     using ElvoTor.CLIQApi.Parts.Demo;
     using ElvoTor.Context;
+    using ElvoTor.FileFormats.Backup;
     using ElvoTor.Managers;
     using ElvoTor.Managers.BackwardsStorage;
     using ElvoTor.Managers.BackwardsStorage.Interfaces;
@@ -57,6 +59,7 @@ namespace ElvoTor.AppFlow
     using ElvoTor.Types.Splash;
     using ElvoTor.Views.General;
     using ElvoTor.Utils.DependencyInjection;
+    using ElvoTor.Utils.Security;
 
     /// <summary>
     /// Runs the program: registers its managers, services, transceivers and actions in the
@@ -66,6 +69,8 @@ namespace ElvoTor.AppFlow
     {
         #region Constants
         private const string MainViewID = "VIEW_NAME_MAIN";
+        private const string DemoDataFileName = "DemoData.fmb";
+        private const string DemoDataPassword = "demo";
         #endregion
 
         #region Public Methods
@@ -148,7 +153,7 @@ namespace ElvoTor.AppFlow
 
         /// <summary>
         /// Chooses the login mode: the normal mode needs the licence that its licence manager
-        /// finds; without it the program runs in demo mode.
+        /// finds; without it the program runs in demo mode, on the demo data beside the program.
         /// </summary>
         /// <returns>If the licence manager of the mode chosen is ready</returns>
         public bool ChooseLoginMode()
@@ -156,6 +161,7 @@ namespace ElvoTor.AppFlow
             if (!ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsLicenseFileFound())
             {
                 RegisterLoginMode(true);
+                new FMBImporter().LoadDemoData(Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetExeLocation(), DemoDataFileName), new ProtectedString(DemoDataPassword));
             }
 
             return ServiceLocator.Current.GetService<ICLIQLicenseManager>().LoadLicense();

@@ -50,7 +50,8 @@ namespace ElvoTor.Services {
         }
 
         /// <summary>
-        /// Gets or sets the user configuration
+        /// Gets or sets the user configuration; a user with none stored, as a user created in the
+        /// program, gets the default configuration stored
         /// </summary>
         public UserConfiguration UserConfiguration {
             get {
@@ -58,7 +59,13 @@ namespace ElvoTor.Services {
                     // Loaded only on first access, for the current system and the authenticated
                     // user; it stays cached until GetUserConfiguration, Update or Delete replaces
                     // it.
-                    userConfiguration = GetUserConfiguration(ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+                    int idSystem = ProgramContext.Current.System.CurrentSystem.ID;
+                    int idUser = ProgramContext.Current.Authentication.AuthenticatedUser.ID;
+                    userConfiguration = GetUserConfiguration(idSystem, idUser);
+                    if (userConfiguration == null) {
+                        userConfiguration = new UserConfiguration();
+                        Transceiver.CreateUserConfiguration(idSystem, idUser, userConfiguration);
+                    }
                 }
                 return userConfiguration;
             }
