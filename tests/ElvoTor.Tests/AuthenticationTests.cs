@@ -65,9 +65,10 @@ namespace ElvoTor.Tests
         }
 
         /// <summary>
-        /// Starts as the program does without a licence, on demo data of its own in the demo data
-        /// file: a system with its supervisor, who holds the master C-Key, an employee with an
-        /// electronic key, and a cylinder. A demo data file already there is put back afterwards.
+        /// Starts as the program does without a licence, up to the login, on demo data of its own
+        /// in the demo data file: a system with its supervisor, who holds the master C-Key, an
+        /// employee with an electronic key, and a cylinder. A demo data file already there is put
+        /// back afterwards.
         /// </summary>
         private static void StartOnDemoData(Action started)
         {
@@ -102,6 +103,7 @@ namespace ElvoTor.Tests
                 ResetBackupParts();
 
                 Assert.True(appController.ChooseLoginMode());
+                Assert.True(appController.ConnectDatabase());
                 started();
             }
             finally
