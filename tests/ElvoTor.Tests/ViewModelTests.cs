@@ -174,7 +174,6 @@ namespace ElvoTor.Tests
         private static ElectronicKey StartDemoWithKey(KeyDeviceType deviceType)
         {
             StartDemo();
-            new AppController().RegisterActions();
             ElectronicKey key = new ElectronicKey { ID = 5, IDSystem = 1, DeviceType = deviceType, ScheduleMode = KeyScheduleMode.Standard, ScheduleData = new KeyStandardSchedule() };
             ServiceLocator.Current.GetService<IElectronicKeysService>().CreateElectronicKey(key);
             return key;
