@@ -335,7 +335,7 @@ namespace ElvoTor.StyleSelectors
                     return (Style)Application.Current.FindResource("Success2Row");
             }
 
-            if (item is DataModel.HandOutKey)
+            if (item is DataModel.HandOut)
             {
                 return (Style)Application.Current.FindResource("HandedOutKeyRow");
             }

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using ElvoTor.CustomControls.Fragments;
 using ElvoTor.Fragments.Cylinders;
 using ElvoTor.Fragments.Keys;
+using ElvoTor.Fragments.Lockchart;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Fragments.Interfaces;
@@ -29,6 +30,7 @@ namespace ElvoTor.Views.General
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
             KeysTab.Content = new FragmentKeyList(nameof(FragmentKeyList));
             CylindersTab.Content = new FragmentCylinderList(nameof(FragmentCylinderList));
+            LockchartTab.Content = new FragmentLockchart(nameof(FragmentLockchart));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
             GeneralSettingsTab.Content = new FragmentGeneralSettings(nameof(FragmentGeneralSettings));

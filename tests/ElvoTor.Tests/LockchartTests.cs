@@ -1,0 +1,211 @@
+using System.Linq;
+using System.Reflection;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Lockchart.Base;
+using ElvoTor.ViewModels.Fragments.Lockchart;
+using Xunit;
+
+namespace ElvoTor.Tests
+{
+    /// <summary>
+    /// The lockchart tab in demo mode, through its view model as the fragment creates it: the
+    /// keys against the cylinders, and a click on a cell in cylinder edit mode.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class LockchartTests
+    {
+        private const int IDSystem = 1;
+
+        public LockchartTests()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { Type = CKeyType.Master };
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 2, IDSystem = IDSystem };
+            Get<IUserConfigurationService>().UpdateUserConfiguration(IDSystem, 2, new UserConfiguration());
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters() { IDSystem = IDSystem, NextIDJob = 1 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<ICylindersService>().DataLoaded = true;
+            Get<ICylinderGroupsService>().DataLoaded = true;
+            Get<IAccessesService>().DataLoaded = true;
+            Get<IKeyLinesService>().DataLoaded = true;
+            Get<IKeyGroupsService>().DataLoaded = true;
+            Get<IElectronicKeysService>().DataLoaded = true;
+
+            // The transitions keep the services they resolve in static fields; each test registers
+            // new ones, so they are made to resolve them again.
+            foreach (FieldInfo field in typeof(LockchartAccessesTransitionBase).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            {
+                field.SetValue(null, null);
+            }
+
+            Get<IKeyLinesService>().CreateKeyLine(new KeyLine { ID = 1, IDSystem = IDSystem, Name = "Line", KeyGroupQty = 1 });
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, Name = "Group", ElectronicKeyQty = 1, CLIQGroup = 3 });
+            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, IDKeyLine = 1, IDKeyGroup = 10, Name = "Anna's key", ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = 6 });
+            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 10);
+            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, 6);
+        }
+
+        private static T Get<T>()
+        {
+            return ServiceLocator.Current.GetService<T>();
+        }
+
+        private static Cylinder NewCylinder(int id, CylinderType type, string name)
+        {
+            Cylinder cylinder = new Cylinder
+            {
+                ID = id, IDSystem = IDSystem, Name = name, Type = type, Position = id, AccessesIndex = id, Status = CylinderStatus.Installed,
+                COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]),
+                ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 1, CLIQUIDA = id,
+                ProgrammedModeB = CLIQAPIProgrammingMode.Functional, CLIQGroupB = 1, CLIQUIDB = id + 100
+            };
+            Get<ICylindersService>().CreateCylinder(cylinder);
+            return cylinder;
+        }
+
+        /// <summary>
+        /// The lockchart as the fragment creates it, with its key nodes opened (Shift+F8).
+        /// </summary>
+        private static ViewModelFragmentLockchart OpenLockchart()
+        {
+            ViewModelFragmentLockchart viewModel = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentLockchart>();
+            viewModel.OpenCloseKeyNodesCommand.Execute(null);
+            return viewModel;
+        }
+
+        private static void Click(ViewModelFragmentLockchart viewModel, string keyName, int idCylinder, LockchartAccessSide half)
+        {
+            viewModel.SelectedVerticalItem = viewModel.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == keyName);
+            viewModel.SelectedHorizontalItem = viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.ID.ID == idCylinder);
+            viewModel.ChangeAccessCommand.Execute(half);
+        }
+
+        private static AccessTypes CellOf(ViewModelFragmentLockchart viewModel, string keyName, int idCylinder)
+        {
+            return viewModel.GetAccess(viewModel.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == keyName),
+                viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.ID.ID == idCylinder));
+        }
+
+        private static Job JobOf(int idCylinder, JobReason reason, int idKey, LockchartAccessSide side)
+        {
+            return Get<ICylinderJobsService>().GetCylinderJob(IDSystem, idCylinder, JobType.Authorizations, reason, idKey, side);
+        }
+
+        [Fact]
+        public void LockchartShowsTheKeyTreeAgainstTheCylinders()
+        {
+            NewCylinder(1, CylinderType.EE, "Door");
+            NewCylinder(2, CylinderType.E_, "Gate");
+
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            Assert.Equal(new[] { "Line", "Group", "Anna's key" }, viewModel.VerticalItems.Cast<KeyListItemAdapter>().Select(item => item.Name).ToArray());
+            Assert.Equal(new[] { 1, 2 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
+            viewModel.OpenCloseKeyNodesCommand.Execute(null);
+            Assert.Equal(new[] { "Line" }, viewModel.VerticalItems.Cast<KeyListItemAdapter>().Select(item => item.Name).ToArray());
+        }
+
+        [Fact]
+        public void ClickOnAnEmptyCellGivesTheAccessAndPlansTheJob()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, "Door");
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            Click(viewModel, "Anna's key", 1, LockchartAccessSide.B);
+
+            Assert.Equal(AccessType.Plus, CellOf(viewModel, "Anna's key", 1).B);
+            Assert.Equal(JobElementStatus.CylinderPlanned, cylinder.JobElementStatus);
+            Assert.NotNull(JobOf(1, JobReason.AddElectronicKeyPermission, 6, LockchartAccessSide.B));
+        }
+
+        [Fact]
+        public void SecondClickOnTheCellTakesTheAccessBack()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, "Door");
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            Click(viewModel, "Anna's key", 1, LockchartAccessSide.A);
+            Click(viewModel, "Anna's key", 1, LockchartAccessSide.A);
+
+            Assert.Equal(AccessType.OFF, CellOf(viewModel, "Anna's key", 1).A);
+            Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+            Assert.Null(JobOf(1, JobReason.AddElectronicKeyPermission, 6, LockchartAccessSide.A));
+        }
+
+        [Fact]
+        public void ClickOnAnUnprogrammedSideIsRefused()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, "Door");
+            cylinder.ProgrammedModeB = CLIQAPIProgrammingMode.None;
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            // The refusal is told in a message dialog, which needs WPF.
+            Record.Exception(() => Click(viewModel, "Anna's key", 1, LockchartAccessSide.B));
+
+            Assert.True(CellOf(viewModel, "Anna's key", 1).IsEmpty());
+            Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+
+        [Fact]
+        public void ClickOnASingleCylinderTakesItsOneSideWhicheverHalfIsClicked()
+        {
+            NewCylinder(1, CylinderType._E, "Back door");
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            Click(viewModel, "Anna's key", 1, LockchartAccessSide.A);
+
+            Assert.Equal(AccessType.None, CellOf(viewModel, "Anna's key", 1).A);
+            Assert.Equal(AccessType.Plus, CellOf(viewModel, "Anna's key", 1).B);
+            Assert.NotNull(JobOf(1, JobReason.AddElectronicKeyPermission, 6, LockchartAccessSide.B));
+        }
+
+        [Fact]
+        public void ClickOnAKeyGroupCellGivesTheAccessToTheGroupAndItsKeys()
+        {
+            NewCylinder(1, CylinderType.E_, "Gate");
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            Click(viewModel, "Group", 1, LockchartAccessSide.A);
+
+            Assert.Equal(AccessType.Plus, CellOf(viewModel, "Group", 1).A);
+            Assert.Equal(AccessType.Plus, CellOf(viewModel, "Anna's key", 1).A);
+            Assert.NotNull(JobOf(1, JobReason.AddKeyGroupPermission, 10, LockchartAccessSide.A));
+        }
+
+        [Fact]
+        public void SearchShowsTheCylindersNamedAndEveryKeyWhereNoKeyIsNamed()
+        {
+            NewCylinder(1, CylinderType.EE, "Door");
+            NewCylinder(2, CylinderType.E_, "Gate");
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            viewModel.SearchTextLabel = "gate";
+
+            Assert.Equal(new[] { 2 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
+            Assert.Equal(3, viewModel.VerticalItems.Count);
+            viewModel.SearchTextLabel = "";
+            Assert.Equal(2, viewModel.HorizontalItems.Count);
+        }
+    }
+}
