@@ -15,6 +15,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.ViewModels.Fragments.Lockchart;
 using Xunit;
@@ -52,11 +53,14 @@ namespace ElvoTor.Tests
             Get<IKeyGroupsService>().DataLoaded = true;
             Get<IElectronicKeysService>().DataLoaded = true;
 
-            // The transitions keep the services they resolve in static fields; each test registers
-            // new ones, so they are made to resolve them again.
-            foreach (FieldInfo field in typeof(LockchartAccessesTransitionBase).GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+            // The transitions and the lazy finders keep the services they resolve in static fields;
+            // each test registers new ones, so they are made to resolve them again.
+            foreach (System.Type type in new[] { typeof(LockchartAccessesTransitionBase), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder), typeof(KeyGroupLazyFinder) })
             {
-                field.SetValue(null, null);
+                foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
+                {
+                    field.SetValue(null, null);
+                }
             }
 
             Get<IKeyLinesService>().CreateKeyLine(new KeyLine { ID = 1, IDSystem = IDSystem, Name = "Line", KeyGroupQty = 1 });

@@ -232,22 +232,23 @@ namespace ElvoTor.CustomControls.Lockchart
             rowHeaders.Children.Clear();
             for (int row = accesses.FirstRow - 1; VerticalItems != null && row < VerticalItems.Count && (row - accesses.FirstRow + 1) * AccessSize < accesses.ActualHeight; row++)
             {
-                rowHeaders.Children.Add(NewHeader(VerticalItems[row], HeaderSize * 2, false));
+                rowHeaders.Children.Add(NewHeader(VerticalItems[row], false));
             }
 
             columnHeaders.Children.Clear();
             for (int column = accesses.FirstColumn - 1; HorizontalItems != null && column < HorizontalItems.Count && (column - accesses.FirstColumn + 1) * AccessSize < accesses.ActualWidth; column++)
             {
-                columnHeaders.Children.Add(NewHeader(HorizontalItems[column], HeaderSize, true));
+                columnHeaders.Children.Add(NewHeader(HorizontalItems[column], true));
             }
         }
 
-        private static TextBlock NewHeader(object item, int length, bool rotated)
+        private static TextBlock NewHeader(object item, bool rotated)
         {
-            TextBlock header = new TextBlock { Width = length, Height = AccessSize, Padding = new Thickness(4, 4, 4, 0), TextTrimming = TextTrimming.CharacterEllipsis };
+            TextBlock header = new TextBlock { Height = AccessSize, Padding = new Thickness(4, 4, 4, 0), TextTrimming = TextTrimming.CharacterEllipsis };
             header.SetBinding(TextBlock.TextProperty, new Binding("Name") { Source = item });
             if (rotated)
             {
+                header.Width = HeaderSize;
                 header.LayoutTransform = new RotateTransform(-90);
             }
 
