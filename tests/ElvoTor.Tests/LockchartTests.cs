@@ -75,11 +75,11 @@ namespace ElvoTor.Tests
             return ServiceLocator.Current.GetService<T>();
         }
 
-        private static Cylinder NewCylinder(int id, CylinderType type, string name)
+        private static Cylinder NewCylinder(int id, CylinderType type, string name, int idCylinderGroup = 0)
         {
             Cylinder cylinder = new Cylinder
             {
-                ID = id, IDSystem = IDSystem, Name = name, Type = type, Position = id, AccessesIndex = id, Status = CylinderStatus.Installed,
+                ID = id, IDSystem = IDSystem, Name = name, Type = type, Position = id, AccessesIndex = id, IDCylinderGroup = idCylinderGroup, Status = CylinderStatus.Installed,
                 COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]),
                 ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 1, CLIQUIDA = id,
                 ProgrammedModeB = CLIQAPIProgrammingMode.Functional, CLIQGroupB = 1, CLIQUIDB = id + 100
@@ -117,16 +117,21 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void LockchartShowsTheKeyTreeAgainstTheCylinders()
+        public void LockchartShowsTheKeyTreeAgainstTheCylinderTreeAndOpensAndClosesTheirNodes()
         {
             NewCylinder(1, CylinderType.EE, "Door");
-            NewCylinder(2, CylinderType.E_, "Gate");
+            NewCylinder(4, CylinderType.E_, "Gate", 3);
+            Get<ICylinderGroupsService>().CreateCylinderGroup(new CylinderGroup { ID = 3, IDSystem = IDSystem, Position = 3, CylinderQty = 1 });
 
             ViewModelFragmentLockchart viewModel = OpenLockchart();
 
             Assert.Equal(new[] { "Line", "Group", "Anna's key" }, viewModel.VerticalItems.Cast<KeyListItemAdapter>().Select(item => item.Name).ToArray());
-            Assert.Equal(new[] { 1, 2 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
+            Assert.Equal(new[] { 1, 3 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
+            viewModel.OpenCloseCylinderNodesCommand.Execute(null);
+            Assert.Equal(new[] { 1, 3, 4 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
+            viewModel.OpenCloseCylinderNodesCommand.Execute(null);
             viewModel.OpenCloseKeyNodesCommand.Execute(null);
+            Assert.Equal(new[] { 1, 3 }, viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Select(item => item.ID.ID).ToArray());
             Assert.Equal(new[] { "Line" }, viewModel.VerticalItems.Cast<KeyListItemAdapter>().Select(item => item.Name).ToArray());
         }
 
@@ -195,6 +200,20 @@ namespace ElvoTor.Tests
             Assert.Equal(AccessType.Plus, CellOf(viewModel, "Group", 1).A);
             Assert.Equal(AccessType.Plus, CellOf(viewModel, "Anna's key", 1).A);
             Assert.NotNull(JobOf(1, JobReason.AddKeyGroupPermission, 10, LockchartAccessSide.A));
+        }
+
+        [Fact]
+        public void FlippedLockchartHasTheCylindersAsRowsAndTheirCellsStillChangeOnAClick()
+        {
+            NewCylinder(1, CylinderType.EE, "Door");
+            Get<IUserConfigurationService>().UserConfiguration.Lockchart.Flipped = true;
+            ViewModelFragmentLockchart viewModel = OpenLockchart();
+
+            viewModel.SelectedVerticalItem = viewModel.VerticalItems.Cast<CylinderListItemAdapter>().Single();
+            viewModel.SelectedHorizontalItem = viewModel.HorizontalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Anna's key");
+            viewModel.ChangeAccessCommand.Execute(LockchartAccessSide.A);
+
+            Assert.Equal(AccessType.Plus, viewModel.GetAccess(viewModel.SelectedVerticalItem, viewModel.SelectedHorizontalItem).A);
         }
 
         [Fact]
