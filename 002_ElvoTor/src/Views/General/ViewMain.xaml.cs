@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using ElvoTor.CustomControls.Fragments;
 using ElvoTor.Fragments.Cylinders;
 using ElvoTor.Fragments.Keys;
+using ElvoTor.Fragments.Lockchart;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Fragments.Interfaces;
@@ -32,6 +33,7 @@ namespace ElvoTor.Views.General
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
             KeysTab.Content = new FragmentKeyList(nameof(FragmentKeyList));
             CylindersTab.Content = new FragmentCylinderList(nameof(FragmentCylinderList));
+            LockchartTab.Content = new FragmentLockchart(nameof(FragmentLockchart));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
             RemoteTab.Content = new Fragments.Remote.FragmentRemoteList(nameof(Fragments.Remote.FragmentRemoteList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
