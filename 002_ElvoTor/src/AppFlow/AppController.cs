@@ -429,8 +429,6 @@ namespace ElvoTor.AppFlow
             ServiceLocator.Current.RegisterService<IScheduleTemplatesActions>(new ScheduleTemplatesActions());
             ServiceLocator.Current.RegisterService<ICylinderActions>(new CylinderActions());
             ServiceLocator.Current.RegisterService<ICylinderGroupActions>(new CylinderGroupActions());
-            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionsActions>(new CylinderFirmwareUpgradeSessionsActions());
-            ServiceLocator.Current.RegisterService<ICylinderFirmwareUpgradeSessionItemsActions>(new CylinderFirmwareUpgradeSessionItemsActions());
             ServiceLocator.Current.RegisterService<IKeyGroupActions>(new KeyGroupActions());
             ServiceLocator.Current.RegisterService<IKeyLineActions>(new KeyLineActions());
             ServiceLocator.Current.RegisterService<IMechanicalKeyActions>(new MechanicalKeyActions());
