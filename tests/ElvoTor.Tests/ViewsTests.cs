@@ -1,5 +1,16 @@
+using System;
+using System.Linq;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Parameters.AuditTrail;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.ViewModels.Views.AuditTrail;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Cards;
@@ -27,7 +38,15 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeManagers();
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
+            appController.RegisterActions();
+
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            ServiceLocator.Current.GetService<ICylindersService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IAccessesService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IElectronicKeysService>().DataLoaded = true;
         }
+
+        private const int IDSystem = 1;
 
         private static IParameterManager Parameters => ServiceLocator.Current.GetService<IParameterManager>();
 
@@ -79,6 +98,58 @@ namespace ElvoTor.Tests
             card.SaveCommand.Execute(null);
 
             Assert.Contains(ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>().GetHandInTextTemplates(), t => t.Name == "Return" && t.TemplateText == "Received back.");
+        }
+
+        private static ElectronicKey NewElectronicKey(int id)
+        {
+            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, Name = "Key " + id, ProgrammedMode = CLIQAPIProgrammingMode.Functional };
+            ServiceLocator.Current.GetService<IElectronicKeysService>().CreateElectronicKey(key);
+            return key;
+        }
+
+        private static void NewCylinderOpenedBy(ElectronicKey key, int id, CylinderType type, AccessType a, AccessType b)
+        {
+            ServiceLocator.Current.GetService<ICylindersService>().CreateCylinder(new Cylinder { ID = id, IDSystem = IDSystem, Type = type, Position = id, AccessesIndex = id, Status = CylinderStatus.Installed, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) });
+            IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
+            (accessesService.GetAccessesByID(IDSystem, AccessesKeyType.ElectronicKey, key.ID) ?? accessesService.CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, key.ID)).SetAccess(id, AccessTypes.Get(a, b));
+        }
+
+        [Fact]
+        public void LostKeyCylinderListLeavesTheElectronicSidesChosen()
+        {
+            ElectronicKey key = NewElectronicKey(6);
+            NewCylinderOpenedBy(key, 1, CylinderType.EE, AccessType.ON, AccessType.ON);
+            NewCylinderOpenedBy(key, 2, CylinderType._E, AccessType.None, AccessType.ON);
+            NewCylinderOpenedBy(key, 3, CylinderType.EM, AccessType.OFF, AccessType.ON);
+            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
+            ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
+
+            Assert.Equal(new[] { "1A", "1B", "2Both" }, list.Items.Select(item => item.IDElement + item.CylinderSide.ToString()));
+
+            list.Items[0].Selected = false;
+            list.ConfirmationCommand.Execute(null);
+
+            Assert.Equal(new[] { "1B", "2Both" }, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>().KeyLostCylinderList.Select(item => item.IDElement + item.CylinderSide.ToString()));
+        }
+
+        [Fact]
+        public void KeyAuditTrailListsTheLastEventsOrTheDatesChosen()
+        {
+            ElectronicKey key = NewElectronicKey(6);
+            IAuditTrailKeysService auditTrails = ServiceLocator.Current.GetService<IAuditTrailKeysService>();
+            foreach (int daysAgo in new[] { 10, 1, 5 })
+            {
+                auditTrails.CreateAuditTrailItem(new KeyAuditTrailItem { IDSystem = IDSystem, IDElectronicKey = 6, DateTime = DateTime.Today.AddDays(-daysAgo) });
+            }
+
+            Parameters.AddParameter(new AuditTrailOptionsParameter { SpecificLines = true, AuditEventNumber = 2 });
+            Parameters.AddParameter(new KeyAuditTrailKeyParameter(key));
+            Assert.Equal(new[] { 1, 5 }, Open<ViewModelKeyAuditTrailList>().Items.Select(item => (DateTime.Today - item.Date).Days));
+
+            Parameters.AddParameter(new AuditTrailOptionsParameter { SpecificDates = true, StartDate = DateTime.Today.AddDays(-10), EndDate = DateTime.Today.AddDays(-5) });
+            Parameters.AddParameter(new KeyAuditTrailKeyParameter(key));
+            Assert.Equal(new[] { 5, 10 }, Open<ViewModelKeyAuditTrailList>().Items.Select(item => (DateTime.Today - item.Date).Days));
+            Assert.False(Parameters.ExistsParameter<AuditTrailOptionsParameter>());
         }
     }
 }

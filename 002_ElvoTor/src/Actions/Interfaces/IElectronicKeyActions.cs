@@ -3,6 +3,7 @@ namespace ElvoTor.Actions.Interfaces
     using System;
     using System.Collections.ObjectModel;
     using ElvoTor.DataModel;
+    using ElvoTor.UIModel.AuditTrail;
     using ElvoTor.UIModel.CylinderAccesses;
 
     /// <summary>
@@ -21,5 +22,7 @@ namespace ElvoTor.Actions.Interfaces
         ObservableCollection<CylinderAccessItem> GetCylinderAccessesForReports( ElectronicKey electronicKey, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical);
 
         void MarkKeyAsLost(ElectronicKey electronicKey, string message = null);
+
+        void ExportAuditTrailCSV(ObservableCollection<ViewAuditTrailKeyItem> items, ElectronicKey key);
     }
 }

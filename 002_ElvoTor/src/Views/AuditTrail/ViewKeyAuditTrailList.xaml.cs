@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.AuditTrail;
+
 namespace ElvoTor.Views.AuditTrail
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.AuditTrail
         public ViewKeyAuditTrailList()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelKeyAuditTrailList>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }

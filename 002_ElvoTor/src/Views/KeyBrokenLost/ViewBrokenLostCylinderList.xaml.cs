@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.KeyBrokenLost;
+
 namespace ElvoTor.Views.KeyBrokenLost
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.KeyBrokenLost
         public ViewBrokenLostCylinderList()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelBrokenLostCylinderList>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
