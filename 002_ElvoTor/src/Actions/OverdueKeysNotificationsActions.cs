@@ -10,6 +10,7 @@ using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Views.Notifications;
 
 namespace ElvoTor.Actions
 {
@@ -269,6 +270,16 @@ namespace ElvoTor.Actions
                 // blocked.
                 this.inCheckNotifications = false;
             }
+        }
+
+        /// <summary>
+        /// Shows the overdue key notifications of the current system.
+        /// </summary>
+        public void ShowOverdueKeysNotificationsList()
+        {
+            LogManager.LogTechnical("Open overdue keys notifications list");
+
+            ViewManager.ShowViewDialog<ViewOverdueKeysNotificationsList>("ViewOverdueKeysNotificationsList");
         }
 
         /// <summary>

@@ -11,6 +11,11 @@ namespace ElvoTor.Actions.Interfaces
         void CheckForOverdueKeys(int idSystem);
 
         /// <summary>
+        /// Shows the overdue key notifications of the current system.
+        /// </summary>
+        void ShowOverdueKeysNotificationsList();
+
+        /// <summary>
         /// Drops the notice for a returned key. The lookup uses the key's type and ID, not the
         /// hand-out. Returns true only when a notice existed and was deleted.
         /// </summary>
