@@ -151,5 +151,19 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { 5, 10 }, Open<ViewModelKeyAuditTrailList>().Items.Select(item => (DateTime.Today - item.Date).Days));
             Assert.False(Parameters.ExistsParameter<AuditTrailOptionsParameter>());
         }
+
+        [Fact]
+        public void HandInTemplateListShowsTheTemplatesOfItsType()
+        {
+            IHandOutInTextTemplatesService templates = ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>();
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "Out", TemplateType = HandOutInTextTemplateType.HandOut });
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "In", TemplateType = HandOutInTextTemplateType.HandIn });
+            Parameters.AddParameter(new ShowSelectHandOutInTextTemplateParameter(HandOutInTextTemplateType.HandIn));
+
+            ViewModelSelectHandOutInTextTemplateList list = Open<ViewModelSelectHandOutInTextTemplateList>();
+
+            Assert.Equal("In", list.Items.Single().Name);
+            Assert.False(list.EditCommand.CanExecute(null));
+        }
     }
 }

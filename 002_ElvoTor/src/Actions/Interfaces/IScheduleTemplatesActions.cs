@@ -10,5 +10,11 @@ namespace ElvoTor.Actions.Interfaces
         void CreateScheduleTemplate(ScheduleTemplate scheduleTemplate);
 
         void UpdateScheduleTemplate(ScheduleTemplate scheduleTemplate);
+
+        void ShowScheduleTemplateCard(ScheduleTemplate scheduleTemplate);
+
+        void ShowNewScheduleTemplateCard();
+
+        void DeleteScheduleTemplate(ScheduleTemplate scheduleTemplate);
     }
 }

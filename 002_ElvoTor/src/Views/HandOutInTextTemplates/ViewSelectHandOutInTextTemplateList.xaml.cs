@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
+
 namespace ElvoTor.Views.HandOutInTextTemplates
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.HandOutInTextTemplates
         public ViewSelectHandOutInTextTemplateList()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelSelectHandOutInTextTemplateList>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }

@@ -1,3 +1,7 @@
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.ScheduleTemplates;
+
 namespace ElvoTor.Views.ScheduleTemplates
 {
     /// <summary>
@@ -8,6 +12,16 @@ namespace ElvoTor.Views.ScheduleTemplates
         public ViewSelectScheduleTemplateList()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelSelectScheduleTemplateList>();
+        }
+
+        public override void Dispose()
+        {
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
+
+            base.Dispose();
         }
     }
 }
