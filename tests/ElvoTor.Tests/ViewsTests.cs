@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
@@ -10,7 +11,10 @@ using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.User;
 using ElvoTor.ViewModels.Views.AuditTrail;
+using ElvoTor.ViewModels.Views.HandIn;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Cards;
@@ -21,6 +25,7 @@ using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.LazyFinders;
 using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
 using ElvoTor.ViewModels.Views.KeyBrokenLost;
 using ElvoTor.ViewModels.Views.Persons;
@@ -44,6 +49,15 @@ namespace ElvoTor.Tests
             ServiceLocator.Current.GetService<ICylindersService>().DataLoaded = true;
             ServiceLocator.Current.GetService<IAccessesService>().DataLoaded = true;
             ServiceLocator.Current.GetService<IElectronicKeysService>().DataLoaded = true;
+
+            // The lazy finders keep the first services they find; these tests register new ones.
+            foreach (Type finder in new[] { typeof(CylinderLazyFinder), typeof(HandOutLazyFinder), typeof(PersonLazyFinder) })
+            {
+                foreach (FieldInfo field in finder.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
+                {
+                    field.SetValue(null, null);
+                }
+            }
         }
 
         private const int IDSystem = 1;
@@ -164,6 +178,31 @@ namespace ElvoTor.Tests
 
             Assert.Equal("In", list.Items.Single().Name);
             Assert.False(list.EditCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void HandInCKeyListHandsTheChosenCKeyBackToStock()
+        {
+            ServiceLocator.Current.GetService<IConfigurationService>().UpdateConfiguration(new Configuration());
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = IDSystem, Role = UserRole.Supervisor };
+            ServiceLocator.Current.GetService<IUsersService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IUsersService>().AddDemoUser(new User { ID = 2, IDSystem = IDSystem, IDCKey = 5 });
+            ServiceLocator.Current.GetService<IHandInsService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<ICKeysService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<ICKeysService>().CreateCKey(new CKey { ID = 5, IDSystem = IDSystem, Status = CKeyStatus.HandedOut, IDUser = 2, IDHandOut = 3 });
+            ServiceLocator.Current.GetService<IHandOutsService>().CreateHandOut(new HandOut { ID = 3, IDSystem = IDSystem, KeyType = HandOutKeyType.CKey, IDKey = 5, IDUser = 2 });
+            ViewModelSelectHandInCKeyList list = Open<ViewModelSelectHandInCKeyList>();
+            list.SelectedItem = list.Items.Single();
+            list.HandInText = "Back";
+
+            // The confirmation dialog needs WPF; the hand-in is stored before it.
+            Record.Exception(() => list.ConfirmationCommand.Execute(null));
+
+            CKey cKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(IDSystem, 5);
+            Assert.Equal(CKeyStatus.InStock, cKey.Status);
+            Assert.Equal(0, cKey.IDUser);
+            Assert.Equal("Back", ServiceLocator.Current.GetService<IHandInsService>().GetHandInByID(IDSystem, cKey.IDHandIn).HandInText);
+            Assert.Equal(0, ServiceLocator.Current.GetService<IUsersService>().GetUserByID(IDSystem, 2).IDCKey);
         }
     }
 }
