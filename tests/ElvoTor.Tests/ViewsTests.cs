@@ -5,7 +5,9 @@ using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.Commands;
 using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.Lists.RemoteList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Types.Accesses;
@@ -29,6 +31,7 @@ using ElvoTor.Utils.LazyFinders;
 using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
 using ElvoTor.ViewModels.Views.KeyBrokenLost;
 using ElvoTor.ViewModels.Views.Persons;
+using ElvoTor.ViewModels.Views.Remote;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -203,6 +206,23 @@ namespace ElvoTor.Tests
             Assert.Equal(0, cKey.IDUser);
             Assert.Equal("Back", ServiceLocator.Current.GetService<IHandInsService>().GetHandInByID(IDSystem, cKey.IDHandIn).HandInText);
             Assert.Equal(0, ServiceLocator.Current.GetService<IUsersService>().GetUserByID(IDSystem, 2).IDCKey);
+        }
+
+        [Fact]
+        public void RemotePDCardSavesTheNameAndMarkingGiven()
+        {
+            IRemotePDsService remotePDs = ServiceLocator.Current.GetService<IRemotePDsService>();
+            remotePDs.CreateRemotePD(new RemotePD { ID = 2, IDSystem = IDSystem, Name = "Desk" });
+
+            // The card needs WPF; the command leaves its list item before it opens it.
+            Record.Exception(() => new ShowCardCommand().Execute(new RemoteListItemRemotePDAdapter(remotePDs.GetRemotePDByID(IDSystem, 2))));
+            ViewModelRemotePDCard card = Open<ViewModelRemotePDCard>();
+            card.Name = "Front desk";
+            card.Marking = "PD-2";
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal("Front desk", remotePDs.GetRemotePDByID(IDSystem, 2).Name);
+            Assert.Equal("PD-2", remotePDs.GetRemotePDByID(IDSystem, 2).Marking);
         }
     }
 }
