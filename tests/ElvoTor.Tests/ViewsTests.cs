@@ -17,6 +17,7 @@ using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.User;
 using ElvoTor.ViewModels.Views.AuditTrail;
 using ElvoTor.ViewModels.Views.HandIn;
+using ElvoTor.ViewModels.Views.Lockchart;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Cards;
@@ -223,6 +224,26 @@ namespace ElvoTor.Tests
 
             Assert.Equal("Front desk", remotePDs.GetRemotePDByID(IDSystem, 2).Name);
             Assert.Equal("PD-2", remotePDs.GetRemotePDByID(IDSystem, 2).Marking);
+        }
+
+        [Fact]
+        public void CKeyLockchartListsTheElectronicSidesTheCKeyMayProgram()
+        {
+            ICKeysService cKeys = ServiceLocator.Current.GetService<ICKeysService>();
+            cKeys.DataLoaded = true;
+            cKeys.CreateCKey(new CKey { ID = 1, IDSystem = IDSystem, Type = CKeyType.Master });
+            cKeys.CreateCKey(new CKey { ID = 2, IDSystem = IDSystem, Type = CKeyType.Normal });
+            ElectronicKey key = NewElectronicKey(6);
+            NewCylinderOpenedBy(key, 1, CylinderType.EE, AccessType.None, AccessType.None);
+            NewCylinderOpenedBy(key, 2, CylinderType.MM, AccessType.None, AccessType.None);
+            ServiceLocator.Current.GetService<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.CKey, 2).SetAccess(1, AccessTypes.Get(AccessType.CKeyOFF, AccessType.NormalCKeyON));
+            ViewModelLockchartCKeys lockchart = Open<ViewModelLockchartCKeys>();
+
+            lockchart.SelectedCKey = lockchart.CKeys.Single(cKey => cKey.ID == 1);
+            Assert.Equal(CylinderSide.Both, lockchart.CylinderAccesses.Single().Side);
+
+            lockchart.SelectedCKey = lockchart.CKeys.Single(cKey => cKey.ID == 2);
+            Assert.Equal(CylinderSide.BSide, lockchart.CylinderAccesses.Single().Side);
         }
     }
 }
