@@ -17,5 +17,10 @@ namespace ElvoTor.Actions.Interfaces
         void DisableCKey(CKey cKey);
 
         void MarkCKeyAsLost(CKey cKey, string message = null);
+
+        /// <summary>
+        /// Shows the lockchart of the C-Keys of the current system.
+        /// </summary>
+        void ShowLockchart();
     }
 }

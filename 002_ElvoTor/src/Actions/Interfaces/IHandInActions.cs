@@ -25,5 +25,15 @@ namespace ElvoTor.Actions.Interfaces
         /// Hands in a mechanical key. Returns false on a missing right or an exception.
         /// </summary>
         bool HandInMechanicalKey(HandIn handIn, bool silent);
+
+        /// <summary>
+        /// Shows the handed-out C-Keys of the current system, to hand one in.
+        /// </summary>
+        void ShowSelectHandInCKeyList();
+
+        /// <summary>
+        /// Shows the hand-in letter templates.
+        /// </summary>
+        void ShowSelectHandInTextTemplateList();
     }
 }

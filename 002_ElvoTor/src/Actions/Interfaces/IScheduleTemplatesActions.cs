@@ -16,5 +16,10 @@ namespace ElvoTor.Actions.Interfaces
         void ShowNewScheduleTemplateCard();
 
         void DeleteScheduleTemplate(ScheduleTemplate scheduleTemplate);
+
+        /// <summary>
+        /// Shows the schedule templates of the current system.
+        /// </summary>
+        void ShowScheduleTemplateSelectionList();
     }
 }
