@@ -1,5 +1,23 @@
+using System;
+using System.Linq;
+using System.Reflection;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.Commands;
+using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.Lists.RemoteList;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Parameters.AuditTrail;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.User;
+using ElvoTor.ViewModels.Views.AuditTrail;
+using ElvoTor.ViewModels.Views.HandIn;
+using ElvoTor.ViewModels.Views.Lockchart;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Cards;
@@ -10,9 +28,11 @@ using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.LazyFinders;
 using ElvoTor.ViewModels.Views.HandOutInTextTemplates;
 using ElvoTor.ViewModels.Views.KeyBrokenLost;
 using ElvoTor.ViewModels.Views.Persons;
+using ElvoTor.ViewModels.Views.Remote;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -28,7 +48,23 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
             appController.RegisterActions();
+
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            ServiceLocator.Current.GetService<ICylindersService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IAccessesService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IElectronicKeysService>().DataLoaded = true;
+
+            // The lazy finders keep the first services they find; these tests register new ones.
+            foreach (Type finder in new[] { typeof(CylinderLazyFinder), typeof(HandOutLazyFinder), typeof(PersonLazyFinder) })
+            {
+                foreach (FieldInfo field in finder.GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
+                {
+                    field.SetValue(null, null);
+                }
+            }
         }
+
+        private const int IDSystem = 1;
 
         private static IParameterManager Parameters => ServiceLocator.Current.GetService<IParameterManager>();
 
@@ -80,6 +116,134 @@ namespace ElvoTor.Tests
             card.SaveCommand.Execute(null);
 
             Assert.Contains(ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>().GetHandInTextTemplates(), t => t.Name == "Return" && t.TemplateText == "Received back.");
+        }
+
+        private static ElectronicKey NewElectronicKey(int id)
+        {
+            ElectronicKey key = new ElectronicKey { ID = id, IDSystem = IDSystem, Name = "Key " + id, ProgrammedMode = CLIQAPIProgrammingMode.Functional };
+            ServiceLocator.Current.GetService<IElectronicKeysService>().CreateElectronicKey(key);
+            return key;
+        }
+
+        private static void NewCylinderOpenedBy(ElectronicKey key, int id, CylinderType type, AccessType a, AccessType b)
+        {
+            ServiceLocator.Current.GetService<ICylindersService>().CreateCylinder(new Cylinder { ID = id, IDSystem = IDSystem, Type = type, Position = id, AccessesIndex = id, Status = CylinderStatus.Installed, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) });
+            IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
+            (accessesService.GetAccessesByID(IDSystem, AccessesKeyType.ElectronicKey, key.ID) ?? accessesService.CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, key.ID)).SetAccess(id, AccessTypes.Get(a, b));
+        }
+
+        [Fact]
+        public void LostKeyCylinderListLeavesTheElectronicSidesChosen()
+        {
+            ElectronicKey key = NewElectronicKey(6);
+            NewCylinderOpenedBy(key, 1, CylinderType.EE, AccessType.ON, AccessType.ON);
+            NewCylinderOpenedBy(key, 2, CylinderType._E, AccessType.None, AccessType.ON);
+            NewCylinderOpenedBy(key, 3, CylinderType.EM, AccessType.OFF, AccessType.ON);
+            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
+            ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
+
+            Assert.Equal(new[] { "1A", "1B", "2Both" }, list.Items.Select(item => item.IDElement + item.CylinderSide.ToString()));
+
+            list.Items[0].Selected = false;
+            list.ConfirmationCommand.Execute(null);
+
+            Assert.Equal(new[] { "1B", "2Both" }, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>().KeyLostCylinderList.Select(item => item.IDElement + item.CylinderSide.ToString()));
+        }
+
+        [Fact]
+        public void KeyAuditTrailListsTheLastEventsOrTheDatesChosen()
+        {
+            ElectronicKey key = NewElectronicKey(6);
+            IAuditTrailKeysService auditTrails = ServiceLocator.Current.GetService<IAuditTrailKeysService>();
+            foreach (int daysAgo in new[] { 10, 1, 5 })
+            {
+                auditTrails.CreateAuditTrailItem(new KeyAuditTrailItem { IDSystem = IDSystem, IDElectronicKey = 6, DateTime = DateTime.Today.AddDays(-daysAgo) });
+            }
+
+            Parameters.AddParameter(new AuditTrailOptionsParameter { SpecificLines = true, AuditEventNumber = 2 });
+            Parameters.AddParameter(new KeyAuditTrailKeyParameter(key));
+            Assert.Equal(new[] { 1, 5 }, Open<ViewModelKeyAuditTrailList>().Items.Select(item => (DateTime.Today - item.Date).Days));
+
+            Parameters.AddParameter(new AuditTrailOptionsParameter { SpecificDates = true, StartDate = DateTime.Today.AddDays(-10), EndDate = DateTime.Today.AddDays(-5) });
+            Parameters.AddParameter(new KeyAuditTrailKeyParameter(key));
+            Assert.Equal(new[] { 5, 10 }, Open<ViewModelKeyAuditTrailList>().Items.Select(item => (DateTime.Today - item.Date).Days));
+            Assert.False(Parameters.ExistsParameter<AuditTrailOptionsParameter>());
+        }
+
+        [Fact]
+        public void HandInTemplateListShowsTheTemplatesOfItsType()
+        {
+            IHandOutInTextTemplatesService templates = ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>();
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "Out", TemplateType = HandOutInTextTemplateType.HandOut });
+            templates.CreateHandOutInTextTemplate(new HandOutInTextTemplate { Name = "In", TemplateType = HandOutInTextTemplateType.HandIn });
+            Parameters.AddParameter(new ShowSelectHandOutInTextTemplateParameter(HandOutInTextTemplateType.HandIn));
+
+            ViewModelSelectHandOutInTextTemplateList list = Open<ViewModelSelectHandOutInTextTemplateList>();
+
+            Assert.Equal("In", list.Items.Single().Name);
+            Assert.False(list.EditCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void HandInCKeyListHandsTheChosenCKeyBackToStock()
+        {
+            ServiceLocator.Current.GetService<IConfigurationService>().UpdateConfiguration(new Configuration());
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = IDSystem, Role = UserRole.Supervisor };
+            ServiceLocator.Current.GetService<IUsersService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IUsersService>().AddDemoUser(new User { ID = 2, IDSystem = IDSystem, IDCKey = 5 });
+            ServiceLocator.Current.GetService<IHandInsService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<ICKeysService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<ICKeysService>().CreateCKey(new CKey { ID = 5, IDSystem = IDSystem, Status = CKeyStatus.HandedOut, IDUser = 2, IDHandOut = 3 });
+            ServiceLocator.Current.GetService<IHandOutsService>().CreateHandOut(new HandOut { ID = 3, IDSystem = IDSystem, KeyType = HandOutKeyType.CKey, IDKey = 5, IDUser = 2 });
+            ViewModelSelectHandInCKeyList list = Open<ViewModelSelectHandInCKeyList>();
+            list.SelectedItem = list.Items.Single();
+            list.HandInText = "Back";
+
+            // The confirmation dialog needs WPF; the hand-in is stored before it.
+            Record.Exception(() => list.ConfirmationCommand.Execute(null));
+
+            CKey cKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(IDSystem, 5);
+            Assert.Equal(CKeyStatus.InStock, cKey.Status);
+            Assert.Equal(0, cKey.IDUser);
+            Assert.Equal("Back", ServiceLocator.Current.GetService<IHandInsService>().GetHandInByID(IDSystem, cKey.IDHandIn).HandInText);
+            Assert.Equal(0, ServiceLocator.Current.GetService<IUsersService>().GetUserByID(IDSystem, 2).IDCKey);
+        }
+
+        [Fact]
+        public void RemotePDCardSavesTheNameAndMarkingGiven()
+        {
+            IRemotePDsService remotePDs = ServiceLocator.Current.GetService<IRemotePDsService>();
+            remotePDs.CreateRemotePD(new RemotePD { ID = 2, IDSystem = IDSystem, Name = "Desk" });
+
+            // The card needs WPF; the command leaves its list item before it opens it.
+            Record.Exception(() => new ShowCardCommand().Execute(new RemoteListItemRemotePDAdapter(remotePDs.GetRemotePDByID(IDSystem, 2))));
+            ViewModelRemotePDCard card = Open<ViewModelRemotePDCard>();
+            card.Name = "Front desk";
+            card.Marking = "PD-2";
+            card.SaveCommand.Execute(null);
+
+            Assert.Equal("Front desk", remotePDs.GetRemotePDByID(IDSystem, 2).Name);
+            Assert.Equal("PD-2", remotePDs.GetRemotePDByID(IDSystem, 2).Marking);
+        }
+
+        [Fact]
+        public void CKeyLockchartListsTheElectronicSidesTheCKeyMayProgram()
+        {
+            ICKeysService cKeys = ServiceLocator.Current.GetService<ICKeysService>();
+            cKeys.DataLoaded = true;
+            cKeys.CreateCKey(new CKey { ID = 1, IDSystem = IDSystem, Type = CKeyType.Master });
+            cKeys.CreateCKey(new CKey { ID = 2, IDSystem = IDSystem, Type = CKeyType.Normal });
+            ElectronicKey key = NewElectronicKey(6);
+            NewCylinderOpenedBy(key, 1, CylinderType.EE, AccessType.None, AccessType.None);
+            NewCylinderOpenedBy(key, 2, CylinderType.MM, AccessType.None, AccessType.None);
+            ServiceLocator.Current.GetService<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.CKey, 2).SetAccess(1, AccessTypes.Get(AccessType.CKeyOFF, AccessType.NormalCKeyON));
+            ViewModelLockchartCKeys lockchart = Open<ViewModelLockchartCKeys>();
+
+            lockchart.SelectedCKey = lockchart.CKeys.Single(cKey => cKey.ID == 1);
+            Assert.Equal(CylinderSide.Both, lockchart.CylinderAccesses.Single().Side);
+
+            lockchart.SelectedCKey = lockchart.CKeys.Single(cKey => cKey.ID == 2);
+            Assert.Equal(CylinderSide.BSide, lockchart.CylinderAccesses.Single().Side);
         }
     }
 }

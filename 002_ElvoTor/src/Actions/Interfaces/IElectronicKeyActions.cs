@@ -4,6 +4,7 @@ namespace ElvoTor.Actions.Interfaces
     using System.Collections.ObjectModel;
     using ElvoTor.DataModel;
     using ElvoTor.DataModel.Lists.KeyList;
+    using ElvoTor.UIModel.AuditTrail;
     using ElvoTor.UIModel.CylinderAccesses;
 
     /// <summary>
@@ -59,5 +60,6 @@ namespace ElvoTor.Actions.Interfaces
         void ReturnToSystem(ElectronicKey electronicKey);
 
         void DeleteElectronicKey(KeyListItemElectronicKeyAdapter electronicKey);
+        void ExportAuditTrailCSV(ObservableCollection<ViewAuditTrailKeyItem> items, ElectronicKey key);
     }
 }

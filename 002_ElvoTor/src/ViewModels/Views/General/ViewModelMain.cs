@@ -75,6 +75,7 @@ namespace ElvoTor.ViewModels.Views.General
         public ICommand CylinderListReportCommand { get; private set; }
         public ICommand KeyListReportCommand { get; private set; }
         public ICommand LockchartReportCommand { get; private set; }
+        public ICommand ShowOverdueKeysNotificationsCommand { get; private set; }
         public ICommand OverdueKeysReportCommand { get; private set; }
         public ICommand OverdueEmployeesReportCommand { get; private set; }
         public ICommand OverdueVisitorsReportCommand { get; private set; }
@@ -115,6 +116,7 @@ namespace ElvoTor.ViewModels.Views.General
             CylinderListReportCommand = new RelayCommand(p => ReportManager.GenerateCylinderListReport(true));
             KeyListReportCommand = new RelayCommand(p => ReportManager.GenerateKeyListReport(true));
             LockchartReportCommand = new RelayCommand(p => LockchartActions.ShowReportSettings());
+            ShowOverdueKeysNotificationsCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().ShowOverdueKeysNotificationsList());
             OverdueKeysReportCommand = new RelayCommand(p => ReportManager.GenerateOverdueKeysReport());
             OverdueEmployeesReportCommand = new RelayCommand(p => ReportManager.GenerateOverdueEmployeesReport());
             OverdueVisitorsReportCommand = new RelayCommand(p => ReportManager.GenerateOverdueVisitorsReport());
