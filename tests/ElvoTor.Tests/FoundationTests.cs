@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Languages.Exceptions;
@@ -78,7 +80,7 @@ namespace ElvoTor.Tests
 
             languageManager.LoadAvailableLanguages();
 
-            Assert.Equal("ES", languageManager.ActivateDefaultLanguage());
+            Assert.Equal("es-ES", languageManager.ActivateDefaultLanguage());
             Assert.Equal("Cancel", languageManager["BUTTON_CANCEL"]);
             Assert.Equal("Copying...", languageManager["Copiando..."]);
             Assert.StartsWith("The System file is not compatible", languageManager["The System file is not compatible with the type of database you are currently logged into.\r\n\r\nCheck you are logged in to the correct database"]);
@@ -92,12 +94,12 @@ namespace ElvoTor.Tests
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
             languageManager.LoadAvailableLanguages();
 
-            languageManager.LoadLanguage("EN");
+            languageManager.LoadLanguage("en-US");
             Assert.Throws<LanguageManagerLanguageFileNotFoundException>(() => languageManager.LoadLanguage("XX"));
 
-            Assert.Equal("EN", languageManager.IDLanguage);
+            Assert.Equal("en-US", languageManager.IDLanguage);
             Assert.Equal("Language manager error.", languageManager["EXCEPTIONS.LANGUAGE_MANAGER_EXCEPTION"]);
-            Assert.Equal("ES", languageManager.ActivateDefaultLanguage());
+            Assert.Equal("es-ES", languageManager.ActivateDefaultLanguage());
             Assert.Equal("Error del gestor de idiomas.", languageManager["EXCEPTIONS.LANGUAGE_MANAGER_EXCEPTION"]);
         }
 
@@ -126,6 +128,26 @@ namespace ElvoTor.Tests
 
             personsService.DeletePerson(person);
             Assert.Null(personsService.GetPersonByID(1, 7));
+        }
+
+        [Fact]
+        public void AutomaticSystemBackupFindsTheEnglishLanguageAndKeepsTheUsersOne()
+        {
+            AppController appController = new AppController();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+            languageManager.LoadAvailableLanguages();
+            languageManager.ActivateDefaultLanguage();
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = 1, SystemNumber = "100200" };
+
+            // The progress view needs WPF; the file name is made before it.
+            Exception exception = Record.Exception(() => ServiceLocator.Current.GetService<IBackupActions>().DoSystemBackup(true));
+
+            Assert.IsNotType<LanguageManagerLanguageFileNotFoundException>(exception);
+            Assert.Equal("es-ES", languageManager.IDLanguage);
         }
     }
 }

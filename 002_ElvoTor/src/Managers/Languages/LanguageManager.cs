@@ -219,10 +219,8 @@ namespace ElvoTor.Managers.Languages
             {
                 LogManager.LogTechnical("AvailableFiles : " + l_AvailableFiles[l_Index]);
 
-                // The ID is the two characters at position 9 of the file name, so every file
-                // matching the mask must have a name at least 11 characters long, or Substring
-                // throws and stops the loop.
-                l_StrID = Path.GetFileName(l_AvailableFiles[l_Index]).Substring(9, 2);
+                // The ID is the file name after "Language_" and before its extension.
+                l_StrID = Path.GetFileNameWithoutExtension(l_AvailableFiles[l_Index]).Substring(9);
 
                 LogManager.LogTechnical("ID = " + l_StrID);
 

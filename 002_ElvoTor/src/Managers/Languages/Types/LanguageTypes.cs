@@ -5,9 +5,9 @@ namespace ElvoTor.Managers.Languages.Types
     /// </summary>
     public static class LanguageTypes
     {
-        public const string Spanish = "ES";
+        public const string Spanish = "es-ES";
 
-        public const string English = "EN";
+        public const string English = "en-US";
         public const string German = "DE";
         public const string Italian = "IT";
         public const string Portuguese = "PT";

@@ -6,9 +6,9 @@ namespace ElvoTor.Managers.Languages.Types
     public static class LocationFileNameTypes
     {
         /// <summary>
-        /// Language files: "Language_" and the two-letter language ID.
+        /// Language files: "Language_" and the language ID.
         /// </summary>
-        public const string MASK_LANGUAGE = "Language_??.lng";
+        public const string MASK_LANGUAGE = "Language_*.lng";
 
         public const string LANGUAGE_FILE_FORMAT = "Language_{0}.lng";
     }
