@@ -499,5 +499,18 @@ namespace ElvoTor.Tests
             Assert.Equal(AccessType.Minus_OFF, transition.Transition(AccessType.OFF_ON, AccessType.ON_OFF));
             Assert.Equal(AccessType.Plus_Minus, transition.Transition(AccessType.Plus_OFF, AccessType.Plus_Minus));
         }
+
+        [Fact]
+        public void GroupMovedDownGoesBelowTheCylinderAfterItsLastMember()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Name = "Floor 1", Position = 1, CylinderQty = 1 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder member = NewCylinder(4, CylinderType.MM, 2, 3);
+            Cylinder next = NewCylinder(5, CylinderType.MM, 3);
+
+            Get<ICylinderActions>().MoveGroupDown(new CylinderListItemCylinderGroupAdapter(group), true);
+
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { next.Position, group.Position, member.Position });
+        }
     }
 }

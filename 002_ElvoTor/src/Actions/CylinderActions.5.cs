@@ -246,9 +246,9 @@ namespace ElvoTor.Actions
                 {
                     LogManager.LogTechnical("CylinderActions.MoveGroupDown - Swapping Master Cylinder");
                     Cylinder masterCylinder = null;
-                    // The entry one row below the group row is taken to be a single cylinder. The
-                    // group moves down by one past it.
-                    masterCylinder = (entireCylinderList.Find(x => x.Position == cylinderGroupAdapter.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                    // The entry one row below the group's last member is taken to be a single
+                    // cylinder. The group moves down by one past it.
+                    masterCylinder = (entireCylinderList.Find(x => x.Position == cylinderGroupAdapter.Position + cylinderGroup.CylinderQty + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
                     masterCylinder.Position -= 10000000;
                     cylinderService.UpdateCylinder(masterCylinder);
                     cylinderGroup.Position = cylinderGroup.Position + 1;
