@@ -512,5 +512,20 @@ namespace ElvoTor.Tests
 
             Assert.Equal(new[] { 1, 2, 3 }, new[] { next.Position, group.Position, member.Position });
         }
+
+        [Fact]
+        public void CylinderCreatedIntoAGroupIsCountedAndListedAsItsMember()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Name = "Floor 1", Position = 1, AccessesIndex = 3 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder cylinder = new Cylinder { Name = "Door B", Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
+
+            // The confirmation dialog needs WPF; the cylinder is stored before it.
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(cylinder, group));
+
+            Assert.Equal(new[] { cylinder }, Get<ICylindersService>().GetCylindersByCylinderGroup(group));
+            Assert.Equal(1, group.CylinderQty);
+            Assert.Equal(2, cylinder.Position);
+        }
     }
 }

@@ -319,7 +319,9 @@ namespace ElvoTor.Actions
                         serviceGroups.MoveCylinderGroupPositionsInDB(cylinder.IDSystem, cylinder.Position + 1, count: 1);
                         serviceGroups.MoveCylinderGroupPositionsInMemory(cylinder.IDSystem, cylinder.Position + 1, count: 1);
 
-                        serviceCylinders.UpdateCylinder(cylinder);
+                        serviceCylinders.ChangeParentCylinderGroup(cylinder.IDSystem, cylinder, 0, cylinderGroup.ID);
+                        cylinderGroup.CylinderQty++;
+                        serviceGroups.UpdateCylinderGroup(cylinderGroup);
 
                         // The second argument to UpdateCylinderCore marks the cylinder as newly
                         // created by hand. The third marks the status as unchanged.
