@@ -527,5 +527,20 @@ namespace ElvoTor.Tests
             Assert.Equal(1, group.CylinderQty);
             Assert.Equal(2, cylinder.Position);
         }
+
+        [Fact]
+        public void CopiedAuthorizationsReachACylinderWithoutAccesses()
+        {
+            Cylinder source = NewCylinder(1, CylinderType.EM, 1);
+            Cylinder target = NewCylinder(2, CylinderType.EM, 2);
+            NewElectronicKey(6);
+            Accesses accesses = AccessesOf(AccessesKeyType.ElectronicKey, 6);
+            accesses.SetAccess(source.AccessesIndex, AccessTypes.Get(AccessType.ON));
+
+            // The source is chosen in a dialog that needs WPF; the copy it starts is run directly.
+            typeof(CylinderActions).GetMethod("CopyCylinderAuthorizationsInternally", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<ICylinderActions>(), new object[] { source, target });
+
+            Assert.Equal(AccessType.Plus, accesses.GetAccessA(target.AccessesIndex));
+        }
     }
 }

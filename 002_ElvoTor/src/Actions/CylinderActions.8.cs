@@ -150,9 +150,8 @@ namespace ElvoTor.Actions
                     var sourceCylinderAccessType = accessesItem.GetAccess(sourceCylinder.AccessesIndex);
                     var targetCylinderAccessType = accessesItem.GetAccess(targetCylinder.AccessesIndex);
 
-                    // A row that grants nothing on the target cylinder is left alone, even if it
-                    // grants access on the source.
-                    if (targetCylinderAccessType.IsEmpty())
+                    // A row that grants nothing on either cylinder is left alone.
+                    if (targetCylinderAccessType.IsEmpty() && sourceCylinderAccessType.IsEmpty())
                     {
                         continue;
                     }
