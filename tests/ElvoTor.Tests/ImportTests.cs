@@ -97,6 +97,32 @@ namespace ElvoTor.Tests
             writer.Write(new byte[size]);
         }
 
+        /// <summary>
+        /// A cylinders section of version 1.0 holding the cylinder "Door" (PID 7, marking D-1), with no electronic product.
+        /// </summary>
+        private static Action<BinaryWriter> CylinderDoor()
+        {
+            return Section(SGUFISectionType.Cylinders, 1, 0, 1, w =>
+            {
+                w.Write(7);
+                w.Write(3);
+                foreach (string text in new[] { "Door", "", "D-1", "", "", "", "", "", "30", "30" })
+                {
+                    Text(w, text);
+                }
+                w.Write(1);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write(10);
+                w.Write(11);
+                w.Write(12);
+                w.Write(13);
+                w.Write((short)1);
+                w.Write((short)1);
+                w.Write((short)0);
+            });
+        }
+
         #endregion
 
         [Fact]
@@ -136,25 +162,7 @@ namespace ElvoTor.Tests
         [Fact]
         public void ParseELS_ReadsOlderCylinderSectionsUpToTheirOwnFields()
         {
-            string fileName = WriteSGUFIFile(".ELS", Systems("123456"), Section(SGUFISectionType.Cylinders, 1, 0, 1, w =>
-            {
-                w.Write(7);
-                w.Write(3);
-                foreach (string text in new[] { "Door", "", "D-1", "", "", "", "", "", "30", "30" })
-                {
-                    Text(w, text);
-                }
-                w.Write(1);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write(10);
-                w.Write(11);
-                w.Write(12);
-                w.Write(13);
-                w.Write((short)1);
-                w.Write((short)1);
-                w.Write((short)0);
-            }));
+            string fileName = WriteSGUFIFile(".ELS", Systems("123456"), CylinderDoor());
 
             SGUFIImportContext context = new ELSImporter().ParseFile(fileName, SGUFIImportMode.FirstImport);
 
@@ -263,6 +271,18 @@ namespace ElvoTor.Tests
             Assert.Equal(4, context.Data.ExportVersion);
             Assert.Equal("39_5_7", context.Data.RemotePDs.Single().ID);
             Assert.Equal(XMLRemotePDType.MOBILE_PD, context.Data.RemotePDs.Single().DeviceType);
+        }
+
+        [Fact]
+        public void UpdateELN_AddsACylinderWithoutElectronicProductWithEmptyCOptions()
+        {
+            SGUFIImportContext context = new ELSImporter().ParseFile(WriteSGUFIFile(".ELN", Systems("123456"), CylinderDoor()), SGUFIImportMode.FirstImport);
+
+            new SGUFIELSCylindersAdapter(new SGUFIAdapterContext(context, IDSystem, CLIQAPIAACompany.Generic, new CKey())).Update();
+
+            Cylinder cylinder = ServiceLocator.Current.GetService<ICylindersService>().GetCylinderByExternalID(IDSystem, "7");
+            Assert.Equal(new byte[8], cylinder.COptionsA.COptions);
+            Assert.Equal(new byte[8], cylinder.COptionsB.COptions);
         }
     }
 }

@@ -1092,6 +1092,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
                     }
 
+                    c.COptionsA = c.COptionsA ?? new CLIQApi.Types.CLIQAPICOptions(new byte[8]);
 
                     if (PIDElectronicProductFallback > 0 && PIDElectronicProductFallback != 999999999 && PIDElectronicProductFallback != 999999998)
                     {
@@ -1160,6 +1161,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
                     }
 
+                    c.COptionsB = c.COptionsB ?? new CLIQApi.Types.CLIQAPICOptions(new byte[8]);
 
                     if (PIDElectronicProductFallback > 0 && PIDElectronicProductFallback != 999999999 && PIDElectronicProductFallback != 999999998)
                     {
