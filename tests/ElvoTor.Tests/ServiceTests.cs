@@ -448,5 +448,17 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { KeyListItemType.KeyLine, KeyListItemType.MechanicalKey, KeyListItemType.KeyGroup, KeyListItemType.ElectronicKey, KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
             Assert.False(lockchartService.SearchScannedKey(NewElectronicKey(5, 11, KeyStatus.InStock, 0)));
         }
+
+        [Fact]
+        public void CylindersOfASystemLeaveOutThoseOfOtherSystems()
+        {
+            ICylindersService cylindersService = Get<ICylindersService>();
+            cylindersService.DataLoaded = true;
+            Cylinder own = new Cylinder { ID = 1, IDSystem = IDSystem, AccessesIndex = 1, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) };
+            cylindersService.CreateCylinder(own);
+            cylindersService.CreateCylinder(new Cylinder { ID = 2, IDSystem = 2, AccessesIndex = 2, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) });
+
+            Assert.Equal(new[] { own }, cylindersService.GetCylindersBySystem(IDSystem).ToArray());
+        }
     }
 }

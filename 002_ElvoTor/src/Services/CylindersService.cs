@@ -121,7 +121,7 @@ namespace ElvoTor.Services {
         public ObservableCollection<Cylinder> GetCylindersBySystem(int idSystem)
         {
             loadDataBySystem(idSystem);
-            return Entities;
+            return new ObservableCollection<Cylinder>(Entities.Where(x => x.IDSystem == idSystem));
         }
 
         /// <summary>
