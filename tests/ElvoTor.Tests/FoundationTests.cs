@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.Context;
@@ -14,6 +15,9 @@ using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Events;
+using ElvoTor.Types.Keys;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -148,6 +152,21 @@ namespace ElvoTor.Tests
 
             Assert.IsNotType<LanguageManagerLanguageFileNotFoundException>(exception);
             Assert.Equal("es-ES", languageManager.IDLanguage);
+        }
+
+        [Fact]
+        public void EventLogTextsOfStatusesAndAccessChangesStandInEveryLanguage()
+        {
+            ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+            languageManager.LoadAvailableLanguages();
+            object[] values = Enum.GetValues(typeof(CylinderStatus)).Cast<object>().Concat(Enum.GetValues(typeof(KeyStatus)).Cast<object>())
+                .Concat(Enum.GetValues(typeof(EventAccessChangeType)).Cast<object>()).Concat(Enum.GetValues(typeof(EventAccessChangedElementType)).Cast<object>()).ToArray();
+
+            foreach (string idLanguage in new[] { "en-US", "es-ES" })
+            {
+                languageManager.LoadLanguage(idLanguage);
+                Assert.DoesNotContain(values, value => languageManager[value.ToString()].StartsWith("-*"));
+            }
         }
     }
 }
