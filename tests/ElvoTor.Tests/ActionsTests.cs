@@ -1,12 +1,14 @@
 using System;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.License;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Events;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
 
@@ -82,6 +84,25 @@ namespace ElvoTor.Tests
             Get<ICLIQLicenseManager>().CurrentMKS = "123456";
             Assert.True(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("123456"));
             Assert.False(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("654321"));
+        }
+
+        [Fact]
+        public void MechanicalKeyCreatedByAUserWithoutCKeyGetsItsCreationEvent()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            ProgramContext.Current.Authentication.AuthenticatedCKey = null;
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters() { IDSystem = IDSystem, NextIDMechanicalKey = 4 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IKeyLinesService>().DataLoaded = true;
+            Get<IKeyLinesService>().CreateKeyLine(new KeyLine { ID = 1, IDSystem = IDSystem });
+            Get<IMechanicalKeysService>().DataLoaded = true;
+            Get<IEventsImportCreationService>().DataLoaded = true;
+
+            // The message dialog needs WPF; the key and its event are stored before it.
+            Record.Exception(() => Get<IMechanicalKeyActions>().CreateMechanicalKey(new MechanicalKey { IDSystem = IDSystem, IDKeyLine = 1, Name = "Spare" }));
+
+            Assert.NotNull(Get<IMechanicalKeysService>().GetMechanicalKeyByID(IDSystem, 4));
+            Assert.NotNull(Get<IEventsImportCreationService>().GetEventByID(IDSystem, EventElementType.MechanicalKey, 4));
         }
     }
 }

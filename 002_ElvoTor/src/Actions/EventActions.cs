@@ -27,7 +27,7 @@ namespace ElvoTor.Actions
 
         public void GenerateMechanicalKeyImportCreationEvent(MechanicalKey mechanicalKey, DateTime importCreationDateTime, CKey cKey)
         {
-            GenerateImportCreationEvent(mechanicalKey.IDSystem, EventElementType.MechanicalKey, mechanicalKey.ID, importCreationDateTime, cKey.ID, (byte)mechanicalKey.Status);
+            GenerateImportCreationEvent(mechanicalKey.IDSystem, EventElementType.MechanicalKey, mechanicalKey.ID, importCreationDateTime, cKey?.ID ?? 0, (byte)mechanicalKey.Status);
         }
 
         public void GenerateCylinderImportCreationEvent(Cylinder cylinder, DateTime importCreationDateTime, CKey cKey)
