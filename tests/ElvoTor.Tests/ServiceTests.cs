@@ -9,6 +9,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
@@ -459,6 +460,18 @@ namespace ElvoTor.Tests
             cylindersService.CreateCylinder(new Cylinder { ID = 2, IDSystem = 2, AccessesIndex = 2, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) });
 
             Assert.Equal(new[] { own }, cylindersService.GetCylindersBySystem(IDSystem).ToArray());
+        }
+
+        [Fact]
+        public void CKeyInStockIsInThePossessionOfNoEmployeeWithoutUser()
+        {
+            ICKeysService cKeysService = Get<ICKeysService>();
+            cKeysService.DataLoaded = true;
+            cKeysService.CreateCKey(new CKey { ID = 9, IDSystem = IDSystem, Status = CKeyStatus.InStock });
+            Get<IElectronicKeysService>().DataLoaded = true;
+            Get<IMechanicalKeysService>().DataLoaded = true;
+
+            Assert.Empty(Get<IKeysInPossessionListService>().GetKeysInPossessionListBySystem(IDSystem, 1, 0));
         }
     }
 }

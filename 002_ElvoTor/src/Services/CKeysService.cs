@@ -107,7 +107,7 @@ namespace ElvoTor.Services
 
             foreach (CKey cKey in Entities)
             {
-                if (cKey.IDUser == idPerson)
+                if (idPerson > 0 && cKey.IDUser == idPerson)
                     results.Add(cKey);
             }
             return results;
