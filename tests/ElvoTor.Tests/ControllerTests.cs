@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
@@ -27,6 +30,7 @@ using ElvoTor.Utils.Jobs.JobProcessors;
 using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Jobs.JobTaskGenerators;
 using ElvoTor.Utils.LazyFinders;
+using ElvoTor.Utils.RestData;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -262,6 +266,35 @@ namespace ElvoTor.Tests
 
             Assert.True(Get<IAccessesService>().GetAccessesByID(IDSystem, AccessesKeyType.KeyGroup, 10).GetAccess(cylinder.AccessesIndex) == AccessTypes.Get(AccessType.OFF, AccessType.ON));
             Assert.True(AccessOfKey(cylinder) == AccessTypes.Get(AccessType.OFF, AccessType.ON_ON));
+        }
+
+        [Fact]
+        public void ControllerIsCalledAtTheAddressItsCardSet()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Get<IControllersService>().DataLoaded = true;
+            Get<IControllersService>().CreateController(new Controller { IDSystem = IDSystem, UseCustomIP = true, IPAddress = "controller.invalid", Port = "4443" });
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://localhost:" + port + "/api/");
+                listener.Start();
+                // As the controller card sets it for a custom address.
+                RestCaller.URLBase = "http://localhost:" + port + "/api";
+                Task<HttpListenerContext> received = listener.GetContextAsync();
+
+                Task call = Get<IControllersService>().GetControllerVersionAsync();
+
+                Assert.True(received.Wait(10000));
+                received.Result.Response.Close();
+                Assert.Equal("/api/controller/version", received.Result.Request.Url.AbsolutePath);
+                call.Wait(10000);
+            }
+            RestCaller.URLBase = null;
         }
     }
 }

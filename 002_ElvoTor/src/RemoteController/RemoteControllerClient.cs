@@ -9,6 +9,7 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CLIQ;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.RestData;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -404,14 +405,14 @@ namespace ElvoTor.RemoteController
         #region Transport
 
         /// <summary>
-        /// Sends the request to the controller of the current system, or to the given address.
-        /// A call that gets no answer gives status code 0.
+        /// Sends the request to the controller of the current system, at the base address its card
+        /// set, or to the given address. A call that gets no answer gives status code 0.
         /// </summary>
         private async Task<RestResult<T>> SendAsync<T>(HttpMethod method, string route, object body = null, string ipAddress = null)
         {
             Controller controller = Controller;
             string address = ipAddress ?? controller.IPAddress;
-            string baseAddress = "https://" + address + (string.IsNullOrEmpty(controller.Port) ? "" : ":" + controller.Port) + "/";
+            string baseAddress = ipAddress == null && RestCaller.URLBase != null ? RestCaller.URLBase + "/" : "https://" + address + (string.IsNullOrEmpty(controller.Port) ? "" : ":" + controller.Port) + "/";
 
             HttpClientHandler handler = new HttpClientHandler();
             handler.ServerCertificateCustomValidationCallback = (message, certificate, chain, errors) =>
