@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading.Tasks;
+using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
@@ -16,12 +18,14 @@ using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CLIQ;
 using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.RemotePDs;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.UIModel.CylinderAccesses;
@@ -295,6 +299,22 @@ namespace ElvoTor.Tests
                 call.Wait(10000);
             }
             RestCaller.URLBase = null;
+        }
+
+        [Fact]
+        public void RemotePDConfigurationFileHoldsItsConfigurationCode()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Configuration configuration = new Configuration();
+            configuration.AACode.Value = CLIQAACode.Generic;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            string fileName = Path.GetTempFileName();
+
+            // The save dialog and the progress view that runs the writing need WPF; the writing is run directly.
+            typeof(RemotePDActions).GetMethod("GenerateConfigFileCallback", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Get<IRemotePDActions>(), new object[] { new RemotePD { Type = RemotePDType.WallPD, CLIQGroup = 7, CLIQUID = 1001 }, fileName });
+
+            Assert.Equal("1_100200_38_7_1001_h", File.ReadAllText(fileName));
         }
     }
 }

@@ -95,7 +95,7 @@ namespace ElvoTor.Actions
 
         private async void GenerateConfigFileCallback(RemotePD remotePD, string filepath)
         {
-
+            File.WriteAllText(filepath, GetConfigurationCode(remotePD));
         }
 
 
