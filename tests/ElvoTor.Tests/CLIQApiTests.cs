@@ -3,12 +3,14 @@ namespace ElvoTor.Tests
     using System.Linq;
     using ElvoTor.AppFlow;
     using ElvoTor.CLIQApi.CLIQAPICommands;
+    using ElvoTor.CLIQApi.Exceptions.ACK;
     using ElvoTor.CLIQApi.Interfaces;
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.CLIQApi.Utils;
     using ElvoTor.DataModel;
     using ElvoTor.Managers.License.Interfaces;
     using ElvoTor.Types.Cylinders;
+    using ElvoTor.Types.Keys;
     using ElvoTor.Types.Lockchart;
     using ElvoTor.Utils.Cylinders;
     using ElvoTor.Utils.Jobs.JobProcessors;
@@ -145,6 +147,14 @@ namespace ElvoTor.Tests
             Assert.False(cylinderUtils.IsDoubleElectronic(singleB));
             Assert.False(cylinderUtils.IsElectronic(mm));
             Assert.True(cylinderUtils.IsMechanical(mm));
+        }
+
+        [Fact]
+        public void KeyValidityWriteIsRefusedAsTheDeviceRefusesAnUnknownCommand()
+        {
+            ICLIQAPI cliqAPI = ServiceLocator.Current.GetService<ICLIQAPI>();
+
+            Assert.Throws<CLIQAPIACKUnknownCommandCodeException>(() => cliqAPI.Time.SetKeyValidity(CLIQAPIPDPort.Key, KeyValidityMode.Never, null, null));
         }
     }
 }

@@ -1,5 +1,7 @@
-// Stand-in for the programming device: no CLIQ device is here, so the time, validity and
-// schedules of a key are written to none and its operational schedule is read from none.
+// Stand-in for the programming device: the commands that set the time, validity and schedules
+// of a key and read its operational schedule are not in the program's source, so each is
+// answered as one the device does not know.
+using ElvoTor.CLIQApi.Exceptions.ACK;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.Base;
 using ElvoTor.CLIQApi.Types;
@@ -14,32 +16,32 @@ namespace ElvoTor.CLIQApi.Parts
     {
         public void SetTime(CLIQAPIPDPort pdPort, DateTime dateTime)
         {
-            LogManager.LogTechnical($"CLIQAPITime.SetTime - {pdPort}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
 
         public void SetDST(CLIQAPIPDPort pdPort, DateTime? dstSummer, DateTime? dstWinter)
         {
-            LogManager.LogTechnical($"CLIQAPITime.SetDST - {pdPort}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
 
         public void SetKeyValidity(CLIQAPIPDPort pdPort, KeyValidityMode validityMode, DateTime? validityFrom, DateTime? validityTo)
         {
-            LogManager.LogTechnical($"CLIQAPITime.SetKeyValidity - {pdPort}: {validityMode}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
 
         public void SetKeyStandardSchedule(CLIQAPIPDPort pdPort, KeyStandardSchedule schedule)
         {
-            LogManager.LogTechnical($"CLIQAPITime.SetKeyStandardSchedule - {pdPort}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
 
         public void SetKeyAdvancedScheduleSlot(CLIQAPIPDPort pdPort, KeyAdvancedScheduleSlot slot, byte slotNumber)
         {
-            LogManager.LogTechnical($"CLIQAPITime.SetKeyAdvancedScheduleSlot - {pdPort}: {slotNumber}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
 
         public void GetOperationalSchedule(CLIQAPIPDPort pdPort, int day, ElectronicKey electronicKey, KeyStandardSchedule schedule)
         {
-            LogManager.LogTechnical($"CLIQAPITime.GetOperationalSchedule - {pdPort}: {day}");
+            throw new CLIQAPIACKUnknownCommandCodeException();
         }
     }
 }
