@@ -5,9 +5,11 @@ using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.User;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.DependencyInjection;
 using Xunit;
@@ -115,6 +117,19 @@ namespace ElvoTor.Tests
 
             Assert.Equal(5, cKey.TotalMemorySize);
             Assert.True(Get<ICLIQAPI>().Information.IsElementAuthenticated(CLIQAPIPDPort.SystemKey));
+        }
+
+        [Fact]
+        public void UserWhoIsNoEmployeeIsActivatedByTheSupervisor()
+        {
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = IDSystem, Role = UserRole.Supervisor };
+            Get<IPersonsService>().DataLoaded = true;
+            User user = new User { ID = 2, IDSystem = IDSystem, Role = UserRole.Approver, Status = UserStatus.Inactive };
+
+            // The message dialog that tells the result needs WPF.
+            Exception exception = Record.Exception(() => Get<IUserActions>().ActivateUser(user));
+
+            Assert.IsNotType<NullReferenceException>(exception);
         }
     }
 }

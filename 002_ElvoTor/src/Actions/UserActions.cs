@@ -134,7 +134,7 @@ namespace ElvoTor.Actions
             }
 
             var employeesService = ServiceLocator.Current.GetService<IEmployeesService>();
-            if (employeesService.GetEmployeeByID(user.IDSystem, user.IDEmployee).Status == PersonStatus.Inactive)
+            if (employeesService.GetEmployeeByID(user.IDSystem, user.IDEmployee)?.Status == PersonStatus.Inactive)
             {
                 LogManager.LogTechnical("User can't be activated because employee is deactivated");
                 MessageDialogManager.ShowInformation(LanguageManager["The user cannot be deactivated because employee is deactivated."]);
