@@ -38,62 +38,30 @@ namespace ElvoTor.CLIQApi.Utils.Encryption
 
         public byte[] Encrypt(byte[] data)
         {
-            SymmetricAlgorithm algorithm = CreateAlgorithm();
-            if (algorithm == null)
+            switch (Method)
             {
-                return null;
+                case CLIQAPIEncryptionMethod.AES:
+                    return EncryptAES(data);
+                case CLIQAPIEncryptionMethod.DES:
+                    return EncryptDES(data);
+                case CLIQAPIEncryptionMethod.TripleDES:
+                    return EncryptTripleDES(data);
             }
-            algorithm.Padding = (data.Length % (algorithm.BlockSize / 8) != 0) ? PaddingMode.Zeros : PaddingMode.None;
-            try
-            {
-                byte[] rgbIV = ((_iv == null) ? new byte[algorithm.BlockSize / 8] : _iv.GetData());
-                byte[] result = Transform(algorithm.CreateEncryptor(_key.GetData(), rgbIV), data);
-                if (_iv != null || Method != CLIQAPIEncryptionMethod.AES)
-                {
-                    _iv = new ProtectedBytes(rgbIV);
-                }
-                return result;
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return null;
         }
 
         public byte[] Decrypt(byte[] data)
         {
-            SymmetricAlgorithm algorithm = CreateAlgorithm();
-            if (algorithm == null)
+            switch (Method)
             {
-                return null;
+                case CLIQAPIEncryptionMethod.AES:
+                    return DecryptAES(data);
+                case CLIQAPIEncryptionMethod.DES:
+                    return DecryptDES(data);
+                case CLIQAPIEncryptionMethod.TripleDES:
+                    return DecryptTripleDES(data);
             }
-            algorithm.Padding = PaddingMode.None;
-            try
-            {
-                byte[] iv = ((_iv == null) ? new byte[algorithm.BlockSize / 8] : _iv.GetData());
-                ICryptoTransform transform;
-                if (Method == CLIQAPIEncryptionMethod.TripleDES && TripleDES.IsWeakKey(_key.GetData()))
-                {
-                    algorithm.GetType().GetField("KeyValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(algorithm, _key.GetData());
-                    transform = algorithm.GetType().GetMethod("_NewEncryptor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(algorithm, new object[5]
-                    {
-                    algorithm.Key,
-                    algorithm.Mode,
-                    iv,
-                    algorithm.FeedbackSize,
-                    1
-                    }) as ICryptoTransform;
-                }
-                else
-                {
-                    transform = algorithm.CreateDecryptor(_key.GetData(), iv);
-                }
-                return Transform(transform, data);
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return null;
         }
 
         public void SetInitialVector(byte[] newIV)
@@ -117,48 +85,268 @@ namespace ElvoTor.CLIQApi.Utils.Encryption
             _iv = null;
         }
 
-        /// <summary>
-        /// The cipher of the method, in the mode set; null for a mode it does not know.
-        /// </summary>
-        private SymmetricAlgorithm CreateAlgorithm()
+        private byte[] EncryptAES(byte[] data)
         {
-            SymmetricAlgorithm algorithm;
-            switch (Method)
+            RijndaelManaged aes = new RijndaelManaged();
+            aes.KeySize = 128;
+            aes.Padding = PaddingMode.None;
+            if (data.Length % 16 != 0)
             {
-                case CLIQAPIEncryptionMethod.AES:
-                    algorithm = new RijndaelManaged { KeySize = 128 };
-                    break;
-                case CLIQAPIEncryptionMethod.DES:
-                    algorithm = new DESCryptoServiceProvider { KeySize = 64 };
-                    break;
-                case CLIQAPIEncryptionMethod.TripleDES:
-                    algorithm = new TripleDESCryptoServiceProvider { KeySize = 128 };
-                    break;
-                default:
-                    return null;
+                aes.Padding = PaddingMode.Zeros;
             }
             switch (Mode)
             {
                 case CLIQAPIEncryptionMode.ECB:
-                    algorithm.Mode = CipherMode.ECB;
-                    return algorithm;
+                    aes.Mode = CipherMode.ECB;
+                    break;
                 case CLIQAPIEncryptionMode.CBC:
-                    algorithm.Mode = CipherMode.CBC;
-                    return algorithm;
+                    aes.Mode = CipherMode.CBC;
+                    break;
                 default:
                     return null;
             }
+            try
+            {
+                byte[] result = null;
+                byte[] rgbIV = ((_iv == null) ? new byte[16] : _iv.GetData());
+                ICryptoTransform transform = aes.CreateEncryptor(_key.GetData(), rgbIV);
+                aes.IV = rgbIV;
+                using (MemoryTributary outputStream = new MemoryTributary())
+                {
+                    using (CryptoStream cryptoStream = new CryptoStream(outputStream, transform, CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(data, 0, data.Length);
+                    }
+                    result = outputStream.ToArray();
+                }
+                if (_iv != null)
+                {
+                    _iv = new ProtectedBytes(aes.IV);
+                }
+                return result;
+            }
+            catch
+            {
+                return null;
+            }
         }
 
-        private static byte[] Transform(ICryptoTransform transform, byte[] data)
+        private byte[] DecryptAES(byte[] data)
         {
-            using (MemoryTributary outputStream = new MemoryTributary())
+            RijndaelManaged aes = new RijndaelManaged();
+            aes.KeySize = 128;
+            switch (Mode)
             {
-                using (CryptoStream cryptoStream = new CryptoStream(outputStream, transform, CryptoStreamMode.Write))
+                case CLIQAPIEncryptionMode.ECB:
+                    aes.Mode = CipherMode.ECB;
+                    break;
+                case CLIQAPIEncryptionMode.CBC:
+                    aes.Mode = CipherMode.CBC;
+                    break;
+                default:
+                    return null;
+            }
+            try
+            {
+                byte[] result = null;
+                byte[] iv = ((_iv == null) ? new byte[16] : _iv.GetData());
+                aes.Padding = PaddingMode.None;
+                using (MemoryTributary memoryTributary = new MemoryTributary())
                 {
-                    cryptoStream.Write(data, 0, data.Length);
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryTributary, aes.CreateDecryptor(_key.GetData(), iv), CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(data, 0, data.Length);
+                        cryptoStream.Close();
+                    }
+                    result = memoryTributary.ToArray();
                 }
-                return outputStream.ToArray();
+                return result;
+            }
+            catch
+            {
+                return null;
+            }
+        }
+
+        private byte[] EncryptDES(byte[] data)
+        {
+            DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+            dESCryptoServiceProvider.KeySize = 64;
+            dESCryptoServiceProvider.Padding = PaddingMode.None;
+            if (data.Length % 8 != 0)
+            {
+                dESCryptoServiceProvider.Padding = PaddingMode.Zeros;
+            }
+            switch (Mode)
+            {
+                case CLIQAPIEncryptionMode.ECB:
+                    dESCryptoServiceProvider.Mode = CipherMode.ECB;
+                    break;
+                case CLIQAPIEncryptionMode.CBC:
+                    dESCryptoServiceProvider.Mode = CipherMode.CBC;
+                    break;
+                default:
+                    return null;
+            }
+            try
+            {
+                byte[] result = null;
+                byte[] rgbIV = ((_iv == null) ? new byte[8] : _iv.GetData());
+                ICryptoTransform transform = dESCryptoServiceProvider.CreateEncryptor(_key.GetData(), rgbIV);
+                dESCryptoServiceProvider.IV = rgbIV;
+                using (MemoryTributary outputStream = new MemoryTributary())
+                {
+                    using (CryptoStream cryptoStream = new CryptoStream(outputStream, transform, CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(data, 0, data.Length);
+                    }
+                    result = outputStream.ToArray();
+                }
+                _iv = new ProtectedBytes(dESCryptoServiceProvider.IV);
+                return result;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private byte[] DecryptDES(byte[] data)
+        {
+            try
+            {
+                DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+                dESCryptoServiceProvider.KeySize = 64;
+                switch (Mode)
+                {
+                    case CLIQAPIEncryptionMode.ECB:
+                        dESCryptoServiceProvider.Mode = CipherMode.ECB;
+                        break;
+                    case CLIQAPIEncryptionMode.CBC:
+                        dESCryptoServiceProvider.Mode = CipherMode.CBC;
+                        break;
+                    default:
+                        return null;
+                }
+                byte[] iv = ((_iv == null) ? new byte[8] : _iv.GetData());
+                dESCryptoServiceProvider.Padding = PaddingMode.None;
+                using (MemoryTributary memoryTributary = new MemoryTributary())
+                {
+                    using (CryptoStream cryptoStream = new CryptoStream(memoryTributary, dESCryptoServiceProvider.CreateDecryptor(_key.GetData(), iv), CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(data, 0, data.Length);
+                        cryptoStream.Close();
+                    }
+                    return memoryTributary.ToArray();
+                }
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private byte[] EncryptTripleDES(byte[] data)
+        {
+            TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
+            tripleDESCryptoServiceProvider.KeySize = 128;
+            tripleDESCryptoServiceProvider.Padding = PaddingMode.None;
+            if (data.Length % 8 != 0)
+            {
+                tripleDESCryptoServiceProvider.Padding = PaddingMode.Zeros;
+            }
+            switch (Mode)
+            {
+                case CLIQAPIEncryptionMode.ECB:
+                    tripleDESCryptoServiceProvider.Mode = CipherMode.ECB;
+                    break;
+                case CLIQAPIEncryptionMode.CBC:
+                    tripleDESCryptoServiceProvider.Mode = CipherMode.CBC;
+                    break;
+                default:
+                    return null;
+            }
+            try
+            {
+                byte[] result = null;
+                byte[] rgbIV = ((_iv == null) ? new byte[8] : _iv.GetData());
+                ICryptoTransform transform = tripleDESCryptoServiceProvider.CreateEncryptor(_key.GetData(), rgbIV);
+                tripleDESCryptoServiceProvider.IV = rgbIV;
+                using (MemoryTributary outputStream = new MemoryTributary())
+                {
+                    using (CryptoStream cryptoStream = new CryptoStream(outputStream, transform, CryptoStreamMode.Write))
+                    {
+                        cryptoStream.Write(data, 0, data.Length);
+                    }
+                    result = outputStream.ToArray();
+                }
+                _iv = new ProtectedBytes(tripleDESCryptoServiceProvider.IV);
+                return result;
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        private byte[] DecryptTripleDES(byte[] data)
+        {
+            try
+            {
+                TripleDESCryptoServiceProvider tripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
+                tripleDESCryptoServiceProvider.KeySize = 128;
+                switch (Mode)
+                {
+                    case CLIQAPIEncryptionMode.ECB:
+                        tripleDESCryptoServiceProvider.Mode = CipherMode.ECB;
+                        break;
+                    case CLIQAPIEncryptionMode.CBC:
+                        tripleDESCryptoServiceProvider.Mode = CipherMode.CBC;
+                        break;
+                    default:
+                        return null;
+                }
+                byte[] result = null;
+                byte[] iv = ((_iv == null) ? new byte[8] : _iv.GetData());
+                tripleDESCryptoServiceProvider.Padding = PaddingMode.None;
+                if (TripleDES.IsWeakKey(_key.GetData()))
+                {
+                    tripleDESCryptoServiceProvider.GetType().GetField("KeyValue", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(tripleDESCryptoServiceProvider, _key.GetData());
+                    ICryptoTransform transform = tripleDESCryptoServiceProvider.GetType().GetMethod("_NewEncryptor", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(tripleDESCryptoServiceProvider, new object[5]
+                    {
+                    tripleDESCryptoServiceProvider.Key,
+                    tripleDESCryptoServiceProvider.Mode,
+                    iv,
+                    tripleDESCryptoServiceProvider.FeedbackSize,
+                    1
+                    }) as ICryptoTransform;
+                    using (MemoryTributary memoryTributary = new MemoryTributary())
+                    {
+                        using (CryptoStream cryptoStream = new CryptoStream(memoryTributary, transform, CryptoStreamMode.Write))
+                        {
+                            cryptoStream.Write(data, 0, data.Length);
+                            cryptoStream.Close();
+                        }
+                        result = memoryTributary.ToArray();
+                    }
+                }
+                else
+                {
+                    using (MemoryTributary memoryTributary2 = new MemoryTributary())
+                    {
+                        using (CryptoStream cryptoStream2 = new CryptoStream(memoryTributary2, tripleDESCryptoServiceProvider.CreateDecryptor(_key.GetData(), iv), CryptoStreamMode.Write))
+                        {
+                            cryptoStream2.Write(data, 0, data.Length);
+                            cryptoStream2.Close();
+                        }
+                        result = memoryTributary2.ToArray();
+                    }
+                }
+                return result;
+            }
+            catch (Exception)
+            {
+                return null;
             }
         }
     }
