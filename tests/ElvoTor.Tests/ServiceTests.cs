@@ -9,6 +9,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;
@@ -447,6 +448,30 @@ namespace ElvoTor.Tests
             Assert.True(lockchartService.SearchScannedKey(scannedKey));
             Assert.Equal(new[] { KeyListItemType.KeyLine, KeyListItemType.MechanicalKey, KeyListItemType.KeyGroup, KeyListItemType.ElectronicKey, KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
             Assert.False(lockchartService.SearchScannedKey(NewElectronicKey(5, 11, KeyStatus.InStock, 0)));
+        }
+
+        [Fact]
+        public void CylindersOfASystemLeaveOutThoseOfOtherSystems()
+        {
+            ICylindersService cylindersService = Get<ICylindersService>();
+            cylindersService.DataLoaded = true;
+            Cylinder own = new Cylinder { ID = 1, IDSystem = IDSystem, AccessesIndex = 1, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) };
+            cylindersService.CreateCylinder(own);
+            cylindersService.CreateCylinder(new Cylinder { ID = 2, IDSystem = 2, AccessesIndex = 2, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) });
+
+            Assert.Equal(new[] { own }, cylindersService.GetCylindersBySystem(IDSystem).ToArray());
+        }
+
+        [Fact]
+        public void CKeyInStockIsInThePossessionOfNoEmployeeWithoutUser()
+        {
+            ICKeysService cKeysService = Get<ICKeysService>();
+            cKeysService.DataLoaded = true;
+            cKeysService.CreateCKey(new CKey { ID = 9, IDSystem = IDSystem, Status = CKeyStatus.InStock });
+            Get<IElectronicKeysService>().DataLoaded = true;
+            Get<IMechanicalKeysService>().DataLoaded = true;
+
+            Assert.Empty(Get<IKeysInPossessionListService>().GetKeysInPossessionListBySystem(IDSystem, 1, 0));
         }
     }
 }
