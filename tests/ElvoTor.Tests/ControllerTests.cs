@@ -1,8 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading.Tasks;
+using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
@@ -13,12 +18,14 @@ using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CLIQ;
 using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.RemotePDs;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.UIModel.CylinderAccesses;
@@ -27,6 +34,7 @@ using ElvoTor.Utils.Jobs.JobProcessors;
 using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Jobs.JobTaskGenerators;
 using ElvoTor.Utils.LazyFinders;
+using ElvoTor.Utils.RestData;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -262,6 +270,51 @@ namespace ElvoTor.Tests
 
             Assert.True(Get<IAccessesService>().GetAccessesByID(IDSystem, AccessesKeyType.KeyGroup, 10).GetAccess(cylinder.AccessesIndex) == AccessTypes.Get(AccessType.OFF, AccessType.ON));
             Assert.True(AccessOfKey(cylinder) == AccessTypes.Get(AccessType.OFF, AccessType.ON_ON));
+        }
+
+        [Fact]
+        public void ControllerIsCalledAtTheAddressItsCardSet()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Get<IControllersService>().DataLoaded = true;
+            Get<IControllersService>().CreateController(new Controller { IDSystem = IDSystem, UseCustomIP = true, IPAddress = "controller.invalid", Port = "4443" });
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            using (HttpListener listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://localhost:" + port + "/api/");
+                listener.Start();
+                // As the controller card sets it for a custom address.
+                RestCaller.URLBase = "http://localhost:" + port + "/api";
+                Task<HttpListenerContext> received = listener.GetContextAsync();
+
+                Task call = Get<IControllersService>().GetControllerVersionAsync();
+
+                Assert.True(received.Wait(10000));
+                received.Result.Response.Close();
+                Assert.Equal("/api/controller/version", received.Result.Request.Url.AbsolutePath);
+                call.Wait(10000);
+            }
+            RestCaller.URLBase = null;
+        }
+
+        [Fact]
+        public void RemotePDConfigurationFileHoldsItsConfigurationCode()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
+            Configuration configuration = new Configuration();
+            configuration.AACode.Value = CLIQAACode.Generic;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            string fileName = Path.GetTempFileName();
+
+            // The save dialog and the progress view that runs the writing need WPF; the writing is run directly.
+            typeof(RemotePDActions).GetMethod("GenerateConfigFileCallback", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(Get<IRemotePDActions>(), new object[] { new RemotePD { Type = RemotePDType.WallPD, CLIQGroup = 7, CLIQUID = 1001 }, fileName });
+
+            Assert.Equal("1_100200_38_7_1001_h", File.ReadAllText(fileName));
         }
     }
 }

@@ -499,5 +499,48 @@ namespace ElvoTor.Tests
             Assert.Equal(AccessType.Minus_OFF, transition.Transition(AccessType.OFF_ON, AccessType.ON_OFF));
             Assert.Equal(AccessType.Plus_Minus, transition.Transition(AccessType.Plus_OFF, AccessType.Plus_Minus));
         }
+
+        [Fact]
+        public void GroupMovedDownGoesBelowTheCylinderAfterItsLastMember()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Name = "Floor 1", Position = 1, CylinderQty = 1 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder member = NewCylinder(4, CylinderType.MM, 2, 3);
+            Cylinder next = NewCylinder(5, CylinderType.MM, 3);
+
+            Get<ICylinderActions>().MoveGroupDown(new CylinderListItemCylinderGroupAdapter(group), true);
+
+            Assert.Equal(new[] { 1, 2, 3 }, new[] { next.Position, group.Position, member.Position });
+        }
+
+        [Fact]
+        public void CylinderCreatedIntoAGroupIsCountedAndListedAsItsMember()
+        {
+            CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Name = "Floor 1", Position = 1, AccessesIndex = 3 };
+            Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder cylinder = new Cylinder { Name = "Door B", Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
+
+            // The confirmation dialog needs WPF; the cylinder is stored before it.
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(cylinder, group));
+
+            Assert.Equal(new[] { cylinder }, Get<ICylindersService>().GetCylindersByCylinderGroup(group));
+            Assert.Equal(1, group.CylinderQty);
+            Assert.Equal(2, cylinder.Position);
+        }
+
+        [Fact]
+        public void CopiedAuthorizationsReachACylinderWithoutAccesses()
+        {
+            Cylinder source = NewCylinder(1, CylinderType.EM, 1);
+            Cylinder target = NewCylinder(2, CylinderType.EM, 2);
+            NewElectronicKey(6);
+            Accesses accesses = AccessesOf(AccessesKeyType.ElectronicKey, 6);
+            accesses.SetAccess(source.AccessesIndex, AccessTypes.Get(AccessType.ON));
+
+            // The source is chosen in a dialog that needs WPF; the copy it starts is run directly.
+            typeof(CylinderActions).GetMethod("CopyCylinderAuthorizationsInternally", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<ICylinderActions>(), new object[] { source, target });
+
+            Assert.Equal(AccessType.Plus, accesses.GetAccessA(target.AccessesIndex));
+        }
     }
 }

@@ -3,15 +3,18 @@ using System.Windows.Controls;
 using ElvoTor.CustomControls.Fragments;
 using ElvoTor.Fragments.Cylinders;
 using ElvoTor.Fragments.Keys;
+using ElvoTor.Fragments.Lockchart;
 using ElvoTor.Fragments.Persons;
 using ElvoTor.Fragments.Settings;
 using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Messages.Main;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
+using ElvoTor.ViewModels.Views.General;
 
 namespace ElvoTor.Views.General
 {
@@ -24,12 +27,15 @@ namespace ElvoTor.Views.General
         public ViewMain()
         {
             InitializeComponent();
+            DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelMain>();
             ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(ChangeMenuMessage_Received, true);
 
             PersonsTab.Content = new FragmentPersonList(nameof(FragmentPersonList));
             KeysTab.Content = new FragmentKeyList(nameof(FragmentKeyList));
             CylindersTab.Content = new FragmentCylinderList(nameof(FragmentCylinderList));
+            LockchartTab.Content = new FragmentLockchart(nameof(FragmentLockchart));
             KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
+            RemoteTab.Content = new Fragments.Remote.FragmentRemoteList(nameof(Fragments.Remote.FragmentRemoteList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
             GeneralSettingsTab.Content = new FragmentGeneralSettings(nameof(FragmentGeneralSettings));
             ShowSelectedFragment();
@@ -69,6 +75,10 @@ namespace ElvoTor.Views.General
             }
 
             ServiceLocator.Current.GetService<IMessageManager>().Unsubscribe<ChangeMenuMessage>(ChangeMenuMessage_Received);
+
+            var dc = DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref dc);
+            DataContext = null;
 
             base.Dispose();
         }
