@@ -53,11 +53,11 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void RemoteTabOfASystemWhoseControllerCantBeReadIsEmpty()
+        public void RemoteTabOfASystemWhoseControllerIsNotSetUpListsItBlank()
         {
             var remoteList = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentRemoteList>("RemoteTab");
 
-            Assert.Empty(remoteList.DataItems);
+            Assert.IsType<RemoteListItemControllerAdapter>(Assert.Single(remoteList.DataItems));
         }
     }
 }
