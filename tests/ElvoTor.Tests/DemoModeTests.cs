@@ -4,35 +4,35 @@ using System.Linq;
 using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.Types.Accesses;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.FileFormats.XML;
+using ElvoTor.FileFormats.XML.AdapterUtils;
+using ElvoTor.FileFormats.XML.Adapters;
+using ElvoTor.FileFormats.XML.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Utils.Security;
-using ElvoTor.FileFormats.XML;
-using ElvoTor.FileFormats.XML.Adapters;
-using ElvoTor.FileFormats.XML.AdapterUtils;
-using ElvoTor.FileFormats.XML.DataModel;
-using ElvoTor.CLIQApi.Interfaces;
-using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Types.CKeys;
-using ElvoTor.Types.User;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -56,7 +56,7 @@ namespace ElvoTor.Tests
 
         public void Dispose()
         {
-            ForgetBackupServices();
+            ForgetResolvedServices();
         }
 
         private static T Get<T>()
@@ -77,10 +77,10 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
             appController.RegisterActions();
-            ForgetBackupServices();
+            ForgetResolvedServices();
         }
 
-        private static void ForgetBackupServices()
+        private static void ForgetResolvedServices()
         {
             foreach (Type type in new[] { typeof(MBDataPart), typeof(LockchartAccessesTransitionBase), typeof(CKeyLazyFinder), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder),
                 typeof(EmployeeLazyFinder), typeof(HandInLazyFinder), typeof(HandOutLazyFinder), typeof(KeyGroupLazyFinder), typeof(MechanicalKeyLazyFinder), typeof(PersonLazyFinder),
