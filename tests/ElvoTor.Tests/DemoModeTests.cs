@@ -281,6 +281,21 @@ namespace ElvoTor.Tests
             Assert.Equal("M1", Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Marking);
         }
 
+        [Fact]
+        public void DemoDataLoadedAtTheStartIsBackedUpWithItsGroupSecrets()
+        {
+            StartDemoMode();
+            new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            KeyGroup staff = Get<IKeyGroupsService>().GetKeyGroupsBySystem(system.ID).Single();
+
+            MBContext backup = new MBContext();
+            backup.GetFullBackupContent();
+
+            Assert.NotNull(Get<ICLIQAPI>().Groups.GetGroupSID(system.ID, staff.CLIQFCode, staff.CLIQGroup));
+            Assert.NotEmpty(backup.Data.Systems.Systems.Single().Security.AESGroups.Groups);
+        }
+
         private static Cylinder NewCylinder(string name)
         {
             return new Cylinder { Name = name, Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };

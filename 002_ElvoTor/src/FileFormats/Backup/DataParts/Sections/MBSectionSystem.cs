@@ -377,8 +377,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Seeds a new system with demo data. Like SaveData, it saves SystemData first and reuses
         /// its ID for every later section. Unlike SaveData, it has no cancellation checks, so it
-        /// runs to the end once started. Security, CLIQSecureInfo, BackwardsInfo,
-        /// EncryptedFirmwares and CylinderFirmwareUpgradeSessions are not seeded. Controller is
+        /// runs to the end once started. CLIQSecureInfo, BackwardsInfo, EncryptedFirmwares and
+        /// CylinderFirmwareUpgradeSessions are not seeded. Controller is
         /// seeded here, although neither GetData nor SaveData touches it.
         /// </summary>
         public void SaveDemoData(MBContext context)
@@ -409,6 +409,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             EventsImportCreation.SaveDemoData(context, SystemData.ID);
             EventsStatusChange.SaveDemoData(context, SystemData.ID);
             EventsAccessChange.SaveDemoData(context, SystemData.ID);
+            Security.SaveData(context, SystemData.ID);
             ScheduleTemplates.SaveDemoData(context, SystemData.ID);
             RemotePDs.SaveDemoData(context, SystemData.ID);
             Controller.SaveDemoData(context, SystemData.ID);
