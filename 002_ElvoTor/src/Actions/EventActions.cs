@@ -22,7 +22,7 @@ namespace ElvoTor.Actions
         #region Methods for import creation events
         public void GenerateElectronicKeyImportCreationEvent(ElectronicKey electronicKey, DateTime importCreationDateTime, CKey cKey)
         {
-            GenerateImportCreationEvent(electronicKey.IDSystem, EventElementType.ElectronicKey, electronicKey.ID, importCreationDateTime, cKey.ID, (byte)electronicKey.Status);
+            GenerateImportCreationEvent(electronicKey.IDSystem, EventElementType.ElectronicKey, electronicKey.ID, importCreationDateTime, cKey?.ID ?? 0, (byte)electronicKey.Status);
         }
 
         public void GenerateMechanicalKeyImportCreationEvent(MechanicalKey mechanicalKey, DateTime importCreationDateTime, CKey cKey)
@@ -32,7 +32,7 @@ namespace ElvoTor.Actions
 
         public void GenerateCylinderImportCreationEvent(Cylinder cylinder, DateTime importCreationDateTime, CKey cKey)
         {
-            GenerateImportCreationEvent(cylinder.IDSystem, EventElementType.Cylinder, cylinder.ID, importCreationDateTime, cKey.ID, (byte)cylinder.Status);            
+            GenerateImportCreationEvent(cylinder.IDSystem, EventElementType.Cylinder, cylinder.ID, importCreationDateTime, cKey?.ID ?? 0, (byte)cylinder.Status);            
         }
 
         public void DeleteCylinderImportCreationEvent(Cylinder cylinder)
@@ -112,19 +112,19 @@ namespace ElvoTor.Actions
         public void GenerateCylinderStatusChangeEvent(Cylinder cylinder, DateTime statusChangeDateTime, CKey cKey, string comments)
         {
             // Cylinders have no key holder, so 0 is passed as the key holder ID.
-            GenerateStatusChangeEvent(cylinder.IDSystem, EventElementType.Cylinder, cylinder.ID, DateTime.Now, cKey.ID, (byte)cylinder.Status, 0, comments);
+            GenerateStatusChangeEvent(cylinder.IDSystem, EventElementType.Cylinder, cylinder.ID, DateTime.Now, cKey?.ID ?? 0, (byte)cylinder.Status, 0, comments);
         }
 
         public void GenerateElectronicKeyStatusChangeEvent(ElectronicKey electronicKey, DateTime statusChangeDateTime, CKey cKey, string comments)
         {
             // Status is narrowed to a byte, so the event stores the enum's numeric value and any
             // value above 255 would be truncated.
-            GenerateStatusChangeEvent(electronicKey.IDSystem, EventElementType.ElectronicKey, electronicKey.ID, DateTime.Now, cKey.ID, (byte)electronicKey.Status, electronicKey.IDKeyHolder, comments);
+            GenerateStatusChangeEvent(electronicKey.IDSystem, EventElementType.ElectronicKey, electronicKey.ID, DateTime.Now, cKey?.ID ?? 0, (byte)electronicKey.Status, electronicKey.IDKeyHolder, comments);
         }
 
         public void GenerateMechanicalKeyStatusChangeEvent(MechanicalKey mechanicalKey, DateTime statusChangeDateTime, CKey cKey, string comments)
         {
-            GenerateStatusChangeEvent(mechanicalKey.IDSystem, EventElementType.MechanicalKey, mechanicalKey.ID, DateTime.Now, cKey.ID, (byte)mechanicalKey.Status, mechanicalKey.IDKeyHolder, comments);
+            GenerateStatusChangeEvent(mechanicalKey.IDSystem, EventElementType.MechanicalKey, mechanicalKey.ID, DateTime.Now, cKey?.ID ?? 0, (byte)mechanicalKey.Status, mechanicalKey.IDKeyHolder, comments);
         }
 
         public void DeleteCylinderStatusChanges(Cylinder cylinder)
@@ -169,7 +169,7 @@ namespace ElvoTor.Actions
             DateTime statusChangeDateTime, CKey cKey, EventAccessChangedElementType elementTypeChanged, int idElementChanged, EventAccessChangeType changeType)
         {
             GenerateAccessChangeEvent(cylinder.IDSystem, EventElementType.Cylinder, cylinder.ID, 
-                DateTime.Now, cKey.ID, elementTypeChanged, idElementChanged, cylinderSide, changeType);
+                DateTime.Now, cKey?.ID ?? 0, elementTypeChanged, idElementChanged, cylinderSide, changeType);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace ElvoTor.Actions
         public void GenerateDynamicKeyAccessChangeEvent(ElectronicKey dynamicKey, DateTime statusChangeDateTime, CKey cKey, int idCylinderChanged, LockchartAccessSide cylinderSide, EventAccessChangeType changeType)
         {
             GenerateAccessChangeEvent(dynamicKey.IDSystem, EventElementType.ElectronicKey, dynamicKey.ID, 
-                DateTime.Now, cKey.ID, EventAccessChangedElementType.Cylinder, idCylinderChanged, cylinderSide, changeType);
+                DateTime.Now, cKey?.ID ?? 0, EventAccessChangedElementType.Cylinder, idCylinderChanged, cylinderSide, changeType);
         }
 
         public void DeleteCylinderAccessChanges(Cylinder cylinder)
