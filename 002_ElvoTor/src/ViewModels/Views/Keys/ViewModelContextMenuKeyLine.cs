@@ -1,12 +1,7 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
-using ElvoTor.Parameters.ContextMenu;
-using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Bases;
-using System;
 using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.Keys
@@ -15,26 +10,20 @@ namespace ElvoTor.ViewModels.Views.Keys
     /// Context menu of the key line of the ShowContextMenuParameter: its card, or its deletion.
     /// Each command closes the menu before it runs.
     /// </summary>
-    public class ViewModelContextMenuKeyLine : ViewModelBase
+    public class ViewModelContextMenuKeyLine : ViewModelContextMenu<KeyListItemKeyLineAdapter>
     {
-        #region Fields
-        private KeyListItemKeyLineAdapter _element;
-        #endregion
-
         #region Splash Methods
         public override void DeferredConstructor()
         {
-            _element = ParameterManager.GetParameter<ShowContextMenuParameter>().Element as KeyListItemKeyLineAdapter;
+            base.DeferredConstructor();
             IKeyLineActions actions = ServiceLocator.Current.GetService<IKeyLineActions>();
 
             ShowCardCommand = Command(() =>
             {
-                ParameterManager.AddParameter(new ShowCardParameter(_element.UnderlyingKeyLine));
+                ParameterManager.AddParameter(new ShowCardParameter(Element.UnderlyingKeyLine));
                 actions.ShowCard();
             });
-            DeleteCommand = Command(() => actions.DeleteKeyLine(_element));
-            CloseViewCommandParams = new CloseViewCommandParams(ViewID);
-            CloseVisible = true;
+            DeleteCommand = Command(() => actions.DeleteKeyLine(Element));
         }
         #endregion
 
@@ -42,17 +31,6 @@ namespace ElvoTor.ViewModels.Views.Keys
         public ICommand ShowCardCommand { get; private set; }
 
         public ICommand DeleteCommand { get; private set; }
-        #endregion
-
-        #region Private Methods
-        private ICommand Command(Action action)
-        {
-            return new RelayCommand(parameter =>
-            {
-                ViewManager.CloseView(ViewID);
-                action();
-            }, parameter => _element != null);
-        }
         #endregion
     }
 }

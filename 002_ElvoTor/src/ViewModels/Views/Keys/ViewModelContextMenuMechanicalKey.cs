@@ -1,46 +1,34 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
-using ElvoTor.Parameters.ContextMenu;
-using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Bases;
-using System;
 using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.Keys
 {
     /// <summary>
     /// Context menu of the mechanical key of the ShowContextMenuParameter: its card, event logs and
-    /// report, marking it broken or lost, its return to the system, or its deletion. Each command
-    /// closes the menu before it runs.
+    /// report, marking it broken or lost, its return to the system, or its deletion.
     /// </summary>
-    public class ViewModelContextMenuMechanicalKey : ViewModelBase
+    public class ViewModelContextMenuMechanicalKey : ViewModelContextMenu<KeyListItemMechanicalKeyAdapter>
     {
-        #region Fields
-        private KeyListItemMechanicalKeyAdapter _element;
-        #endregion
-
         #region Splash Methods
         public override void DeferredConstructor()
         {
-            _element = ParameterManager.GetParameter<ShowContextMenuParameter>().Element as KeyListItemMechanicalKeyAdapter;
+            base.DeferredConstructor();
             IMechanicalKeyActions actions = ServiceLocator.Current.GetService<IMechanicalKeyActions>();
 
             ShowCardCommand = Command(() =>
             {
-                ParameterManager.AddParameter(new ShowCardParameter(_element.UnderlyingMechanicalKey));
+                ParameterManager.AddParameter(new ShowCardParameter(Element.UnderlyingMechanicalKey));
                 actions.ShowCard();
             });
-            ShowEventLogsCommand = Command(() => actions.ShowEventLogsCard(_element.UnderlyingMechanicalKey));
-            ShowReportCommand = Command(() => actions.ShowMechanicalKeyAccessCylinderListReport(_element.UnderlyingMechanicalKey));
-            MarkAsBrokenCommand = Command(() => actions.MarkKeyAsBroken(_element.UnderlyingMechanicalKey));
-            MarkAsLostCommand = Command(() => actions.MarkKeyAsLost(_element.UnderlyingMechanicalKey));
-            ReturnToSystemCommand = Command(() => actions.ReturnToSystem(_element.UnderlyingMechanicalKey));
-            DeleteCommand = Command(() => actions.DeleteMechanicalKey(_element));
-            CloseViewCommandParams = new CloseViewCommandParams(ViewID);
-            CloseVisible = true;
+            ShowEventLogsCommand = Command(() => actions.ShowEventLogsCard(Element.UnderlyingMechanicalKey));
+            ShowReportCommand = Command(() => actions.ShowMechanicalKeyAccessCylinderListReport(Element.UnderlyingMechanicalKey));
+            MarkAsBrokenCommand = Command(() => actions.MarkKeyAsBroken(Element.UnderlyingMechanicalKey));
+            MarkAsLostCommand = Command(() => actions.MarkKeyAsLost(Element.UnderlyingMechanicalKey));
+            ReturnToSystemCommand = Command(() => actions.ReturnToSystem(Element.UnderlyingMechanicalKey));
+            DeleteCommand = Command(() => actions.DeleteMechanicalKey(Element));
         }
         #endregion
 
@@ -58,17 +46,6 @@ namespace ElvoTor.ViewModels.Views.Keys
         public ICommand ReturnToSystemCommand { get; private set; }
 
         public ICommand DeleteCommand { get; private set; }
-        #endregion
-
-        #region Private Methods
-        private ICommand Command(Action action)
-        {
-            return new RelayCommand(parameter =>
-            {
-                ViewManager.CloseView(ViewID);
-                action();
-            }, parameter => _element != null);
-        }
         #endregion
     }
 }
