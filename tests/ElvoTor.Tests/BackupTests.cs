@@ -94,6 +94,8 @@ namespace ElvoTor.Tests
             Person person = Get<IPersonsService>().GetPersonsBySystem(restored.ID).Single();
             Assert.Equal("Lovelace", person.LastName);
             Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), person.CreationDateTime);
+            // The backup holds no controller: the system's is the blank one of the demo mode.
+            Assert.Equal(restored.ID, Get<IControllersService>().GetControllerBySystem(restored.ID).IDSystem);
         }
 
         [Fact]

@@ -28,9 +28,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveDemoData(MBContext context, int idSystem)
         {
-            ControllersService.DataLoaded = true;
             if (ID == 0)
                 return;
+            ControllersService.DataLoaded = true;
             ControllersService.CreateController(new Controller()
             {
                 IDSystem = idSystem,
