@@ -217,6 +217,8 @@ namespace ElvoTor.Tests
             Job job = Get<IJobActions>().GetDynamicKeyJobsBySystem(IDSystem).Single();
             JobStatus status = job.Status;
 
+            // The card of a controller with no address asks its status.
+            Assert.False(controllerActions.GetControllerStatusAsync().Result.Alive);
             Assert.Empty(controllerActions.ReceiveJobsFromController(true).Result);
             Assert.Equal(0, Get<IControllerTaskReceivedNotificationsService>().CountNotifications(IDSystem));
             Assert.False(controllerActions.SendJobsToControllerAsync(new ObservableCollection<Job>() { job }, false).Result);

@@ -437,7 +437,7 @@ namespace ElvoTor.RemoteController
                     }
                 }
             }
-            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException || ex is JsonException)
+            catch (Exception ex) when (ex is HttpRequestException || ex is TaskCanceledException || ex is JsonException || ex is UriFormatException)
             {
                 LogManager.LogRemoteError(route + ": " + ex.Message);
                 return new RestResult<T>(0, default(T));
