@@ -373,6 +373,15 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void AuditTrailOfADoubleElectronicCylinderAsksTheSideFirst()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EE, 1);
+
+            // The side dialog needs WPF: the job reaches it instead of ending unseen.
+            Assert.NotNull(Record.Exception(() => Get<ICylinderActions>().ViewAuditTrail(cylinder)));
+        }
+
+        [Fact]
         public void KeyOpensOnlyTheSidesItHasOnOrPlusOn()
         {
             LockchartAccessesUtils utils = new LockchartAccessesUtils();

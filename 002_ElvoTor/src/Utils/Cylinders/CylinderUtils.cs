@@ -20,14 +20,14 @@ namespace ElvoTor.Utils.Cylinders
 
         /// <summary>
         /// Whether the given side of the cylinder is electronic: side A in E_, EM, EE and EX, side B
-        /// in _E, ME and EE
+        /// in _E, ME and EE, both sides in EE
         /// </summary>
         public bool IsElectronic(Cylinder cylinder, LockchartAccessSide side)
         {
             switch (cylinder.Type)
             {
                 case CylinderType.EE:
-                    return side == LockchartAccessSide.A || side == LockchartAccessSide.B;
+                    return side != LockchartAccessSide.None;
 
                 case CylinderType.E_:
                 case CylinderType.EM:
