@@ -344,6 +344,8 @@ namespace ElvoTor.Tests
             cylinder.Status = CylinderStatus.Broken;
             ElectronicKey key = NewElectronicKey(6);
             key.Name = "Anna's key";
+            // As the broken job does once its notes dialog is closed.
+            Get<IStatusChangedActions>().AddStatusChange(cylinder, DateTime.Now, CylinderStatus.Broken, "Dropped");
             Get<IEventActions>().GenerateCylinderStatusChangeEvent(cylinder, DateTime.Now, new CKey(), "Dropped");
             Get<IEventActions>().GenerateCylinderAccessChangeEvent(cylinder, LockchartAccessSide.B, DateTime.Now, new CKey(), EventAccessChangedElementType.ElectronicKey, 6, EventAccessChangeType.SettingAccessRequired);
             Get<IParameterManager>().AddParameter(new ShowEventLogsParameter(cylinder));
