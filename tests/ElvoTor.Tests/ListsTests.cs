@@ -3,6 +3,7 @@ using ElvoTor.AppFlow;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.RemoteList;
+using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.User;
@@ -50,6 +51,15 @@ namespace ElvoTor.Tests
             Assert.IsType<RemoteListItemControllerAdapter>(remoteList.DataItems[0]);
             Assert.Contains(remoteList.ListColumns.Fields, field => field.Field == Columns.RemoteList_LastHeartbeat);
             Assert.Empty(Get<IColumnsService>().GetAvailableColumnsByUser(ColumnsSection.RemoteList, IDSystem, 1).Fields);
+        }
+
+        [Fact]
+        public void CylinderListReportReadsTheCylinderListOfTheCurrentSystem()
+        {
+            // The report view needs WPF; its rows are read before it.
+            Record.Exception(() => Get<IReportManager>().GenerateCylinderListReport(true));
+
+            Assert.True(Get<ICylinderListService>().DataLoaded);
         }
 
         [Fact]

@@ -264,7 +264,7 @@ namespace ElvoTor.Managers.Reports
 
         public void GenerateCylinderListReport(bool isLandscape)
         {
-            Show(isLandscape, Table("REPORT_CYLINDER_LIST", "", ServiceLocator.Current.GetService<ICylinderListService>().GetCylinderListFilterForReport()));
+            Show(isLandscape, Table("REPORT_CYLINDER_LIST", "", ServiceLocator.Current.GetService<ICylinderListService>().GetCylinderListBySystem(CurrentSystemID, true, false)));
         }
 
         public void GenerateKeyListReport(bool isLandscape)
