@@ -24,6 +24,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
@@ -294,6 +295,22 @@ namespace ElvoTor.Tests
 
             Assert.NotNull(Get<ICLIQAPI>().Groups.GetGroupSID(system.ID, staff.CLIQFCode, staff.CLIQGroup));
             Assert.NotEmpty(backup.Data.Systems.Systems.Single().Security.AESGroups.Groups);
+        }
+
+        [Fact]
+        public void TextTemplatesKeepTheirIDsAndADeletedOneLeavesTheOthers()
+        {
+            HandOutInTextTemplate handOut = new HandOutInTextTemplate { Name = "Out", TemplateType = HandOutInTextTemplateType.HandOut };
+            HandOutInTextTemplate handIn = new HandOutInTextTemplate { Name = "In", TemplateType = HandOutInTextTemplateType.HandIn };
+            Get<IHandOutInTextTemplatesActions>().CreateHandOutInTextTemplate(handOut);
+            Get<IHandOutInTextTemplatesActions>().CreateHandOutInTextTemplate(handIn);
+
+            // As the delete job does once its question is answered Yes.
+            Get<IHandOutInTextTemplatesService>().DeleteHandOutInTextTemplate(handOut);
+
+            Assert.NotEqual(handOut.ID, handIn.ID);
+            Assert.Empty(Get<IHandOutInTextTemplatesService>().GetHandOutTextTemplates());
+            Assert.Equal("In", Get<IHandOutInTextTemplatesService>().GetHandInTextTemplates().Single().Name);
         }
 
         private static Cylinder NewCylinder(string name)
