@@ -314,8 +314,11 @@ namespace ElvoTor.Actions
                     LogManager.LogTechnical("Updating employee");
                     // Clears the employee's link to the deleted user. Zero is the "no user" value
                     // here, as with IDCKey.
-                    person.IDUser = 0;
-                    employeesService.UpdateEmployee(person);
+                    if (person != null)
+                    {
+                        person.IDUser = 0;
+                        employeesService.UpdateEmployee(person);
+                    }
                     LogManager.LogTechnical("Deleted User");
                 }               
 
