@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,9 +7,12 @@ using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.Backup;
@@ -20,6 +24,7 @@ using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters;
 using ElvoTor.FileFormats.XML.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Accesses;
@@ -33,6 +38,7 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Fragments.Lockchart;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -91,6 +97,22 @@ namespace ElvoTor.Tests
                     field.SetValue(null, null);
                 }
             }
+        }
+
+        /// <summary>
+        /// Starts as the program does without a licence, on the demo data beside it, and logs in
+        /// with the C-Key in the programming device's system key port, as the demo login does.
+        /// </summary>
+        private static SystemData StartOnTheDemoData()
+        {
+            AppController appController = new AppController();
+            appController.RegisterLoginMode(false);
+            ForgetResolvedServices();
+            Assert.True(appController.ChooseLoginMode());
+            Assert.True(appController.ConnectDatabase());
+            CLIQAPIElementIdentity identity = Get<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey);
+            Get<IAuthenticationActions>().SetAuthenticationData(identity.MKS, identity);
+            return ProgramContext.Current.System.CurrentSystem;
         }
 
         private Person NewEmployee(string lastName)
@@ -159,9 +181,11 @@ namespace ElvoTor.Tests
             new XMLKeyCuttingsAdapter(adapterContext).Save();
             new XMLKeyGroupsAdapter(adapterContext).Save();
             new XMLRemotePDsAdapter(adapterContext).Save();
+            typeof(XMLImporter).GetMethod("SaveKeyGroupsQty", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new XMLImporter(), new object[] { adapterContext });
 
             KeyLine keyLine = Get<IKeyLinesService>().GetKeyLinesBySystem(_system.ID).Single();
             Assert.Equal("Main", keyLine.Name);
+            Assert.Equal(1, keyLine.KeyGroupQty);
             KeyGroup keyGroup = Get<IKeyGroupsService>().GetKeyGroupsBySystem(_system.ID).Single();
             Assert.Equal("Staff", keyGroup.Name);
             Assert.Equal(keyLine.ID, keyGroup.IDKeyLine);
@@ -294,6 +318,55 @@ namespace ElvoTor.Tests
 
             Assert.NotNull(Get<ICLIQAPI>().Groups.GetGroupSID(system.ID, staff.CLIQFCode, staff.CLIQGroup));
             Assert.NotEmpty(backup.Data.Systems.Systems.Single().Security.AESGroups.Groups);
+        }
+
+        [Fact]
+        public void KeysTabOnTheDemoDataListsTheKeyLineItsKeyGroupAndTheGroupsElectronicKeys()
+        {
+            SystemData system = StartOnTheDemoData();
+            IKeyListService keyList = Get<IKeyListService>();
+
+            // As the Keys tab lists the key lines, then opens a line and its group.
+            ObservableCollection<KeyListItemAdapter> items = keyList.GetKeyListBySystem(system.ID, true, true);
+            keyList.OpenNode((KeyListItemKeyLineAdapter)items.Single());
+            keyList.OpenNode((KeyListItemKeyGroupAdapter)items.Single(item => item.ID.ItemType == KeyListItemType.KeyGroup));
+
+            Assert.Equal("Master key line", items[0].Name);
+            Assert.Equal(new[] { "Staff", "Staff key 1", "Staff key 2" }, items.SkipWhile(item => item.Name != "Staff").Select(item => item.Name));
+        }
+
+        [Fact]
+        public void LockchartClickOnADemoElectronicKeyAndAProgrammedDemoCylinderSideGivesTheAccessAndPlansTheJob()
+        {
+            SystemData system = StartOnTheDemoData();
+            ViewModelFragmentLockchart viewModel = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentLockchart>();
+            viewModel.OpenCloseKeyNodesCommand.Execute(null);
+            viewModel.OpenCloseCylinderNodesCommand.Execute(null);
+            KeyListItemAdapter key = viewModel.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 1");
+            CylinderListItemAdapter mainDoor = viewModel.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == "Main door");
+
+            viewModel.SelectedVerticalItem = key;
+            viewModel.SelectedHorizontalItem = mainDoor;
+            viewModel.ChangeAccessCommand.Execute(LockchartAccessSide.B);
+
+            Assert.Equal(AccessType.Plus, viewModel.GetAccess(key, mainDoor).B);
+            Assert.NotNull(Get<ICylinderJobsService>().GetCylinderJob(system.ID, mainDoor.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, key.ID.ID, LockchartAccessSide.B));
+        }
+
+        [Fact]
+        public void NewCylinderCreatedIntoTheDemoCylinderGroupGetsAFreePosition()
+        {
+            SystemData system = StartOnTheDemoData();
+            CylinderGroup groundFloor = Get<ICylinderGroupsService>().GetCylinderGroupsBySystem(system.ID).Single();
+            Cylinder kitchen = NewCylinder("Kitchen");
+
+            // The success message needs WPF; the cylinder is stored before it.
+            Record.Exception(() => Get<ICylinderActions>().CreateCylinder(kitchen, groundFloor));
+
+            ObservableCollection<Cylinder> cylinders = Get<ICylindersService>().GetCylindersBySystem(system.ID);
+            Assert.Equal(3, Get<ICylindersService>().GetCylindersByCylinderGroup(groundFloor).Count);
+            Assert.Equal(5, cylinders.Select(c => c.Position).Append(groundFloor.Position).Distinct().Count());
+            Assert.Equal(5, cylinders.Select(c => c.AccessesIndex).Append(groundFloor.AccessesIndex).Distinct().Count());
         }
 
         private static Cylinder NewCylinder(string name)

@@ -11,6 +11,7 @@ using ElvoTor.FileFormats.XML.DataModel;
 using ElvoTor.FileFormats.XML.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Systems;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
@@ -92,6 +93,7 @@ namespace ElvoTor.FileFormats.XML
                 new XMLKeyGroupsAdapter(adapterContext).Save();
                 new XMLRemotePDsAdapter(adapterContext).Save();
                 new XMLSystemCountersAdapter(adapterContext).Save();
+                SaveKeyGroupsQty(adapterContext);
             });
         }
 
@@ -109,12 +111,25 @@ namespace ElvoTor.FileFormats.XML
                 new XMLKeyGroupsAdapter(adapterContext).Update();
                 new XMLRemotePDsAdapter(adapterContext).Update();
                 new XMLSystemCountersAdapter(adapterContext).Update();
+                SaveKeyGroupsQty(adapterContext);
             });
         }
 
         #endregion
 
         #region Private methods
+
+        /// <summary>
+        /// Gives each key line of the file the number of key groups the adapters counted in it.
+        /// </summary>
+        private void SaveKeyGroupsQty(XMLAdapterContext adapterContext)
+        {
+            foreach (KeyLine keyLine in adapterContext.DataLookups.ImportedKeyLines.Values)
+            {
+                keyLine.KeyGroupQty = adapterContext.DataLookups.KeyLineKeyGroupsQty[keyLine.ID];
+                ServiceLocator.Current.GetService<IKeyLinesTransceiver>().UpdateKeyLine(keyLine);
+            }
+        }
 
         /// <summary>
         /// Runs the save in the progress view; false when it failed or was cancelled.
