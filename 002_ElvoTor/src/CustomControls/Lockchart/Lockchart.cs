@@ -194,21 +194,10 @@ namespace ElvoTor.CustomControls.Lockchart
             verticalScrollBar.Value = index + 1;
         }
 
-        #endregion
-
-        #region Private Methods
-
-        private void AddChild(UIElement element, int row, int column)
-        {
-            SetRow(element, row);
-            SetColumn(element, column);
-            Children.Add(element);
-        }
-
         /// <summary>
         /// Fits the scroll bars to the items and the room, then redraws the cells and the names.
         /// </summary>
-        private void Refresh()
+        public void Refresh()
         {
             int rows = (int)(accesses.ActualHeight / AccessSize);
             int columns = (int)(accesses.ActualWidth / AccessSize);
@@ -222,6 +211,17 @@ namespace ElvoTor.CustomControls.Lockchart
 
             accesses.RefreshAccessesArea();
             UpdateHeaders();
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void AddChild(UIElement element, int row, int column)
+        {
+            SetRow(element, row);
+            SetColumn(element, column);
+            Children.Add(element);
         }
 
         /// <summary>

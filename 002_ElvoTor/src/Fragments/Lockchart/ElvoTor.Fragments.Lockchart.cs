@@ -31,6 +31,8 @@ namespace ElvoTor.Fragments.Lockchart
             // Subscribe to the required messages.
             Utils.DependencyInjection.ServiceLocator.Current.GetService<Managers.Messages.Interfaces.IMessageManager>().Subscribe<ScrollLockchartToElementMessage>(
                 OnLockchartScrollToElementMessage, false);
+            Utils.DependencyInjection.ServiceLocator.Current.GetService<Managers.Messages.Interfaces.IMessageManager>().Subscribe<RefreshLockchartRequestMessage>(
+                OnRefreshLockchartRequestMessage, false);
         }
 
         /// <summary>
@@ -108,6 +110,16 @@ namespace ElvoTor.Fragments.Lockchart
         {
             // Scroll to the requested item.
             LockchartControl.ScrollToItem(message.IndexToSelect);
+        }
+
+        /// <summary>
+        /// This method handles the message.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        private void OnRefreshLockchartRequestMessage(RefreshLockchartRequestMessage message)
+        {
+            // Draw the cells again with the accesses as they are now.
+            LockchartControl.Refresh();
         }
 
         #endregion

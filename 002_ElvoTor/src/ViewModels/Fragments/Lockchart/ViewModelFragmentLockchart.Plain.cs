@@ -1,12 +1,16 @@
+using System;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Messages.Lockchart;
+using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
@@ -19,6 +23,8 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Search;
 using ElvoTor.ViewModels.Bases;
+using ElvoTor.ViewModels.Views.Lockchart;
+using ElvoTor.Views.Lockchart;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {
@@ -26,7 +32,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
     /// View model of the lockchart fragment: the current system's keys against its cylinders (rows
     /// against columns, or the other way round when the user's lockchart is flipped), each cell the
     /// key's access to the cylinder, and a click on a cell that asks for that access or takes the
-    /// request back in cylinder edit mode.
+    /// request back in cylinder edit mode, and the autofill of an area chosen in its dialog.
     /// </summary>
     public class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter, CylinderListItemAdapter>
     {
@@ -36,6 +42,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private ICylinderListLockchartService cylinderListLockchartService;
         private IAccessesService accessesService;
         private IUserConfigurationService userConfigurationService;
+        private ILockchartActions lockchartActions;
 
         private ObservableCollection<KeyListItemAdapter> keyItems;
         private ObservableCollection<CylinderListItemAdapter> cylinderItems;
@@ -53,6 +60,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             OpenCloseKeyNodesCommand = new RelayCommand(ExecuteOpenCloseKeyNodesCommand);
             OpenCloseCylinderNodesCommand = new RelayCommand(ExecuteOpenCloseCylinderNodesCommand);
             ChangeAccessCommand = new RelayCommand(ExecuteChangeAccessCommand);
+            AutoFillAccessesCommand = new RelayCommand(ExecuteAutoFillAccessesCommand);
         }
 
         #endregion
@@ -79,6 +87,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             get { return userConfigurationService ?? (userConfigurationService = ServiceLocator.Current.GetService<IUserConfigurationService>()); }
         }
 
+        private ILockchartActions LockchartActions
+        {
+            get { return lockchartActions ?? (lockchartActions = ServiceLocator.Current.GetService<ILockchartActions>()); }
+        }
+
         #endregion
 
         #region Public Properties
@@ -98,6 +111,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// (side A left, side B right; a single cylinder has its one side).
         /// </summary>
         public ICommand ChangeAccessCommand { get; private set; }
+
+        /// <summary>
+        /// Fills an area of the lockchart with the accesses chosen in the autofill dialog.
+        /// </summary>
+        public ICommand AutoFillAccessesCommand { get; private set; }
 
         /// <summary>
         /// Whether the cylinders are the rows and the keys the columns, as the user set it.
@@ -236,6 +254,31 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, electronicKey.UnderlyingElectronicKey, side, false);
             else if (key is KeyListItemKeyGroupAdapter keyGroup)
                 new LockchartAccessesKeyGroupForCylinderEditModeTransition().Transition(cylinder, keyGroup.UnderlyingKeyGroup, side, false);
+        }
+
+        /// <summary>
+        /// Hands the rows and columns shown, with the selected cell (the report settings' X
+        /// counting the rows), to the autofill dialog; where OK leaves the area, fills it and has
+        /// the lockchart drawn again.
+        /// </summary>
+        private void ExecuteAutoFillAccessesCommand(object parameter)
+        {
+            int row = Math.Max(0, VerticalItems.IndexOf(SelectedVerticalItem));
+            int column = Math.Max(0, HorizontalItems.IndexOf(SelectedHorizontalItem));
+            ParameterManager.AddParameter(new LockchartReportSelectionParameter(row, column, row, column,
+                new ObservableCollection<object>(HorizontalItems.Cast<object>()), new ObservableCollection<object>(VerticalItems.Cast<object>())));
+
+            ShowAutoFillAccessesView();
+            if (!ParameterManager.ExistsParameter<LockchartAutoFillAccessesResultParameter>())
+                return;
+
+            LockchartActions.AutofillAccesses();
+            MessageManager.Send(new RefreshLockchartRequestMessage());
+        }
+
+        private void ShowAutoFillAccessesView()
+        {
+            ViewManager.ShowViewDialog<ViewLockchartAutoFillAccesses>(ViewModelLockchartAutoFillAccesses.VIEW_ID);
         }
 
         private void ExecuteOpenCloseKeyNodesCommand(object parameter)

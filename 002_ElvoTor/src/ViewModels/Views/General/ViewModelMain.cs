@@ -59,7 +59,6 @@ namespace ElvoTor.ViewModels.Views.General
         public ICommand RestoreSystemBackupCommand { get; private set; }
         public ICommand ShowUserContextMenuCommand { get; private set; }
         public ICommand ShowJobListCommand { get; private set; }
-        public ICommand AutofillAccessesCommand { get; private set; }
         public ICommand ShowLockchartColumnsCommand { get; private set; }
         public ICommand ShowCKeyLockchartCommand { get; private set; }
         public ICommand ChangePINCommand { get; private set; }
@@ -100,7 +99,6 @@ namespace ElvoTor.ViewModels.Views.General
             RestoreSystemBackupCommand = new RelayCommand(p => BackupActions.RestoreSystemBackup(null, true, true, BackupImportMode.First));
             ShowUserContextMenuCommand = new RelayCommand(ShowUserContextMenu, p => p is User);
             ShowJobListCommand = new RelayCommand(p => LockchartActions.ShowJobList());
-            AutofillAccessesCommand = new RelayCommand(p => LockchartActions.AutofillAccesses());
             ShowLockchartColumnsCommand = new RelayCommand(p => LockchartActions.ShowListSettings(ColumnsSection.LockchartKeys, null));
             ShowCKeyLockchartCommand = new RelayCommand(p => CKeyActions.ShowLockchart());
             ChangePINCommand = new RelayCommand(p => CKeyActions.ShowChangePIN(CLIQAPIPDPort.SystemKey));
