@@ -1,5 +1,8 @@
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
@@ -7,7 +10,11 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.FileFormats.Backup;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeys;
@@ -17,14 +24,16 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Lockchart.Base;
+using ElvoTor.Utils.Security;
 using ElvoTor.ViewModels.Fragments.Lockchart;
+using ElvoTor.ViewModels.Views.Lockchart;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
     /// <summary>
     /// The lockchart tab in demo mode, through its view model as the fragment creates it: the
-    /// keys against the cylinders, and a click on a cell in cylinder edit mode.
+    /// keys against the cylinders, a click on a cell in cylinder edit mode, and the autofill.
     /// </summary>
     [Collection("ServiceLocator")]
     public class LockchartTests
@@ -33,13 +42,7 @@ namespace ElvoTor.Tests
 
         public LockchartTests()
         {
-            AppController appController = new AppController();
-            appController.RegisterManagers();
-            appController.RegisterDemoModeManagers();
-            appController.RegisterDemoModeTransceivers();
-            appController.RegisterServices();
-            appController.RegisterActions();
-
+            StartDemoMode();
             ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
             ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { Type = CKeyType.Master };
             ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 2, IDSystem = IDSystem };
@@ -53,8 +56,27 @@ namespace ElvoTor.Tests
             Get<IKeyGroupsService>().DataLoaded = true;
             Get<IElectronicKeysService>().DataLoaded = true;
 
-            // The transitions and the lazy finders keep the services they resolve in static fields;
-            // each test registers new ones, so they are made to resolve them again.
+            Get<IKeyLinesService>().CreateKeyLine(new KeyLine { ID = 1, IDSystem = IDSystem, Name = "Line", KeyGroupQty = 1 });
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, Name = "Group", ElectronicKeyQty = 1, CLIQGroup = 3 });
+            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, IDKeyLine = 1, IDKeyGroup = 10, Name = "Anna's key", ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = 6 });
+            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 10);
+            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, 6);
+        }
+
+        /// <summary>
+        /// Registers the demo mode as the program does. The transitions and the lazy finders keep
+        /// the services they resolve in static fields; each test registers new ones, so they are
+        /// made to resolve them again.
+        /// </summary>
+        private static void StartDemoMode()
+        {
+            AppController appController = new AppController();
+            appController.RegisterManagers();
+            appController.RegisterDemoModeManagers();
+            appController.RegisterDemoModeTransceivers();
+            appController.RegisterServices();
+            appController.RegisterActions();
+
             foreach (System.Type type in new[] { typeof(LockchartAccessesTransitionBase), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder), typeof(KeyGroupLazyFinder) })
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
@@ -62,12 +84,6 @@ namespace ElvoTor.Tests
                     field.SetValue(null, null);
                 }
             }
-
-            Get<IKeyLinesService>().CreateKeyLine(new KeyLine { ID = 1, IDSystem = IDSystem, Name = "Line", KeyGroupQty = 1 });
-            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { ID = 10, IDSystem = IDSystem, IDKeyLine = 1, Name = "Group", ElectronicKeyQty = 1, CLIQGroup = 3 });
-            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, IDKeyLine = 1, IDKeyGroup = 10, Name = "Anna's key", ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = 6 });
-            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 10);
-            Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, 6);
         }
 
         private static T Get<T>()
@@ -229,6 +245,62 @@ namespace ElvoTor.Tests
             Assert.Equal(3, viewModel.VerticalItems.Count);
             viewModel.SearchTextLabel = "";
             Assert.Equal(2, viewModel.HorizontalItems.Count);
+        }
+
+        private static bool IsProgrammed(Cylinder cylinder, LockchartAccessSide side)
+        {
+            return side == LockchartAccessSide.A
+                ? cylinder.ProgrammedModeA == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupA > 0 && cylinder.CLIQUIDA > 0
+                : cylinder.ProgrammedModeB == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupB > 0 && cylinder.CLIQUIDB > 0;
+        }
+
+        [Fact]
+        public void AutofillGivesTheAreaChosenInItsDialogTheAccessAndCancelGivesNone()
+        {
+            StartDemoMode();
+            new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            ProgramContext.Current.System.CurrentSystem = system;
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = system.ID };
+            ViewModelFragmentLockchart lockchart = OpenLockchart();
+            lockchart.OpenCloseCylinderNodesCommand.Execute(null);
+            KeyListItemElectronicKeyAdapter[] keys = lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().ToArray();
+            CylinderListItemCylinderAdapter[] cylinders = lockchart.HorizontalItems.OfType<CylinderListItemCylinderAdapter>()
+                .Where(item => IsProgrammed(item.UnderlyingCylinder, LockchartAccessSide.A) || IsProgrammed(item.UnderlyingCylinder, LockchartAccessSide.B)).ToArray();
+            Assert.Equal(2, keys.Length);
+            Assert.Equal(2, cylinders.Length);
+            lockchart.SelectedVerticalItem = keys[0];
+            lockchart.SelectedHorizontalItem = cylinders[0];
+
+            // The dialog and the progress view need WPF: the command hands the dialog the lockchart
+            // before it, and the autofill's work is run directly.
+            Record.Exception(() => lockchart.AutoFillAccessesCommand.Execute(null));
+            ViewModelLockchartAutoFillAccesses dialog = Get<IViewModelManager>().CreateViewModel<ViewModelLockchartAutoFillAccesses>("TestView");
+            dialog.CloseViewCommand.Execute(dialog.CloseViewCommandParams);
+            Assert.False(Get<IParameterManager>().ExistsParameter<LockchartAutoFillAccessesResultParameter>());
+
+            Record.Exception(() => lockchart.AutoFillAccessesCommand.Execute(null));
+            dialog = Get<IViewModelManager>().CreateViewModel<ViewModelLockchartAutoFillAccesses>("TestView");
+            Assert.Same(keys[0], dialog.FirstRow);
+            Assert.Same(cylinders[0], dialog.FirstColumn);
+            dialog.LastRow = keys[1];
+            dialog.LastColumn = cylinders[1];
+            dialog.OKCommand.Execute(null);
+            Record.Exception(() => typeof(LockchartActions).GetMethod("AutofillAccessesThreadFunction", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<ILockchartActions>(), null));
+
+            foreach (KeyListItemElectronicKeyAdapter key in keys)
+            {
+                foreach (CylinderListItemCylinderAdapter cylinder in cylinders)
+                {
+                    foreach (LockchartAccessSide side in new[] { LockchartAccessSide.A, LockchartAccessSide.B }.Where(side => IsProgrammed(cylinder.UnderlyingCylinder, side)))
+                    {
+                        // A side that opened already keeps its ON; the others ask for the access.
+                        AccessType access = side == LockchartAccessSide.A ? lockchart.GetAccess(key, cylinder).A : lockchart.GetAccess(key, cylinder).B;
+                        Assert.Contains(access, new[] { AccessType.ON, AccessType.Plus });
+                        Assert.Equal(access == AccessType.Plus, Get<ICylinderJobsService>().GetCylinderJob(system.ID, cylinder.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, key.ID.ID, side) != null);
+                    }
+                }
+            }
         }
     }
 }
