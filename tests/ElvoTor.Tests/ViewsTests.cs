@@ -16,6 +16,7 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.User;
 using ElvoTor.ViewModels.Views.AuditTrail;
+using ElvoTor.ViewModels.Views.General;
 using ElvoTor.ViewModels.Views.HandIn;
 using ElvoTor.ViewModels.Views.Lockchart;
 using ElvoTor.Managers.Parameters.Interfaces;
@@ -224,6 +225,22 @@ namespace ElvoTor.Tests
 
             Assert.Equal("Front desk", remotePDs.GetRemotePDByID(IDSystem, 2).Name);
             Assert.Equal("PD-2", remotePDs.GetRemotePDByID(IDSystem, 2).Marking);
+        }
+
+        [Fact]
+        public void LockchartReportFromTheMainMenuPreselectsTheWholeLockchart()
+        {
+            ElectronicKey key = NewElectronicKey(6);
+            NewCylinderOpenedBy(key, 1, CylinderType.EE, AccessType.ON, AccessType.ON);
+            NewCylinderOpenedBy(key, 2, CylinderType.EE, AccessType.None, AccessType.ON);
+            NewCylinderOpenedBy(NewElectronicKey(7), 3, CylinderType.EE, AccessType.ON, AccessType.None);
+
+            // The settings view needs WPF; the menu hands on the lockchart before it opens it.
+            Record.Exception(() => Open<ViewModelMain>().LockchartReportCommand.Execute(null));
+            ViewModelLockchartReportSettings settings = Open<ViewModelLockchartReportSettings>();
+
+            Assert.True(settings.CompleteChecked);
+            Assert.Equal(new[] { 1, 1, 2, 3 }, new[] { settings.InitialXPoint, settings.InitialYPoint, settings.FinalXPoint, settings.FinalYPoint });
         }
 
         [Fact]

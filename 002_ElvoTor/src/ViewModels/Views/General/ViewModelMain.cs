@@ -1,6 +1,7 @@
 namespace ElvoTor.ViewModels.Views.General
 {
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Windows.Input;
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.CLIQApi.Types;
@@ -9,6 +10,7 @@ namespace ElvoTor.ViewModels.Views.General
     using ElvoTor.FileFormats.SGUFIEngine.Types;
     using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Parameters.ContextMenu;
+    using ElvoTor.Parameters.Lockchart;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.Types.MigrateImportRestore;
     using ElvoTor.UIModel.Columns;
@@ -115,7 +117,7 @@ namespace ElvoTor.ViewModels.Views.General
             CKeyListReportCommand = new RelayCommand(p => ReportManager.GenerateCKeyListReport(true));
             CylinderListReportCommand = new RelayCommand(p => ReportManager.GenerateCylinderListReport(true));
             KeyListReportCommand = new RelayCommand(p => ReportManager.GenerateKeyListReport(true));
-            LockchartReportCommand = new RelayCommand(p => LockchartActions.ShowReportSettings());
+            LockchartReportCommand = new RelayCommand(p => ShowLockchartReport());
             ShowOverdueKeysNotificationsCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().ShowOverdueKeysNotificationsList());
             OverdueKeysReportCommand = new RelayCommand(p => ReportManager.GenerateOverdueKeysReport());
             OverdueEmployeesReportCommand = new RelayCommand(p => ReportManager.GenerateOverdueEmployeesReport());
@@ -151,6 +153,19 @@ namespace ElvoTor.ViewModels.Views.General
         {
             ParameterManager.AddParameter(new ShowContextMenuParameter(user));
             UserActions.ShowContextMenu();
+        }
+
+        /// <summary>
+        /// Opens the lockchart report's settings on the whole lockchart: the system's cylinders
+        /// across, the keys' access rows down, as the report lists them.
+        /// </summary>
+        private void ShowLockchartReport()
+        {
+            int idSystem = ProgramContext.Current.System.CurrentSystem.ID;
+            var cylinders = new ObservableCollection<object>(ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(idSystem).OrderBy(c => c.Position));
+            var keys = new ObservableCollection<object>(ServiceLocator.Current.GetService<IAccessesService>().GetAccessesBySystem(idSystem));
+            ParameterManager.AddParameter(new LockchartReportSelectionParameter(0, 0, 0, 0, cylinders, keys));
+            LockchartActions.ShowReportSettings();
         }
         #endregion
     }
