@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
@@ -8,16 +9,21 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Parameters.DataModel;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.Cards;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Persons;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
     /// <summary>
-    /// The person and C-Key jobs that run without the program context, whose UI part needs WPF.
+    /// The person and C-Key jobs, whose UI part needs WPF.
     /// </summary>
     [Collection("ServiceLocator")]
     public class PersonTests
@@ -117,6 +123,26 @@ namespace ElvoTor.Tests
 
             Assert.Equal(5, cKey.TotalMemorySize);
             Assert.True(Get<ICLIQAPI>().Information.IsElementAuthenticated(CLIQAPIPDPort.SystemKey));
+        }
+
+        [Fact]
+        public void NewPersonsFromTheirCardsJoinTheListedPersonsAndATakenNumberIsRefused()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = IDSystem, SystemNumber = "100200" };
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters { IDSystem = IDSystem, NextIDPerson = 20 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IConfigurationService>().UpdateConfiguration(new Configuration());
+            Get<IPersonsService>().DataLoaded = true;
+            Get<IPersonsService>().CreatePerson(new Person { IDSystem = IDSystem, ID = 1, Number = "E1", Type = PersonType.Employee });
+
+            foreach (ParameterBase newCard in new ParameterBase[] { new ShowNewEmployeeCardParameter(new Person { Type = PersonType.Employee, Number = "E2" }), new ShowNewVisitorCardParameter(new Person { Type = PersonType.Visitor, Number = "V1" }), new ShowNewEmployeeCardParameter(new Person { Type = PersonType.Employee, Number = "e1" }) })
+            {
+                Get<IParameterManager>().AddParameter(newCard);
+                // The closing dialog needs WPF; the person is stored before it.
+                Record.Exception(() => Get<IViewModelManager>().CreateViewModel<ViewModelPersonCard>("PersonCard").SaveCommand.Execute(null));
+            }
+
+            Assert.Equal(new[] { "E1", "E2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(IDSystem).Select(p => p.Number).OrderBy(n => n));
         }
 
         [Fact]

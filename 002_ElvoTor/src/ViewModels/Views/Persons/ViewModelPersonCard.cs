@@ -1,4 +1,5 @@
 using ElvoTor.Actions.Interfaces;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
@@ -65,7 +66,7 @@ namespace ElvoTor.ViewModels.Views.Persons
         #region Private Methods
         private void OnSaveCommand(object parameter)
         {
-            if (!string.IsNullOrEmpty(_person.Number) && ServiceLocator.Current.GetService<IPersonsService>().ExistsPersonNumber(_person.IDSystem, _person.Number, _person.ID))
+            if (!string.IsNullOrEmpty(_person.Number) && ServiceLocator.Current.GetService<IPersonsService>().ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, _person.Number, _person.ID))
             {
                 MessageDialogManager.ShowInformation(LanguageManager["PERSON_NUMBER_ALREADY_EXISTS"]);
                 return;
