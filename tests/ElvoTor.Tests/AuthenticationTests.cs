@@ -19,6 +19,9 @@ using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.CKey;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.CLIQApi.Types;
@@ -28,6 +31,7 @@ using ElvoTor.Types.User;
 using ElvoTor.Types.UserRights;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Views.CKeys;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -156,6 +160,22 @@ namespace ElvoTor.Tests
                 Assert.Equal("M1", ProgramContext.Current.Authentication.AuthenticatedCKey.Marking);
                 Assert.Equal("Supervisor", ProgramContext.Current.Authentication.AuthenticatedUser.Name);
             });
+        }
+
+        [Fact]
+        public void PINDialogShownAgainAfterAWrongPINOrPUKTakesTheValuesTypedSoACancelEndsTheJob()
+        {
+            IParameterManager parameters = Get<IParameterManager>();
+            // The change and reset PIN jobs leave the values typed, then show the dialog again.
+            parameters.AddParameter(new ChangeCKeyPINParameter(new ProtectedString("999999"), new ProtectedString("123456")));
+            ViewModelChangeCKeyPIN change = Get<IViewModelManager>().CreateViewModel<ViewModelChangeCKeyPIN>();
+            parameters.AddParameter(new ResetCKeyPINParameter(new ProtectedString("87654321"), new ProtectedString("654321")));
+            ViewModelChangeCKeyPIN reset = Get<IViewModelManager>().CreateViewModel<ViewModelChangeCKeyPIN>();
+
+            Assert.False(parameters.ExistsParameter<ChangeCKeyPINParameter>());
+            Assert.False(parameters.ExistsParameter<ResetCKeyPINParameter>());
+            Assert.Equal(new[] { "999999", "123456", "123456" }, new[] { change.CurrentPIN, change.NewPIN, change.ConfirmNewPIN });
+            Assert.Equal(new[] { "87654321", "654321", "654321" }, new[] { reset.CurrentPIN, reset.NewPIN, reset.ConfirmNewPIN });
         }
 
         [Fact]

@@ -19,6 +19,9 @@ namespace ElvoTor.Views.CKeys
             viewModel = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelChangeCKeyPIN>();
             viewModel.IsReset = false;
             DataContext = viewModel;
+            CurrentPINBox.Password = viewModel.CurrentPIN ?? string.Empty;
+            NewPINBox.Password = viewModel.NewPIN ?? string.Empty;
+            ConfirmNewPINBox.Password = viewModel.ConfirmNewPIN ?? string.Empty;
         }
 
         private void CurrentPINBox_PasswordChanged(object sender, RoutedEventArgs e)

@@ -10,7 +10,8 @@ namespace ElvoTor.ViewModels.Views.CKeys
     /// <summary>
     /// Asks for the current PIN of a CKey (or its PUK, to reset the PIN) and a new PIN typed twice;
     /// it leaves them in a ChangeCKeyPINParameter, or a ResetCKeyPINParameter when IsReset is set;
-    /// a cancel leaves none.
+    /// a cancel leaves none. Shown again after a wrong PIN or PUK, it takes the values left
+    /// for it.
     /// </summary>
     public class ViewModelChangeCKeyPIN : ViewModelBase
     {
@@ -20,6 +21,11 @@ namespace ElvoTor.ViewModels.Views.CKeys
             ConfirmationCommand = new RelayCommand(OnConfirmationCommand, parameter => !string.IsNullOrEmpty(CurrentPIN) && !string.IsNullOrEmpty(NewPIN));
             CloseViewCommandParams = new CloseViewCommandParams(ViewID);
             CloseVisible = true;
+
+            ChangeCKeyPINParameter change = ParameterManager.GetParameter<ChangeCKeyPINParameter>();
+            ResetCKeyPINParameter reset = ParameterManager.GetParameter<ResetCKeyPINParameter>();
+            CurrentPIN = change?.CurrentPIN.GetData() ?? reset?.PUK.GetData();
+            ConfirmNewPIN = NewPIN = change?.NewPIN.GetData() ?? reset?.NewPIN.GetData();
         }
         #endregion
 
