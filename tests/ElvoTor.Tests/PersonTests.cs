@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
@@ -9,6 +12,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Parameters.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -143,6 +147,33 @@ namespace ElvoTor.Tests
             }
 
             Assert.Equal(new[] { "E1", "E2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(IDSystem).Select(p => p.Number).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void RowsFilledUnderTheShippedImportTemplateOfEachLanguageAreImportedAsAVisitorAndAnEmployee()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = IDSystem, SystemNumber = "100200" };
+            PersonActions actions = (PersonActions)Get<IPersonActions>();
+            // The import's progress task needs WPF; it reads each row through these two.
+            MethodInfo parse = typeof(PersonActions).GetMethod("ParsePersonInformation", BindingFlags.NonPublic | BindingFlags.Instance);
+            MethodInfo validate = typeof(PersonActions).GetMethod("ValidatePerson", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            foreach (string language in new[] { "en-US", "es-ES" })
+            {
+                string[] columns = File.ReadAllLines(Path.Combine(Get<ILocationManager>().GetPersonTemplatesLocation(), "PersonImportingTemplate_" + language + ".csv")).Single().Split(';');
+                Assert.Equal(25, columns.Length);
+
+                foreach (var (type, number, lastName) in new[] { ("1", "V1", "Vance"), ("0", "E1", "Eames") })
+                {
+                    var values = new Dictionary<string, string> { ["Person type"] = type, ["Number"] = number, ["Last name"] = lastName, ["Status"] = "0" };
+                    string row = string.Join(";", columns.Select(column => values.TryGetValue(column, out string value) ? value : ""));
+                    Person person = (Person)parse.Invoke(actions, new object[] { row.Split(';') });
+
+                    Assert.Equal(type == "1" ? PersonType.Visitor : PersonType.Employee, person.Type);
+                    Assert.Equal(new[] { number, lastName }, new[] { person.Number, person.LastName });
+                    Assert.True((bool)validate.Invoke(actions, new object[] { person }));
+                }
+            }
         }
 
         [Fact]
