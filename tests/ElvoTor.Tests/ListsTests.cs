@@ -1,14 +1,30 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Lists.RemoteList;
+using ElvoTor.FileFormats.Backup;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Messages.HandIns;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Keys;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.LazyFinders;
+using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Fragments.Persons;
 using ElvoTor.ViewModels.Fragments.Remote;
+using ElvoTor.ViewModels.Views.HandIn;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -35,6 +51,41 @@ namespace ElvoTor.Tests
         private static T Get<T>()
         {
             return ServiceLocator.Current.GetService<T>();
+        }
+
+        [Fact]
+        public void HandInKeyFromThePersonsToolbarListsTheDemoEmployeesKeyUnderItsKeyLineAndHandsItIn()
+        {
+            // The lazy finders keep the first services they find; this test registers new ones.
+            foreach (FieldInfo field in typeof(HandOutLazyFinder).GetFields(BindingFlags.NonPublic | BindingFlags.Static).Where(field => !field.FieldType.IsValueType))
+            {
+                field.SetValue(null, null);
+            }
+            new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            ProgramContext.Current.System.CurrentSystem = system;
+            ProgramContext.Current.Authentication.AuthenticatedUser = Get<IUsersService>().GetUsersBySystem(system.ID).First(user => user.Role == UserRole.Supervisor);
+            var persons = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentPersonList>("PersonsTab");
+            persons.SelectedItem = persons.DataItems.Single(person => person.Number == "MD1");
+            HandOut handOut = Get<IHandOutsService>().GetHandOuts(system.ID).Single(h => h.IDPerson == persons.SelectedItem.ID && h.KeyType == HandOutKeyType.MechanicalKey && h.IDHandIn == 0);
+
+            // The key list needs WPF; the toolbar leaves the person for it before it opens it.
+            Record.Exception(() => persons.HandInKeyCommand.Execute(null));
+            var list = Get<IViewModelManager>().CreateViewModel<ViewModelSelectHandInKeyList>("HandInKeyList");
+            SpinWait.SpinUntil(() => list.DataItems.Count > 0, TimeSpan.FromSeconds(10));
+            int keyRow = list.DataItems.ToList().FindIndex(item => item.ID.ItemType == KeyListItemType.MechanicalKey && item.ID.ID == handOut.IDKey);
+            Assert.Equal(Get<IMechanicalKeysService>().GetMechanicalKeyByID(system.ID, handOut.IDKey).IDKeyLine, list.DataItems.Take(keyRow).Last(item => item.ID.ItemType == KeyListItemType.KeyLine).ID.ID);
+
+            KeyListItemAdapter picked = null;
+            Get<IMessageManager>().Subscribe<HandInKeySelectedMessage>(message => picked = message.SelectedItem);
+            list.SelectedItem = list.DataItems[keyRow];
+            // The list closes, then the hand-in tells its result in a dialog: both need WPF.
+            Record.Exception(() => list.SelectKeyCommand.Execute(null));
+            MechanicalKey key = ((KeyListItemMechanicalKeyAdapter)picked).UnderlyingMechanicalKey;
+            Record.Exception(() => Get<IHandInActions>().HandInMechanicalKey(new HandIn { IDSystem = key.IDSystem, IDHandOut = key.IDHandOut, CreationDateTime = DateTime.Now, HandInText = string.Empty }, false));
+
+            Assert.Equal(KeyStatus.InStock, key.Status);
+            Assert.NotEqual(0, Get<IHandOutsService>().GetHandOutByID(system.ID, handOut.ID).IDHandIn);
         }
 
         [Fact]

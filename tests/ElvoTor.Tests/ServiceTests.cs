@@ -368,15 +368,15 @@ namespace ElvoTor.Tests
             IKeyListHandInService handInService = Get<IKeyListHandInService>();
 
             ObservableCollection<KeyListItemAdapter> items = handInService.GetKeyListBySystem(IDSystem, 0, new List<object>());
-            Assert.Equal(new[] { KeyListItemType.KeyLine }, items.Select(item => item.ID.ItemType).ToArray());
-
-            handInService.OpenNode((KeyListItemKeyLineAdapter)items[0]);
-            handInService.OpenNode((KeyListItemKeyGroupAdapter)items[2]);
             Assert.Equal(new[] { 1, 1, 10, 4 }, items.Select(item => item.ID.ID).ToArray());
             Assert.Equal(KeyListItemType.ElectronicKey, items[3].ID.ItemType);
 
             handInService.CloseNode((KeyListItemKeyLineAdapter)items[0]);
             Assert.Single(items);
+
+            handInService.OpenNode((KeyListItemKeyLineAdapter)items[0]);
+            handInService.OpenNode((KeyListItemKeyGroupAdapter)items[2]);
+            Assert.Equal(new[] { 1, 1, 10, 4 }, items.Select(item => item.ID.ID).ToArray());
             Assert.Empty(handInService.GetKeyListBySystem(IDSystem, 8, new List<object>()));
             Assert.Equal(4, new KeyAccounter().AccountRealKeys(IDSystem));
         }

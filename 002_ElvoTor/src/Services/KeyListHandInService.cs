@@ -98,7 +98,8 @@ namespace ElvoTor.Services
         }
 
         /// <summary>
-        /// Always reloads: the key lines holding at least one key to hand in, collapsed.
+        /// Always reloads: the key lines holding at least one key to hand in, opened onto those
+        /// keys and the key groups that hold them.
         /// </summary>
         public ObservableCollection<KeyListItemAdapter> GetKeyListBySystem(int idSystem, int idPerson, List<object> keys)
         {
@@ -114,9 +115,21 @@ namespace ElvoTor.Services
 
                 foreach (KeyLine keyLine in KeyLinesService.GetKeyLinesBySystem(idSystem))
                 {
-                    if (GetMechanicalKeys(keyLine).Count > 0 || GetKeyGroups(keyLine).Count > 0)
+                    List<MechanicalKey> mechanicalKeys = GetMechanicalKeys(keyLine);
+                    List<KeyGroup> keyGroups = GetKeyGroups(keyLine);
+                    if (mechanicalKeys.Count > 0 || keyGroups.Count > 0)
                     {
-                        AddEntity(new KeyListItemKeyLineAdapter(keyLine) { NodeState = ListNodeState.Closed });
+                        AddEntity(new KeyListItemKeyLineAdapter(keyLine) { NodeState = ListNodeState.Opened });
+                    }
+
+                    foreach (MechanicalKey mechanicalKey in mechanicalKeys)
+                        AddEntity(new KeyListItemMechanicalKeyAdapter(mechanicalKey));
+
+                    foreach (KeyGroup keyGroup in keyGroups)
+                    {
+                        AddEntity(new KeyListItemKeyGroupAdapter(keyGroup) { NodeState = ListNodeState.Opened });
+                        foreach (ElectronicKey electronicKey in GetElectronicKeys(keyGroup))
+                            AddEntity(new KeyListItemElectronicKeyAdapter(electronicKey));
                     }
                 }
 

@@ -34,7 +34,6 @@ namespace ElvoTor.Views.General
             KeysTab.Content = new FragmentKeyList(nameof(FragmentKeyList));
             CylindersTab.Content = new FragmentCylinderList(nameof(FragmentCylinderList));
             LockchartTab.Content = new FragmentLockchart(nameof(FragmentLockchart));
-            KeysInPossessionTab.Content = new FragmentKeysInPossessionList(nameof(FragmentKeysInPossessionList));
             RemoteTab.Content = new Fragments.Remote.FragmentRemoteList(nameof(Fragments.Remote.FragmentRemoteList));
             SettingsTab.Content = new FragmentSettings(nameof(FragmentSettings));
             GeneralSettingsTab.Content = new FragmentGeneralSettings(nameof(FragmentGeneralSettings));
