@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -14,9 +15,11 @@ using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Messages.HandIns;
+using ElvoTor.Messages.KeyLines;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lists;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.DependencyInjection;
@@ -86,6 +89,45 @@ namespace ElvoTor.Tests
 
             Assert.Equal(KeyStatus.InStock, key.Status);
             Assert.NotEqual(0, Get<IHandOutsService>().GetHandOutByID(system.ID, handOut.ID).IDHandIn);
+        }
+
+        [Fact]
+        public void KeysTabShowsTheMechanicalKeysCreatedInANewKeyLineWhenItsNodeOrAllNodesAreOpened()
+        {
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters { IDSystem = IDSystem, NextIDKeyLine = 1, NextIDMechanicalKey = 1 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IKeyLinesService>().DataLoaded = true;
+            Get<IMechanicalKeysService>().DataLoaded = true;
+            // The Keys tab's view model loads its list through the dispatcher, which needs WPF; as
+            // it does, the list is loaded and each new key line and key goes to the service.
+            IKeyListService keyList = Get<IKeyListService>();
+            ObservableCollection<KeyListItemAdapter> items = keyList.GetKeyListBySystem(IDSystem, true, false);
+            keyList.SetDataMode(items, KeyListDataMode.Normal);
+            Get<IMessageManager>().Subscribe<KeyLineCreatedMessage>(message => keyList.CreateKeyLine(new KeyListItemKeyLineAdapter(message.KeyLine)));
+            Get<IMessageManager>().Subscribe<MechanicalKeyCreatedMessage>(message => keyList.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey)));
+            KeyLine keyLine = new KeyLine { Name = "Line" };
+
+            // The confirmation dialogs need WPF; the key line and the keys are stored before them.
+            Record.Exception(() => Get<IKeyLineActions>().CreateKeyLine(keyLine));
+            foreach (string name in new[] { "K1", "K2" })
+            {
+                Record.Exception(() => Get<IMechanicalKeyActions>().CreateMechanicalKey(new MechanicalKey { IDSystem = IDSystem, IDKeyLine = keyLine.ID, Name = name }));
+            }
+            keyList.GetKeyListBySystem(IDSystem, true, false);
+            var line = (KeyListItemKeyLineAdapter)items.Single(item => item.ID.ItemType == KeyListItemType.KeyLine);
+
+            // "Close all" clicks the open key lines, "Open all" the closed ones.
+            if (line.NodeState == ListNodeState.Opened)
+                line.ClickNodeCommand.Execute(null);
+            Assert.Single(items);
+            line.ClickNodeCommand.Execute(null);
+            Assert.Equal(new[] { "Line", "K1", "K2" }, items.Select(item => item.Name));
+
+            line.ClickNodeCommand.Execute(null);
+            Assert.Single(items);
+            if (line.NodeState == ListNodeState.Closed)
+                line.ClickNodeCommand.Execute(null);
+            Assert.Equal(new[] { "Line", "K1", "K2" }, items.Select(item => item.Name));
         }
 
         [Fact]
