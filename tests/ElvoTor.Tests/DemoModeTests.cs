@@ -76,7 +76,7 @@ namespace ElvoTor.Tests
         /// the lockchart transitions keep what they resolve in static fields, so they are made to
         /// resolve it again.
         /// </summary>
-        private static void StartDemoMode()
+        internal static void StartDemoMode()
         {
             AppController appController = new AppController();
             appController.RegisterManagers();
@@ -87,7 +87,7 @@ namespace ElvoTor.Tests
             ForgetResolvedServices();
         }
 
-        private static void ForgetResolvedServices()
+        internal static void ForgetResolvedServices()
         {
             foreach (Type type in new[] { typeof(MBDataPart), typeof(LockchartAccessesTransitionBase), typeof(CKeyLazyFinder), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder),
                 typeof(EmployeeLazyFinder), typeof(HandInLazyFinder), typeof(HandOutLazyFinder), typeof(KeyGroupLazyFinder), typeof(MechanicalKeyLazyFinder), typeof(PersonLazyFinder),

@@ -1,15 +1,32 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Threading;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Lists.RemoteList;
+using ElvoTor.FileFormats.Backup;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Messages.HandIns;
+using ElvoTor.Messages.KeyLines;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lists;
 using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Fragments.Persons;
 using ElvoTor.ViewModels.Fragments.Remote;
+using ElvoTor.ViewModels.Views.HandIn;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -36,6 +53,76 @@ namespace ElvoTor.Tests
         private static T Get<T>()
         {
             return ServiceLocator.Current.GetService<T>();
+        }
+
+        [Fact]
+        public void HandInKeyFromThePersonsToolbarListsTheDemoEmployeesKeyUnderItsKeyLineAndHandsItIn()
+        {
+            DemoModeTests.ForgetResolvedServices();
+            new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            ProgramContext.Current.System.CurrentSystem = system;
+            ProgramContext.Current.Authentication.AuthenticatedUser = Get<IUsersService>().GetUsersBySystem(system.ID).First(user => user.Role == UserRole.Supervisor);
+            var persons = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentPersonList>("PersonsTab");
+            persons.SelectedItem = persons.DataItems.Single(person => person.Number == "MD1");
+            HandOut handOut = Get<IHandOutsService>().GetHandOuts(system.ID).Single(h => h.IDPerson == persons.SelectedItem.ID && h.KeyType == HandOutKeyType.MechanicalKey && h.IDHandIn == 0);
+
+            // The key list needs WPF; the toolbar leaves the person for it before it opens it.
+            Record.Exception(() => persons.HandInKeyCommand.Execute(null));
+            var list = Get<IViewModelManager>().CreateViewModel<ViewModelSelectHandInKeyList>("HandInKeyList");
+            SpinWait.SpinUntil(() => list.DataItems.Count > 0, TimeSpan.FromSeconds(10));
+            int keyRow = list.DataItems.ToList().FindIndex(item => item.ID.ItemType == KeyListItemType.MechanicalKey && item.ID.ID == handOut.IDKey);
+            Assert.Equal(Get<IMechanicalKeysService>().GetMechanicalKeyByID(system.ID, handOut.IDKey).IDKeyLine, list.DataItems.Take(keyRow).Last(item => item.ID.ItemType == KeyListItemType.KeyLine).ID.ID);
+
+            KeyListItemAdapter picked = null;
+            Get<IMessageManager>().Subscribe<HandInKeySelectedMessage>(message => picked = message.SelectedItem);
+            list.SelectedItem = list.DataItems[keyRow];
+            // The list closes, then the hand-in tells its result in a dialog: both need WPF.
+            Record.Exception(() => list.SelectKeyCommand.Execute(null));
+            MechanicalKey key = ((KeyListItemMechanicalKeyAdapter)picked).UnderlyingMechanicalKey;
+            Record.Exception(() => Get<IHandInActions>().HandInMechanicalKey(new HandIn { IDSystem = key.IDSystem, IDHandOut = key.IDHandOut, CreationDateTime = DateTime.Now, HandInText = string.Empty }, false));
+
+            Assert.Equal(KeyStatus.InStock, key.Status);
+            Assert.NotEqual(0, Get<IHandOutsService>().GetHandOutByID(system.ID, handOut.ID).IDHandIn);
+        }
+
+        [Fact]
+        public void KeysTabShowsTheMechanicalKeysCreatedInANewKeyLineWhenItsNodeOrAllNodesAreOpened()
+        {
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters { IDSystem = IDSystem, NextIDKeyLine = 1, NextIDMechanicalKey = 1 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IKeyLinesService>().DataLoaded = true;
+            Get<IMechanicalKeysService>().DataLoaded = true;
+            // The Keys tab's view model loads its list through the dispatcher, which needs WPF; as
+            // it does, the list is loaded and each new key line and key goes to the service.
+            IKeyListService keyList = Get<IKeyListService>();
+            ObservableCollection<KeyListItemAdapter> items = keyList.GetKeyListBySystem(IDSystem, true, false);
+            keyList.SetDataMode(items, KeyListDataMode.Normal);
+            Get<IMessageManager>().Subscribe<KeyLineCreatedMessage>(message => keyList.CreateKeyLine(new KeyListItemKeyLineAdapter(message.KeyLine)));
+            Get<IMessageManager>().Subscribe<MechanicalKeyCreatedMessage>(message => keyList.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey)));
+            KeyLine keyLine = new KeyLine { Name = "Line" };
+
+            // The confirmation dialogs need WPF; the key line and the keys are stored before them.
+            Record.Exception(() => Get<IKeyLineActions>().CreateKeyLine(keyLine));
+            foreach (string name in new[] { "K1", "K2" })
+            {
+                Record.Exception(() => Get<IMechanicalKeyActions>().CreateMechanicalKey(new MechanicalKey { IDSystem = IDSystem, IDKeyLine = keyLine.ID, Name = name }));
+            }
+            keyList.GetKeyListBySystem(IDSystem, true, false);
+            var line = (KeyListItemKeyLineAdapter)items.Single(item => item.ID.ItemType == KeyListItemType.KeyLine);
+
+            // "Close all" clicks the open key lines, "Open all" the closed ones.
+            if (line.NodeState == ListNodeState.Opened)
+                line.ClickNodeCommand.Execute(null);
+            Assert.Single(items);
+            line.ClickNodeCommand.Execute(null);
+            Assert.Equal(new[] { "Line", "K1", "K2" }, items.Select(item => item.Name));
+
+            line.ClickNodeCommand.Execute(null);
+            Assert.Single(items);
+            if (line.NodeState == ListNodeState.Closed)
+                line.ClickNodeCommand.Execute(null);
+            Assert.Equal(new[] { "Line", "K1", "K2" }, items.Select(item => item.Name));
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
@@ -22,8 +21,6 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.LazyFinders;
-using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Utils.Security;
 using ElvoTor.ViewModels.Fragments.Lockchart;
 using ElvoTor.ViewModels.Views.Lockchart;
@@ -42,7 +39,7 @@ namespace ElvoTor.Tests
 
         public LockchartTests()
         {
-            StartDemoMode();
+            DemoModeTests.StartDemoMode();
             ProgramContext.Current.System.CurrentSystem = new SystemData() { ID = IDSystem, SystemNumber = "100200" };
             ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey() { Type = CKeyType.Master };
             ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 2, IDSystem = IDSystem };
@@ -61,29 +58,6 @@ namespace ElvoTor.Tests
             Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, IDKeyLine = 1, IDKeyGroup = 10, Name = "Anna's key", ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 2, CLIQUID = 6 });
             Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 10);
             Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, 6);
-        }
-
-        /// <summary>
-        /// Registers the demo mode as the program does. The transitions and the lazy finders keep
-        /// the services they resolve in static fields; each test registers new ones, so they are
-        /// made to resolve them again.
-        /// </summary>
-        private static void StartDemoMode()
-        {
-            AppController appController = new AppController();
-            appController.RegisterManagers();
-            appController.RegisterDemoModeManagers();
-            appController.RegisterDemoModeTransceivers();
-            appController.RegisterServices();
-            appController.RegisterActions();
-
-            foreach (System.Type type in new[] { typeof(LockchartAccessesTransitionBase), typeof(CylinderLazyFinder), typeof(ElectronicKeyLazyFinder), typeof(KeyGroupLazyFinder) })
-            {
-                foreach (FieldInfo field in type.GetFields(BindingFlags.NonPublic | BindingFlags.Static))
-                {
-                    field.SetValue(null, null);
-                }
-            }
         }
 
         private static T Get<T>()
@@ -257,7 +231,7 @@ namespace ElvoTor.Tests
         [Fact]
         public void AutofillGivesTheAreaChosenInItsDialogTheAccessAndCancelGivesNone()
         {
-            StartDemoMode();
+            DemoModeTests.StartDemoMode();
             new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
             SystemData system = Get<ISystemsService>().GetSystems().Single();
             ProgramContext.Current.System.CurrentSystem = system;

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
@@ -8,16 +12,22 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Parameters.DataModel;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Parameters.Cards;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Persons;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
     /// <summary>
-    /// The person and C-Key jobs that run without the program context, whose UI part needs WPF.
+    /// The person and C-Key jobs, whose UI part needs WPF.
     /// </summary>
     [Collection("ServiceLocator")]
     public class PersonTests
@@ -117,6 +127,53 @@ namespace ElvoTor.Tests
 
             Assert.Equal(5, cKey.TotalMemorySize);
             Assert.True(Get<ICLIQAPI>().Information.IsElementAuthenticated(CLIQAPIPDPort.SystemKey));
+        }
+
+        [Fact]
+        public void NewPersonsFromTheirCardsJoinTheListedPersonsAndATakenNumberIsRefused()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = IDSystem, SystemNumber = "100200" };
+            Get<ISystemCountersService>().SetDemoSystemCounters(new SystemCounters { IDSystem = IDSystem, NextIDPerson = 20 });
+            Get<ISystemCountersService>().DataLoaded = true;
+            Get<IConfigurationService>().UpdateConfiguration(new Configuration());
+            Get<IPersonsService>().DataLoaded = true;
+            Get<IPersonsService>().CreatePerson(new Person { IDSystem = IDSystem, ID = 1, Number = "E1", Type = PersonType.Employee });
+
+            foreach (ParameterBase newCard in new ParameterBase[] { new ShowNewEmployeeCardParameter(new Person { Type = PersonType.Employee, Number = "E2" }), new ShowNewVisitorCardParameter(new Person { Type = PersonType.Visitor, Number = "V1" }), new ShowNewEmployeeCardParameter(new Person { Type = PersonType.Employee, Number = "e1" }) })
+            {
+                Get<IParameterManager>().AddParameter(newCard);
+                // The closing dialog needs WPF; the person is stored before it.
+                Record.Exception(() => Get<IViewModelManager>().CreateViewModel<ViewModelPersonCard>("PersonCard").SaveCommand.Execute(null));
+            }
+
+            Assert.Equal(new[] { "E1", "E2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(IDSystem).Select(p => p.Number).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void RowsFilledUnderTheShippedImportTemplateOfEachLanguageAreImportedAsAVisitorAndAnEmployee()
+        {
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = IDSystem, SystemNumber = "100200" };
+            PersonActions actions = (PersonActions)Get<IPersonActions>();
+            // The import's progress task needs WPF; it reads each row through these two.
+            MethodInfo parse = typeof(PersonActions).GetMethod("ParsePersonInformation", BindingFlags.NonPublic | BindingFlags.Instance);
+            MethodInfo validate = typeof(PersonActions).GetMethod("ValidatePerson", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            foreach (string language in new[] { "en-US", "es-ES" })
+            {
+                string[] columns = File.ReadAllLines(Path.Combine(Get<ILocationManager>().GetPersonTemplatesLocation(), "PersonImportingTemplate_" + language + ".csv")).Single().Split(';');
+                Assert.Equal(25, columns.Length);
+
+                foreach (var (type, number, lastName) in new[] { ("1", "V1", "Vance"), ("0", "E1", "Eames") })
+                {
+                    var values = new Dictionary<string, string> { ["Person type"] = type, ["Number"] = number, ["Last name"] = lastName, ["Status"] = "0" };
+                    string row = string.Join(";", columns.Select(column => values.TryGetValue(column, out string value) ? value : ""));
+                    Person person = (Person)parse.Invoke(actions, new object[] { row.Split(';') });
+
+                    Assert.Equal(type == "1" ? PersonType.Visitor : PersonType.Employee, person.Type);
+                    Assert.Equal(new[] { number, lastName }, new[] { person.Number, person.LastName });
+                    Assert.True((bool)validate.Invoke(actions, new object[] { person }));
+                }
+            }
         }
 
         [Fact]
