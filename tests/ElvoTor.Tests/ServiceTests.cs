@@ -312,7 +312,7 @@ namespace ElvoTor.Tests
 
             ObservableCollection<KeyListItemAdapter> groups = Get<IKeyListBrokenLostService>().GetKeyListForBrokenLostBySystem(IDSystem, brokenKey);
 
-            Assert.Equal(new[] { 11 }, groups.Select(item => item.ID.ID).ToArray());
+            Assert.Equal(new[] { "KeyGroup11", "ElectronicKey2" }, groups.Select(item => item.ID.ItemType.ToString() + item.ID.ID).ToArray());
         }
         private static KeyLine[] KeyLinesWith(params KeyLine[] keyLines)
         {

@@ -1,14 +1,27 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Commands;
 using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.Lists.RemoteList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.DataModel.SubModel.Person;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Managers.Notifications.Interfaces;
+using ElvoTor.Messages.Main;
+using ElvoTor.Parameters.HandOutIn;
+using ElvoTor.Types.Notifications;
+using ElvoTor.ViewModels.Views.CKeys;
+using ElvoTor.ViewModels.Views.Notifications;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
@@ -261,6 +274,114 @@ namespace ElvoTor.Tests
 
             lockchart.SelectedCKey = lockchart.CKeys.Single(cKey => cKey.ID == 2);
             Assert.Equal(CylinderSide.BSide, lockchart.CylinderAccesses.Single().Side);
+        }
+
+        [Fact]
+        public void CKeyRowOfTheCKeyListOpensItsCardAndItsContextMenu()
+        {
+            ServiceLocator.Current.GetService<ICKeysService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<ICKeysService>().CreateCKey(new CKey { ID = 1, IDSystem = IDSystem, Type = CKeyType.Master, Name = "Master" });
+            ViewModelLockchartCKeys list = Open<ViewModelLockchartCKeys>();
+            CKey cKey = list.CKeys.Single();
+
+            // The card and the context menu need WPF; the row's commands leave the C-Key before they open them.
+            Record.Exception(() => list.ShowCardCommand.Execute(cKey));
+            Assert.Same(cKey, Open<ViewModelCKeyCard>().CKey);
+
+            Record.Exception(() => list.ShowContextMenuCommand.Execute(cKey));
+            Record.Exception(() => Open<ViewModelContextMenuCKey>().ShowCardCommand.Execute(null));
+            Assert.Same(cKey, Open<ViewModelCKeyCard>().CKey);
+        }
+
+        [Fact]
+        public void ReplacementKeyListOfALostKeyListsTheOtherKeysOfItsGroupToPick()
+        {
+            ServiceLocator.Current.GetService<IKeyGroupsService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { ID = 3, IDSystem = IDSystem, IDKeyLine = 1, ElectronicKeyQty = 2 });
+            ElectronicKey[] keys = { new ElectronicKey { ID = 6, Status = KeyStatus.Lost }, new ElectronicKey { ID = 7, Status = KeyStatus.InStock } };
+            foreach (ElectronicKey key in keys)
+            {
+                key.IDSystem = IDSystem;
+                key.IDKeyLine = 1;
+                key.IDKeyGroup = 3;
+                key.ProgrammedMode = CLIQAPIProgrammingMode.Functional;
+                ServiceLocator.Current.GetService<IElectronicKeysService>().CreateElectronicKey(key);
+            }
+
+            // Marking the key lost asks in WPF dialogs whether to copy its accesses; Yes opens this list.
+            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(keys[0], string.Empty));
+            ViewModelSelectKeyBrokenLostKeyList list = Open<ViewModelSelectKeyBrokenLostKeyList>();
+            SpinWait.SpinUntil(() => list.DataItems.Count > 1, TimeSpan.FromSeconds(10));
+            list.SelectedItem = list.DataItems.Last();
+            list.SelectKeyCommand.Execute(null);
+            list.Dispose();
+
+            Assert.Same(keys[1], Parameters.GetParameter<SelectedBrokenLostKeyParameter>().ElectronicKey);
+        }
+
+        /// <summary>
+        /// Overdue keys are notified; the employee Anna holds mechanical key 4, due back yesterday,
+        /// and the notifications manager's check finds it.
+        /// </summary>
+        private static MechanicalKey OverdueMechanicalKey()
+        {
+            ServiceLocator.Current.GetService<IPersonsService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IPersonsService>().CreatePerson(new Person { ID = 1, IDSystem = IDSystem, FirstName = "Anna", Type = PersonType.Employee, Status = PersonStatus.Active });
+            MechanicalKey key = new MechanicalKey { ID = 4, IDSystem = IDSystem, IDKeyLine = 1, Status = KeyStatus.HandedOut, IDKeyHolder = 1, IDHandOut = 2 };
+            ServiceLocator.Current.GetService<IMechanicalKeysService>().DataLoaded = true;
+            ServiceLocator.Current.GetService<IMechanicalKeysService>().CreateMechanicalKey(key);
+            ServiceLocator.Current.GetService<IHandOutsService>().CreateHandOut(new HandOut { ID = 2, IDSystem = IDSystem, KeyType = HandOutKeyType.MechanicalKey, IDKey = 4, IDPerson = 1, PersonType = HandOutPersonType.Employee, HandInDateTime = DateTime.Now.AddDays(-1) });
+
+            ServiceLocator.Current.GetService<INotificationsManager>().CheckOverdueKeys();
+            return key;
+        }
+
+        private static void NotifyOverdueKeys()
+        {
+            Configuration configuration = new Configuration();
+            configuration.Notifications.NotifyOverdueKeys = true;
+            ServiceLocator.Current.GetService<IConfigurationService>().UpdateConfiguration(configuration);
+            ProgramContext.Current.Authentication.AuthenticatedUser = new User { ID = 1, IDSystem = IDSystem, Role = UserRole.Supervisor };
+        }
+
+        [Fact]
+        public void HandInKeyOnTheOverdueKeysNoticeShowsTheKeysTabThatHandsTheKeyIn()
+        {
+            ServiceLocator.Current.GetService<ILanguageManager>().LoadAvailableLanguages();
+            ServiceLocator.Current.GetService<ILanguageManager>().ActivateDefaultLanguage();
+            NotifyOverdueKeys();
+            MechanicalKey key = OverdueMechanicalKey();
+            string menu = null;
+            ServiceLocator.Current.GetService<IMessageManager>().Subscribe<ChangeMenuMessage>(message => menu = message.Menu);
+            ViewModelOverdueKeysNotificationsList notices = Open<ViewModelOverdueKeysNotificationsList>();
+            notices.SelectedItem = notices.Items.Single();
+
+            notices.HandInKeyCommand.Execute(null);
+
+            Assert.Equal("Keys", menu);
+            // The Keys tab needs WPF; shown, it hands in the key the notice left, then a dialog tells the result.
+            Record.Exception(() => ServiceLocator.Current.GetService<IHandInActions>().HandInKey(Parameters.GetParameter<SetupHandInParameter>().Element));
+
+            Assert.Equal(KeyStatus.InStock, key.Status);
+            Assert.NotEqual(0, ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutByID(IDSystem, 2).IDHandIn);
+            Assert.Empty(ServiceLocator.Current.GetService<IOverdueKeysNotificationsService>().GetOverdueKeysNotificationsBySystem(IDSystem));
+        }
+
+        [Fact]
+        public void MainWindowBuildsTheNotificationsSummaryAgainOnAChangeAndItsOverdueKeysLineOpensTheirList()
+        {
+            NotifyOverdueKeys();
+            ViewModelMain main = Open<ViewModelMain>();
+            Assert.Equal(0, main.NotificationsSummary.HeaderNotificationSummaryItem.NotificationsQty);
+
+            OverdueMechanicalKey();
+
+            Assert.Equal(1, main.NotificationsSummary.HeaderNotificationSummaryItem.NotificationsQty);
+            NotificationSummaryItem line = Assert.Single(main.NotificationsSummary.NotificationSummaryItems);
+            Assert.Equal(NotificationSummaryType.OverdueKey, line.Type);
+            // The overdue keys list needs WPF.
+            Assert.True(main.ShowNotificationsCommand.CanExecute(line));
+            Assert.False(main.ShowNotificationsCommand.CanExecute(new NotificationSummaryItem(NotificationSummaryType.OverdueVisitor, 1, "")));
         }
     }
 }

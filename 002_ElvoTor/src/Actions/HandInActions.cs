@@ -434,10 +434,20 @@ namespace ElvoTor.Actions
                 MessageManager.Unsubscribe(keySelected);
             }
 
-            if (selectedKey is KeyListItemMechanicalKeyAdapter mechanicalKey)
-                HandInMechanicalKey(CreateHandIn(mechanicalKey.IDSystem, mechanicalKey.UnderlyingMechanicalKey.IDHandOut), false);
-            else if (selectedKey is KeyListItemElectronicKeyAdapter electronicKey)
-                HandInElectronicKey(CreateHandIn(electronicKey.IDSystem, electronicKey.UnderlyingElectronicKey.IDHandOut), false, false);
+            HandInKey((object)(selectedKey as KeyListItemMechanicalKeyAdapter)?.UnderlyingMechanicalKey ?? (selectedKey as KeyListItemElectronicKeyAdapter)?.UnderlyingElectronicKey);
+        }
+
+        /// <summary>
+        /// Hands in the mechanical, electronic or C-Key given, closing its hand-out.
+        /// </summary>
+        public void HandInKey(object key)
+        {
+            if (key is MechanicalKey mechanicalKey)
+                HandInMechanicalKey(CreateHandIn(mechanicalKey.IDSystem, mechanicalKey.IDHandOut), false);
+            else if (key is ElectronicKey electronicKey)
+                HandInElectronicKey(CreateHandIn(electronicKey.IDSystem, electronicKey.IDHandOut), false, false);
+            else if (key is CKey cKey)
+                HandInCKey(CreateHandIn(cKey.IDSystem, cKey.IDHandOut), false);
         }
 
         private HandIn CreateHandIn(int idSystem, int idHandOut)

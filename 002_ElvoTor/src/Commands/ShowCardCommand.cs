@@ -15,8 +15,8 @@ namespace ElvoTor.Commands
 {
     /// <summary>
     /// Shows the card of a list element, through the actions of its kind. The element (the entity
-    /// of a key, cylinder group or person row; the row itself for cylinders and remote devices)
-    /// stands in the ShowCardParameter that the card reads.
+    /// of a key, cylinder group or person row; the row itself for cylinders and remote devices; a
+    /// C-Key as itself) stands in the ShowCardParameter that the card reads.
     /// </summary>
     public class ShowCardCommand : CmdBase
     {
@@ -63,6 +63,8 @@ namespace ElvoTor.Commands
                 element = cKey.UnderlyingCKey;
                 showCard = Get<ICKeyActions>().ShowCard;
             }
+            else if (element is CKey)
+                showCard = Get<ICKeyActions>().ShowCard;
             else if (element is Person person)
                 showCard = person.Type == PersonType.Visitor ? (Action)Get<IVisitorActions>().ShowCard : Get<IEmployeeActions>().ShowCard;
 

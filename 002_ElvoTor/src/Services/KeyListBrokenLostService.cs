@@ -4,6 +4,7 @@ using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lists;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
 using System;
@@ -13,7 +14,7 @@ namespace ElvoTor.Services
 {
     /// <summary>
     /// Lists key groups on the key line of a broken or lost key that hold at least one usable
-    /// replacement key, and expands a group into its keys on demand. A key counts as usable when it
+    /// replacement key, each opened onto those keys. A key counts as usable when it
     /// is not the key being replaced, is programmed in functional mode and is in stock or handed
     /// out; a dynamic key also needs another dynamic key.
     /// </summary>
@@ -323,8 +324,9 @@ namespace ElvoTor.Services
 
                         if (kgHasCompatibleKeys) 
                         {
-                            KeyListItemKeyGroupAdapter keyListItemKeyGroupAdapter = new KeyListItemKeyGroupAdapter(keyGroups[i]);
+                            KeyListItemKeyGroupAdapter keyListItemKeyGroupAdapter = new KeyListItemKeyGroupAdapter(keyGroups[i]) { NodeState = ListNodeState.Opened };
                             AddEntity(keyListItemKeyGroupAdapter);
+                            OpenNode(keyListItemKeyGroupAdapter);
                         }
                     }
                 }

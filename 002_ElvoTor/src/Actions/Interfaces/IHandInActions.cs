@@ -26,6 +26,11 @@ namespace ElvoTor.Actions.Interfaces
         /// </summary>
         bool HandInMechanicalKey(HandIn handIn, bool silent);
 
+        /// <summary>
+        /// Hands in the mechanical, electronic or C-Key given, closing its hand-out.
+        /// </summary>
+        void HandInKey(object key);
+
         void ShowSelectHandInCKeyList();
 
         void ShowSelectHandInKeyList();

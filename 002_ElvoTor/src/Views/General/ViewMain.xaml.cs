@@ -88,6 +88,8 @@ namespace ElvoTor.Views.General
             {
                 if ((tab.Header as string) == message.Menu)
                 {
+                    if (tab.IsSelected)
+                        ShowSelectedFragment();
                     tab.IsSelected = true;
                 }
             }

@@ -16,6 +16,7 @@ using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Systems;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Parameters.ContextMenu;
+using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
@@ -342,6 +343,11 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 ParameterManager.AddParameter(parameter);
 
                 new ShowContextCardCommand().Execute(parameter.Element);
+            }
+
+            if (ParameterManager.ExistsParameter<SetupHandInParameter>())
+            {
+                ServiceLocator.Current.GetService<IHandInActions>().HandInKey(ParameterManager.GetParameter<SetupHandInParameter>().Element);
             }
 
             if (Application.Current.Windows[0] != null)

@@ -1,18 +1,22 @@
 namespace ElvoTor.ViewModels.Views.General
 {
     using System.Collections.ObjectModel;
+    using System.ComponentModel;
     using System.Linq;
     using System.Windows.Input;
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.Context;
     using ElvoTor.DataModel;
+    using ElvoTor.DataModel.Notifications;
     using ElvoTor.FileFormats.SGUFIEngine.Types;
+    using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Parameters.ContextMenu;
     using ElvoTor.Parameters.Lockchart;
     using ElvoTor.Services.Interfaces;
     using ElvoTor.Types.MigrateImportRestore;
+    using ElvoTor.Types.Notifications;
     using ElvoTor.UIModel.Columns;
     using ElvoTor.Utils.Commands;
     using ElvoTor.Utils.DependencyInjection;
@@ -21,7 +25,8 @@ namespace ElvoTor.ViewModels.Views.General
 
     /// <summary>
     /// View model of the main window's menu: each entry starts a job through its actions or
-    /// opens its view.
+    /// opens its view. Below, the summary of the notifications, built again when the
+    /// notifications manager reports a change.
     /// </summary>
     public class ViewModelMain : ViewModelBase
     {
@@ -41,6 +46,8 @@ namespace ElvoTor.ViewModels.Views.General
         private IHandOutInTextTemplatesActions HandOutInTextTemplatesActions => ServiceLocator.Current.GetService<IHandOutInTextTemplatesActions>();
 
         private IReportManager ReportManager => ServiceLocator.Current.GetService<IReportManager>();
+
+        private INotificationsManager NotificationsManager => ServiceLocator.Current.GetService<INotificationsManager>();
         #endregion
 
         #region UI Binding Methods
@@ -84,6 +91,16 @@ namespace ElvoTor.ViewModels.Views.General
         public ICommand ShowAboutCommand { get; private set; }
         public ICommand ShowLicenseCommand { get; private set; }
         public ICommand ShowLicenseFeaturesCommand { get; private set; }
+
+        /// <summary>
+        /// The notifications: a header with the total and a line per category.
+        /// </summary>
+        public NotificationsSummary NotificationsSummary { get; private set; }
+
+        /// <summary>
+        /// Given a line of the summary: the overdue keys line opens the overdue keys list.
+        /// </summary>
+        public ICommand ShowNotificationsCommand { get; private set; }
         #endregion
 
         #region Public Methods
@@ -124,6 +141,16 @@ namespace ElvoTor.ViewModels.Views.General
             ShowAboutCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewAbout>(Properties.Resources.VIEW_MAIN_MENU_ABOUT));
             ShowLicenseCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewLicense>(Properties.Resources.LICENSE));
             ShowLicenseFeaturesCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewLicenseFeatures>(Properties.Resources.LICENSE_FEATURES));
+            ShowNotificationsCommand = new RelayCommand(p => ShowOverdueKeysNotificationsCommand.Execute(p), p => (p as NotificationSummaryItem)?.Type == NotificationSummaryType.OverdueKey);
+
+            ((INotifyPropertyChanged)NotificationsManager).PropertyChanged += NotificationsManager_PropertyChanged;
+            NotificationsSummary = NotificationsManager.GetNotificationsSummary();
+        }
+
+        public override void Dispose()
+        {
+            ((INotifyPropertyChanged)NotificationsManager).PropertyChanged -= NotificationsManager_PropertyChanged;
+            base.Dispose();
         }
         #endregion
 
@@ -145,6 +172,15 @@ namespace ElvoTor.ViewModels.Views.General
                     BackupActions.RestoreSystemBackup(null, true, false, BackupImportMode.First);
                     break;
             }
+        }
+
+        private void NotificationsManager_PropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(INotificationsManager.AvailableNotifications))
+                return;
+
+            NotificationsSummary = NotificationsManager.GetNotificationsSummary();
+            Changed(nameof(NotificationsSummary));
         }
 
         private void ShowUserContextMenu(object user)

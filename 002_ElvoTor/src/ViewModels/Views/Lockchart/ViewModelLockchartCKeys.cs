@@ -1,3 +1,4 @@
+using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
@@ -11,13 +12,15 @@ using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.Lockchart
 {
     /// <summary>
     /// Lockchart of the C-Keys of the current system: for the C-Key chosen, the electronic
     /// cylinder sides it may program, that is all of them for a master C-Key and, for the others,
-    /// those its accesses do not set to CKeyOFF.
+    /// those its accesses do not set to CKeyOFF. A C-Key's row opens its card and its context
+    /// menu.
     /// </summary>
     public class ViewModelLockchartCKeys : ViewModelBase
     {
@@ -45,6 +48,13 @@ namespace ElvoTor.ViewModels.Views.Lockchart
         }
 
         public ObservableCollection<CylinderAccessItem> CylinderAccesses { get; private set; }
+
+        /// <summary>
+        /// The card and the context menu of a row, given the row's C-Key.
+        /// </summary>
+        public ICommand ShowCardCommand { get; } = new ShowCardCommand();
+
+        public ICommand ShowContextMenuCommand { get; } = new ShowContextCardCommand();
         #endregion
 
         #region Private Methods
