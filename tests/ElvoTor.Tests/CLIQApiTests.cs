@@ -141,7 +141,7 @@ namespace ElvoTor.Tests
 
             Assert.True(cylinderUtils.IsElectronic(em, LockchartAccessSide.A));
             Assert.False(cylinderUtils.IsElectronic(em, LockchartAccessSide.B));
-            Assert.True(cylinderUtils.IsDoubleElectronic(em));
+            Assert.False(cylinderUtils.IsDoubleElectronic(em));
             Assert.True(cylinderUtils.IsElectronic(singleB, LockchartAccessSide.B));
             Assert.True(cylinderUtils.IsSingleElectronic(singleB));
             Assert.False(cylinderUtils.IsDoubleElectronic(singleB));

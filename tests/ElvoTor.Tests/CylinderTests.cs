@@ -384,6 +384,16 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void AuditTrailOfAnElectronicMechanicalCylinderOpensTheListOfItsElectronicSide()
+        {
+            Cylinder cylinder = NewCylinder(1, CylinderType.EM, 1);
+
+            // The audit trail list needs WPF: the job hands it the cylinder and opens it, asking no side.
+            Assert.NotNull(Record.Exception(() => Get<ICylinderActions>().ViewAuditTrail(cylinder)));
+            Assert.Same(cylinder, Get<IParameterManager>().GetParameter<CylinderAuditTrailCylinderParameter>().Cylinder);
+        }
+
+        [Fact]
         public void KeyOpensOnlyTheSidesItHasOnOrPlusOn()
         {
             LockchartAccessesUtils utils = new LockchartAccessesUtils();
@@ -525,10 +535,11 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void CylinderCreatedIntoAGroupIsCountedAndListedAsItsMember()
+        public void CylinderCreatedIntoAGroupIsCountedAndListedAsItsMemberAndMovesTheItemsAfterIt()
         {
             CylinderGroup group = new CylinderGroup { ID = 3, IDSystem = IDSystem, Name = "Floor 1", Position = 1, AccessesIndex = 3 };
             Get<ICylinderGroupsService>().CreateCylinderGroup(group);
+            Cylinder next = NewCylinder(4, CylinderType.MM, 2);
             Cylinder cylinder = new Cylinder { Name = "Door B", Type = CylinderType.MM, COptionsA = new CLIQAPICOptions(new byte[0]), COptionsB = new CLIQAPICOptions(new byte[0]) };
 
             // The confirmation dialog needs WPF; the cylinder is stored before it.
@@ -536,7 +547,7 @@ namespace ElvoTor.Tests
 
             Assert.Equal(new[] { cylinder }, Get<ICylindersService>().GetCylindersByCylinderGroup(group));
             Assert.Equal(1, group.CylinderQty);
-            Assert.Equal(2, cylinder.Position);
+            Assert.Equal(new[] { 2, 3 }, new[] { cylinder.Position, next.Position });
         }
 
         [Fact]

@@ -1,18 +1,21 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Lists.RemoteList;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
-using ElvoTor.Managers.Reports.Interfaces;
+using ElvoTor.Managers.Reports;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Messages.HandIns;
 using ElvoTor.Messages.KeyLines;
@@ -141,12 +144,26 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void CylinderListReportReadsTheCylinderListOfTheCurrentSystem()
+        public void CylinderAndKeyListReportsListEveryCylinderAndKeyOfTheSystemGroupMembersIncluded()
         {
-            // The report view needs WPF; its rows are read before it.
-            Record.Exception(() => Get<IReportManager>().GenerateCylinderListReport(true));
+            DemoModeTests.ForgetResolvedServices();
+            new FMBImporter().LoadDemoData(Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb"), new ProtectedString("demo"));
+            SystemData system = Get<ISystemsService>().GetSystems().Single();
+            ProgramContext.Current.System.CurrentSystem = system;
 
-            Assert.True(Get<ICylinderListService>().DataLoaded);
+            // The report view needs WPF: the rows are read as the two reports read them before it.
+            var cylinders = (List<CylinderListItemCylinderAdapter>)ReportRows("CylinderList");
+            var keys = (List<KeyListItemAdapter>)ReportRows("KeyList");
+
+            Assert.Empty(new[] { "Main door", "Office", "Store room" }.Except(cylinders.Select(cylinder => cylinder.Name)));
+            Assert.Equal(Get<ICylindersService>().GetCylindersBySystem(system.ID).OrderBy(cylinder => cylinder.Position), cylinders.Select(cylinder => cylinder.UnderlyingCylinder));
+            Assert.Equal(Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).OrderBy(key => key.ID), keys.OfType<KeyListItemElectronicKeyAdapter>().Select(key => key.UnderlyingElectronicKey).OrderBy(key => key.ID));
+            Assert.Equal(Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).OrderBy(key => key.ID), keys.OfType<KeyListItemMechanicalKeyAdapter>().Select(key => key.UnderlyingMechanicalKey).OrderBy(key => key.ID));
+        }
+
+        private static object ReportRows(string method)
+        {
+            return typeof(ReportManager).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
         }
 
         [Fact]

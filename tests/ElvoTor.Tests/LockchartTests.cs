@@ -12,6 +12,9 @@ using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Managers.Reports;
+using ElvoTor.Managers.Reports.DataModel;
+using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
@@ -23,6 +26,7 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using ElvoTor.ViewModels.Fragments.Lockchart;
+using ElvoTor.ViewModels.Views.General;
 using ElvoTor.ViewModels.Views.Lockchart;
 using Xunit;
 
@@ -226,6 +230,29 @@ namespace ElvoTor.Tests
             return side == LockchartAccessSide.A
                 ? cylinder.ProgrammedModeA == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupA > 0 && cylinder.CLIQUIDA > 0
                 : cylinder.ProgrammedModeB == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupB > 0 && cylinder.CLIQUIDB > 0;
+        }
+
+        [Fact]
+        public void LockchartReportListsTheRowsAndColumnsChosenInItsSettingsByNameAndTakesThem()
+        {
+            NewCylinder(1, CylinderType.EE, "Door");
+            NewCylinder(2, CylinderType.EE, "Gate");
+            NewCylinder(3, CylinderType.EE, "Hall");
+            Get<IAccessesService>().GetAccessesByID(IDSystem, AccessesKeyType.ElectronicKey, 6).SetAccess(2, AccessTypes.Get(AccessType.ON, AccessType.ON));
+
+            // The settings view needs WPF; the menu hands on the lockchart before it opens it.
+            Record.Exception(() => Get<IViewModelManager>().CreateViewModel<ViewModelMain>("TestView").LockchartReportCommand.Execute(null));
+            ViewModelLockchartReportSettings settings = Get<IViewModelManager>().CreateViewModel<ViewModelLockchartReportSettings>("TestView");
+            settings.FromToChecked = true;
+            settings.InitialYPoint = 2;
+            // Its Generate button reads the focused text box, which needs WPF, then leaves the
+            // points chosen; the report is made of them.
+            Get<IParameterManager>().AddParameter(new LockchartReportResultParameter(settings.InitialYPoint, settings.FinalYPoint, settings.InitialXPoint, settings.FinalXPoint));
+            ReportTable report = (ReportTable)typeof(ReportManager).GetMethod("LockchartTable", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<IReportManager>(), null);
+
+            Assert.Equal(new[] { "", "Gate", "Hall" }, report.Headers);
+            Assert.Equal(new[] { new[] { "Group", "", "" }, new[] { "Anna's key", "ON/ON", "" } }, report.Rows.Select(row => row.ToArray()));
+            Assert.False(Get<IParameterManager>().ExistsParameter<LockchartReportResultParameter>());
         }
 
         [Fact]

@@ -306,18 +306,20 @@ namespace ElvoTor.Actions
                     {
                         // The new cylinder goes directly after the group's last member. For
                         // example, a group at Position 20 with CylinderQty 3 puts the new cylinder
-                        // at 24, and the cylinders and groups from 25 onward are moved by one.
-                        cylinder.Position = cylinderGroup.Position + cylinderGroup.CylinderQty + 1;
+                        // at 24, and the cylinders and groups from 24 onward are moved by one
+                        // before it takes that position.
+                        int position = cylinderGroup.Position + cylinderGroup.CylinderQty + 1;
                         cylinder.IDCylinderGroup = cylinderGroup.ID;
 
                         // Positions are moved both in the database and in memory so that the
                         // cached lists stay in line with the stored order. Cylinders and groups
                         // share one position sequence, so both are moved.
-                        serviceCylinders.MoveCylinderPositionsInDB(cylinder.IDSystem, cylinder.Position + 1, count: 1);
-                        serviceCylinders.MoveCylinderPositionsInMemory(cylinder.IDSystem, cylinder.Position + 1, count: 1);
+                        serviceCylinders.MoveCylinderPositionsInDB(cylinder.IDSystem, position, count: 1);
+                        serviceCylinders.MoveCylinderPositionsInMemory(cylinder.IDSystem, position, count: 1);
 
-                        serviceGroups.MoveCylinderGroupPositionsInDB(cylinder.IDSystem, cylinder.Position + 1, count: 1);
-                        serviceGroups.MoveCylinderGroupPositionsInMemory(cylinder.IDSystem, cylinder.Position + 1, count: 1);
+                        serviceGroups.MoveCylinderGroupPositionsInDB(cylinder.IDSystem, position, count: 1);
+                        serviceGroups.MoveCylinderGroupPositionsInMemory(cylinder.IDSystem, position, count: 1);
+                        cylinder.Position = position;
 
                         serviceCylinders.ChangeParentCylinderGroup(cylinder.IDSystem, cylinder, 0, cylinderGroup.ID);
                         cylinderGroup.CylinderQty++;

@@ -8,15 +8,21 @@ namespace ElvoTor.Managers.Reports
     using System.Linq;
     using ElvoTor.Context;
     using ElvoTor.DataModel;
+    using ElvoTor.DataModel.Lists.CylinderList;
+    using ElvoTor.DataModel.Lists.KeyList;
+    using ElvoTor.DataModel.SubModel.Accesses;
     using ElvoTor.FileFormats.DataModel;
     using ElvoTor.Managers.Base;
     using ElvoTor.Managers.Languages.Interfaces;
+    using ElvoTor.Managers.Parameters.Interfaces;
     using ElvoTor.Managers.Reports.DataModel;
     using ElvoTor.Managers.Reports.DataModel.Users;
     using ElvoTor.Managers.Reports.Interfaces;
     using ElvoTor.Managers.Views.Interfaces;
+    using ElvoTor.Parameters.Lockchart;
     using ElvoTor.RemoteController.DataModel;
     using ElvoTor.Services.Interfaces;
+    using ElvoTor.Types.Accesses;
     using ElvoTor.UIModel.AuditTrail;
     using ElvoTor.UIModel.CylinderAccesses;
     using ElvoTor.UIModel.Cylinders;
@@ -222,29 +228,12 @@ namespace ElvoTor.Managers.Reports
         }
 
         /// <summary>
-        /// One row a key (its accesses entry), one column a cylinder; a cell shows the access of
-        /// side A and, where the cylinder has one, of side B.
+        /// The rows and columns chosen in the report settings (LockchartReportResultParameter) of
+        /// the whole lockchart as the main menu hands it to them.
         /// </summary>
         public void GenerateLockchartReport()
         {
-            List<Cylinder> cylinders = ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(CurrentSystemID).OrderBy(c => c.Position).ToList();
-            var headers = new List<string> { "" };
-            headers.AddRange(cylinders.Select(c => c.Name));
-
-            var rows = new List<List<string>>();
-            foreach (Accesses accesses in ServiceLocator.Current.GetService<IAccessesService>().GetAccessesBySystem(CurrentSystemID))
-            {
-                var row = new List<string> { accesses.ID.KeyType + " " + accesses.ID.IDKey };
-                foreach (Cylinder cylinder in cylinders)
-                {
-                    var access = accesses.GetAccess(cylinder.AccessesIndex);
-                    row.Add(accesses.IsEmpty(access) ? "" : accesses.IsSingle(access) ? access.A.ToString() : access.A + "/" + access.B);
-                }
-
-                rows.Add(row);
-            }
-
-            Show(true, new ReportTable(LanguageManager["REPORT_LOCKCHART"], "", headers, rows));
+            Show(true, LockchartTable());
         }
 
         public void GenerateUserListReport(bool isLandscape)
@@ -264,12 +253,12 @@ namespace ElvoTor.Managers.Reports
 
         public void GenerateCylinderListReport(bool isLandscape)
         {
-            Show(isLandscape, Table("REPORT_CYLINDER_LIST", "", ServiceLocator.Current.GetService<ICylinderListService>().GetCylinderListBySystem(CurrentSystemID, true, false)));
+            Show(isLandscape, Table("REPORT_CYLINDER_LIST", "", CylinderList()));
         }
 
         public void GenerateKeyListReport(bool isLandscape)
         {
-            var items = ServiceLocator.Current.GetService<IKeyListService>().GetKeyListBySystem(CurrentSystemID, true, false).Select(i => new KeyReportItem(i)).ToList();
+            var items = KeyList().Select(i => new KeyReportItem(i)).ToList();
             Show(isLandscape, new ReportTable(LanguageManager["REPORT_KEY_LIST"], "", items, "Type", "Name", "Marking", "Status", "KeyHolderFullName", "HandOutDateTime", "DeviceType", "ValidityMode", "ValidityFrom", "ValidityTo"));
         }
 
@@ -384,6 +373,88 @@ namespace ElvoTor.Managers.Reports
         private ReportTable Table(string titleKey, string subtitle, IEnumerable items)
         {
             return new ReportTable(LanguageManager[titleKey], subtitle, items);
+        }
+
+        /// <summary>
+        /// One row a key (its accesses entry), named after the key, one column a cylinder; a cell
+        /// shows the access of side A and, where the cylinder has one, of side B. Of the whole
+        /// lockchart (the system's cylinders by position across, the access rows down) only the
+        /// rows and columns the settings chose are listed.
+        /// </summary>
+        private ReportTable LockchartTable()
+        {
+            LockchartReportResultParameter result = ServiceLocator.Current.GetService<IParameterManager>().GetParameter<LockchartReportResultParameter>();
+            List<Cylinder> cylinders = ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(CurrentSystemID).OrderBy(c => c.Position)
+                .Skip(result.InitialYPoint - 1).Take(result.FinalYPoint - result.InitialYPoint + 1).ToList();
+            var headers = new List<string> { "" };
+            headers.AddRange(cylinders.Select(c => c.Name));
+
+            var rows = new List<List<string>>();
+            foreach (Accesses accesses in ServiceLocator.Current.GetService<IAccessesService>().GetAccessesBySystem(CurrentSystemID).Skip(result.InitialXPoint - 1).Take(result.FinalXPoint - result.InitialXPoint + 1))
+            {
+                var row = new List<string> { KeyName(accesses.ID) };
+                foreach (Cylinder cylinder in cylinders)
+                {
+                    var access = accesses.GetAccess(cylinder.AccessesIndex);
+                    row.Add(accesses.IsEmpty(access) ? "" : accesses.IsSingle(access) ? access.A.ToString() : access.A + "/" + access.B);
+                }
+
+                rows.Add(row);
+            }
+
+            return new ReportTable(LanguageManager["REPORT_LOCKCHART"], "", headers, rows);
+        }
+
+        /// <summary>
+        /// The name of the key, key group, key line or C-Key whose access row this is.
+        /// </summary>
+        private static string KeyName(AccessesID id)
+        {
+            switch (id.KeyType)
+            {
+                case AccessesKeyType.ElectronicKey:
+                    return ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(CurrentSystemID, id.IDKey)?.Name;
+                case AccessesKeyType.KeyGroup:
+                    return ServiceLocator.Current.GetService<IKeyGroupsService>().GetKeyGroupByID(CurrentSystemID, id.IDKey)?.Name;
+                case AccessesKeyType.KeyLine:
+                    return ServiceLocator.Current.GetService<IKeyLinesService>().GetKeyLineByID(CurrentSystemID, id.IDKey)?.Name;
+                case AccessesKeyType.MechanicalKey:
+                    return ServiceLocator.Current.GetService<IMechanicalKeysService>().GetMechanicalKeyByID(CurrentSystemID, id.IDKey)?.Name;
+                case AccessesKeyType.CKey:
+                    return ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(CurrentSystemID, id.IDKey)?.Name;
+            }
+
+            return "";
+        }
+
+        /// <summary>
+        /// Every cylinder of the current system, group members included, by position.
+        /// </summary>
+        private static List<CylinderListItemCylinderAdapter> CylinderList()
+        {
+            return ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(CurrentSystemID).OfType<CylinderListItemCylinderAdapter>().ToList();
+        }
+
+        /// <summary>
+        /// Every key of the current system as the key list shows it with all nodes opened: each
+        /// key line, then its mechanical keys and its key groups, each group followed by its
+        /// electronic keys.
+        /// </summary>
+        private static List<KeyListItemAdapter> KeyList()
+        {
+            var items = new List<KeyListItemAdapter>();
+            foreach (KeyLine keyLine in ServiceLocator.Current.GetService<IKeyLinesService>().GetKeyLinesBySystem(CurrentSystemID))
+            {
+                items.Add(new KeyListItemKeyLineAdapter(keyLine));
+                items.AddRange(ServiceLocator.Current.GetService<IMechanicalKeysService>().GetMechanicalKeysByKeyLine(keyLine).Select(k => new KeyListItemMechanicalKeyAdapter(k)));
+                foreach (KeyGroup keyGroup in ServiceLocator.Current.GetService<IKeyGroupsService>().GetKeyGroupsByKeyLine(keyLine))
+                {
+                    items.Add(new KeyListItemKeyGroupAdapter(keyGroup));
+                    items.AddRange(ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysByKeyGroup(keyGroup).Select(k => new KeyListItemElectronicKeyAdapter(k)));
+                }
+            }
+
+            return items;
         }
 
         private static string PersonName(Person person)

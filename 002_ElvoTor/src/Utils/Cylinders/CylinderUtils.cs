@@ -59,19 +59,19 @@ namespace ElvoTor.Utils.Cylinders
         }
 
         /// <summary>
-        /// Whether the cylinder has one side only, and that side is electronic
+        /// Whether the cylinder has one electronic side: E_, _E, EM and ME
         /// </summary>
         public bool IsSingleElectronic(Cylinder cylinder)
         {
-            return cylinder.Type == CylinderType.E_ || cylinder.Type == CylinderType._E;
+            return cylinder.Type == CylinderType.E_ || cylinder.Type == CylinderType._E || cylinder.Type == CylinderType.EM || cylinder.Type == CylinderType.ME;
         }
 
         /// <summary>
-        /// Whether the cylinder has two sides, at least one of them electronic
+        /// Whether the cylinder is electronic, not on one side only: EE and EX
         /// </summary>
         public bool IsDoubleElectronic(Cylinder cylinder)
         {
-            return IsElectronic(cylinder) && !IsSingle(cylinder);
+            return IsElectronic(cylinder) && !IsSingleElectronic(cylinder);
         }
     }
 }
