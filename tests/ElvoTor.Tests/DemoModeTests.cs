@@ -24,6 +24,7 @@ using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters;
 using ElvoTor.FileFormats.XML.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
@@ -34,6 +35,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.Systems;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
@@ -278,8 +280,9 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { "MD1", "MD2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(system.ID).Select(p => p.Number).OrderBy(n => n));
             Assert.Equal(CKeyType.Master, Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Type);
             Assert.Equal(UserRole.Supervisor, Get<IUsersService>().GetUserByID(system.ID, 1).Role);
-            Assert.Single(Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID), k => k.Status == KeyStatus.HandedOut);
-            Assert.Equal(2, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Count);
+            Assert.Equal(2, Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).Count(k => k.Status == KeyStatus.HandedOut && k.HandOut != null));
+            Assert.Equal(1, Get<ICKeysService>().GetCurrentMasterCKey(system.ID).HandOut.IDUser);
+            Assert.Equal(new[] { KeyDeviceType.NormalKey, KeyDeviceType.DynamicKey }, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).OrderBy(k => k.ID).Select(k => k.DeviceType).ToArray());
             Assert.Equal(3, Get<ICylindersService>().GetCylindersBySystem(system.ID).Count);
             Assert.Single(Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(system.ID));
         }
@@ -368,6 +371,59 @@ namespace ElvoTor.Tests
 
             Assert.Equal(AccessType.Plus, viewModel.GetAccess(key, mainDoor).B);
             Assert.NotNull(Get<ICylinderJobsService>().GetCylinderJob(system.ID, mainDoor.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, key.ID.ID, LockchartAccessSide.B));
+        }
+
+        [Fact]
+        public void SystemImportedBesideTheDemoDataKeepsItsOwnIDAndTheDemoSystemIsFoundOnChange()
+        {
+            SystemData demo = StartOnTheDemoData();
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName, "<lockingSystem exportVersion=\"2\"><mksInfo><mksName>778899</mksName></mksInfo></lockingSystem>");
+            XMLImportContext context = new XMLImporter().ParseFile(fileName, XMLImportMode.FirstImport);
+
+            // As the XML import of a new system saves it, without its progress view.
+            SystemData imported = Get<ISystemsService>().CreateSystem(new SystemData() { SystemNumber = context.MKS, Version = context.Data.ExportVersion, Type = SystemType.Electronic });
+            new XMLSystemCountersAdapter(new XMLAdapterContext(context, imported.ID, CLIQAPIAACompany.Generic)).Save();
+            ProgramContext.Current.System.CurrentSystem = imported;
+            Person babbage = NewEmployee("Babbage");
+
+            // As the change of system resets the systems and logs in with the demo C-Key.
+            Get<ISystemsService>().Reset();
+            CLIQAPIElementIdentity identity = Get<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey);
+            Get<IAuthenticationActions>().SetAuthenticationData(identity.MKS, identity);
+
+            SystemData current = ProgramContext.Current.System.CurrentSystem;
+            Assert.Equal(new[] { "1005", "778899" }, Get<ISystemsService>().GetSystems().Select(s => s.SystemNumber).OrderBy(n => n));
+            Assert.Equal(demo.ID, current.ID);
+            Assert.Equal("1005", current.SystemNumber);
+            Assert.Equal(new[] { "MD1", "MD2", "V1" }, Get<IPersonsService>().GetPersonsBySystem(current.ID).Select(p => p.Number).OrderBy(n => n));
+            Assert.Equal(3, Get<ICylindersService>().GetCylindersBySystem(current.ID).Count);
+            Assert.Equal(babbage.ID, Get<IPersonsService>().GetPersonsBySystem(imported.ID).Single().ID);
+            Assert.Empty(Get<ICylindersService>().GetCylindersBySystem(imported.ID));
+        }
+
+        [Fact]
+        public void OverdueKeysNoticeOnTheDemoDataStartsAndCountsTheVisitorsOverdueKey()
+        {
+            SystemData system = StartOnTheDemoData();
+            Configuration configuration = Get<IConfigurationService>().Configuration;
+            configuration.Notifications.NotifyOverdueKeys = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            INotificationsManager notificationsManager = Get<INotificationsManager>();
+
+            try
+            {
+                notificationsManager.Start();
+            }
+            finally
+            {
+                notificationsManager.Stop();
+            }
+
+            Person visitor = Get<IPersonsService>().GetPersonsBySystem(system.ID).Single(p => p.Number == "V1");
+            OverdueKeyNotification notification = Get<IOverdueKeysNotificationsService>().GetOverdueKeysNotificationsBySystem(system.ID).Single();
+            Assert.Equal(visitor.ID, Get<IMechanicalKeysService>().GetMechanicalKeyByID(system.ID, notification.ID.IDKey).IDKeyHolder);
+            Assert.Equal(1, notificationsManager.GetNotificationsSummary().HeaderNotificationSummaryItem.NotificationsQty);
         }
 
         [Fact]

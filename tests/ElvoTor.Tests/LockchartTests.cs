@@ -268,10 +268,11 @@ namespace ElvoTor.Tests
                 {
                     foreach (LockchartAccessSide side in new[] { LockchartAccessSide.A, LockchartAccessSide.B }.Where(side => IsProgrammed(cylinder.UnderlyingCylinder, side)))
                     {
-                        // A side that opened already keeps its ON; the others ask for the access.
+                        // A side that opened already keeps its ON; the others ask for the access (the
+                        // dynamic key in two steps).
                         AccessType access = side == LockchartAccessSide.A ? lockchart.GetAccess(key, cylinder).A : lockchart.GetAccess(key, cylinder).B;
-                        Assert.Contains(access, new[] { AccessType.ON, AccessType.Plus });
-                        Assert.Equal(access == AccessType.Plus, Get<ICylinderJobsService>().GetCylinderJob(system.ID, cylinder.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, key.ID.ID, side) != null);
+                        Assert.Contains(access, new[] { AccessType.ON, AccessType.Plus, AccessType.ON_ON, AccessType.OFF_Plus });
+                        Assert.Equal(access == AccessType.Plus || access == AccessType.OFF_Plus, Get<ICylinderJobsService>().GetCylinderJob(system.ID, cylinder.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, key.ID.ID, side) != null);
                     }
                 }
             }
