@@ -104,7 +104,7 @@ namespace ElvoTor.Tests
         /// Starts as the program does without a licence, on the demo data beside it, and logs in
         /// with the C-Key in the programming device's system key port, as the demo login does.
         /// </summary>
-        private static SystemData StartOnTheDemoData()
+        internal static SystemData StartOnTheDemoData()
         {
             AppController appController = new AppController();
             appController.RegisterLoginMode(false);

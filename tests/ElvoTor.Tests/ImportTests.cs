@@ -21,6 +21,7 @@ using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.DataModel;
 using ElvoTor.Types.RemotePDs;
 using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.EncryptedFirmwares;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
@@ -271,6 +272,21 @@ namespace ElvoTor.Tests
             Assert.Equal(4, context.Data.ExportVersion);
             Assert.Equal("39_5_7", context.Data.RemotePDs.Single().ID);
             Assert.Equal(XMLRemotePDType.MOBILE_PD, context.Data.RemotePDs.Single().DeviceType);
+        }
+
+        [Fact]
+        public void ExportImportedBackAsAnExtensionIsRefusedAsNoNewerThanItsSystem()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+
+            // What the export and the extension import run once their PIN and file are given.
+            Assert.True(new XMLExporter().Export(fileName, system.ID));
+            XMLImportContext extension = new XMLImporter().ParseFile(fileName, XMLImportMode.Extension);
+
+            Assert.Equal(system.Version, extension.Data.ExportVersion);
+            Assert.Equal(system.Version, ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemVersionBySystemNumber(extension.MKS));
+            Assert.Equal(0, ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemVersionBySystemNumber(extension.MKS + "1"));
         }
 
         [Fact]

@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ClosedXML.Excel;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Configuration.Sub;
 using ElvoTor.DataModel.SubModel.Person;
@@ -21,22 +27,29 @@ using ElvoTor.Messages.HandIns;
 using ElvoTor.Messages.HandOuts;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Parameters.Cards;
+using ElvoTor.Parameters.Jobs;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Configuration;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
+using ElvoTor.ViewModels.Fragments.Lockchart;
+using ElvoTor.ViewModels.Views.Jobs;
 using ElvoTor.ViewModels.Views.Persons;
 using Xunit;
 
 namespace ElvoTor.Tests
 {
     /// <summary>
-    /// The jobs of persons, C-Keys, settings and text templates through their actions, in demo
-    /// mode. Their closing message dialogs need WPF, so the jobs are checked by what they stored
-    /// and announced before the dialog.
+    /// The jobs of persons, C-Keys, settings and text templates through their actions, and the
+    /// cylinder jobs of the job list, in demo mode. Their closing message dialogs need WPF, so the
+    /// jobs are checked by what they stored and announced before the dialog.
     /// </summary>
     [Collection("ServiceLocator")]
     public class JobsTests
@@ -78,6 +91,91 @@ namespace ElvoTor.Tests
             Person person = new Person { IDSystem = IDSystem, ID = id, Number = number, Type = type, Status = PersonStatus.Active, LastName = "Doe" };
             Get<IPersonsService>().CreatePerson(person);
             return person;
+        }
+
+        /// <summary>
+        /// The demo start's lockchart with its key and cylinder nodes opened.
+        /// </summary>
+        private static ViewModelFragmentLockchart OpenDemoLockchart()
+        {
+            ViewModelFragmentLockchart lockchart = Get<IViewModelManager>().CreateViewModel<ViewModelFragmentLockchart>();
+            lockchart.OpenCloseKeyNodesCommand.Execute(null);
+            lockchart.OpenCloseCylinderNodesCommand.Execute(null);
+            return lockchart;
+        }
+
+        private static void Click(ViewModelFragmentLockchart lockchart, KeyListItemAdapter key, string cylinderName, LockchartAccessSide half)
+        {
+            lockchart.SelectedVerticalItem = key;
+            lockchart.SelectedHorizontalItem = lockchart.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == cylinderName);
+            lockchart.ChangeAccessCommand.Execute(half);
+        }
+
+        private static ViewModelJobList OpenCylinderJobList()
+        {
+            ViewModelJobList jobList = Get<IViewModelManager>().CreateViewModel<ViewModelJobList>();
+            jobList.JobCylinderListSelected = true;
+            return jobList;
+        }
+
+        private static void RunAfterTheDialogs(string stepName, params object[] arguments)
+        {
+            // The PIN view and the progress view need WPF: the PIN typed is checked as the
+            // authentication does after its view, then the step that the progress view runs.
+            Assert.Equal(CLIQAPICKeyAuthenticationResult.Authenticated, Get<ICLIQAPI>().Authentication.AuthenticateCKey(CLIQAPIPDPort.SystemKey, new ProtectedString("000000")));
+            Record.Exception(() => typeof(JobActions).GetMethod(stepName, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<IJobActions>(), arguments));
+        }
+
+        [Fact]
+        public void JobsPlannedOnTheLockchartAreSentToTheCKeyAndReceivedNotExecutedArePlannedAgain()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = OpenDemoLockchart();
+            KeyListItemElectronicKeyAdapter key = lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().First(item => item.DeviceType != KeyDeviceType.DynamicKey);
+            Click(lockchart, lockchart.VerticalItems.OfType<KeyListItemKeyGroupAdapter>().Single(item => item.Name == "Staff"), "Main door", LockchartAccessSide.A);
+            Click(lockchart, key, "Main door", LockchartAccessSide.B);
+            ViewModelJobList jobList = OpenCylinderJobList();
+            jobList.SelectAllCommand.Execute(null);
+            ObservableCollection<Job> selected = new ObservableCollection<Job>(jobList.Items.Where(job => job.Selected));
+            Assert.Equal(2, selected.Count);
+
+            Record.Exception(() => jobList.SendJobsCommand.Execute(null));
+            RunAfterTheDialogs("FinishSendCylinderTasksToCKey", selected);
+
+            Job[] jobs = Get<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).ToArray();
+            Assert.Equal(2, jobs.Length);
+            Assert.Contains(jobs, job => job.Reason == JobReason.AddKeyGroupPermission);
+            Assert.All(jobs, job => Assert.Equal(JobStatus.Pending, job.Status));
+            Assert.All(jobs, job => Assert.NotEmpty(Get<ICKeyTasksService>().GetCKeyTasksByJob(job)));
+            Assert.Equal(2, Get<IParameterManager>().GetParameter<SendJobsToCKeyResultParameter>().JobsSentToCKey);
+
+            Record.Exception(() => jobList.ReceiveJobsCommand.Execute(null));
+            RunAfterTheDialogs("FinishReceiveCylinderTasksFromCKey");
+
+            // Read back as not executed yet, the jobs go back to Planned to be sent again.
+            jobs = OpenCylinderJobList().Items.ToArray();
+            Assert.Equal(2, jobs.Length);
+            Assert.All(jobs, job => Assert.Equal(JobStatus.Planned, job.Status));
+            Assert.Null(Get<ICKeyTasksService>().GetCKeyTasksByJob(jobs[0]));
+        }
+
+        [Fact]
+        public void CylinderDeletedWithAPlannedJobTakesItSoTheJobListReloadsWithoutIt()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = OpenDemoLockchart();
+            KeyListItemElectronicKeyAdapter key = lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().First(item => item.DeviceType != KeyDeviceType.DynamicKey);
+            Click(lockchart, key, "Main door", LockchartAccessSide.A);
+            Click(lockchart, key, "Office", LockchartAccessSide.A);
+            Assert.Equal(2, OpenCylinderJobList().Items.Count);
+
+            // What the Cylinders tab's Delete runs once its question is answered.
+            Get<ICylinderActions>().DeleteCylinder(lockchart.HorizontalItems.OfType<CylinderListItemCylinderGroupedAdapter>().Single(item => item.Name == "Office"), false, true);
+
+            ViewModelJobList jobList = OpenCylinderJobList();
+            jobList.SelectAllCommand.Execute(null);
+            Assert.Equal("Main door", jobList.Items.Single(job => job.Selected).Cylinder.Name);
+            Assert.Single(Get<IJobsTransceiver>().GetCylinderJobsBySystem(system.ID));
         }
 
         [Fact]

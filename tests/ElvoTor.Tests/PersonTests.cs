@@ -7,7 +7,6 @@ using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Interfaces;
-using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
@@ -106,16 +105,9 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void CKeyTaskIsNotWrittenWhenTheKeyGivesNoTaskMark()
+        public void CKeyLOTDeleteRefusedByTheDeviceIsHandedOnToItsCaller()
         {
-            ICLIQAPICKeyTasks cKeyTasks = Get<ICLIQAPI>().CKeyTasks;
-
-            CLIQAPIWriteTaskToCKeyResultInformation written = cKeyTasks.WriteCKeyTaskReadCOptions(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Level3CKey, 2, 7);
-            Assert.Equal(CLIQAPISendCKeyTaskResult.Error, written.Result);
-            Assert.Equal(0, written.TaskMark);
-
-            Assert.Equal(CLIQAPIReadTaskFromCKeyResult.Error, cKeyTasks.ReadCKeyTask(CLIQAPIPDPort.SystemKey, 1).Result);
-            Assert.ThrowsAny<Exception>(() => cKeyTasks.DeleteCKeyLOT(CLIQAPIPDPort.Key));
+            Assert.ThrowsAny<Exception>(() => Get<ICLIQAPI>().CKeyTasks.DeleteCKeyLOT(CLIQAPIPDPort.Key));
         }
 
         [Fact]

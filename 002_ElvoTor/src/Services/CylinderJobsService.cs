@@ -89,8 +89,8 @@ namespace ElvoTor.Services
 
             Transceiver.CreateJob(job);
 
-            // The side count is only raised here. Updates never move a job between sides in this
-            // map.
+            // The side count is raised here and when the jobs are loaded. Updates never move a job
+            // between sides in this map.
             UpdateCylinderIDToJobsCountMapping(job.Cylinder, job.CylinderSide);
 
             LogManager.LogTechnical("CylinderJobsService_CreateCylinderJob End");
@@ -356,9 +356,7 @@ namespace ElvoTor.Services
         #region Private methods
         
         /// <summary>
-        /// This only marks the data as loaded. Nothing is fetched here, so the cached list holds
-        /// only jobs added through this service since the last Reset. The idSystem value is not
-        /// used.
+        /// Loads the cylinder jobs of the system from the transceiver in place of those cached.
         /// </summary>
         private void LoadDataIfNeeded(int idSystem)
         {
@@ -369,6 +367,16 @@ namespace ElvoTor.Services
 
             try
             {
+                LoadingData = true;
+                ClearEntities();
+                ResetCylinderIDToJobsCountMapping();
+
+                foreach (Job job in Transceiver.GetCylinderJobsBySystem(idSystem))
+                {
+                    AddEntity(job);
+                    UpdateCylinderIDToJobsCountMapping(job.Cylinder, job.CylinderSide);
+                }
+
                 DataLoaded = true;
             }
             finally

@@ -1,7 +1,10 @@
 using ElvoTor.DataModel;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace ElvoTor.Transceivers.Demo
 {
@@ -10,6 +13,7 @@ namespace ElvoTor.Transceivers.Demo
     /// <summary>
     /// Transceiver responsible for the Cylinder class in demo mode: keeps the cylinders in memory.
     /// They are the services' own objects, so the positions the services move are moved here too.
+    /// A cylinder deleted takes its jobs with it, and the cylinder jobs service loads them again.
     /// </summary>
     public class CylindersDemoTransceiver : CylindersTransceiver, ICylindersTransceiver
     {
@@ -43,6 +47,15 @@ namespace ElvoTor.Transceivers.Demo
         public void DeleteCylinder(Cylinder cylinder)
         {
             mRows.Delete(cylinder.IDSystem, cylinder.ID);
+
+            IJobsTransceiver jobsTransceiver = ServiceLocator.Current.GetService<IJobsTransceiver>();
+
+            foreach (Job job in jobsTransceiver.GetCylinderJobsBySystem(cylinder.IDSystem).Where(j => j.IDElement == cylinder.ID))
+            {
+                jobsTransceiver.DeleteJob(job);
+            }
+
+            ServiceLocator.Current.GetService<ICylinderJobsService>().Reset(cylinder.IDSystem);
         }
     }
 

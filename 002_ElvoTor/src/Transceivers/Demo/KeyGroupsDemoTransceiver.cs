@@ -9,6 +9,8 @@ namespace ElvoTor.Transceivers.Demo
 
     /// <summary>
     /// Transceiver responsible for the KeyGroup class in demo mode: keeps the key groups in memory.
+    /// A key group without a BRISANIA group gets its CLIQ group, as the jobs look the group up by
+    /// its CLIQ group with the BRISANIA group's number.
     /// </summary>
     public class KeyGroupsDemoTransceiver : KeyGroupsTransceiver, IKeyGroupsTransceiver
     {
@@ -26,17 +28,27 @@ namespace ElvoTor.Transceivers.Demo
 
         public KeyGroup CreateKeyGroup(KeyGroup keyGroup)
         {
-            return mRows.Save(keyGroup);
+            return mRows.Save(WithBRISANIAGroup(keyGroup));
         }
 
         public void UpdateKeyGroup(KeyGroup keyGroup)
         {
-            mRows.Save(keyGroup);
+            mRows.Save(WithBRISANIAGroup(keyGroup));
         }
 
         public void DeleteKeyGroupsBySystem(int idSystem)
         {
             mRows.DeleteBySystem(idSystem);
+        }
+
+        private static KeyGroup WithBRISANIAGroup(KeyGroup keyGroup)
+        {
+            if (keyGroup.BRISANIAGroup == 0)
+            {
+                keyGroup.BRISANIAGroup = keyGroup.CLIQGroup;
+            }
+
+            return keyGroup;
         }
     }
 

@@ -103,6 +103,15 @@ namespace ElvoTor.Transceivers.Demo
             return false;
         }
 
+        /// <summary>
+        /// The version of the kept system with the number, as the XML import of a new system or a
+        /// restore wrote it; 0 where no system has the number.
+        /// </summary>
+        public int GetSystemVersionBySystemNumber(string systemNumber)
+        {
+            return mSystems.Where(s => s.SystemNumber == systemNumber).Select(s => (int)s.Version).FirstOrDefault();
+        }
+
     }
 
     // @endcond

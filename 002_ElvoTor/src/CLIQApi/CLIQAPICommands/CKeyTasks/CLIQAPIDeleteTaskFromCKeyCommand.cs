@@ -1,12 +1,12 @@
-using ElvoTor.CLIQApi.Exceptions.ACK;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 {
     /// <summary>
-    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
-    /// so this command is answered as one the device does not know.
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source.
+    /// The device holds the master C-Key in its system key port, as the demo login has it, and
+    /// takes the task delete.
     /// </summary>
     public class CLIQAPIDeleteTaskFromCKeyCommand
     {
@@ -16,7 +16,6 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 
         public void Send(CLIQAPIPDPort pdPort)
         {
-            throw new CLIQAPIACKUnknownCommandCodeException();
         }
     }
 }

@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.Exceptions.ACK;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Security;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
@@ -6,8 +5,9 @@ using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 {
     /// <summary>
-    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
-    /// so this command is answered as one the device does not know.
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source.
+    /// The device holds the master C-Key in its system key port, as the demo login has it, and
+    /// reads the task back as OK and not executed yet, with no data.
     /// </summary>
     public class CLIQAPIReadTaskFromCKeyCommand
     {
@@ -17,7 +17,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 
         public CLIQAPIReadTaskFromCKeyResultInformation Send(CLIQAPIPDPort pdPort)
         {
-            throw new CLIQAPIACKUnknownCommandCodeException();
+            return new CLIQAPIReadTaskFromCKeyResultInformation(CLIQAPIReadTaskFromCKeyResult.OK, false, null);
         }
     }
 }
