@@ -29,6 +29,7 @@ namespace ElvoTor.Tests
             appController.RegisterDemoModeTransceivers();
             appController.RegisterServices();
             appController.RegisterActions();
+            DemoModeTests.ForgetResolvedServices();
             ServiceLocator.Current.GetService<ISystemsService>().DataLoaded = true;
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using ElvoTor.Actions;
@@ -10,6 +11,7 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeys;
@@ -30,6 +32,7 @@ using ElvoTor.Messages.Columns;
 using ElvoTor.Parameters.Columns;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.ViewModels.Views.Columns;
+using ElvoTor.ViewModels.Views.Cylinders;
 using ElvoTor.ViewModels.Views.Events;
 using ElvoTor.ViewModels.Views.Keys;
 using ElvoTor.ViewModels.Views.AuditTrail;
@@ -563,6 +566,24 @@ namespace ElvoTor.Tests
             typeof(CylinderActions).GetMethod("CopyCylinderAuthorizationsInternally", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get<ICylinderActions>(), new object[] { source, target });
 
             Assert.Equal(AccessType.Plus, accesses.GetAccessA(target.AccessesIndex));
+        }
+
+        [Fact]
+        public void CylinderCreatedOnItsCardIsWrittenByTheSystemBackup()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelCylinderCard card = Get<IViewModelManager>().CreateViewModel<ViewModelCylinderCard>("ViewCylinderCard");
+            card.Cylinder.Name = "HC-1";
+
+            // The confirmation dialog needs WPF; the cylinder is stored before it.
+            Record.Exception(() => card.SaveCommand.Execute(null));
+
+            // The system backup's progress view needs WPF: the step it runs.
+            MBContext backup = new MBContext();
+            backup.GetSystemBackupContent(system.ID);
+            backup.WriteSystemBackupContent(new MemoryStream());
+
+            Assert.Contains(backup.Data.Systems.Systems.Single().Cylinders.Cylinders, cylinder => cylinder.Name == "HC-1");
         }
     }
 }

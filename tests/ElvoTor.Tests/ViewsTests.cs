@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
+using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
@@ -40,6 +41,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
@@ -162,6 +164,25 @@ namespace ElvoTor.Tests
             list.ConfirmationCommand.Execute(null);
 
             Assert.Equal(new[] { "1B", "2Both" }, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>().KeyLostCylinderList.Select(item => item.IDElement + item.CylinderSide.ToString()));
+        }
+
+        [Fact]
+        public void LostDynamicDemoKeyOffersTheOfficeAndPlansItsJob()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ElectronicKey key = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single(k => k.Name == "Staff key 2");
+            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
+            ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
+            list.ConfirmationCommand.Execute(null);
+
+            // Marking the key lost opens this list after its WPF dialogs; the progress view (WPF) then runs this step.
+            Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(),
+                new object[] { key, null, false, false, false, new BrokenLostNotesParameter(string.Empty), Parameters.GetParameter<SelectedKeyLostCylinderListParameter>(), false }));
+
+            Assert.Equal("Office", list.Items.Single().Cylinder.Name);
+            Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
+            Assert.Equal("Office", job.Cylinder.Name);
+            Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);
         }
 
         [Fact]

@@ -9,7 +9,8 @@ namespace ElvoTor.Utils.Lockchart
 {
     /// <summary>
     /// Tells whether a key opens a cylinder from the key's lockchart cell: a side opens when its
-    /// access is ON or Plus (granted or planned to be granted).
+    /// access is ON or Plus (granted or planned to be granted), or for a dynamic key an ON_ or
+    /// Plus_ value.
     /// </summary>
     public class LockchartAccessesUtils
     {
@@ -84,7 +85,21 @@ namespace ElvoTor.Utils.Lockchart
 
         private static bool Opens(AccessType accessType)
         {
-            return accessType == AccessType.ON || accessType == AccessType.Plus;
+            switch (accessType)
+            {
+                case AccessType.ON:
+                case AccessType.Plus:
+                case AccessType.ON_OFF:
+                case AccessType.ON_ON:
+                case AccessType.ON_Minus:
+                case AccessType.ON_Plus:
+                case AccessType.Plus_OFF:
+                case AccessType.Plus_ON:
+                case AccessType.Plus_Minus:
+                case AccessType.Plus_Plus:
+                    return true;
+            }
+            return false;
         }
     }
 }
