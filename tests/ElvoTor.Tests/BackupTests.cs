@@ -1,14 +1,22 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
 using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Types;
+using ElvoTor.Managers.Translations;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.MigrateImportRestore;
+using ElvoTor.Types.Others;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Security;
 using Xunit;
@@ -78,6 +86,55 @@ namespace ElvoTor.Tests
                 context.WriteSystemBackupContent(stream);
             }
             return fileName;
+        }
+
+        /// <summary>
+        /// Message dialogs need WPF: this one keeps the texts shown and gives Closed for each, as a
+        /// dialog closed without a button does.
+        /// </summary>
+        private class ClosedMessageDialogs : IMessageDialogManager
+        {
+            public readonly List<string> Texts = new List<string>();
+
+            private MessageDialogButtonType Closed(string text)
+            {
+                Texts.Add(text);
+                return MessageDialogButtonType.Closed;
+            }
+
+            public MessageDialogButtonType ShowInformation(string text) => Closed(text);
+            public MessageDialogButtonType ShowInformation(string text, HiddenShortcut hiddenShortcut) => Closed(text);
+            public MessageDialogButtonType ShowInformation_Cancel_OK(string text) => Closed(text);
+            public MessageDialogButtonType ShowInformation_Cancel_Retry(string text) => Closed(text);
+            public MessageDialogButtonType ShowInformation_No_Yes(string text) => Closed(text);
+            public MessageDialogButtonType ShowInformation_Select(string text) => Closed(text);
+            public MessageDialogButtonType ShowInformation_Cancel_Select(string text) => Closed(text);
+            public MessageDialogButtonType ShowQuestion_No_Yes(string text) => Closed(text);
+            public MessageDialogButtonType ShowQuestion_Cancel_OK(string text) => Closed(text);
+            public MessageDialogButtonType ShowQuestion_No_Cancel_Yes(string text) => Closed(text);
+            public MessageDialogButtonType ShowWarning(string text) => Closed(text);
+            public MessageDialogButtonType ShowError(string text) => Closed(text);
+            public MessageDialogButtonType ShowException(Exception exception) => Closed(exception.Message);
+            public MessageDialogButtonType ShowDemo(string text) => Closed(text);
+            public MessageDialogButtonType ShowReadOnlyMode() => Closed(null);
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void SystemBackupRestoredAsANewSystem_IsRefusedForAnotherSystemAndForOneThatExists()
+        {
+            SystemData demo = DemoModeTests.StartOnTheDemoData();
+            ClosedMessageDialogs dialogs = new ClosedMessageDialogs();
+            ServiceLocator.Current.UnregisterService<IMessageDialogManager>();
+            ServiceLocator.Current.RegisterService<IMessageDialogManager>(dialogs);
+            ILanguageManager language = Get<ILanguageManager>();
+
+            // What the menu's restore runs once its file is chosen.
+            Assert.False(Get<IBackupActions>().RestoreSystemBackup(WriteSystemBackup(Backup(ManagerBackupType.System, "654321")), true, false, BackupImportMode.First).CompletedOK);
+            Assert.Equal(language[TDefaultValues.SUPPORTADVICE_2], dialogs.Texts.Last());
+
+            Assert.False(Get<IBackupActions>().RestoreSystemBackup(WriteSystemBackup(Backup(ManagerBackupType.System, demo.SystemNumber)), true, false, BackupImportMode.First).CompletedOK);
+            Assert.Equal(language[TDefaultValues.SYSTEMNUMEXISTSDATABASE], dialogs.Texts.Last());
         }
 
         [Fact]

@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.KeyGroups;
@@ -287,6 +289,29 @@ namespace ElvoTor.Tests
             Assert.Equal(system.Version, extension.Data.ExportVersion);
             Assert.Equal(system.Version, ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemVersionBySystemNumber(extension.MKS));
             Assert.Equal(0, ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemVersionBySystemNumber(extension.MKS + "1"));
+        }
+
+        [Fact]
+        public void ImportXMLExtension_ItsKeyLinesShowAndTheSameFileAgainIsRefused()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            IKeyLinesService keyLinesService = ServiceLocator.Current.GetService<IKeyLinesService>();
+            ISystemsTransceiver systemsTransceiver = ServiceLocator.Current.GetService<ISystemsTransceiver>();
+            string[] keyLines = keyLinesService.GetKeyLinesBySystem(system.ID).Select(k => k.Name).ToArray();
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName,
+                "<lockingSystem exportVersion=\"" + (system.Version + 1) + "\"><mksInfo><mksName>" + system.SystemNumber + "</mksName></mksInfo><keyCuttings>" +
+                "<keyCutting id=\"KC7\"><name>Harness line</name></keyCutting><keyCutting id=\"KC8\"><name>Annex line</name></keyCutting></keyCuttings></lockingSystem>");
+
+            // What the extension import runs once its PIN and file are given; the progress view
+            // needs WPF, so the update it runs is run directly.
+            XMLImporter importer = new XMLImporter() { InsertedCKey = ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey), CKeyPDPort = CLIQAPIPDPort.SystemKey };
+            XMLImportContext extension = importer.ParseFile(fileName, XMLImportMode.Extension);
+            Assert.True(systemsTransceiver.GetSystemVersionBySystemNumber(extension.MKS) < extension.Data.ExportVersion);
+            typeof(XMLImporter).GetMethod("UpdateSystemData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, new object[] { extension });
+
+            Assert.Equal(keyLines.Concat(new[] { "Harness line", "Annex line" }), keyLinesService.GetKeyLinesBySystem(system.ID).Select(k => k.Name));
+            Assert.False(systemsTransceiver.GetSystemVersionBySystemNumber(importer.ParseFile(fileName, XMLImportMode.Extension).MKS) < extension.Data.ExportVersion);
         }
 
         [Fact]

@@ -102,22 +102,34 @@ namespace ElvoTor.FileFormats.XML
         /// </summary>
         public bool UpdateSystem(XMLImportContext importContext)
         {
-            return RunInProgressView(ViewProgressTaskIDs.UpdateXML, () =>
-            {
-                SystemData system = ServiceLocator.Current.GetService<ISystemsService>().GetSystemInDatabaseBySystemNumber(importContext.MKS);
-
-                XMLAdapterContext adapterContext = new XMLAdapterContext(importContext, system.ID, InsertedCKey.AACompany);
-                new XMLKeyCuttingsAdapter(adapterContext).Update();
-                new XMLKeyGroupsAdapter(adapterContext).Update();
-                new XMLRemotePDsAdapter(adapterContext).Update();
-                new XMLSystemCountersAdapter(adapterContext).Update();
-                SaveKeyGroupsQty(adapterContext);
-            });
+            return RunInProgressView(ViewProgressTaskIDs.UpdateXML, () => UpdateSystemData(importContext));
         }
 
         #endregion
 
         #region Private methods
+
+        /// <summary>
+        /// The update run in the progress view: the elements of the file, then its version on the
+        /// system, and the services that cache the system's key lines and key groups load them again.
+        /// </summary>
+        private void UpdateSystemData(XMLImportContext importContext)
+        {
+            SystemData system = ServiceLocator.Current.GetService<ISystemsService>().GetSystemInDatabaseBySystemNumber(importContext.MKS);
+
+            XMLAdapterContext adapterContext = new XMLAdapterContext(importContext, system.ID, InsertedCKey.AACompany);
+            new XMLKeyCuttingsAdapter(adapterContext).Update();
+            new XMLKeyGroupsAdapter(adapterContext).Update();
+            new XMLRemotePDsAdapter(adapterContext).Update();
+            new XMLSystemCountersAdapter(adapterContext).Update();
+            SaveKeyGroupsQty(adapterContext);
+
+            system.Version = importContext.Data.ExportVersion;
+            ServiceLocator.Current.GetService<IKeyLinesService>().Reset(system.ID, false);
+            ServiceLocator.Current.GetService<IKeyGroupsService>().Reset(system.ID, false);
+            ServiceLocator.Current.GetService<IKeyListService>().Reset(system.ID, false);
+            ServiceLocator.Current.GetService<IKeyListLockchartService>().Reset(system.ID);
+        }
 
         /// <summary>
         /// Gives each key line of the file the number of key groups the adapters counted in it.

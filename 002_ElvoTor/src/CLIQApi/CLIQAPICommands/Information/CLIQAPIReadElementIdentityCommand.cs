@@ -1,13 +1,17 @@
 using System;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Exceptions.ACK;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
 {
     /// <summary>
-    /// Stand-in: the command set of the CLIQ programming device is not in the program's source,
-    /// so this command is answered as one the device does not know.
+    /// Stand-in: the command set of the CLIQ programming device is not in the program's source.
+    /// The device holds the master C-Key in its system key port, as the demo login has it, and
+    /// reads it as the identity that IDemoActions gives; a read of any other port is answered as
+    /// a command the device does not know.
     /// </summary>
     public class CLIQAPIReadElementIdentityCommand
     {
@@ -25,6 +29,10 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
 
         public CLIQAPIElementIdentityExtended Send(CLIQAPIPDPort pdPort)
         {
+            if (pdPort == CLIQAPIPDPort.SystemKey)
+            {
+                return ServiceLocator.Current.GetService<IDemoActions>().GetMasterCKeyElementIdentityExtended();
+            }
             throw new CLIQAPIACKUnknownCommandCodeException();
         }
     }
