@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -17,6 +18,7 @@ using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
+using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Messages.Main;
 using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Types.Notifications;
@@ -28,6 +30,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.User;
+using ElvoTor.ViewModels.Fragments.Settings;
 using ElvoTor.ViewModels.Views.AuditTrail;
 using ElvoTor.ViewModels.Views.General;
 using ElvoTor.ViewModels.Views.HandIn;
@@ -224,6 +227,26 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void HandInCKeyFromTheKeysMenuHandsInTheDemoMasterCKeyAndClosesItsHandOut()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+
+            // The list's view needs WPF: the menu's command runs the action, which stops at the view.
+            Exception exception = Record.Exception(() => Open<ViewModelMain>().HandInCKeyCommand.Execute(null));
+            Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(exception).Message);
+            ViewModelSelectHandInCKeyList list = Open<ViewModelSelectHandInCKeyList>();
+            CKey m1 = list.SelectedItem = list.Items.Single(cKey => cKey.Marking == "M1");
+            int idHandOut = m1.IDHandOut;
+
+            // The dialog that tells the result needs WPF; the hand-in is stored before it.
+            Record.Exception(() => list.ConfirmationCommand.Execute(null));
+
+            Assert.Equal(CKeyStatus.InStock, m1.Status);
+            Assert.Equal(m1.IDHandIn, ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutByID(system.ID, idHandOut).IDHandIn);
+            Assert.NotEqual(0, m1.IDHandIn);
+        }
+
+        [Fact]
         public void RemotePDCardSavesTheNameAndMarkingGiven()
         {
             IRemotePDsService remotePDs = ServiceLocator.Current.GetService<IRemotePDsService>();
@@ -381,7 +404,38 @@ namespace ElvoTor.Tests
             Assert.Equal(NotificationSummaryType.OverdueKey, line.Type);
             // The overdue keys list needs WPF.
             Assert.True(main.ShowNotificationsCommand.CanExecute(line));
-            Assert.False(main.ShowNotificationsCommand.CanExecute(new NotificationSummaryItem(NotificationSummaryType.OverdueVisitor, 1, "")));
+            Assert.False(main.ShowNotificationsCommand.CanExecute(new NotificationSummaryItem(NotificationSummaryType.BackupReminder, 1, "")));
+        }
+
+        [Fact]
+        public void MainWindowsOverdueEmployeesAndVisitorsLinesOpenTheirReportsAsTheMenuDoes()
+        {
+            NotifyOverdueKeys();
+            ViewModelMain main = Open<ViewModelMain>();
+
+            // The reports need WPF: each line stops in the report job that the menu's entry runs.
+            Exception employees = Record.Exception(() => main.ShowNotificationsCommand.Execute(new NotificationSummaryItem(NotificationSummaryType.OverdueEmployee, 1, "")));
+            Exception visitors = Record.Exception(() => main.ShowNotificationsCommand.Execute(new NotificationSummaryItem(NotificationSummaryType.OverdueVisitor, 1, "")));
+
+            Assert.Contains(nameof(IReportManager.GenerateOverdueEmployeesReport), employees.StackTrace);
+            Assert.Contains(nameof(IReportManager.GenerateOverdueVisitorsReport), visitors.StackTrace);
+        }
+
+        [Fact]
+        public void GeneralSettingsSavedWithOverdueKeysOffTakeTheirLineFromTheMainWindowsSummary()
+        {
+            NotifyOverdueKeys();
+            OverdueMechanicalKey();
+            ViewModelMain main = Open<ViewModelMain>();
+            Assert.Single(main.NotificationsSummary.NotificationSummaryItems);
+            ViewModelFragmentGeneralSettings settings = Open<ViewModelFragmentGeneralSettings>();
+            settings.Activated();
+
+            settings.Configuration.Notifications.NotifyOverdueKeys = false;
+            settings.SaveConfigurationCommand.Execute(null);
+
+            Assert.Equal(0, main.NotificationsSummary.HeaderNotificationSummaryItem.NotificationsQty);
+            Assert.Empty(main.NotificationsSummary.NotificationSummaryItems);
         }
     }
 }

@@ -4,6 +4,7 @@ namespace ElvoTor.ViewModels.Fragments.Settings
     using System.Windows.Input;
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.DataModel;
+    using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Messages.HandIns;
     using ElvoTor.Messages.HandOuts;
     using ElvoTor.Services.Interfaces;
@@ -64,7 +65,7 @@ namespace ElvoTor.ViewModels.Fragments.Settings
             ShowHandOutTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandOutTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             ShowHandInTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandInTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             DeleteTextTemplateCommand = new RelayCommand(p => HandOutInTextTemplatesActions.DeleteHandOutInTextTemplate((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
-            SaveConfigurationCommand = new RelayCommand(p => ConfigurationActions.UpdateConfiguration(Configuration), p => Configuration != null);
+            SaveConfigurationCommand = new RelayCommand(p => SaveConfiguration(), p => Configuration != null);
             MessageManager.Subscribe<HandOutTextTemplateCreatedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandOutTextTemplateDeletedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandInTextTemplateCreatedMessage>(TemplatesChanged, true);
@@ -89,6 +90,15 @@ namespace ElvoTor.ViewModels.Fragments.Settings
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// The configuration saved, the notifications summary is built again on its settings.
+        /// </summary>
+        private void SaveConfiguration()
+        {
+            ConfigurationActions.UpdateConfiguration(Configuration);
+            ServiceLocator.Current.GetService<INotificationsManager>().RefreshNotifications();
+        }
+
         /// <summary>
         /// A template created or deleted is shown in, or taken from, its list.
         /// </summary>

@@ -70,6 +70,7 @@ namespace ElvoTor.ViewModels.Views.General
         public ICommand ShowJobListCommand { get; private set; }
         public ICommand ShowLockchartColumnsCommand { get; private set; }
         public ICommand ShowCKeyLockchartCommand { get; private set; }
+        public ICommand HandInCKeyCommand { get; private set; }
         public ICommand ChangePINCommand { get; private set; }
         public ICommand ResetPINCommand { get; private set; }
         public ICommand ShowScheduleTemplatesCommand { get; private set; }
@@ -98,7 +99,8 @@ namespace ElvoTor.ViewModels.Views.General
         public NotificationsSummary NotificationsSummary { get; private set; }
 
         /// <summary>
-        /// Given a line of the summary: the overdue keys line opens the overdue keys list.
+        /// Given a line of the summary: the overdue keys line opens the overdue keys list, the
+        /// overdue employees and overdue visitors lines their reports, as the menu's entries do.
         /// </summary>
         public ICommand ShowNotificationsCommand { get; private set; }
         #endregion
@@ -120,6 +122,7 @@ namespace ElvoTor.ViewModels.Views.General
             ShowJobListCommand = new RelayCommand(p => LockchartActions.ShowJobList());
             ShowLockchartColumnsCommand = new RelayCommand(p => LockchartActions.ShowListSettings(ColumnsSection.LockchartKeys, null));
             ShowCKeyLockchartCommand = new RelayCommand(p => CKeyActions.ShowLockchart());
+            HandInCKeyCommand = new RelayCommand(p => ServiceLocator.Current.GetService<IHandInActions>().ShowSelectHandInCKeyList());
             ChangePINCommand = new RelayCommand(p => CKeyActions.ShowChangePIN(CLIQAPIPDPort.SystemKey));
             ResetPINCommand = new RelayCommand(p => CKeyActions.ShowResetPIN(CLIQAPIPDPort.SystemKey, ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey), false));
             ShowScheduleTemplatesCommand = new RelayCommand(p => ScheduleTemplatesActions.ShowScheduleTemplateSelectionList());
@@ -141,7 +144,7 @@ namespace ElvoTor.ViewModels.Views.General
             ShowAboutCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewAbout>(Properties.Resources.VIEW_MAIN_MENU_ABOUT));
             ShowLicenseCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewLicense>(Properties.Resources.LICENSE));
             ShowLicenseFeaturesCommand = new RelayCommand(p => ViewManager.ShowViewDialog<ViewLicenseFeatures>(Properties.Resources.LICENSE_FEATURES));
-            ShowNotificationsCommand = new RelayCommand(p => ShowOverdueKeysNotificationsCommand.Execute(p), p => (p as NotificationSummaryItem)?.Type == NotificationSummaryType.OverdueKey);
+            ShowNotificationsCommand = new RelayCommand(p => NotificationsLineCommand(p).Execute(p), p => NotificationsLineCommand(p) != null);
 
             ((INotifyPropertyChanged)NotificationsManager).PropertyChanged += NotificationsManager_PropertyChanged;
             NotificationsSummary = NotificationsManager.GetNotificationsSummary();
@@ -181,6 +184,24 @@ namespace ElvoTor.ViewModels.Views.General
 
             NotificationsSummary = NotificationsManager.GetNotificationsSummary();
             Changed(nameof(NotificationsSummary));
+        }
+
+        /// <summary>
+        /// The menu's command that a line of the notifications summary runs, if any.
+        /// </summary>
+        private ICommand NotificationsLineCommand(object line)
+        {
+            switch ((line as NotificationSummaryItem)?.Type)
+            {
+                case NotificationSummaryType.OverdueKey:
+                    return ShowOverdueKeysNotificationsCommand;
+                case NotificationSummaryType.OverdueEmployee:
+                    return OverdueEmployeesReportCommand;
+                case NotificationSummaryType.OverdueVisitor:
+                    return OverdueVisitorsReportCommand;
+                default:
+                    return null;
+            }
         }
 
         private void ShowUserContextMenu(object user)
