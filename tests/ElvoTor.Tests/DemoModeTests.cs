@@ -282,8 +282,13 @@ namespace ElvoTor.Tests
             Assert.Equal(UserRole.Supervisor, Get<IUsersService>().GetUserByID(system.ID, 1).Role);
             Assert.Equal(2, Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).Count(k => k.Status == KeyStatus.HandedOut && k.HandOut != null));
             Assert.Equal(1, Get<ICKeysService>().GetCurrentMasterCKey(system.ID).HandOut.IDUser);
+            User user = Get<IUsersService>().GetUserByID(system.ID, 2);
+            Assert.Equal(0, user.IDEmployee);
+            Assert.Equal("C2", Get<ICKeysService>().GetCKeyByID(system.ID, user.IDCKey).Marking);
+            Assert.Equal(user.ID, Get<ICKeysService>().GetCKeyByID(system.ID, user.IDCKey).HandOut.IDUser);
             Assert.Equal(new[] { KeyDeviceType.NormalKey, KeyDeviceType.DynamicKey }, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).OrderBy(k => k.ID).Select(k => k.DeviceType).ToArray());
             Assert.Equal(3, Get<ICylindersService>().GetCylindersBySystem(system.ID).Count);
+            Assert.All(Get<ICylindersService>().GetCylindersBySystem(system.ID), cylinder => Assert.Equal(new[] { cylinder.CLIQGroupA, cylinder.CLIQGroupB }, new[] { cylinder.BRISANIAGroupA, cylinder.BRISANIAGroupB }));
             Assert.Single(Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(system.ID));
         }
 

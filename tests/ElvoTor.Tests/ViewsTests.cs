@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Collections.Concurrent;
 using System.Threading;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
@@ -43,6 +44,7 @@ using ElvoTor.Parameters.HandOutInTextTemplates;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Parameters.KeyBrokenLost;
+using ElvoTor.Parameters.Progress;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
@@ -90,6 +92,31 @@ namespace ElvoTor.Tests
         private static T Open<T>() where T : ViewModels.Bases.ViewModelBase, new()
         {
             return ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<T>("TestView");
+        }
+
+        /// <summary>
+        /// Closing a dialog needs WPF: this keeps the IDs of the progress dialogs closed.
+        /// </summary>
+        private class ClosedProgressViews : ProgressViewActions, IProgressViewActions
+        {
+            public readonly ConcurrentQueue<string> Closed = new ConcurrentQueue<string>();
+
+            public new void CloseViewProgress(string viewID) => Closed.Enqueue(viewID);
+        }
+
+        [Fact]
+        public void ProgressDialogClosesWhenItsTaskEnds()
+        {
+            ClosedProgressViews progressViews = new ClosedProgressViews();
+            ServiceLocator.Current.UnregisterService<IProgressViewActions>();
+            ServiceLocator.Current.RegisterService<IProgressViewActions>(progressViews);
+            bool ran = false;
+            Parameters.AddParameter(new ProgressViewSetupParameter("Import", false, "", () => ran = true, new CancellationTokenSource()));
+
+            Open<ViewModelProgress>().LoadedCommand.Execute(null);
+
+            Assert.True(SpinWait.SpinUntil(() => progressViews.Closed.Contains("TestView"), 5000));
+            Assert.True(ran);
         }
 
         [Fact]
@@ -248,7 +275,7 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void HandInCKeyFromTheKeysMenuHandsInTheDemoMasterCKeyAndClosesItsHandOut()
+        public void HandInCKeyFromTheKeysMenuOffersTheOperatorsCKeyNotTheMasterAndClosesItsHandOut()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();
 
@@ -256,15 +283,17 @@ namespace ElvoTor.Tests
             Exception exception = Record.Exception(() => Open<ViewModelMain>().HandInCKeyCommand.Execute(null));
             Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(exception).Message);
             ViewModelSelectHandInCKeyList list = Open<ViewModelSelectHandInCKeyList>();
-            CKey m1 = list.SelectedItem = list.Items.Single(cKey => cKey.Marking == "M1");
-            int idHandOut = m1.IDHandOut;
+            CKey c2 = list.SelectedItem = list.Items.Single();
+            int idHandOut = c2.IDHandOut;
 
             // The dialog that tells the result needs WPF; the hand-in is stored before it.
             Record.Exception(() => list.ConfirmationCommand.Execute(null));
 
-            Assert.Equal(CKeyStatus.InStock, m1.Status);
-            Assert.Equal(m1.IDHandIn, ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutByID(system.ID, idHandOut).IDHandIn);
-            Assert.NotEqual(0, m1.IDHandIn);
+            Assert.Equal("C2", c2.Marking);
+            Assert.Equal(CKeyStatus.InStock, c2.Status);
+            Assert.Equal(c2.IDHandIn, ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutByID(system.ID, idHandOut).IDHandIn);
+            Assert.Equal(0, ServiceLocator.Current.GetService<IUsersService>().GetUserByID(system.ID, 2).IDCKey);
+            Assert.Equal(1, ServiceLocator.Current.GetService<IUsersService>().GetUserByID(system.ID, 1).IDCKey);
         }
 
         [Fact]

@@ -43,8 +43,8 @@ namespace ElvoTor.DataModel
         private int _cliquidb;
         private CLIQAPIProgrammingMode _programmedModeA;
         private CLIQAPIProgrammingMode _programmedModeB;
-        private CLIQAPICOptions _cOptionsA;
-        private CLIQAPICOptions _cOptionsB;
+        private CLIQAPICOptions _cOptionsA = new CLIQAPICOptions(new byte[8]);
+        private CLIQAPICOptions _cOptionsB = new CLIQAPICOptions(new byte[8]);
         private FirmwareVersion _firmwareVersionA = new FirmwareVersion();
         private FirmwareVersion _firmwareVersionB = new FirmwareVersion();
         private CylinderListSizes _listSizesA = new CylinderListSizes();

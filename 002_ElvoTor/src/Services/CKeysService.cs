@@ -79,7 +79,7 @@ namespace ElvoTor.Services
 
             foreach (CKey cKey in Entities)
             {
-                if (cKey.Status == CKeyStatus.HandedOut)
+                if (cKey.Status == CKeyStatus.HandedOut && cKey.Type != CKeyType.Master)
                     results.Add(cKey);
             }
             return results;

@@ -1,5 +1,4 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
@@ -40,7 +39,7 @@ namespace ElvoTor.ViewModels.Views.Cylinders
 
             int idSystem = ProgramContext.Current.System.CurrentSystem.ID;
 
-            Cylinder = _original != null ? _original.CloneEntity() : new Cylinder() { IDSystem = idSystem, Type = CylinderType.E_, COptionsA = new CLIQAPICOptions(new byte[8]), COptionsB = new CLIQAPICOptions(new byte[8]) };
+            Cylinder = _original != null ? _original.CloneEntity() : new Cylinder() { IDSystem = idSystem, Type = CylinderType.E_ };
             CylinderTypes = Enum.GetValues(typeof(CylinderType)).Cast<CylinderType>().Where(t => t != CylinderType.None).ToList();
             CylinderGroups = ServiceLocator.Current.GetService<ICylinderGroupsService>().GetCylinderGroupsBySystem(idSystem);
 

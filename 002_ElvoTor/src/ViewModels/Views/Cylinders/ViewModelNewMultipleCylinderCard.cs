@@ -90,7 +90,7 @@ namespace ElvoTor.ViewModels.Views.Cylinders
         private void OnSaveCommand(object parameter)
         {
             ViewManager.CloseView(ViewID);
-            ServiceLocator.Current.GetService<ICylinderActions>().CreateMultipleCylinders(Quantity, CylinderType, Name, InitialPoint, Interval, SelectedCylinderGroup);
+            ServiceLocator.Current.GetService<ICylinderActions>().CreateMultipleCylinders(Quantity, CylinderType, Name, InitialPoint, Interval, SelectedCylinderGroup ?? new CylinderGroup());
         }
         #endregion
     }

@@ -1,7 +1,9 @@
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Messages.Progress;
 using ElvoTor.Parameters.Progress;
 using ElvoTor.Utils.Commands;
+using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System;
 using System.Threading;
@@ -148,7 +150,7 @@ namespace ElvoTor.ViewModels.Views.General
         {
             if (_taskToPerform != null)
             {
-                Task.Run(_taskToPerform);
+                Task.Run(_taskToPerform).ContinueWith(task => ServiceLocator.Current.GetService<IProgressViewActions>().CloseViewProgress(ViewID));
             }
         }
 
