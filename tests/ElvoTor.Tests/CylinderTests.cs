@@ -11,6 +11,7 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
@@ -19,6 +20,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.Schedules;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.UIModel.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
@@ -35,6 +37,7 @@ using ElvoTor.ViewModels.Views.Columns;
 using ElvoTor.ViewModels.Views.Cylinders;
 using ElvoTor.ViewModels.Views.Events;
 using ElvoTor.ViewModels.Views.Keys;
+using ElvoTor.ViewModels.Views.ScheduleTemplates;
 using ElvoTor.ViewModels.Views.AuditTrail;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Parameters.Cylinders;
@@ -317,6 +320,21 @@ namespace ElvoTor.Tests
             Assert.Equal(7, template.ID);
             Assert.Equal(IDSystem, template.IDSystem);
             Assert.Contains(template, Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(IDSystem));
+        }
+
+        [Fact]
+        public void ScheduleTemplateCardSavesTheScheduleSetInItsEditor()
+        {
+            ViewModelScheduleTemplateCard card = Get<IViewModelManager>().CreateViewModel<ViewModelScheduleTemplateCard>("ViewScheduleTemplateCard");
+            card.Name = "Night shift";
+            card.Schedule.KeyStandardSchedule.Monday.Enabled = true;
+
+            // The confirmation dialog and closing the card need WPF; the template is stored before them.
+            Record.Exception(() => card.SaveCommand.Execute(null));
+
+            ScheduleTemplate saved = Assert.Single(Get<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(IDSystem));
+            Assert.Equal(KeyScheduleMode.Standard, saved.ScheduleMode);
+            Assert.True(((KeyStandardSchedule)saved.ScheduleData).Monday.Enabled);
         }
 
         [Fact]

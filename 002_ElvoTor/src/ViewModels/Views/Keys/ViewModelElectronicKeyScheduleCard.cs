@@ -28,7 +28,7 @@ namespace ElvoTor.ViewModels.Views.Keys
             ElectronicKey = element.UnderlyingElectronicKey;
 
             bool allowAdvancedSchedule = new CLIQFirmwareUtils().SupportsAdvancedSchedule(ElectronicKey.ASICVersion, ElectronicKey.FirmwareVersion);
-            ParameterManager.AddParameter(new SetupKeyScheduleParameter(KeyScheduleDesignMode.Key, allowAdvancedSchedule, ElectronicKey.ScheduleMode, CopySchedule(ElectronicKey)));
+            ParameterManager.AddParameter(new SetupKeyScheduleParameter(KeyScheduleDesignMode.Key, allowAdvancedSchedule, ElectronicKey.ScheduleMode, CopySchedule(ElectronicKey.ScheduleMode, ElectronicKey.ScheduleData)));
             Schedule = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelFragmentSchedule>(ViewID);
 
             SaveCommand = new RelayCommand(OnSaveCommand);
@@ -50,22 +50,22 @@ namespace ElvoTor.ViewModels.Views.Keys
 
         #region Private Methods
         /// <summary>
-        /// A copy of the key's schedule of its mode; an empty one when it has none.
+        /// A copy of the schedule of its mode; an empty one when there is none.
         /// </summary>
-        private static object CopySchedule(ElectronicKey electronicKey)
+        internal static object CopySchedule(KeyScheduleMode scheduleMode, object scheduleData)
         {
-            if (electronicKey.ScheduleMode == KeyScheduleMode.Standard)
+            if (scheduleMode == KeyScheduleMode.Standard)
             {
-                return (electronicKey.ScheduleData as KeyStandardSchedule)?.CloneEntity() ?? new KeyStandardSchedule();
+                return (scheduleData as KeyStandardSchedule)?.CloneEntity() ?? new KeyStandardSchedule();
             }
 
-            return (electronicKey.ScheduleData as KeyAdvancedSchedule)?.CloneEntity() ?? new KeyAdvancedSchedule();
+            return (scheduleData as KeyAdvancedSchedule)?.CloneEntity() ?? new KeyAdvancedSchedule();
         }
 
         private void OnSaveCommand(object parameter)
         {
             ElectronicKey original = ElectronicKey.CloneEntity();
-            original.ScheduleData = CopySchedule(original);
+            original.ScheduleData = CopySchedule(original.ScheduleMode, original.ScheduleData);
 
             Save(JobReason.UpdateSchedule, new JobExtraDataOriginalSchedule(original), () =>
             {

@@ -1,10 +1,15 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
+using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
+using ElvoTor.Parameters.KeySchedules;
+using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
+using ElvoTor.ViewModels.Fragments.Schedule;
+using ElvoTor.ViewModels.Views.Keys;
 using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.ScheduleTemplates
@@ -39,9 +44,18 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
             _name = _scheduleTemplate.Name;
             _notes = _scheduleTemplate.Notes;
 
+            ParameterManager.AddParameter(new SetupKeyScheduleParameter(KeyScheduleDesignMode.ScheduleTemplate, true, _scheduleTemplate.ScheduleMode, ViewModelElectronicKeyScheduleCard.CopySchedule(_scheduleTemplate.ScheduleMode, _scheduleTemplate.ScheduleData)));
+            Schedule = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelFragmentSchedule>(ViewID);
+
             SaveCommand = new RelayCommand(OnSaveCommand, parameter => !string.IsNullOrWhiteSpace(Name));
             CloseViewCommandParams = new CloseViewCommandParams(ViewID);
             CloseVisible = true;
+        }
+
+        public override void Dispose()
+        {
+            Schedule.Dispose();
+            base.Dispose();
         }
         #endregion
 
@@ -58,6 +72,11 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
             set { _notes = value; Changed(nameof(Notes)); }
         }
 
+        /// <summary>
+        /// The schedule editor.
+        /// </summary>
+        public ViewModelFragmentSchedule Schedule { get; private set; }
+
         public ICommand SaveCommand { get; private set; }
         #endregion
 
@@ -68,6 +87,8 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
 
             _scheduleTemplate.Name = Name;
             _scheduleTemplate.Notes = Notes;
+            _scheduleTemplate.ScheduleMode = Schedule.ScheduleMode;
+            _scheduleTemplate.ScheduleData = Schedule.ScheduleData;
 
             if (_isNew)
             {
