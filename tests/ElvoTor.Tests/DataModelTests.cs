@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using ElvoTor.AppFlow;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.Types;
@@ -41,6 +42,8 @@ namespace ElvoTor.Tests
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
             languageManager.LoadAvailableLanguages();
             languageManager.ActivateDefaultLanguage();
+            // The validators keep the first language manager they find; these tests register a new one.
+            typeof(ValidatorBase).GetField("_languageManager", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private static string Text(string key)

@@ -265,6 +265,10 @@ namespace ElvoTor.Tests
             systemsService.DataLoaded = true;
             SystemData system = systemsService.CreateSystem(new SystemData() { SystemNumber = "765432", Version = 4 });
             ServiceLocator.Current.GetService<IRemotePDsService>().CreateRemotePD(new RemotePD() { IDSystem = system.ID, ID = 1, Type = RemotePDType.MobilePD, CLIQGroup = 5, CLIQUID = 7, Name = "PD" });
+            // Key lines made in the program have no external ID.
+            ServiceLocator.Current.GetService<IKeyLinesService>().CreateKeyLine(new KeyLine() { IDSystem = system.ID, ID = 2, Name = "Staff" });
+            ServiceLocator.Current.GetService<IKeyLinesService>().CreateKeyLine(new KeyLine() { IDSystem = system.ID, ID = 3, Name = "Guests" });
+            ServiceLocator.Current.GetService<IKeyGroupsService>().CreateKeyGroup(new KeyGroup() { IDSystem = system.ID, ID = 1, IDKeyLine = 3, Name = "Guests", CLIQGroup = 9 });
             string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
 
             Assert.True(new XMLExporter().Export(fileName, system.ID));
@@ -274,6 +278,10 @@ namespace ElvoTor.Tests
             Assert.Equal(4, context.Data.ExportVersion);
             Assert.Equal("39_5_7", context.Data.RemotePDs.Single().ID);
             Assert.Equal(XMLRemotePDType.MOBILE_PD, context.Data.RemotePDs.Single().DeviceType);
+            Assert.Equal("3", context.Data.KeyGroups.Single().KeyCuttingReference.Ref);
+            XMLAdapterContext adapterContext = new XMLAdapterContext(new XMLImporter().ParseFile(fileName, XMLImportMode.FirstImport), IDSystem, CLIQAPIAACompany.Generic);
+            new XMLKeyCuttingsAdapter(adapterContext).Save();
+            Assert.Equal(new[] { "Staff", "Guests" }, adapterContext.DataLookups.ImportedKeyLines.Values.Select(k => k.Name));
         }
 
         [Fact]
@@ -315,7 +323,7 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void UpdateELN_AddsACylinderWithoutElectronicProductWithEmptyCOptions()
+        public void UpdateELN_AddsACylinderWithoutElectronicProductWithEmptyCOptionsAndItsCLIQGroupsAsLockGroups()
         {
             SGUFIImportContext context = new ELSImporter().ParseFile(WriteSGUFIFile(".ELN", Systems("123456"), CylinderDoor()), SGUFIImportMode.FirstImport);
 
@@ -324,6 +332,7 @@ namespace ElvoTor.Tests
             Cylinder cylinder = ServiceLocator.Current.GetService<ICylindersService>().GetCylinderByExternalID(IDSystem, "7");
             Assert.Equal(new byte[8], cylinder.COptionsA.COptions);
             Assert.Equal(new byte[8], cylinder.COptionsB.COptions);
+            Assert.Equal(new[] { 10, 12 }, new[] { cylinder.BRISANIAGroupA, cylinder.BRISANIAGroupB });
         }
     }
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Collections.Concurrent;
+using System.Collections.ObjectModel;
 using System.Threading;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
@@ -16,6 +17,7 @@ using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.Lists.RemoteList;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
@@ -120,6 +122,30 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void ProgressDialogKeepsTheExceptionThatEndsItsTaskForItsCaller()
+        {
+            ClosedProgressViews progressViews = new ClosedProgressViews();
+            ServiceLocator.Current.UnregisterService<IProgressViewActions>();
+            ServiceLocator.Current.RegisterService<IProgressViewActions>(progressViews);
+            ProgressViewSetupParameter thrown = new ProgressViewSetupParameter("Keys", true, "", () => throw new OperationCanceledException(), new CancellationTokenSource());
+            ProgressViewSetupParameter handedOver = new ProgressViewSetupParameter("Keys", true, "", () => progressViews.ThrowProgressException("TestView", new InvalidOperationException()), new CancellationTokenSource());
+            ProgressViewSetupParameter done = new ProgressViewSetupParameter("Keys", true, "", () => { }, new CancellationTokenSource());
+
+            foreach (ProgressViewSetupParameter setup in new[] { thrown, handedOver, done })
+            {
+                Parameters.AddParameter(setup);
+                ViewModelProgress progress = Open<ViewModelProgress>();
+                progress.LoadedCommand.Execute(null);
+                Assert.True(SpinWait.SpinUntil(() => progressViews.Closed.TryDequeue(out string closed), 5000));
+                progress.Dispose();
+            }
+
+            Assert.IsType<OperationCanceledException>(thrown.TaskException);
+            Assert.IsType<InvalidOperationException>(handedOver.TaskException);
+            Assert.Null(done.TaskException);
+        }
+
+        [Fact]
         public void ReturnToSystemGivesTheStatusTypeOfTheKey()
         {
             Parameters.AddParameter(new SetupReturnToSystemOptionsParameter(new CKey()));
@@ -197,17 +223,20 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void LostDynamicDemoKeyOffersTheOfficeAndPlansItsJob()
+        public void LostDynamicDemoKeyThatReplacedALostKeyOffersTheOfficeAndPlansItsJob()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();
-            ElectronicKey key = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single(k => k.Name == "Staff key 2");
+            ObservableCollection<ElectronicKey> keys = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID);
+            ElectronicKey key = keys.Single(k => k.Name == "Staff key 2");
+            // Marking a key lost runs this step in the progress view (WPF), after its WPF dialogs.
+            Action<object[]> markAsLost = arguments => Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(), arguments));
+            markAsLost(new object[] { keys.Single(k => k.Name == "Staff key 1"), key, true, false, false, new BrokenLostNotesParameter(string.Empty), null, false });
+
+            Assert.Equal(AccessType.ON_ON, ServiceLocator.Current.GetService<IAccessesService>().GetAccessesByID(system.ID, AccessesKeyType.ElectronicKey, key.ID).GetAccessA(ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(system.ID).Single(c => c.Name == "Office").AccessesIndex));
             Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
             ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
             list.ConfirmationCommand.Execute(null);
-
-            // Marking the key lost opens this list after its WPF dialogs; the progress view (WPF) then runs this step.
-            Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(),
-                new object[] { key, null, false, false, false, new BrokenLostNotesParameter(string.Empty), Parameters.GetParameter<SelectedKeyLostCylinderListParameter>(), false }));
+            markAsLost(new object[] { key, null, false, false, false, new BrokenLostNotesParameter(string.Empty), Parameters.GetParameter<SelectedKeyLostCylinderListParameter>(), false });
 
             Assert.Equal("Office", list.Items.Single().Cylinder.Name);
             Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
@@ -486,6 +515,20 @@ namespace ElvoTor.Tests
 
             Assert.Equal(0, main.NotificationsSummary.HeaderNotificationSummaryItem.NotificationsQty);
             Assert.Empty(main.NotificationsSummary.NotificationSummaryItems);
+        }
+
+        [Fact]
+        public void GeneralSettingsSaveIsOffWhileACompanyFieldFailsItsCheck()
+        {
+            ViewModelFragmentGeneralSettings settings = Open<ViewModelFragmentGeneralSettings>();
+            settings.Activated();
+
+            settings.Configuration.CompanyData.Email = "security(at)nordlicht-fm";
+            Assert.NotNull(settings.Configuration.CompanyData[nameof(ConfigurationCompanyData.Email)]);
+            Assert.False(settings.SaveConfigurationCommand.CanExecute(null));
+
+            settings.Configuration.CompanyData.Email = "security@nordlicht-fm.de";
+            Assert.True(settings.SaveConfigurationCommand.CanExecute(null));
         }
     }
 }

@@ -558,10 +558,10 @@ namespace ElvoTor.Actions
                                                               {
                                                                   // Grouped batches go directly after the group's last
                                                                   // member. For example, Position 20 with CylinderQty
-                                                                  // 3 gives positionStart 24, new cylinders at 25 to
-                                                                  // 24+qty, and the existing cylinders and groups from
-                                                                  // 25 are moved by qty first.
-                                                                  positionStart = cylinderGroup.Position + cylinderGroup.CylinderQty + 1;
+                                                                  // 3 gives positionStart 23, new cylinders at 24 to
+                                                                  // 23+qty, and the existing cylinders and groups from
+                                                                  // 24 are moved by qty first.
+                                                                  positionStart = cylinderGroup.Position + cylinderGroup.CylinderQty;
 
                                                                   LCylinderService.MoveCylinderPositionsInDB(idSystem, (positionStart + 1), count: qtyCylinders);
                                                                   LCylinderService.MoveCylinderPositionsInMemory(idSystem, (positionStart + 1), count: qtyCylinders);

@@ -5,6 +5,7 @@ using ElvoTor.Parameters.Progress;
 using ElvoTor.Views.General;
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Threading;
 using System.Windows;
 
@@ -31,6 +32,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("Show Progress View: " + viewID);
 
+            ProgressViewSetupParameter progressViewSetupParameter = null;
             // Runs on the UI thread, and Invoke blocks the caller until the modal dialog closes,
             // so the task runs while this call waits.
             Application.Current.Dispatcher.Invoke(() =>
@@ -40,40 +42,45 @@ namespace ElvoTor.Actions
                 // share the same token source for this view ID.
                 AddOrUpdateCancellationToken(viewID, tokenSource);
                 
-                ProgressViewSetupParameter progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, tokenSource);
+                progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, tokenSource);
                 ParameterManager.AddParameter(progressViewSetupParameter);
                 var res = ViewManager.ShowViewDialog<ViewProgress>(viewID);
             });
+            ThrowTaskException(progressViewSetupParameter);
         }
         
         public void ShowProgressView(string viewID, string title, bool allowCancel, string text, Action taskToPerform, bool indeterministicProgress)
         {
             LogManager.LogTechnical("Show Progress View: " + viewID);
 
+            ProgressViewSetupParameter progressViewSetupParameter = null;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var tokenSource = new CancellationTokenSource();
                 AddOrUpdateCancellationToken(viewID, tokenSource);
 
-                ProgressViewSetupParameter progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, indeterministicProgress, tokenSource);
+                progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, indeterministicProgress, tokenSource);
                 ParameterManager.AddParameter(progressViewSetupParameter);
                 var res = ViewManager.ShowViewDialog<ViewProgress>(viewID);
             });
+            ThrowTaskException(progressViewSetupParameter);
         }
 
         public void ShowProgressView(string viewID, string title, bool allowCancel, string text, Action taskToPerform, bool indeterministicProgress, int startProgress, int endProgress, int currentProgress)
         {
             LogManager.LogTechnical("Show Progress View: " + viewID);
 
+            ProgressViewSetupParameter progressViewSetupParameter = null;
             Application.Current.Dispatcher.Invoke(() =>
             {
                 var tokenSource = new CancellationTokenSource();
                 AddOrUpdateCancellationToken(viewID, tokenSource);
 
-                ProgressViewSetupParameter progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, indeterministicProgress, startProgress, endProgress, currentProgress, tokenSource);
+                progressViewSetupParameter = new ProgressViewSetupParameter(title, allowCancel, text, taskToPerform, indeterministicProgress, startProgress, endProgress, currentProgress, tokenSource);
                 ParameterManager.AddParameter(progressViewSetupParameter);
                 var res = ViewManager.ShowViewDialog<ViewProgress>(viewID);
             });
+            ThrowTaskException(progressViewSetupParameter);
         }
 
         public void ShowProgressViewSimple(string viewID, string title, string text, Action taskToPerform)
@@ -203,6 +210,18 @@ namespace ElvoTor.Actions
         public void SetProgressViewProgressBarData(string viewID, int startProgress, int endProgress, int currentProgress)
         {
             MessageManager.Process(new ProgressViewChangeProgressMessage(viewID, startProgress, endProgress, currentProgress));
+        }
+
+        /// <summary>
+        /// Hands the exception that ended the dialog's task on to the caller, wrapped as the
+        /// callers catch it; a task that ended normally leaves nothing to throw.
+        /// </summary>
+        private static void ThrowTaskException(ProgressViewSetupParameter progressViewSetupParameter)
+        {
+            if (progressViewSetupParameter.TaskException != null)
+            {
+                throw new TargetInvocationException(progressViewSetupParameter.TaskException);
+            }
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace ElvoTor.FileFormats.XML
                 var keyLines = ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem(idSystem);
                 foreach (KeyLine keyLine in keyLines)
                 {
-                    data.KeyCuttings.Add(new XMLKeyCutting() { ID = keyLine.IDExternal, Name = keyLine.Name, Marking = keyLine.Marking });
+                    data.KeyCuttings.Add(new XMLKeyCutting() { ID = GetXMLID(keyLine), Name = keyLine.Name, Marking = keyLine.Marking });
                 }
 
                 foreach (KeyGroup keyGroup in ServiceLocator.Current.GetService<IKeyGroupsService>().GetKeyGroupsBySystem(idSystem))
@@ -51,7 +51,7 @@ namespace ElvoTor.FileFormats.XML
                     xmlKeyGroup.Name = keyGroup.Name;
                     xmlKeyGroup.DeviceType = keyGroup.CLIQFCode == CLIQAPIFCode.DynamicKey ? XMLKeyDeviceType.TK : XMLKeyDeviceType.NK;
                     xmlKeyGroup.GR = keyGroup.CLIQGroup;
-                    xmlKeyGroup.KeyCuttingReference.Ref = keyLines.Where(k => k.ID == keyGroup.IDKeyLine).Select(k => k.IDExternal).FirstOrDefault() ?? "";
+                    xmlKeyGroup.KeyCuttingReference.Ref = keyLines.Where(k => k.ID == keyGroup.IDKeyLine).Select(GetXMLID).FirstOrDefault() ?? "";
                     xmlKeyGroup.BrokenSID = keyGroup.GroupSIDWrong;
                     xmlKeyGroup.FuturePlanned = keyGroup.Status == KeyStatus.Planned;
                     data.KeyGroups.Add(xmlKeyGroup);
@@ -87,6 +87,18 @@ namespace ElvoTor.FileFormats.XML
                 ServiceLocator.Current.GetService<ILogManager>().LogException(ex);
                 return false;
             }
+        }
+
+        #endregion
+
+        #region Private methods
+
+        /// <summary>
+        /// A key line's id in the file: its external ID, or its own ID when it has none.
+        /// </summary>
+        private static string GetXMLID(KeyLine keyLine)
+        {
+            return string.IsNullOrEmpty(keyLine.IDExternal) ? keyLine.ID.ToString() : keyLine.IDExternal;
         }
 
         #endregion

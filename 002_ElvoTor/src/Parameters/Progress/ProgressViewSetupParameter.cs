@@ -42,5 +42,10 @@ namespace ElvoTor.Parameters.Progress
         public int EndProgress { get; private set; }
         public int CurrentProgress { get; private set; }
         public CancellationTokenSource TokenSource { get; private set; }
+
+        /// <summary>
+        /// The exception that ended the task, set by the progress view before it closes.
+        /// </summary>
+        public Exception TaskException { get; set; }
     }
 }

@@ -14,6 +14,8 @@ namespace ElvoTor.Transceivers.Demo
     /// Transceiver responsible for the Cylinder class in demo mode: keeps the cylinders in memory.
     /// They are the services' own objects, so the positions the services move are moved here too.
     /// A cylinder deleted takes its jobs with it, and the cylinder jobs service loads them again.
+    /// A cylinder side without a BRISANIA group gets its CLIQ group, as the jobs address the lock
+    /// by its BRISANIA group.
     /// </summary>
     public class CylindersDemoTransceiver : CylindersTransceiver, ICylindersTransceiver
     {
@@ -31,12 +33,12 @@ namespace ElvoTor.Transceivers.Demo
 
         public Cylinder CreateCylinder(Cylinder cylinder)
         {
-            return mRows.Save(cylinder);
+            return mRows.Save(WithBRISANIAGroup(cylinder));
         }
 
         public void UpdateCylinder(Cylinder cylinder)
         {
-            mRows.Save(cylinder);
+            mRows.Save(WithBRISANIAGroup(cylinder));
         }
 
         public void DeleteCylindersBySystem(int idSystem)
@@ -56,6 +58,21 @@ namespace ElvoTor.Transceivers.Demo
             }
 
             ServiceLocator.Current.GetService<ICylinderJobsService>().Reset(cylinder.IDSystem);
+        }
+
+        private static Cylinder WithBRISANIAGroup(Cylinder cylinder)
+        {
+            if (cylinder.BRISANIAGroupA == 0)
+            {
+                cylinder.BRISANIAGroupA = cylinder.CLIQGroupA;
+            }
+
+            if (cylinder.BRISANIAGroupB == 0)
+            {
+                cylinder.BRISANIAGroupB = cylinder.CLIQGroupB;
+            }
+
+            return cylinder;
         }
     }
 

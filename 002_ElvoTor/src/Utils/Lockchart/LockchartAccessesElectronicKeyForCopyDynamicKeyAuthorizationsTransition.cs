@@ -6,7 +6,8 @@ namespace ElvoTor.Utils.Lockchart
     /// <summary>
     /// Copies the key part of one side from a source key's cell onto the target key's cell: when
     /// the target's key part does not open as the source's does, it takes one step (a request or
-    /// the cancellation of one). The cylinder part stays.
+    /// the cancellation of one). A plain source value is the source key's own access, so it counts
+    /// as its key part. The cylinder part stays.
     /// </summary>
     public class LockchartAccessesElectronicKeyForCopyDynamicKeyAuthorizationsTransition : LockchartAccessesTransitionBase
     {
@@ -25,7 +26,7 @@ namespace ElvoTor.Utils.Lockchart
             removing = false;
             if (!SplitAccess(copyFromAccessType, out AccessType fromKeyPart, out AccessType fromCylinderPart)
                 || !SplitAccess(currentAccessType, out AccessType keyPart, out AccessType cylinderPart)
-                || PartOpens(fromKeyPart) == PartOpens(keyPart))
+                || PartOpens(copyFromAccessType.ToString().Contains("_") ? fromKeyPart : fromCylinderPart) == PartOpens(keyPart))
                 return currentAccessType;
 
             return JoinAccess(TogglePart(keyPart, out adding, out removing), cylinderPart, true);

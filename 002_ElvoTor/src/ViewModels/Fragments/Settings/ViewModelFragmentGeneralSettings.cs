@@ -1,9 +1,11 @@
 namespace ElvoTor.ViewModels.Fragments.Settings
 {
     using System.Collections.ObjectModel;
+    using System.Linq;
     using System.Windows.Input;
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.DataModel;
+    using ElvoTor.DataModel.SubModel.Configuration;
     using ElvoTor.Managers.Notifications.Interfaces;
     using ElvoTor.Messages.HandIns;
     using ElvoTor.Messages.HandOuts;
@@ -65,7 +67,7 @@ namespace ElvoTor.ViewModels.Fragments.Settings
             ShowHandOutTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandOutTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             ShowHandInTextTemplateCardCommand = new RelayCommand(p => HandOutInTextTemplatesActions.ShowHandInTextTemplateCard((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
             DeleteTextTemplateCommand = new RelayCommand(p => HandOutInTextTemplatesActions.DeleteHandOutInTextTemplate((HandOutInTextTemplate)p), p => p is HandOutInTextTemplate);
-            SaveConfigurationCommand = new RelayCommand(p => SaveConfiguration(), p => Configuration != null);
+            SaveConfigurationCommand = new RelayCommand(p => SaveConfiguration(), p => Configuration != null && CompanyDataValid);
             MessageManager.Subscribe<HandOutTextTemplateCreatedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandOutTextTemplateDeletedMessage>(TemplatesChanged, true);
             MessageManager.Subscribe<HandInTextTemplateCreatedMessage>(TemplatesChanged, true);
@@ -90,6 +92,19 @@ namespace ElvoTor.ViewModels.Fragments.Settings
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// Whether every company field passes its check, as its field shows it.
+        /// </summary>
+        private bool CompanyDataValid
+        {
+            get
+            {
+                ConfigurationCompanyData companyData = Configuration.CompanyData;
+                return new[] { nameof(companyData.Name), nameof(companyData.Address), nameof(companyData.ZipCode), nameof(companyData.City),
+                    nameof(companyData.Province), nameof(companyData.Country), nameof(companyData.Phone), nameof(companyData.Email) }.All(column => companyData[column] == null);
+            }
+        }
+
         /// <summary>
         /// The configuration saved, the notifications summary is built again on its settings.
         /// </summary>

@@ -15,7 +15,8 @@ namespace ElvoTor.ViewModels.Views.General
     /// <summary>
     /// Modal progress dialog that runs the action given in ProgressViewSetupParameter on a worker
     /// thread, shows its text and progress from messages tagged with its ViewID and lets the user
-    /// cancel it when allowed.
+    /// cancel it when allowed. The exception that ends the task, thrown or handed over through
+    /// ThrowProgressException, is kept on that parameter for the caller of ShowProgressView.
     /// </summary>
     public class ViewModelProgress : ViewModelBase
     {
@@ -31,6 +32,7 @@ namespace ElvoTor.ViewModels.Views.General
         private int _currentProgress;
         private Action _taskToPerform;
         private CancellationTokenSource _tokenSource;
+        private ProgressViewSetupParameter _setupParameter;
         #endregion
 
         #region Splash Methods
@@ -131,6 +133,7 @@ namespace ElvoTor.ViewModels.Views.General
             }
             _taskToPerform = prog.TaskToPerform;
             _tokenSource = prog.TokenSource;
+            _setupParameter = prog;
         }
 
         private void InitializeCommands()
@@ -150,7 +153,11 @@ namespace ElvoTor.ViewModels.Views.General
         {
             if (_taskToPerform != null)
             {
-                Task.Run(_taskToPerform).ContinueWith(task => ServiceLocator.Current.GetService<IProgressViewActions>().CloseViewProgress(ViewID));
+                Task.Run(_taskToPerform).ContinueWith(task =>
+                {
+                    _setupParameter.TaskException = _setupParameter.TaskException ?? task.Exception?.InnerException;
+                    ServiceLocator.Current.GetService<IProgressViewActions>().CloseViewProgress(ViewID);
+                });
             }
         }
 
@@ -183,8 +190,8 @@ namespace ElvoTor.ViewModels.Views.General
         private void OnProgressViewExceptionThrownMessage(ProgressViewExceptionThrownMessage message)
         {
             if (message.ViewID != ViewID) return;
+            _setupParameter.TaskException = message.Exception;
             ViewManager.CloseView(message.ViewID);
-            throw message.Exception;
         }
 
         private void OnProgressViewChangeTextMessage(ProgressViewChangeTextMessage message)
