@@ -259,6 +259,21 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void ImportXML_ThatFailsLeavesNoSystemBehind()
+        {
+            DemoModeTests.StartOnTheDemoData();
+            XMLImporter importer = new XMLImporter() { InsertedCKey = ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey) };
+            XMLImportContext context = importer.ParseFile(WriteXMLFile(), XMLImportMode.FirstImport);
+
+            // What the import of a new system runs in its progress view (WPF): its key group is on
+            // a key line that the file does not hold.
+            Exception exception = Record.Exception(() => typeof(XMLImporter).GetMethod("SaveSystemData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, new object[] { context }));
+
+            Assert.IsType<KeyGroupsImportingInvalidDataException>(exception.InnerException);
+            Assert.False(ServiceLocator.Current.GetService<ISystemsTransceiver>().ExistsSystemBySystemNumber(context.MKS));
+        }
+
+        [Fact]
         public void ExportXML_WritesTheSystemAsTheXMLImporterReadsIt()
         {
             ISystemsService systemsService = ServiceLocator.Current.GetService<ISystemsService>();

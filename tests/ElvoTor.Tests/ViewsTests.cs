@@ -13,6 +13,7 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Commands;
 using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.Lists.RemoteList;
@@ -34,6 +35,7 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.User;
+using ElvoTor.ViewModels.Fragments.Lockchart;
 using ElvoTor.ViewModels.Fragments.Settings;
 using ElvoTor.ViewModels.Views.AuditTrail;
 using ElvoTor.ViewModels.Views.General;
@@ -245,6 +247,30 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void LostKeyWithAReplacementCopiesItsAccessOntoTheReplacementWithTheReplacementsJob()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = Open<ViewModelFragmentLockchart>();
+            lockchart.OpenCloseKeyNodesCommand.Execute(null);
+            lockchart.OpenCloseCylinderNodesCommand.Execute(null);
+            KeyListItemAdapter lostKey = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 1");
+            KeyListItemAdapter replacement = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 2");
+            CylinderListItemAdapter mainDoor = lockchart.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == "Main door");
+            lockchart.SelectedVerticalItem = lostKey;
+            lockchart.SelectedHorizontalItem = mainDoor;
+            lockchart.ChangeAccessCommand.Execute(LockchartAccessSide.B);
+            ObservableCollection<ElectronicKey> keys = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID);
+
+            // Marking a key lost runs this step in the progress view (WPF), after its WPF dialogs.
+            Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(),
+                new object[] { keys.Single(k => k.Name == "Staff key 1"), keys.Single(k => k.Name == "Staff key 2"), true, false, false, new BrokenLostNotesParameter(string.Empty), null, false }));
+
+            // The replacement is a dynamic key: its key part takes the access too.
+            Assert.Equal(AccessType.Plus_Plus, lockchart.GetAccess(replacement, mainDoor).B);
+            Assert.NotNull(ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJob(system.ID, mainDoor.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, replacement.ID.ID, LockchartAccessSide.B));
+        }
+
+        [Fact]
         public void KeyAuditTrailListsTheLastEventsOrTheDatesChosen()
         {
             ElectronicKey key = NewElectronicKey(6);
@@ -310,7 +336,7 @@ namespace ElvoTor.Tests
 
             // The list's view needs WPF: the menu's command runs the action, which stops at the view.
             Exception exception = Record.Exception(() => Open<ViewModelMain>().HandInCKeyCommand.Execute(null));
-            Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(exception).Message);
+            Assert.Contains("ViewManager.ShowViewDialog", exception.StackTrace);
             ViewModelSelectHandInCKeyList list = Open<ViewModelSelectHandInCKeyList>();
             CKey c2 = list.SelectedItem = list.Items.Single();
             int idHandOut = c2.IDHandOut;

@@ -97,7 +97,8 @@ namespace ElvoTor.FileFormats.A2B
         }
 
         /// <summary>
-        /// Saves the system read, as a new system or into the system of that number.
+        /// Saves the system read, as a new system or into the system of that number; a new system
+        /// is deleted again when its elements fail or are cancelled.
         /// </summary>
         public bool SaveSystem(SGUFIImportContext importContext, bool existingSystem)
         {
@@ -122,14 +123,22 @@ namespace ElvoTor.FileFormats.A2B
                         system = systemsService.CreateSystem(system);
                     }
 
-                    CKey masterCKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyInDatabaseByCLIQOIdentity(system.ID, InsertedCKey.Group, InsertedCKey.UID);
-                    SGUFIAdapterContext adapterContext = new SGUFIAdapterContext(importContext, system.ID, InsertedCKey.AACompany, masterCKey);
-                    new SGUFIA2BPersonsAdapter(adapterContext).Save();
-                    new SGUFIA2BScheduleTemplatesAdapter(adapterContext).Save();
-                    new SGUFIA2BRemotePDsAdapter(adapterContext).Save();
-                    new SGUFIA2BHandOutsAdapter(adapterContext).Save();
-                    new SGUFIA2BHistoricHandOutsAdapter(adapterContext).Save();
-                    new SGUFIA2BCylinderJobsAdapter(adapterContext).Save();
+                    try
+                    {
+                        CKey masterCKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyInDatabaseByCLIQOIdentity(system.ID, InsertedCKey.Group, InsertedCKey.UID);
+                        SGUFIAdapterContext adapterContext = new SGUFIAdapterContext(importContext, system.ID, InsertedCKey.AACompany, masterCKey);
+                        new SGUFIA2BPersonsAdapter(adapterContext).Save();
+                        new SGUFIA2BScheduleTemplatesAdapter(adapterContext).Save();
+                        new SGUFIA2BRemotePDsAdapter(adapterContext).Save();
+                        new SGUFIA2BHandOutsAdapter(adapterContext).Save();
+                        new SGUFIA2BHistoricHandOutsAdapter(adapterContext).Save();
+                        new SGUFIA2BCylinderJobsAdapter(adapterContext).Save();
+                    }
+                    catch when (!existingSystem)
+                    {
+                        ServiceLocator.Current.GetService<ISystemsActions>().DeleteSystemFromDatabase(system.ID);
+                        throw;
+                    }
                     saved = true;
                 }
                 catch (Exception ex)

@@ -95,7 +95,8 @@ namespace ElvoTor.FileFormats.ELS
         }
 
         /// <summary>
-        /// Creates the system of the file, then its elements.
+        /// Creates the system of the file, then its elements; when they fail or are cancelled, the
+        /// system created is deleted again.
         /// </summary>
         public bool SaveSystem(SGUFIImportContext importContext)
         {
@@ -107,10 +108,18 @@ namespace ElvoTor.FileFormats.ELS
                 system.EncryptionMode = importContext.Data.SystemCLIQInfo != null && importContext.Data.SystemCLIQInfo.DatabaseEncryption == 2 ? SystemEncryptionMode.AES : SystemEncryptionMode.DES;
                 system = ServiceLocator.Current.GetService<ISystemsService>().CreateSystem(system);
 
-                SGUFIAdapterContext adapterContext = CreateAdapterContext(importContext, system.ID);
-                new SGUFIELSEncryptedFirmwaresAdapter(adapterContext).Save();
-                new SGUFIELSCylindersAdapter(adapterContext).Save();
-                new SGUFIELSRemotePDsAdapter(adapterContext).Save();
+                try
+                {
+                    SGUFIAdapterContext adapterContext = CreateAdapterContext(importContext, system.ID);
+                    new SGUFIELSEncryptedFirmwaresAdapter(adapterContext).Save();
+                    new SGUFIELSCylindersAdapter(adapterContext).Save();
+                    new SGUFIELSRemotePDsAdapter(adapterContext).Save();
+                }
+                catch
+                {
+                    ServiceLocator.Current.GetService<ISystemsActions>().DeleteSystemFromDatabase(system.ID);
+                    throw;
+                }
             });
         }
 

@@ -80,21 +80,7 @@ namespace ElvoTor.FileFormats.XML
         /// </summary>
         public bool SaveSystem(XMLImportContext importContext)
         {
-            return RunInProgressView(ViewProgressTaskIDs.SaveXML, () =>
-            {
-                SystemData system = new SystemData();
-                system.SystemNumber = importContext.MKS;
-                system.Version = importContext.Data.ExportVersion;
-                system.Type = SystemType.Electronic;
-                system = ServiceLocator.Current.GetService<ISystemsService>().CreateSystem(system);
-
-                XMLAdapterContext adapterContext = new XMLAdapterContext(importContext, system.ID, InsertedCKey.AACompany);
-                new XMLKeyCuttingsAdapter(adapterContext).Save();
-                new XMLKeyGroupsAdapter(adapterContext).Save();
-                new XMLRemotePDsAdapter(adapterContext).Save();
-                new XMLSystemCountersAdapter(adapterContext).Save();
-                SaveKeyGroupsQty(adapterContext);
-            });
+            return RunInProgressView(ViewProgressTaskIDs.SaveXML, () => SaveSystemData(importContext));
         }
 
         /// <summary>
@@ -108,6 +94,34 @@ namespace ElvoTor.FileFormats.XML
         #endregion
 
         #region Private methods
+
+        /// <summary>
+        /// The save run in the progress view: the system of the file, then its elements; when they
+        /// fail or are cancelled, the system created is deleted again.
+        /// </summary>
+        private void SaveSystemData(XMLImportContext importContext)
+        {
+            SystemData system = new SystemData();
+            system.SystemNumber = importContext.MKS;
+            system.Version = importContext.Data.ExportVersion;
+            system.Type = SystemType.Electronic;
+            system = ServiceLocator.Current.GetService<ISystemsService>().CreateSystem(system);
+
+            try
+            {
+                XMLAdapterContext adapterContext = new XMLAdapterContext(importContext, system.ID, InsertedCKey.AACompany);
+                new XMLKeyCuttingsAdapter(adapterContext).Save();
+                new XMLKeyGroupsAdapter(adapterContext).Save();
+                new XMLRemotePDsAdapter(adapterContext).Save();
+                new XMLSystemCountersAdapter(adapterContext).Save();
+                SaveKeyGroupsQty(adapterContext);
+            }
+            catch
+            {
+                ServiceLocator.Current.GetService<ISystemsActions>().DeleteSystemFromDatabase(system.ID);
+                throw;
+            }
+        }
 
         /// <summary>
         /// The update run in the progress view: the elements of the file, then its version on the

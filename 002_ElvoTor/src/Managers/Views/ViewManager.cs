@@ -1,13 +1,16 @@
 namespace ElvoTor.Managers.Views
 {
+    using System;
     using System.Collections.Generic;
     using System.Windows;
+    using System.Windows.Threading;
     using ElvoTor.CustomControls.Windows;
     using ElvoTor.Managers.Base;
     using ElvoTor.Managers.Views.Interfaces;
 
     /// <summary>
-    /// Opens the program's views, keeps them by their view ID while they are open and closes them.
+    /// Opens the program's views, keeps them by their view ID while they are open and closes them,
+    /// on the UI thread when called from another one.
     /// </summary>
     public class ViewManager : ManagerBase, IViewManager
     {
@@ -25,18 +28,28 @@ namespace ElvoTor.Managers.Views
         #region Public Methods
         public T ShowView<T>(string dialogID) where T : IMoveableWindow, new()
         {
-            T view = CreateView<T>(dialogID);
+            T view = default(T);
 
-            view.Show();
+            if (!InvokeOnUIThread(() => view = ShowView<T>(dialogID)))
+            {
+                view = CreateView<T>(dialogID);
+
+                view.Show();
+            }
 
             return view;
         }
 
         public T ShowViewDialog<T>(string dialogID) where T : IMoveableWindow, new()
         {
-            T view = CreateView<T>(dialogID);
+            T view = default(T);
 
-            view.ShowDialog();
+            if (!InvokeOnUIThread(() => view = ShowViewDialog<T>(dialogID)))
+            {
+                view = CreateView<T>(dialogID);
+
+                view.ShowDialog();
+            }
 
             return view;
         }
@@ -45,7 +58,7 @@ namespace ElvoTor.Managers.Views
         {
             IMoveableWindow view;
 
-            if (views.TryGetValue(viewID, out view))
+            if (views.TryGetValue(viewID, out view) && !InvokeOnUIThread(() => CloseView(viewID)))
             {
                 views.Remove(viewID);
 
@@ -70,6 +83,23 @@ namespace ElvoTor.Managers.Views
         #endregion
 
         #region Private Methods
+        /// <summary>
+        /// Off the UI thread, runs the action on it and returns true once it is done; on the UI
+        /// thread, returns false without running it.
+        /// </summary>
+        private static bool InvokeOnUIThread(Action action)
+        {
+            Dispatcher dispatcher = Application.Current == null ? null : Application.Current.Dispatcher;
+
+            if (dispatcher != null && !dispatcher.CheckAccess())
+            {
+                dispatcher.Invoke(action);
+                return true;
+            }
+
+            return false;
+        }
+
         private T CreateView<T>(string viewID) where T : IMoveableWindow, new()
         {
             T view;

@@ -8,20 +8,21 @@ using ElvoTor.Utils.Lockchart.Base;
 namespace ElvoTor.Utils.Lockchart
 {
     /// <summary>
-    /// Copies the cylinder part of one cylinder side from a source key's cell onto the target
-    /// key's cell: when the target's part does not open as the source's does, it takes one step,
-    /// with its cylinder job. Sides that are not programmed are left alone.
+    /// Copies the cylinder part of one cylinder side from a source key's cell (electronicKey,
+    /// accesses) onto the target key's cell (keyToCopyAccesses, accessesToCopyTo): when the
+    /// target's part does not open as the source's does, it takes one step, with the target's
+    /// cylinder job. Sides that are not programmed are left alone.
     /// </summary>
     public class LockchartAccessesElectronicKeyForCopyAuthorizationsTransition : LockchartAccessesTransitionBase
     {
-        public bool Transition(Cylinder cylinder, LockchartAccessSide side, ElectronicKey electronicKey, ElectronicKey keyToCopyAccesses, Accesses accesses, Accesses accessesToCopy)
+        public bool Transition(Cylinder cylinder, LockchartAccessSide side, ElectronicKey electronicKey, ElectronicKey keyToCopyAccesses, Accesses accesses, Accesses accessesToCopyTo)
         {
-            if (!CheckBothProgrammed(cylinder, side, electronicKey, true))
+            if (!CheckBothProgrammed(cylinder, side, keyToCopyAccesses, true))
                 return false;
 
-            AccessTypes current = accesses.GetAccess(cylinder.AccessesIndex);
+            AccessTypes current = accessesToCopyTo.GetAccess(cylinder.AccessesIndex);
             AccessType sideAccess = GetSideAccess(current, side);
-            if (!SplitAccess(GetSideAccess(accessesToCopy.GetAccess(cylinder.AccessesIndex), side), out AccessType fromKeyPart, out AccessType fromCylinderPart)
+            if (!SplitAccess(GetSideAccess(accesses.GetAccess(cylinder.AccessesIndex), side), out AccessType fromKeyPart, out AccessType fromCylinderPart)
                 || !SplitAccess(sideAccess, out AccessType keyPart, out AccessType cylinderPart)
                 || PartOpens(fromCylinderPart) == PartOpens(cylinderPart))
                 return false;
@@ -31,8 +32,8 @@ namespace ElvoTor.Utils.Lockchart
             JobReason jobReason = removing ? JobReason.RemoveElectronicKeyPermission : JobReason.AddElectronicKeyPermission;
 
             if (adding)
-                return AddCylinderJob(cylinder, side, accesses, newAccessTypes, jobReason, electronicKey);
-            return DeleteCylinderJob(cylinder, side, accesses, newAccessTypes, jobReason, electronicKey);
+                return AddCylinderJob(cylinder, side, accessesToCopyTo, newAccessTypes, jobReason, keyToCopyAccesses);
+            return DeleteCylinderJob(cylinder, side, accessesToCopyTo, newAccessTypes, jobReason, keyToCopyAccesses);
         }
     }
 }
