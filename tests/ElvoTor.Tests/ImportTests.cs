@@ -9,6 +9,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.KeyGroups;
 using ElvoTor.CustomExceptions.RemotePDs;
 using ElvoTor.FileFormats.A2B;
+using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.A2B.Adapters;
 using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.ELS.Adapters;
@@ -259,9 +260,9 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void ImportXML_ThatFailsLeavesNoSystemBehind()
+        public void ImportXML_ThatFailsLeavesNoSystemBehindAndTheDemoSystemIsStillBackedUp()
         {
-            DemoModeTests.StartOnTheDemoData();
+            SystemData demo = DemoModeTests.StartOnTheDemoData();
             XMLImporter importer = new XMLImporter() { InsertedCKey = ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey) };
             XMLImportContext context = importer.ParseFile(WriteXMLFile(), XMLImportMode.FirstImport);
 
@@ -271,6 +272,10 @@ namespace ElvoTor.Tests
 
             Assert.IsType<KeyGroupsImportingInvalidDataException>(exception.InnerException);
             Assert.False(ServiceLocator.Current.GetService<ISystemsTransceiver>().ExistsSystemBySystemNumber(context.MKS));
+            // The demo system's backup still reads its users' configurations.
+            MBContext backup = new MBContext();
+            backup.GetSystemBackupContent(demo.ID);
+            backup.WriteSystemBackupContent(new MemoryStream());
         }
 
         [Fact]

@@ -224,21 +224,42 @@ namespace ElvoTor.Tests
             Assert.Equal(new[] { "1B", "2Both" }, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>().KeyLostCylinderList.Select(item => item.IDElement + item.CylinderSide.ToString()));
         }
 
+        /// <summary>
+        /// Marking a key lost runs this step in the progress view (WPF), after its WPF dialogs.
+        /// </summary>
+        private static void MarkLost(ElectronicKey key, ElectronicKey replacement, SelectedKeyLostCylinderListParameter cylinders)
+        {
+            Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(),
+                new object[] { key, replacement, replacement != null, false, false, new BrokenLostNotesParameter(string.Empty), cylinders, false }));
+        }
+
+        /// <summary>
+        /// The demo lockchart with its nodes opened, after a click on the half of a key's cell.
+        /// </summary>
+        private static ViewModelFragmentLockchart ClickOnTheDemoLockchart(string keyName, string cylinderName, LockchartAccessSide half)
+        {
+            ViewModelFragmentLockchart lockchart = Open<ViewModelFragmentLockchart>();
+            lockchart.OpenCloseKeyNodesCommand.Execute(null);
+            lockchart.OpenCloseCylinderNodesCommand.Execute(null);
+            lockchart.SelectedVerticalItem = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == keyName);
+            lockchart.SelectedHorizontalItem = lockchart.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == cylinderName);
+            lockchart.ChangeAccessCommand.Execute(half);
+            return lockchart;
+        }
+
         [Fact]
         public void LostDynamicDemoKeyThatReplacedALostKeyOffersTheOfficeAndPlansItsJob()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();
             ObservableCollection<ElectronicKey> keys = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID);
             ElectronicKey key = keys.Single(k => k.Name == "Staff key 2");
-            // Marking a key lost runs this step in the progress view (WPF), after its WPF dialogs.
-            Action<object[]> markAsLost = arguments => Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(), arguments));
-            markAsLost(new object[] { keys.Single(k => k.Name == "Staff key 1"), key, true, false, false, new BrokenLostNotesParameter(string.Empty), null, false });
+            MarkLost(keys.Single(k => k.Name == "Staff key 1"), key, null);
 
             Assert.Equal(AccessType.ON_ON, ServiceLocator.Current.GetService<IAccessesService>().GetAccessesByID(system.ID, AccessesKeyType.ElectronicKey, key.ID).GetAccessA(ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(system.ID).Single(c => c.Name == "Office").AccessesIndex));
             Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
             ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
             list.ConfirmationCommand.Execute(null);
-            markAsLost(new object[] { key, null, false, false, false, new BrokenLostNotesParameter(string.Empty), Parameters.GetParameter<SelectedKeyLostCylinderListParameter>(), false });
+            MarkLost(key, null, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>());
 
             Assert.Equal("Office", list.Items.Single().Cylinder.Name);
             Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
@@ -250,24 +271,42 @@ namespace ElvoTor.Tests
         public void LostKeyWithAReplacementCopiesItsAccessOntoTheReplacementWithTheReplacementsJob()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();
-            ViewModelFragmentLockchart lockchart = Open<ViewModelFragmentLockchart>();
-            lockchart.OpenCloseKeyNodesCommand.Execute(null);
-            lockchart.OpenCloseCylinderNodesCommand.Execute(null);
-            KeyListItemAdapter lostKey = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 1");
-            KeyListItemAdapter replacement = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 2");
-            CylinderListItemAdapter mainDoor = lockchart.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == "Main door");
-            lockchart.SelectedVerticalItem = lostKey;
-            lockchart.SelectedHorizontalItem = mainDoor;
-            lockchart.ChangeAccessCommand.Execute(LockchartAccessSide.B);
+            ViewModelFragmentLockchart lockchart = ClickOnTheDemoLockchart("Staff key 1", "Main door", LockchartAccessSide.B);
             ObservableCollection<ElectronicKey> keys = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID);
-
-            // Marking a key lost runs this step in the progress view (WPF), after its WPF dialogs.
-            Record.Exception(() => typeof(ElectronicKeyActions).GetMethod("ChangeElectronicKeyLostStatusTask", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(ServiceLocator.Current.GetService<IElectronicKeyActions>(),
-                new object[] { keys.Single(k => k.Name == "Staff key 1"), keys.Single(k => k.Name == "Staff key 2"), true, false, false, new BrokenLostNotesParameter(string.Empty), null, false }));
+            MarkLost(keys.Single(k => k.Name == "Staff key 1"), keys.Single(k => k.Name == "Staff key 2"), null);
 
             // The replacement is a dynamic key: its key part takes the access too.
+            KeyListItemAdapter replacement = lockchart.VerticalItems.Cast<KeyListItemAdapter>().Single(item => item.Name == "Staff key 2");
+            CylinderListItemAdapter mainDoor = (CylinderListItemAdapter)lockchart.SelectedHorizontalItem;
             Assert.Equal(AccessType.Plus_Plus, lockchart.GetAccess(replacement, mainDoor).B);
             Assert.NotNull(ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJob(system.ID, mainDoor.ID.ID, JobType.Authorizations, JobReason.AddElectronicKeyPermission, replacement.ID.ID, LockchartAccessSide.B));
+        }
+
+        [Fact]
+        public void LostKeyWithAReplacementTakesBackTheRemovalPlannedOnTheReplacementsSingleCylinder()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = ClickOnTheDemoLockchart("Staff key 2", "Office", LockchartAccessSide.A);
+            Assert.Equal(AccessType.ON_Minus, lockchart.GetAccess(lockchart.SelectedVerticalItem, lockchart.SelectedHorizontalItem).A);
+            ObservableCollection<ElectronicKey> keys = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID);
+            MarkLost(keys.Single(k => k.Name == "Staff key 1"), keys.Single(k => k.Name == "Staff key 2"), null);
+
+            Assert.Equal(AccessType.ON_ON, lockchart.GetAccess(lockchart.SelectedVerticalItem, lockchart.SelectedHorizontalItem).A);
+            Assert.DoesNotContain(ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID), job => job.Cylinder.Name == "Office");
+        }
+
+        [Fact]
+        public void LockchartTabShownAgainAfterAHandInHasItsKeyRows()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = Open<ViewModelFragmentLockchart>();
+            HandOut handOut = ServiceLocator.Current.GetService<IHandOutsService>().GetHandOuts(system.ID).First(h => h.KeyType == HandOutKeyType.MechanicalKey && h.IDHandIn == 0);
+
+            // The hand-in of the key's card or list, without its closing dialog (WPF).
+            ServiceLocator.Current.GetService<IHandInActions>().HandInMechanicalKey(new HandIn { IDSystem = system.ID, IDHandOut = handOut.ID, CreationDateTime = DateTime.Now, HandInText = string.Empty }, true);
+            lockchart.Activated();
+
+            Assert.Contains(lockchart.VerticalItems.Cast<KeyListItemAdapter>(), item => item.ID.ItemType == KeyListItemType.KeyLine);
         }
 
         [Fact]

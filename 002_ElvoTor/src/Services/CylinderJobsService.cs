@@ -130,8 +130,9 @@ namespace ElvoTor.Services
             int entitiesCount = Entities.Count;
             for (int i = 0; i < entitiesCount; ++i)
             {
-                // All five fields must match. The first match in list order is returned.
-                if (Entities[i].IDElement == idCylinder && Entities[i].Type == type && Entities[i].Reason == reason && Entities[i].IDAuxElement == idAuxElement && Entities[i].CylinderSide == cylinderSide)
+                // All five fields must match, a job on Both matching side A or B and the other way
+                // round. The first match in list order is returned.
+                if (Entities[i].IDElement == idCylinder && Entities[i].Type == type && Entities[i].Reason == reason && Entities[i].IDAuxElement == idAuxElement && IsSameSide(Entities[i].CylinderSide, cylinderSide))
                 {
                     LogManager.LogTechnical("CylinderJobsService_GetCylinderJob record found");
                     return Entities[i];
@@ -383,6 +384,18 @@ namespace ElvoTor.Services
             {
                 LoadingData = false;
             }
+        }
+
+        /// <summary>
+        /// A single cylinder's job planned on Both is the one planned on its side A or B.
+        /// </summary>
+        private static bool IsSameSide(LockchartAccessSide jobSide, LockchartAccessSide cylinderSide)
+        {
+            if (jobSide == LockchartAccessSide.Both)
+                return cylinderSide != LockchartAccessSide.None;
+            if (cylinderSide == LockchartAccessSide.Both)
+                return jobSide != LockchartAccessSide.None;
+            return jobSide == cylinderSide;
         }
 
         private void UpdateCylinderIDToJobsCountMapping(Cylinder cylinder, LockchartAccessSide cylinderSide)

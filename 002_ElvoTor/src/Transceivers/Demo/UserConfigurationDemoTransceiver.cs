@@ -15,10 +15,14 @@ namespace ElvoTor.Transceivers.Demo
     public class UserConfigurationDemoTransceiver : UserConfigurationTransceiver, IUserConfigurationTransceiver
     {
         /// <summary>
-        /// Keyed by user ID only; idSystem is ignored throughout, so the same user ID in two
-        /// systems shares one entry.
+        /// Keyed by user ID only, so the same user ID in two systems shares one entry.
         /// </summary>
         private Dictionary<int, UserConfiguration> mUserConfigurationsList = new Dictionary<int, UserConfiguration>();
+
+        /// <summary>
+        /// The system each user's configuration was last created or updated for, keyed by user ID.
+        /// </summary>
+        private Dictionary<int, int> mSystemsByUser = new Dictionary<int, int>();
 
         public UserConfigurationDemoTransceiver() : base()
         {
@@ -30,6 +34,7 @@ namespace ElvoTor.Transceivers.Demo
             // Dictionary.Add throws ArgumentException if a configuration for this user ID already
             // exists; use the update method to replace one.
             mUserConfigurationsList.Add(idUser, userConfiguration);
+            mSystemsByUser[idUser] = idSystem;
         }
 
         public UserConfiguration GetUserConfiguration(int idSystem, int idUser)
@@ -44,6 +49,7 @@ namespace ElvoTor.Transceivers.Demo
         {
             // The indexer inserts when the key is missing, so update also works as create.
             mUserConfigurationsList[idUser] = userConfiguration;
+            mSystemsByUser[idUser] = idSystem;
         }
 
         public void DeleteUserConfiguration(int idSystem, int idUser)
@@ -54,8 +60,11 @@ namespace ElvoTor.Transceivers.Demo
 
         public void DeleteUserConfigurationBySystem(int idSystem)
         {
-            // Keyed by user ID only, so the configurations of every system go.
-            mUserConfigurationsList.Clear();
+            foreach (int idUser in mSystemsByUser.Where(s => s.Value == idSystem).Select(s => s.Key).ToList())
+            {
+                mUserConfigurationsList.Remove(idUser);
+                mSystemsByUser.Remove(idUser);
+            }
         }
     }
 

@@ -169,6 +169,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         }
 
         /// <summary>
+        /// Loads the trees again each time the tab is shown, so it shows current data.
+        /// </summary>
+        public override void Activated()
+        {
+            DeferredConstructor();
+        }
+
+        /// <summary>
         /// The access of the cell of a row and a column, whichever of them is the key: empty where
         /// the key has no accesses (a key line, or a key with none stored yet).
         /// </summary>
