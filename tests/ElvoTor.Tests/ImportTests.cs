@@ -5,11 +5,14 @@ using System.Reflection;
 using System.Text;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
+using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.KeyGroups;
 using ElvoTor.CustomExceptions.RemotePDs;
 using ElvoTor.FileFormats.A2B;
+using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.A2B.Adapters;
 using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.ELS.Adapters;
@@ -28,6 +31,7 @@ using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.EncryptedFirmwares;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Security;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -276,6 +280,36 @@ namespace ElvoTor.Tests
             MBContext backup = new MBContext();
             backup.GetSystemBackupContent(demo.ID);
             backup.WriteSystemBackupContent(new MemoryStream());
+        }
+
+        [Fact]
+        public void ImportXML_OfANewSystemIsInTheFullBackupAndRestoredWithoutCLIQInformation()
+        {
+            SystemData demo = DemoModeTests.StartOnTheDemoData();
+            XMLImporter importer = new XMLImporter() { InsertedCKey = ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey) };
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName, "<lockingSystem exportVersion=\"2\"><mksInfo><mksName>246810</mksName></mksInfo></lockingSystem>");
+            // What the import of a new system runs in its progress view (WPF).
+            typeof(XMLImporter).GetMethod("SaveSystemData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, new object[] { importer.ParseFile(fileName, XMLImportMode.FirstImport) });
+
+            // As the full backup's export, then the full restore, which deletes all systems and
+            // saves the backup's.
+            MBContext backup = new MBContext();
+            backup.GetFullBackupContent();
+            MemoryStream stream = new MemoryStream();
+            backup.WriteFullBackupContent(stream, new ProtectedString("secret"));
+            MBContext restore = new MBContext() { BackupType = ManagerBackupType.Full };
+            restore.GetRestoreFullBackupContent(new MemoryStream(stream.ToArray()), new ProtectedString("secret"));
+            typeof(FMBImporter).GetMethod("DeleteAllSystems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new FMBImporter(), new object[0]);
+            restore.RestoreSystemBackupData();
+
+            ICLIQAPI cliqAPI = ServiceLocator.Current.GetService<ICLIQAPI>();
+            int imported = ServiceLocator.Current.GetService<ISystemsService>().GetSystems().Single(s => s.SystemNumber == "246810").ID;
+            Assert.Null(cliqAPI.Software.GetSoftwareInformation(imported));
+            Assert.Null(cliqAPI.Systems.GetSystemInformation(imported));
+            int restoredDemo = ServiceLocator.Current.GetService<ISystemsService>().GetSystems().Single(s => s.SystemNumber == demo.SystemNumber).ID;
+            Assert.NotNull(cliqAPI.Software.GetSoftwareInformation(restoredDemo));
+            Assert.NotNull(cliqAPI.Systems.GetSystemInformation(restoredDemo));
         }
 
         [Fact]

@@ -160,6 +160,26 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void SingleCylindersJobsPlannedOnSideAAndOnBothAreOneRowSentOnce()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = OpenDemoLockchart();
+            Click(lockchart, lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().Single(item => item.Name == "Staff key 2"), "Office", LockchartAccessSide.A);
+            ViewsTests.MarkLostOnItsList(Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single(k => k.Name == "Staff key 1"));
+            ObservableCollection<Job> planned = Get<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID);
+            Assert.Equal(new[] { LockchartAccessSide.A, LockchartAccessSide.Both }, planned.Where(job => job.Cylinder.Name == "Office").Select(job => job.CylinderSide).OrderBy(side => side).ToArray());
+            int plannedJobs = planned.Count;
+            ViewModelJobList jobList = OpenCylinderJobList();
+            jobList.SelectAllCommand.Execute(null);
+            ObservableCollection<Job> selected = new ObservableCollection<Job>(jobList.Items.Where(job => job.Selected));
+
+            Assert.Equal(2, selected.Single(job => job.Cylinder.Name == "Office").TaskQty);
+            Record.Exception(() => jobList.SendJobsCommand.Execute(null));
+            RunAfterTheDialogs("FinishSendCylinderTasksToCKey", selected);
+            Assert.Equal(plannedJobs, Get<IParameterManager>().GetParameter<SendJobsToCKeyResultParameter>().JobsSentToCKey);
+        }
+
+        [Fact]
         public void CylinderDeletedWithAPlannedJobTakesItSoTheJobListReloadsWithoutIt()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();

@@ -234,6 +234,18 @@ namespace ElvoTor.Tests
         }
 
         /// <summary>
+        /// Marks a key lost without a replacement on all the cylinder sides that its lost list offers.
+        /// </summary>
+        internal static ViewModelBrokenLostCylinderList MarkLostOnItsList(ElectronicKey key)
+        {
+            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
+            ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
+            list.ConfirmationCommand.Execute(null);
+            MarkLost(key, null, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>());
+            return list;
+        }
+
+        /// <summary>
         /// The demo lockchart with its nodes opened, after a click on the half of a key's cell.
         /// </summary>
         private static ViewModelFragmentLockchart ClickOnTheDemoLockchart(string keyName, string cylinderName, LockchartAccessSide half)
@@ -256,12 +268,30 @@ namespace ElvoTor.Tests
             MarkLost(keys.Single(k => k.Name == "Staff key 1"), key, null);
 
             Assert.Equal(AccessType.ON_ON, ServiceLocator.Current.GetService<IAccessesService>().GetAccessesByID(system.ID, AccessesKeyType.ElectronicKey, key.ID).GetAccessA(ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(system.ID).Single(c => c.Name == "Office").AccessesIndex));
-            Parameters.AddParameter(new SetupBrokenLostKeyListParameter(key, string.Empty));
-            ViewModelBrokenLostCylinderList list = Open<ViewModelBrokenLostCylinderList>();
-            list.ConfirmationCommand.Execute(null);
-            MarkLost(key, null, Parameters.GetParameter<SelectedKeyLostCylinderListParameter>());
+            ViewModelBrokenLostCylinderList list = MarkLostOnItsList(key);
 
             Assert.Equal("Office", list.Items.Single().Cylinder.Name);
+            Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
+            Assert.Equal("Office", job.Cylinder.Name);
+            Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);
+        }
+
+        [Fact]
+        public void LostDynamicDemoKeyOffersTheSidesWhoseCylinderPartItsClickTakesAway()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = ClickOnTheDemoLockchart("Staff key 2", "Office", LockchartAccessSide.A);
+            object key = lockchart.SelectedVerticalItem;
+            object office = lockchart.SelectedHorizontalItem;
+            lockchart.SelectedHorizontalItem = lockchart.HorizontalItems.Cast<CylinderListItemAdapter>().Single(item => item.Name == "Main door");
+            lockchart.ChangeAccessCommand.Execute(LockchartAccessSide.B);
+            Assert.Equal(AccessType.OFF_Plus, lockchart.GetAccess(key, lockchart.SelectedHorizontalItem).B);
+
+            ViewModelBrokenLostCylinderList list = MarkLostOnItsList(ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single(k => k.Name == "Staff key 2"));
+
+            Assert.Equal("Main door B", list.Items.Single().Cylinder.Name + " " + list.Items.Single().CylinderSide);
+            Assert.Equal(AccessType.OFF_OFF, lockchart.GetAccess(key, lockchart.SelectedHorizontalItem).B);
+            Assert.Equal(AccessType.ON_Minus, lockchart.GetAccess(key, office).A);
             Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
             Assert.Equal("Office", job.Cylinder.Name);
             Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);

@@ -159,8 +159,8 @@ namespace ElvoTor.Actions
 
                 JobListCylinderItem jobItem = new JobListCylinderItem(auxJob.Cylinder, auxJob.CylinderSide, auxJob.Status, auxJob);
 
-                // Jobs are grouped by cylinder ID, side and status. The first job of each group
-                // stands for the group, and TaskQty counts its members.
+                // Jobs are grouped by cylinder ID, side (B, or A and Both) and status. The first
+                // job of each group stands for the group, and TaskQty counts its members.
                 Job sameJob = CheckSameJob(calculusJobs, jobItem);
 
                 if (sameJob != null)
@@ -618,7 +618,8 @@ namespace ElvoTor.Actions
 
                 if (auxItem.Cylinder.ID == item.Cylinder.ID)
                 {
-                    if (auxItem.Side == item.Side)
+                    // A and Both stand in one row, as GetPlannedJobsByCylinder reads them.
+                    if ((auxItem.Side == LockchartAccessSide.B) == (item.Side == LockchartAccessSide.B))
                     {
                         if (auxItem.JobStatus == item.JobStatus)
                         {

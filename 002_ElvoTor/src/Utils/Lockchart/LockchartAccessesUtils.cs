@@ -1,3 +1,4 @@
+using System;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Types.Accesses;
@@ -10,7 +11,7 @@ namespace ElvoTor.Utils.Lockchart
     /// <summary>
     /// Tells whether a key opens a cylinder from the key's lockchart cell: a side opens when its
     /// access is ON or Plus (granted or planned to be granted), or for a dynamic key an ON_ or
-    /// Plus_ value.
+    /// Plus_ value; a lost key's cylinder list reads the cylinder part instead.
     /// </summary>
     public class LockchartAccessesUtils
     {
@@ -21,7 +22,7 @@ namespace ElvoTor.Utils.Lockchart
         /// </summary>
         public CanKeyOpenCylinderType CanElectronicKeyOpenCylinder(Cylinder cylinder, AccessTypes access)
         {
-            return CanKeyOpenCylinder(cylinder, access, true, true, true, true);
+            return CanKeyOpenCylinder(cylinder, access, true, true, true, true, Opens);
         }
 
         /// <summary>
@@ -30,7 +31,7 @@ namespace ElvoTor.Utils.Lockchart
         /// </summary>
         public CanKeyOpenCylinderType CanElectronicKeyOpenCylinderForReports(Cylinder cylinder, AccessTypes access, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical)
         {
-            return CanKeyOpenCylinder(cylinder, access, aSide, aSideMechanical, bSide, bSideMechanical);
+            return CanKeyOpenCylinder(cylinder, access, aSide, aSideMechanical, bSide, bSideMechanical, Opens);
         }
 
         /// <summary>
@@ -39,7 +40,7 @@ namespace ElvoTor.Utils.Lockchart
         /// </summary>
         public CanKeyOpenCylinderType CanMechanicalKeyOpenCylinder(Cylinder cylinder, AccessTypes access)
         {
-            return CanKeyOpenCylinder(cylinder, access, false, true, false, true);
+            return CanKeyOpenCylinder(cylinder, access, false, true, false, true, Opens);
         }
 
         /// <summary>
@@ -47,14 +48,24 @@ namespace ElvoTor.Utils.Lockchart
         /// </summary>
         public CanKeyOpenCylinderType CanMechanicalKeyOpenCylinderForReports(Cylinder cylinder, AccessTypes access, bool aSide, bool bSide)
         {
-            return CanKeyOpenCylinder(cylinder, access, false, aSide, false, bSide);
+            return CanKeyOpenCylinder(cylinder, access, false, aSide, false, bSide, Opens);
         }
 
-        private CanKeyOpenCylinderType CanKeyOpenCylinder(Cylinder cylinder, AccessTypes access, bool aSideElectronic, bool aSideMechanical, bool bSideElectronic, bool bSideMechanical)
+        /// <summary>
+        /// On which electronic sides of the cylinder a cylinder edit-mode click takes the
+        /// electronic key's access away: where the side's cylinder part is ON or Plus (a plain
+        /// value is its cylinder part).
+        /// </summary>
+        public CanKeyOpenCylinderType CanElectronicKeyLoseCylinder(Cylinder cylinder, AccessTypes access)
         {
-            bool opensA = HasSide(cylinder, LockchartAccessSide.A) && Opens(access.A)
+            return CanKeyOpenCylinder(cylinder, access, true, false, true, false, CylinderPartOpens);
+        }
+
+        private CanKeyOpenCylinderType CanKeyOpenCylinder(Cylinder cylinder, AccessTypes access, bool aSideElectronic, bool aSideMechanical, bool bSideElectronic, bool bSideMechanical, Func<AccessType, bool> opens)
+        {
+            bool opensA = HasSide(cylinder, LockchartAccessSide.A) && opens(access.A)
                 && (cylinderUtils.IsElectronic(cylinder, LockchartAccessSide.A) ? aSideElectronic : aSideMechanical);
-            bool opensB = HasSide(cylinder, LockchartAccessSide.B) && Opens(access.B)
+            bool opensB = HasSide(cylinder, LockchartAccessSide.B) && opens(access.B)
                 && (cylinderUtils.IsElectronic(cylinder, LockchartAccessSide.B) ? bSideElectronic : bSideMechanical);
 
             if (!opensA && !opensB)
@@ -97,6 +108,25 @@ namespace ElvoTor.Utils.Lockchart
                 case AccessType.Plus_ON:
                 case AccessType.Plus_Minus:
                 case AccessType.Plus_Plus:
+                    return true;
+            }
+            return false;
+        }
+
+        private static bool CylinderPartOpens(AccessType accessType)
+        {
+            switch (accessType)
+            {
+                case AccessType.ON:
+                case AccessType.Plus:
+                case AccessType.OFF_ON:
+                case AccessType.OFF_Plus:
+                case AccessType.ON_ON:
+                case AccessType.ON_Plus:
+                case AccessType.Plus_ON:
+                case AccessType.Plus_Plus:
+                case AccessType.Minus_ON:
+                case AccessType.Minus_Plus:
                     return true;
             }
             return false;

@@ -1,13 +1,14 @@
-using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Cylinders;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.KeyBrokenLost;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Lockchart;
 using ElvoTor.ViewModels.Bases;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -16,9 +17,11 @@ using System.Windows.Input;
 namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 {
     /// <summary>
-    /// Lists the electronic cylinder sides that the lost key of the SetupBrokenLostKeyListParameter
-    /// opens, all chosen at first; the confirmation leaves the chosen ones in a
-    /// SelectedKeyLostCylinderListParameter; a cancel leaves none.
+    /// Lists the electronic sides of the cylinders, planned ones left out, where the cylinder
+    /// edit-mode click takes away the access of the lost key of the SetupBrokenLostKeyListParameter
+    /// (LockchartAccessesUtils.CanElectronicKeyLoseCylinder), all chosen at first; the
+    /// confirmation leaves the chosen ones in a SelectedKeyLostCylinderListParameter; a cancel
+    /// leaves none.
     /// </summary>
     public class ViewModelBrokenLostCylinderList : ViewModelBase
     {
@@ -28,14 +31,17 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
             ElectronicKey = ParameterManager.GetParameter<SetupBrokenLostKeyListParameter>().ElectronicKey;
 
             Items = new ObservableCollection<KeyLostAffectedCylinderItem>();
-            foreach (CylinderAccessItem access in ServiceLocator.Current.GetService<IElectronicKeyActions>().GetCylinderAccessesForReports(ElectronicKey, true, false, true, false))
+            Accesses accesses = ServiceLocator.Current.GetService<IAccessesService>().GetAccessesByID(ElectronicKey.IDSystem, AccessesKeyType.ElectronicKey, ElectronicKey.ID);
+            LockchartAccessesUtils lockchartAccessesUtils = new LockchartAccessesUtils();
+            foreach (Cylinder cylinder in ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(ElectronicKey.IDSystem).Where(c => c.Status != CylinderStatus.Planned))
             {
-                if (access.Side == CylinderSide.Both || access.Side == CylinderSide.ASide)
-                    AddItem(access, LockchartAccessSide.A);
-                if (access.Side == CylinderSide.Both || access.Side == CylinderSide.BSide)
-                    AddItem(access, LockchartAccessSide.B);
-                if (access.Side == CylinderSide.None)
-                    AddItem(access, LockchartAccessSide.Both);
+                CanKeyOpenCylinderType sides = lockchartAccessesUtils.CanElectronicKeyLoseCylinder(cylinder, accesses.GetAccess(cylinder.AccessesIndex));
+                if (sides == CanKeyOpenCylinderType.Both || sides == CanKeyOpenCylinderType.ASide)
+                    AddItem(cylinder, LockchartAccessSide.A);
+                if (sides == CanKeyOpenCylinderType.Both || sides == CanKeyOpenCylinderType.BSide)
+                    AddItem(cylinder, LockchartAccessSide.B);
+                if (sides == CanKeyOpenCylinderType.Yes)
+                    AddItem(cylinder, LockchartAccessSide.Both);
             }
 
             ConfirmationCommand = new RelayCommand(OnConfirmationCommand);
@@ -53,9 +59,9 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
         #endregion
 
         #region Private Methods
-        private void AddItem(CylinderAccessItem access, LockchartAccessSide side)
+        private void AddItem(Cylinder cylinder, LockchartAccessSide side)
         {
-            Items.Add(new KeyLostAffectedCylinderItem { IDSystem = ElectronicKey.IDSystem, ID = Items.Count + 1, IDElement = access.IDCylinder, CylinderSide = side, Selected = true });
+            Items.Add(new KeyLostAffectedCylinderItem { IDSystem = ElectronicKey.IDSystem, ID = Items.Count + 1, IDElement = cylinder.ID, CylinderSide = side, Selected = true });
         }
 
         private void OnConfirmationCommand(object parameter)

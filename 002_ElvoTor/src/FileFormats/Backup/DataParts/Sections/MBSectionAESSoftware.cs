@@ -8,7 +8,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {
     /// <summary>
     /// Backup record for a system's software key settings; the KPWD bytes are carried as
-    /// hexadecimal text.
+    /// hexadecimal text. A system without them keeps the empty record, which restores none.
     /// </summary>
     public class MBSectionAESSoftware : MBDataPart
     {
@@ -28,6 +28,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         public void GetData(MBContext context, int idSystem)
         {
             CLIQAPISoftwareInformation cliqAPISoftwareInformation = ServiceLocator.Current.GetService<CLIQApi.Interfaces.ICLIQAPI>().Software.GetSoftwareInformation(idSystem);
+            if (cliqAPISoftwareInformation == null)
+            {
+                return;
+            }
 
             IDSystem = cliqAPISoftwareInformation.IDSystem;
             // The company and code values are cast to byte, so they must fit in 0 to 255 to
@@ -39,6 +43,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
         public void SaveData(MBContext context, int idSystem)
         {
+            if (IDSystem == 0)
+            {
+                return;
+            }
+
             byte[] kpwdData = HexadecimalUtils.HexadecimalToByteArray(KPWD);
 
             // The hexadecimal text is turned back into bytes and wrapped in ProtectedBytes before

@@ -42,12 +42,17 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
         /// <summary>
         /// Reads the system record for idSystem and converts every binary or enum field into a
-        /// serializable form.
+        /// serializable form; a system without one keeps the empty defaults.
         /// </summary>
         public void GetData(MBContext context, int idSystem)
         {
             var systemDataService = Utils.DependencyInjection.ServiceLocator.Current.GetService<CLIQApi.Interfaces.ICLIQAPI>();
             var systemInformation = systemDataService.Systems.GetSystemInformation(idSystem);
+            if (systemInformation == null)
+            {
+                return;
+            }
+
             IDSystem = systemInformation.IDSystem;
             // The company value is narrowed to a byte, so it must fit in 0..255 to survive the
             // round trip.
@@ -62,10 +67,16 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         }
 
         /// <summary>
-        /// Restores the system record under idSystem, not the IDSystem stored in the file.
+        /// Restores the system record under idSystem, not the IDSystem stored in the file; an
+        /// empty section restores none.
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
+            if (IDSystem == 0)
+            {
+                return;
+            }
+
             var systemTransceiver = Utils.DependencyInjection.ServiceLocator.Current.GetService<Transceivers.Interfaces.ICLIQAPITransceiver>();
             var mksBuffer = HexadecimalUtils.HexadecimalToByteArray(MKS);
             // This overwrites MKS with its decoded text, so a second call would decode text that
