@@ -259,6 +259,13 @@ namespace ElvoTor.Tests
             return lockchart;
         }
 
+        private static void AssertTheOnlyJobRemovesAnOfficeAccess(SystemData system)
+        {
+            Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
+            Assert.Equal("Office", job.Cylinder.Name);
+            Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);
+        }
+
         [Fact]
         public void LostDynamicDemoKeyThatReplacedALostKeyOffersTheOfficeAndPlansItsJob()
         {
@@ -271,9 +278,7 @@ namespace ElvoTor.Tests
             ViewModelBrokenLostCylinderList list = MarkLostOnItsList(key);
 
             Assert.Equal("Office", list.Items.Single().Cylinder.Name);
-            Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
-            Assert.Equal("Office", job.Cylinder.Name);
-            Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);
+            AssertTheOnlyJobRemovesAnOfficeAccess(system);
         }
 
         [Fact]
@@ -292,9 +297,7 @@ namespace ElvoTor.Tests
             Assert.Equal("Main door B", list.Items.Single().Cylinder.Name + " " + list.Items.Single().CylinderSide);
             Assert.Equal(AccessType.OFF_OFF, lockchart.GetAccess(key, lockchart.SelectedHorizontalItem).B);
             Assert.Equal(AccessType.ON_Minus, lockchart.GetAccess(key, office).A);
-            Job job = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single();
-            Assert.Equal("Office", job.Cylinder.Name);
-            Assert.Equal(JobReason.RemoveElectronicKeyPermission, job.Reason);
+            AssertTheOnlyJobRemovesAnOfficeAccess(system);
         }
 
         [Fact]
