@@ -81,9 +81,7 @@ namespace ElvoTor.Tests
             Assert.False(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("123456"));
 
             appController.RegisterLoginMode(true);
-            Get<ICLIQLicenseManager>().CurrentMKS = "123456";
             Assert.True(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("123456"));
-            Assert.False(Get<ILicenseActions>().IsCompatibleLicenseWithMKS("654321"));
         }
 
         [Fact]

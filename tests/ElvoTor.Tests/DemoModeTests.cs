@@ -23,6 +23,7 @@ using ElvoTor.FileFormats.XML;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters;
 using ElvoTor.FileFormats.XML.DataModel;
+using ElvoTor.Managers.FileDialogs.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
@@ -42,6 +43,7 @@ using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Lockchart.Base;
 using ElvoTor.Utils.Security;
 using ElvoTor.ViewModels.Fragments.Lockchart;
+using ElvoTor.ViewModels.Views.General;
 using Xunit;
 
 namespace ElvoTor.Tests
@@ -293,25 +295,34 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
-        public void FullBackupRestoredOverTheDemoDataTakesItsPlace()
+        public void FullBackupOfOneSystemRestoredFromTheMenuTakesThePlaceOfTheDemoDataAndOneOfSeveralIsRefused()
         {
             string fileName = Path.Combine(Get<ILocationManager>().GetExeLocation(), "DemoData.fmb");
             new FMBImporter().LoadDemoData(fileName, new ProtectedString("demo"));
+            MBContext several = new MBContext();
+            several.GetFullBackupContent();
             MBContext restore = new MBContext() { BackupType = ManagerBackupType.Full };
             using (FileStream stream = File.OpenRead(fileName))
             {
                 restore.GetRestoreFullBackupContent(stream, new ProtectedString("demo"));
             }
 
-            // As the full restore deletes all systems, then saves the backup's.
-            typeof(FMBImporter).GetMethod("DeleteAllSystems", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new FMBImporter(), new object[0]);
-            restore.RestoreSystemBackupData();
+            // The menu's file dialog needs WPF: its command stops there. The task of its progress
+            // dialog asks for a licence through WPF too: its licence check and restore run here.
+            Exception menu = Record.Exception(() => Get<IViewModelManager>().CreateViewModel<ViewModelMain>("TestView").RestoreFullBackupCommand.Execute(null));
+            Assert.Contains(nameof(IFileDialogManager.ShowFMBOpenDialog), menu.StackTrace);
+            Func<string, MBContext, object> step = (name, context) => typeof(FMBImporter).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new FMBImporter(), new object[] { context });
+            Assert.Equal(2, step("IsCompatibleLicenseWithMKS", several));
+            Assert.Equal(0, step("IsCompatibleLicenseWithMKS", restore));
+            step("RestoreFullBackupData", restore);
 
             SystemData system = Get<ISystemsService>().GetSystems().Single();
             Assert.Equal("Demo Company", system.CustomerName);
             Assert.Equal(3, Get<IPersonsService>().GetPersonsBySystem(system.ID).Count);
             Assert.NotNull(Get<IUserConfigurationTransceiver>().GetUserConfiguration(system.ID, 1));
             Assert.Equal("M1", Get<ICKeysService>().GetCurrentMasterCKey(system.ID).Marking);
+            Assert.Equal(2, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Count);
+            Assert.Equal(3, Get<ICylindersService>().GetCylindersBySystem(system.ID).Count);
         }
 
         [Fact]

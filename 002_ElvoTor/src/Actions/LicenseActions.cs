@@ -40,8 +40,8 @@ namespace ElvoTor.Actions
         }
 
         /// <summary>
-        /// Returns if the licence installed loads and serves the system given: its own system, or
-        /// any system where it licenses several.
+        /// Returns if the licence installed loads and passes the test of the custom lock ID
+        /// generated from the system number given, as its callers set and test it.
         /// </summary>
         public bool IsCompatibleLicenseWithMKS(string systemNumber)
         {
@@ -50,7 +50,7 @@ namespace ElvoTor.Actions
                 return false;
             }
 
-            return LicenseManager.IsMultiSystemLicensed() || LicenseManager.GetDatabaseMKS() == systemNumber;
+            return LicenseManager.TestLicenseCustomLockID(LicenseManager.GenerateDatabaseCustomLockID(systemNumber));
         }
     }
 }
