@@ -330,7 +330,7 @@ namespace WPFInstaller.Managers.Installation
                 }
                 else
                 {
-                    p.StartInfo.Arguments = uninstallParameters + path2 + " \"" + path + "\"";
+                    p.StartInfo.Arguments = installParameters + " " + path2 + " \"" + path + "\"";
                 }
 
                 bool started = p.Start();
