@@ -45,9 +45,8 @@ namespace ElvoTor.Actions
                 if (this.ConfigurationService.Configuration.Notifications.LastBackupRemindersGeneratedDateTime < remindersEndDate)
                 {
                     // Creating or updating reminders and saving the new last-generated time happen
-                    // inside the same transaction scope. No Complete call is shown here before the
-                    // scope is disposed.
-                    using (DatabaseManager.GenerateAsyncTransactionScope())
+                    // inside the same transaction scope, which is completed before it is disposed.
+                    using (var scope = DatabaseManager.GenerateAsyncTransactionScope())
                     {
                         LogManager.LogTechnical("Generating backup reminders for systems...");
                         this.CreateRemindersForSystems(remindersEndDate);
@@ -58,6 +57,7 @@ namespace ElvoTor.Actions
                         // check compares against this run's reminder time.
                         this.ConfigurationService.Configuration.Notifications.LastBackupRemindersGeneratedDateTime = remindersEndDate;
                         this.ConfigurationService.UpdateConfiguration(this.ConfigurationService.Configuration);
+                        scope?.Complete();
                         return;
                     }
                 }
