@@ -262,11 +262,18 @@ namespace ElvoTor.Actions
                     {
                         MessageDialogManager.ShowInformation(LanguageManager["PINNotGivenBecausePUKBlockedText"]);
 
-                        // A blocked PUK disables the authenticated key. When no key is
-                        // authenticated, DisableCKey gets null and reads the identity from the key
-                        // in the SystemKey port instead. The method then returns false, so the
+                        // A blocked PUK disables the key being reset. An approver key is looked up
+                        // by its identity. Otherwise the authenticated key is disabled; when no key
+                        // is authenticated, DisableCKey gets null and reads the identity from the
+                        // key in the SystemKey port instead. The method then returns false, so the
                         // retry loop ends.
-                        DisableCKey(ProgramContext.Current.Authentication.AuthenticatedCKey);
+                        CKey cKeyToDisable = ProgramContext.Current.Authentication.AuthenticatedCKey;
+                        if (isApproverCKey)
+                        {
+                            SystemData approverSystem = ServiceLocator.Current.GetService<ISystemsService>().GetSystemInDatabaseBySystemNumber(cKeyIdentity.MKS);
+                            cKeyToDisable = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyInDatabaseByCLIQOIdentity(approverSystem.ID, cKeyIdentity.Group, cKeyIdentity.UID);
+                        }
+                        DisableCKey(cKeyToDisable);
 
                         return false;
                     }
@@ -772,6 +779,7 @@ namespace ElvoTor.Actions
 
                     cKey.Status = CKeyStatus.Broken;
                     cKeysService.UpdateCKey(cKey);
+                    scope?.Complete();
                 }
 
                 // The same log message type and text are used for broken and lost keys.
@@ -887,6 +895,7 @@ namespace ElvoTor.Actions
                     cKey.Status = CKeyStatus.Lost;
 
                     cKeysService.UpdateCKey(cKey);
+                    scope?.Complete();
                 }
 
                 LogManager.LogBusiness(new LogBusinessSetCKeyAsLostMessage(LogManager.GetCurrentUserInformation(),
@@ -931,6 +940,7 @@ namespace ElvoTor.Actions
                 // InStock is the default. It is the only outcome for a key with no assigned user,
                 // because IDUser 0 skips the options dialog.
                 CKeyStatus cKeyStatus = CKeyStatus.InStock;
+                bool handInLostCKey = false;
 
                 if (cKey.IDUser != 0)
                 {
@@ -952,7 +962,7 @@ namespace ElvoTor.Actions
                         // Other chosen statuses keep the hand-out.
                         if ((CKeyStatus)parameterReturnToSystemOptions.KeyStatus == CKeyStatus.InStock)
                         {
-                            ServiceLocator.Current.GetService<IHandInActions>().HandInCKey(GenerateHandInData(cKey), true);
+                            handInLostCKey = true;
                         }
                     }
 
@@ -995,6 +1005,11 @@ namespace ElvoTor.Actions
                         }
                     }
                     
+                    if (handInLostCKey)
+                    {
+                        ServiceLocator.Current.GetService<IHandInActions>().HandInCKey(GenerateHandInData(cKey), true);
+                    }
+
                     // Status history and key status are written together in the scope, after the
                     // LOT step has succeeded.
                     statusChangedActions.AddStatusChange(cKey, DateTime.Now, cKeyStatus, parameterBrokenLostNotes.Notes);
@@ -1002,6 +1017,7 @@ namespace ElvoTor.Actions
                     cKey.Status = cKeyStatus;
 
                     cKeysService.UpdateCKey(cKey);
+                    scope?.Complete();
                 }
 
                 LogManager.LogBusiness(new LogBusinessReturnCKeyToSystemMessage(LogManager.GetCurrentUserInformation(),
