@@ -260,9 +260,9 @@ namespace ElvoTor.Actions
                         {
                             jobToSend.RemoteCommandData = JoinByteVector(openCommandData, otherOperationsCommandData, closeCommandData);
                             // remoteKey is assigned only when a session was opened; when
-                            // hayErrores is false it is still null at this point, and the
-                            // exception is caught by the outer handler.
-                            jobToSend.JobKey = remoteKey.GetData();
+                            // hayErrores is false it is still null at this point, and no
+                            // key is attached to the carrier job.
+                            jobToSend.JobKey = remoteKey?.GetData();
                             jobToSend.HasAuditTrails = hasauditrails;
                         }
 
