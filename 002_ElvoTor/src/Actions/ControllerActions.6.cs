@@ -47,14 +47,19 @@ namespace ElvoTor.Actions
 					notification.IDSystem = systemId;
 					// Reports identify keys by group and UID; these are mapped back to the local
 					// key ID.
-					notification.IDKey = keysService.GetElectronicKeyByCLIQOIdentity(systemId, report.Group, report.UID).ID;
+					var localKey = keysService.GetElectronicKeyByCLIQOIdentity(systemId, report.Group, report.UID);
+					if (localKey == null)
+					{
+						continue;
+					}
+					notification.IDKey = localKey.ID;
 					notification.Status = Types.Notifications.NotificationStatus.New;
 					notification.DateOfRevalidation = report.RevalidatedDateTime;
 					revKeysNotificationsServ.CreateRevalidatedKeyNotification(notification);
 				}
 
-				// A single message is sent per report, and only when at least one notification was
-				// stored.
+				// A single message is sent per report, and only when the report contains at least
+				// one key.
 				if (nRevalidatedKeys > 0)
 				{
 					MessageManager.Send(new RevalidatedKeyNotificationDeletedMessage());
