@@ -90,6 +90,10 @@ namespace ElvoTor.Actions
 
                         Context.ProgramContext.Current.Remote.ControllerCertificateThumbprint = restActionResponse.Data.ControllerCertificateThumbprint;
                     }
+                    else
+                    {
+                        throw new Exception();
+                    }
 
                     ServiceLocator.Current.GetService<IBackupActions>().DoSystemBackup(true);
 
