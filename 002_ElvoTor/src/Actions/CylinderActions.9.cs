@@ -102,7 +102,7 @@ namespace ElvoTor.Actions
                     else if (storageDocument.LastDocumentType == BackwardsStorageDocumentType.A2B)
                     {
                         referenceIds = storageDocument.LastGetItemsField<string>("XmlRefId");
-                        systemIds = storageDocument.GetItemsField<string>("SystemId");
+                        systemIds = storageDocument.LastGetItemsField<string>("SystemId");
                     }
                 }
 
