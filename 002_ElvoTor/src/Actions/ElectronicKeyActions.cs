@@ -558,7 +558,7 @@ namespace ElvoTor.Actions
 
                         while (keyCanBeReachedFromPDToCopyAccesses == false)
                         {
-                            keyCanBeReachedFromPDToCopyAccesses = true;
+                            break;
                         }
                     }
                 }
@@ -756,7 +756,7 @@ namespace ElvoTor.Actions
 
                         while (keyCanBeReachedFromPDToCopyAccesses == false)
                         {
-                            keyCanBeReachedFromPDToCopyAccesses = true;
+                            break;
                         }
                     }
                 }
@@ -931,7 +931,7 @@ namespace ElvoTor.Actions
 
                     // The status change, the key update and the device validity write all sit in
                     // one database scope.
-                    using (DatabaseManager.GenerateTransactionScope())
+                    using (var scope = DatabaseManager.GenerateTransactionScope())
                     {
                         brokenLostNotesParameter = ParameterManager.GetParameter<BrokenLostNotesParameter>();
 
@@ -977,6 +977,8 @@ namespace ElvoTor.Actions
                         {
                             CLIQAPI.Time.SetKeyValidity(CLIQAPIPDPort.Key, KeyValidityMode.Never, null, null);
                         }
+
+                        scope?.Complete();
                     }
                 }
 
@@ -1608,7 +1610,7 @@ namespace ElvoTor.Actions
                 // The status change, house-access copy and validity/schedule copy share one
                 // database scope. Dynamic-key access copy and lost-cylinder processing run after
                 // it.
-                using (DatabaseManager.GenerateTransactionScope())
+                using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
                     progressViewActions1.SetProgressViewText(
                         ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
@@ -1723,6 +1725,13 @@ namespace ElvoTor.Actions
                         keyToCopyAccesses.ScheduleMode = KeyScheduleMode.Standard;
                         keyToCopyAccesses.ScheduleData = keyScheduleUtils.CreateFullAccessStandardSchedule();
                     }
+
+                    if (keyToCopyAccesses != null)
+                    {
+                        ServiceLocator.Current.GetService<IElectronicKeysService>().UpdateElectronicKey(keyToCopyAccesses);
+                    }
+
+                    scope?.Complete();
                 }
 
                 if (keyToCopyAccesses != null)
@@ -1775,7 +1784,7 @@ namespace ElvoTor.Actions
         {
             try
             {
-                using (DatabaseManager.GenerateTransactionScope())
+                using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
                     progressViewActions1.SetProgressViewText(
                         ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken,
@@ -1917,6 +1926,8 @@ namespace ElvoTor.Actions
                     {
                         keyService.UpdateElectronicKey(keyToCopyAccesses);
                     }
+
+                    scope?.Complete();
                 }
             }
             catch (Exception ex)
