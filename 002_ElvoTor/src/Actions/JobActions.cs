@@ -1113,12 +1113,11 @@ namespace ElvoTor.Actions
                                     maxLOUK = sendCylinderTasksList[i].Job.Cylinder.ListSizesB.LOUKMaxSize;
                                 }
 
-                                // A zero limit means the list sizes are unknown, and this break
-                                // ends the whole capacity check. Every remaining job is then sent
-                                // without a size test, not just this one.
+                                // A zero limit means the list sizes are unknown, so this job is
+                                // sent without a size test and the check goes on with the next one.
                                 if ((maxLOAK == 0) || (maxLOUK == 0))
                                 {
-                                    break;
+                                    continue;
                                 }
 
                                 // A reprogramming job rewrites the lists from scratch, so only the
@@ -1418,11 +1417,6 @@ namespace ElvoTor.Actions
 
                                     break;
                             }
-
-                            // TaskMark counts from 1 within a single job only, so two jobs can
-                            // both have marks 1, 2, and so on. ReadCKeyTask later reads tasks back
-                            // by this mark.
-                            result.TaskMark = j + 1; // Sets a quick incremental ID.
 
                             // Only tasks the CKey accepted are stored, because the receive step
                             // reads back exactly the stored marks.
@@ -1846,11 +1840,10 @@ namespace ElvoTor.Actions
         #region Delete Key Jobs
 
         /// <summary>
-        /// Because this is async void, the progress callback returns at the first await. The result
-        /// parameter may not exist yet when DeleteKeyJobs checks it, and the finally block closes
-        /// the view early.
+        /// The controller deletion is waited for, so the result parameter exists when
+        /// DeleteKeyJobs checks it, and the finally block closes the view only after the work ends.
         /// </summary>
-        private async void FinishDeleteKeyJobs(ObservableCollection<Job> summarizedJobs)
+        private void FinishDeleteKeyJobs(ObservableCollection<Job> summarizedJobs)
         {
             IDynamicKeyJobsService jobsService = ServiceLocator.Current.GetService<IDynamicKeyJobsService>();
             JobRemover jobRemover = new JobRemover();
@@ -1893,7 +1886,7 @@ namespace ElvoTor.Actions
 
                 totalJobs = pendingJobs.Count;
 
-                using (DatabaseManager.GenerateAsyncTransactionScope())
+                using (var scope = DatabaseManager.GenerateAsyncTransactionScope())
                 {
                     string deleteString = this.LanguageManager[LanguageItemsListJobGlobal._3_JOB_DELETING];
 
@@ -1933,10 +1926,10 @@ namespace ElvoTor.Actions
 
                         IControllerActions controllerActions = ServiceLocator.Current.GetService<IControllerActions>();
 
-                        // The await runs inside the transaction scope.
+                        // The controller call runs inside the transaction scope.
                         // GenerateAsyncTransactionScope is used because the scope has to flow
-                        // across the await.
-                        List<int> jobsDeletedFromController = await controllerActions.DeleteJobsFromControllerAsync(ensureDeletePendingJobs);
+                        // into the asynchronous controller call.
+                        List<int> jobsDeletedFromController = controllerActions.DeleteJobsFromControllerAsync(ensureDeletePendingJobs).GetAwaiter().GetResult();
 
                         for (int i = 0; i < jobsDeletedFromController.Count; i++)
                         {
@@ -1976,6 +1969,7 @@ namespace ElvoTor.Actions
                             deleteJobsResultParameter = new DeleteJobsResultParameter(false, true);   // Jobs not deleted from Controller
                         }
                     }
+                    scope?.Complete();
                 }
 
                 this.MessageManager.Send<RefreshLockchartRequestMessage>(new RefreshLockchartRequestMessage());
