@@ -904,16 +904,16 @@ namespace ElvoTor.Actions
                                         bool groupIDIncorrect = false;
                                         // The entry is looked up in the target list by group and
                                         // first UID to read its GroupSIDWrong flag. The side
-                                        // tested is the side of newLoalList[0], not of the current
-                                        // item. Find returns null when nothing matches.
-                                        if (newLoalList[0].CylinderSide == LockchartAccessSide.A)
+                                        // tested is the side of the current item. Find returns
+                                        // null when nothing matches.
+                                        if (deltacylinderBase.CylinderSide == LockchartAccessSide.A)
                                         {
                                             if (newLoalList.ToList().Find(delegate (LOALListItem item) { return (item.Cylinder.CLIQGroupA == indirectGroupIDAccess) && (item.Cylinder.CLIQUIDA == elementsToAppend[0]); }).Cylinder.GroupSIDWrong)
                                             {
                                                 groupIDIncorrect = true;
                                             }
                                         }
-                                        if (newLoalList[0].CylinderSide == LockchartAccessSide.B)
+                                        if (deltacylinderBase.CylinderSide == LockchartAccessSide.B)
                                         {
                                             if (newLoalList.ToList().Find(delegate (LOALListItem item) { return (item.Cylinder.CLIQGroupB == indirectGroupIDAccess) && (item.Cylinder.CLIQUIDB == elementsToAppend[0]); }).Cylinder.GroupSIDWrong)
                                             {
@@ -994,7 +994,12 @@ namespace ElvoTor.Actions
                     }
                     // The database is updated only after the key writes finish. Setting the flag
                     // here stops the catch block from running the update a second time.
-                    needControllerConfiguration = ApplyDynamicKeyAccessesChangesDatabase(dynamicKey, silentMode);        
+                    bool databaseUpdated = ApplyDynamicKeyAccessesChangesDatabase(dynamicKey, silentMode);
+                    needControllerConfiguration = true;
+                    if (!databaseUpdated)
+                    {
+                        throw new Exception();
+                    }
                     LogManager.LogTechnical(StaticTexts.ActionLockchartEndApplyOffline);
                     ParameterManager.AddParameter(new ChangesAppliedToDynamicKeyParameter());
                     ServiceLocator.Current.GetService<IElectronicKeysService>().UpdateEntity(dynamicKey);
