@@ -112,6 +112,8 @@ namespace ElvoTor.Actions
         /// </summary>
         private bool inCheckNotifications = false;
 
+        private int scanSystemID = 0;
+
         public void CheckForOverdueKeys(int idSystem)
         {
             // An ID of 0 is treated as no system, and nothing is scanned.
@@ -133,6 +135,7 @@ namespace ElvoTor.Actions
             try
             {
                 this.inCheckNotifications = true;
+                this.scanSystemID = idSystem;
 
                 LogManager.LogTechnical("Starting to check for notifications about overdue keys");
 
@@ -229,6 +232,11 @@ namespace ElvoTor.Actions
                 {
                     CKey cKey = cKeys[i];
                     if (cKey.Status != CKeyStatus.HandedOut)
+                    {
+                        continue;
+                    }
+
+                    if (cKey.HandOut == null)
                     {
                         continue;
                     }
@@ -385,7 +393,7 @@ namespace ElvoTor.Actions
         /// </summary>
         private bool CheckIfNotificationForKeyExists(NotificationKeyType keyType, int idKey)
         {
-            OverdueKeyNotification notification = this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(ProgramContext.Current.System.CurrentSystem.ID, keyType, idKey);
+            OverdueKeyNotification notification = this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(this.scanSystemID, keyType, idKey);
             var exists = notification != null;
             return exists;
         }
