@@ -230,11 +230,12 @@ namespace ElvoTor.Actions
         private void ImportPersonsThread(string filePath)
         {
             IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
+            StreamReader reader = null;
             try
             {
                 // Encoding.Default is the system ANSI code page on .NET Framework. Files saved in
                 // another encoding may have their accented names read wrongly.
-                StreamReader reader = new StreamReader(File.OpenRead(filePath), Encoding.Default);
+                reader = new StreamReader(File.OpenRead(filePath), Encoding.Default);
                 progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ImportPersons, LanguageManager["ReadingFile"], "");
                 LogManager.LogTechnical("PersonActions - ImportPersonsThread. Reading person .csv from path: ");
                 ObservableCollection<Person> allPersonList = new ObservableCollection<Person>();
@@ -475,6 +476,7 @@ namespace ElvoTor.Actions
             }
             finally
             {
+                reader?.Close();
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.ImportPersons);
             }
         }
