@@ -156,7 +156,7 @@ namespace ElvoTor.Actions
                 MessageDialogManager.ShowInformation(LanguageManager["The user has been successfully activated"]);
                 LogManager.LogBusiness(new LogBusinessEditPersonMessage(LogManager.GetCurrentUserInformation(),
                     new LogBusinessCustomEntityIDInformation(new UserCustomIDGenerator().GenerateCustomIdentity(user)),
-                    "Man_deactivated user",LogBusinessEntityType.User,LogBusinessAction.Deactivate));
+                    "Man_activated user",LogBusinessEntityType.User,LogBusinessAction.Activate));
                 LogManager.LogTechnical("User updated");
 
             }
@@ -303,7 +303,7 @@ namespace ElvoTor.Actions
             {
                 // The user row, the user configuration and the employee's IDUser link are written
                 // inside one scope, so they are meant to succeed or fail as a unit.
-                using (DatabaseManager.GenerateTransactionScope())
+                using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
                     LogManager.LogTechnical("Deleting User");
                     var usersService = ServiceLocator.Current.GetService<IUsersService>();
@@ -320,6 +320,7 @@ namespace ElvoTor.Actions
                         employeesService.UpdateEmployee(person);
                     }
                     LogManager.LogTechnical("Deleted User");
+                    scope?.Complete();
                 }               
 
                 // Logged after the scope is disposed, so an exception inside it skips the audit
