@@ -221,14 +221,14 @@ namespace ElvoTor.Actions
 				LogManager.LogTechnical("Starting service assignment.");
 				ServiceLocator.Current.GetService<IVisitorsService>().UpdateVisitor(visitor);
 
-                // Activation raises the employees' overdue-notification message, not a visitor
-                // one, when the check reports a change.
+                // Activation raises the visitors' overdue-notification message when the check
+                // reports a change.
                 bool result = ServiceLocator.Current.GetService<IOverdueVisitorsNotificationsActions>().CheckForVisitorActivated(visitor);
 
-                LogManager.LogTechnical("Executing message " + typeof(OverdueEmployeesNewNotificationsMessage).Name);
+                LogManager.LogTechnical("Executing message " + typeof(OverdueVisitorsNewNotificationsMessage).Name);
 				if (result)
 				{
-					MessageManager.Process(new OverdueEmployeesNewNotificationsMessage());
+					MessageManager.Process(new OverdueVisitorsNewNotificationsMessage());
 				}
 
 				MessageDialogManager.ShowInformation(LanguageManager[LanguageResources.Message_EntityActivated]);
