@@ -12,11 +12,14 @@ namespace ElvoTor.CLIQApi.Utils.ImportExport
         public void WriteString(string value)
         {
             int length = value.Length;
+            byte[] bytes = new byte[length];
 
             for (int i = 0; i < length; i++)
             {
-                WriteByte(Convert.ToByte(value[i]));
+                bytes[i] = Convert.ToByte(value[i]);
             }
+
+            Write(bytes, 0, length);
         }
 
         public void WriteBytes(byte[] values)
