@@ -41,7 +41,7 @@ namespace ElvoTor.CLIQApi
             // replaces it, so the old handle does not keep the COM port locked.
             try
             {
-                if (this._serialPort.IsOpen)
+                if (this._serialPort != null && this._serialPort.IsOpen)
                 {
                     this._serialPort.Close();
                     this._serialPort.Dispose();
@@ -137,8 +137,8 @@ namespace ElvoTor.CLIQApi
                 }
                 catch (InvalidOperationException)
                 {
-                    // Any send failure drops the port reference. Later calls on this instance then
-                    // hit a null port until OpenCommunication is called again.
+                    // A send failure on the port drops the port reference. Later calls on this
+                    // instance then hit a null port until OpenCommunication is called again.
                     if (this._serialPort != null)
                     {
                         this._serialPort.Dispose();
@@ -148,11 +148,7 @@ namespace ElvoTor.CLIQApi
                 }
                 catch (ArgumentException)
                 {
-                    if (this._serialPort != null)
-                    {
-                        this._serialPort.Dispose();
-                        this._serialPort = null;
-                    }
+                    // The query itself is malformed; the port stays usable.
                     return CLIQAPIError.QueryDataLengthTooBig;
                 }
                 catch (TimeoutException)
@@ -471,10 +467,14 @@ namespace ElvoTor.CLIQApi
 
             // The input is drained one byte at a time until 100 ms pass with nothing arriving or a
             // read fails, so leftover bytes from a bad frame do not prefix the next response.
+            this.SetTimeOut();
             do
             {
                 dummyReadedBytes = 0;
-                if (this.ReadBytesFromComPort(1, out dummyReadedBytes) != CLIQAPIError.OK) 
+                if (!this._serialPort.IsOpen)
+                    break;
+                if (this._serialPort.BytesToRead > 0 &&
+                    this.ReadBytesFromComPort(1, out dummyReadedBytes) != CLIQAPIError.OK) 
                     break; // If there are no more requests in the buffer
 
                 if (dummyReadedBytes > 0)
