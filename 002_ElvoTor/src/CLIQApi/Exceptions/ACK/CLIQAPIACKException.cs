@@ -28,13 +28,9 @@ namespace ElvoTor.CLIQApi.Exceptions.ACK
 
         }
 
-        /// <summary>
-        /// Note: this returns the CKeyFull text, while CLIQAPIACKCKeyOutOfMemoryException returns
-        /// the InvalidIndex text.
-        /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager["CLIQAPI_Ack_Error_CKeyFull_Message"];
+            return LanguageManager["CLIQAPI_Ack_Error_InvalidIndex_Message"];
         }
 
     }
@@ -65,7 +61,7 @@ namespace ElvoTor.CLIQApi.Exceptions.ACK
 
         public override string ToUserText()
         {
-            return LanguageManager["CLIQAPI_Ack_Error_InvalidIndex_Message"];
+            return LanguageManager["CLIQAPI_Ack_Error_CKeyFull_Message"];
         }
 
     }
