@@ -24,7 +24,7 @@ namespace ElvoTor.CLIQApi.Parts
                     readCOptionsCommand = new CLIQAPIReadCOptionsCommand(Settings.SessionKeyA2);
                 }
 
-                if (Settings.EncryptionMethod == CLIQAPIEncryptionMethod.TripleDES)
+                else
                 {
                     readCOptionsCommand = new CLIQAPIReadCOptionsCommand(null);
                 }
