@@ -84,7 +84,7 @@ namespace ElvoTor.CLIQApi.Parts
 			}
 
 			// Return if some connected device found (return the first one)
-			if (lastComPortInfo.Count == 0)
+			if (lastComPortInfo == null || lastComPortInfo.Count == 0)
 			{
 				return null;
 			}
