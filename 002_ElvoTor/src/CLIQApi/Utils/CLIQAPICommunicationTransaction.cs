@@ -13,13 +13,20 @@ namespace ElvoTor.CLIQApi.Utils
         public CLIQAPICommunicationTransaction()
         {
             // The constructor waits in 100 ms steps until no other transaction is marked, then
-            // claims the flag. The check and the set are separate steps, not one atomic operation.
-            while (InTransaction)
+            // claims the flag. The check and the set are done together under the lock.
+            while (true)
             {
+                lock (_syncLockObj)
+                {
+                    if (!_inTransaction)
+                    {
+                        _inTransaction = true;
+                        break;
+                    }
+                }
+
                 Task.Delay(100).Wait();
             }
-
-            InTransaction = true;
         }
         
         public void Dispose()
@@ -27,6 +34,7 @@ namespace ElvoTor.CLIQApi.Utils
             // Disposing the instance, or finalizing it if Dispose is not called, releases the flag
             // for waiting callers.
             InTransaction = false;
+            GC.SuppressFinalize(this);
         }
 
         ~CLIQAPICommunicationTransaction()
