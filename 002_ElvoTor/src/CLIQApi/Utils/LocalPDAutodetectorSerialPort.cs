@@ -206,15 +206,15 @@ namespace ElvoTor.CLIQApi.Utils
         }
 
         /// <summary>
-        /// The event is reset after the write. A reply that arrives and sets it before the reset is
-        /// lost, and the following ReadData then waits for a later reply.
+        /// The event is reset before the write, so a reply that arrives while the write call is
+        /// still running is kept for the following ReadData.
         /// </summary>
         public void WriteData(byte[] buffer, int offset, int count)
         {
             PrepareForTransmission();
 
-            SerialPort.Write(buffer, offset, count);
             bool reset = ManualResetEvent.Reset();
+            SerialPort.Write(buffer, offset, count);
         }
 
         #endregion
@@ -279,12 +279,16 @@ namespace ElvoTor.CLIQApi.Utils
 
 
         /// <summary>
-        /// Waits with no timeout. If no data ever arrives after a write, the task started by
-        /// ReadData blocks forever.
+        /// Waits up to the read timeout. If no data arrives after a write, the task started by
+        /// ReadData fails with a TimeoutException.
         /// </summary>
         private void WaitEvent()
         {
-            bool result = ManualResetEvent.WaitOne();
+            bool result = ManualResetEvent.WaitOne(ReadTimeout);
+            if (!result)
+            {
+                throw new TimeoutException();
+            }
         }
         #endregion
 
