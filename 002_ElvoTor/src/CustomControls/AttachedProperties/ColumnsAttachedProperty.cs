@@ -178,7 +178,10 @@ namespace ElvoTor.CustomControls.AttachedProperties
             // If the command refuses, the field list keeps the new order but the columns are not
             // rebuilt and the grid's own move is not cancelled.
             if (!command.CanExecute(param))
+            {
+                pickedFields.IsReordering = false;
                 return;
+            }
             command.Execute(param);
 
             var maxColumns = (((FrameworkElement)grid).Tag as int?) ?? 0;
