@@ -298,6 +298,7 @@ namespace ElvoTor.DataModel
                     return;
                 }
                 this.ufIDExternal = value;
+                Changed(nameof(IDExternal));
             }
         }
 
