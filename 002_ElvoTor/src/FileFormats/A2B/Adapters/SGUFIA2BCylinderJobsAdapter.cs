@@ -77,8 +77,12 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
                 job.ElementType = JobElement.Cylinder;
                 bool cylinderExists = AdapterContext.ImportedData.Lookups.DictionaryOldIDCylinders.TryGetValue(prevTaskList.PIDCyl, out Cylinder cylinder);
-                // The result of TryGetValue is not checked, so an unknown cylinder ID leaves
-                // cylinder null at this point.
+                // An unknown cylinder ID aborts the import like other invalid job data.
+                if (!cylinderExists)
+                {
+                    throw new JobsImportingInvalidDataException(prevTaskList.PID.ToString(), Language.FIELD_Job, prevTaskList.PID.ToString());
+                }
+
                 job.IDElement = cylinder.ID;
 
                 job.Reason = GetJobReason(taskType, prevTaskList.EndX);
@@ -207,8 +211,10 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         {
             if (taskElement == JobElement.DynamicKey)
             {
-                AdapterContext.ImportedData.Lookups.DictionaryOldIDElectronicKeys.TryGetValue(pidKey, out ElectronicKey key);
-                return key.ID;
+                if (AdapterContext.ImportedData.Lookups.DictionaryOldIDElectronicKeys.TryGetValue(pidKey, out ElectronicKey key))
+                {
+                    return key.ID;
+                }
             }
 
             if (taskElement == JobElement.KeyGroup)
