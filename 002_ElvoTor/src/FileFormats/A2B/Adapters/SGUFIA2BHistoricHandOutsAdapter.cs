@@ -55,12 +55,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     string oldInTime = "";
                     string oldOutTime = "";
 
-                    // Every character that is not a digit is replaced by a space. The string keeps
-                    // its length, so each digit stays at its original position.
+                    // Every character that is not a digit, a colon or an AM/PM letter is replaced
+                    // by a space. The string keeps its length, so each digit stays at its original
+                    // position.
                     foreach (char char2 in correspondingDetails.OldInTime)
                     {
                         int numOU;
-                        if (!int.TryParse(char2.ToString(), out numOU))
+                        if (!int.TryParse(char2.ToString(), out numOU) && char2 != ':' && char2 != 'A' && char2 != 'P' && char2 != 'M')
                         {
                             oldInTime += " ";
                         }
@@ -74,7 +75,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     foreach (char char2 in correspondingDetails.OldOutTime)
                     {
                         int numOU;
-                        if (!int.TryParse(char2.ToString(), out numOU))
+                        if (!int.TryParse(char2.ToString(), out numOU) && char2 != ':' && char2 != 'A' && char2 != 'P' && char2 != 'M')
                         {
                             oldOutTime += " ";
                         }
