@@ -53,7 +53,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             this.IDKeyHolder = auditTrailItem.IDKeyHolder;
             // Milliseconds and the DateTime kind are dropped, so a restored entry can differ from
             // the source below one second.
-            this.DateTime = auditTrailItem.DateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            this.DateTime = auditTrailItem.DateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             this.Command = auditTrailItem.Command;
             this.CommandResult = auditTrailItem.CommandResult;
         }
