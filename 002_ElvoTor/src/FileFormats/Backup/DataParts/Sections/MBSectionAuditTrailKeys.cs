@@ -62,7 +62,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // The format must match the ParseExact pattern in SaveData and SaveDemoData exactly.
             // For example, 5 March 2020 14:07:09 becomes "05.03.2020 14:07:09". Second fractions
             // are dropped.
-            DateTime = auditTrailItem.DateTime.ToString(@"dd.MM.yyyy HH:mm:ss");
+            DateTime = auditTrailItem.DateTime.ToString(@"dd.MM.yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             Command = auditTrailItem.Command;
             CommandResult = auditTrailItem.CommandResult;
         }
