@@ -40,7 +40,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         {
             this.IDSystem = notification.IDSystem;
             this.ID = notification.ID;
-            this.ReminderDateTime = notification.ReminderDateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            this.ReminderDateTime = notification.ReminderDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             // The status enum is narrowed to a byte, so its values must fit in 0 to 255 to survive
             // the round trip.
             this.Status = (byte)notification.Status;
