@@ -56,7 +56,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // The date is written as text in ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, and SaveData and
             // SaveDemoData parse it back with that same format, so changing the format breaks
             // reading of existing backups.
-            CreationDateTime = job.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+            CreationDateTime = job.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
             ElementType = (byte)job.ElementType;
             IDElement = job.IDElement;
             IDAuxElement = job.IDAuxElement;
@@ -121,6 +121,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             job.IDElement = IDElement;
             job.IDAuxElement = IDAuxElement;
             job.CylinderSide = (LockchartAccessSide)CylinderSide;
+
+            if (ExtraData != null)
+            {
+                job.ExtraData = HexadecimalUtils.HexadecimalToByteArray(ExtraData);
+            }
 
             // In the demo store only cylinder and dynamic key jobs are kept; jobs of any other
             // element type are not stored here, but their key tasks are still passed on below.
