@@ -230,7 +230,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 					// to find the matching system record; a system backup holds one, at index 0.
 					if (context.BackupType == ManagerBackupType.Full)
 					{
-						idSystemIndex = GetSystemIndexWithID(context, user.IDSystem);
+						idSystemIndex = GetSystemIndexWithID(context, IDSystem);
 					}
 					if (context.BackupType == ManagerBackupType.System)
 					{
