@@ -1029,7 +1029,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     }
 
 
-                    if (PIDFirmwareFallback > 0)
+                    if (PIDFirmwareFallback > 0 && PIDFirmwareFallback != 999999999)
                     {
                         SGUFISectionFirmwares_1_15 importedFirmware = null;
 
@@ -1061,7 +1061,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
                     }
 
-                     if (PIDFirmwareFallback > 0)
+                     if (PIDFirmwareFallback > 0 && PIDFirmwareFallback != 999999999)
                      {
                        SGUFISectionFirmwares_1_15 importedFirmware = null;
 
