@@ -86,9 +86,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // therefore leaves a gap: with the cylinder cutting at index 0, the first key line
                 // gets ID 2.
                 keyLine.ID         = idx + 1;
-                // This is incremented for each created line, independent of the ID that was
-                // assigned.
-                AdapterContext.MaxIDKeyLineUsed++;
+                // This follows the ID that was assigned, so it always holds the highest one.
+                AdapterContext.MaxIDKeyLineUsed = keyLine.ID;
                 //Label Keyline --> Key cutting
                 keyLine.Name       = GetString(xmlKeyCutting.Name, DataModelSizes.KeyLines.Name);
                 keyLine.Marking    = GetString(xmlKeyCutting.Marking, DataModelSizes.KeyLines.Marking);
