@@ -251,8 +251,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
             int totalUnprogramKeyGroupsCount = AdapterContext.Data.UnprogrammedElements.KeyGroups.Count;
             int totalKeyGroupsQtyInSystem  = GetKeyGroupsQtyInSystem(AdapterContext.IDSystem);
             // New IDs start one above the highest existing ID. With existing IDs 1, 4 and 7, the
-            // first new group gets 8. Last() throws when the system has no key groups yet.
-            int currentMaxVisualKeyGroupID = keyGroupRegisteredInDB.OrderBy(x => x.ID).Last().ID + 1;
+            // first new group gets 8. When the system has no key groups yet, the first new group gets 1.
+            int currentMaxVisualKeyGroupID = keyGroupRegisteredInDB.Select(x => x.ID).DefaultIfEmpty(0).Max() + 1;
 
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.UpdateXML, 0,
                 totalKeyGroupsCount + totalUnprogramKeyGroupsCount, 0);
