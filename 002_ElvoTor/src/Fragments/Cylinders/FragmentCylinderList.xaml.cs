@@ -83,8 +83,8 @@ namespace ElvoTor.Fragments.Cylinders
 			if (e.OldSortingState == Telerik.Windows.Controls.SortingState.None)
 			{
 				// Snapshots the unsorted order when a sort starts from None, so the third click
-				// can restore it. The snapshot is rebuilt only when the item count has changed.
-				if(cylinderListItemAdapters == null || cylinderListItemAdapters.Count() != dataSource.Count() )
+				// can restore it. The snapshot is rebuilt only when the items have changed.
+				if(cylinderListItemAdapters == null || cylinderListItemAdapters.Count() != dataSource.Count() || !dataSource.All(c => cylinderListItemAdapters.Contains(c)))
 					cylinderListItemAdapters = new System.Collections.ObjectModel.ObservableCollection<CylinderListItemAdapter>(dataSource);
 
 				e.NewSortingState = Telerik.Windows.Controls.SortingState.Ascending;
