@@ -74,7 +74,7 @@ namespace ElvoTor.Fragments.Keys
             if (e.OldSortingState == SortingState.None)
             {
                 // Check for original source sorting cache.
-                if (oldDataSource == null || oldDataSource.Count() != dataSource.Count())
+                if (oldDataSource == null || oldDataSource.Count() != dataSource.Count() || !dataSource.All(c => oldDataSource.Contains(c)))
                     oldDataSource = new ObservableCollection<DataModel.Lists.KeyList.KeyListItemAdapter>(dataSource);
 
                 // Store the sorting new state.
@@ -113,7 +113,12 @@ namespace ElvoTor.Fragments.Keys
                                 break;
                             }
                             else
+                            {
                                 itemsToSort = itemsToSort.Append(otherItem);
+
+                                // Store the last consumed index.
+                                i = j;
+                            }
                         }
 
                         // Sort.
@@ -163,7 +168,12 @@ namespace ElvoTor.Fragments.Keys
                                 break;
                             }
                             else
+                            {
                                 itemsToSort = itemsToSort.Append(otherItem);
+
+                                // Store the last consumed index.
+                                i = j;
+                            }
                         }
 
                         // Sort.
