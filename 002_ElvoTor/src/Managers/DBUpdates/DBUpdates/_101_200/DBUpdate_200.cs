@@ -4,8 +4,7 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
 {
     /// <summary>
-    /// Needs the schema from 197. The procedure inserts into the userConfiguration schema table,
-    /// not the dbo table made by 198.
+    /// Needs the schema from 197. The procedure inserts into the dbo table made by 198.
     /// </summary>
     [DBUpdateInformation(200, "Create storedProcedure [userConfiguration].[CreateUserConfiguration]")]
     public class DBUpdate_200 : DBUpdateBase
@@ -25,7 +24,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
             AS
             BEGIN
             SET NOCOUNT ON;
-            INSERT INTO [userConfiguration].[USERCONFIGURATION] (USERID, CONFIGURATIONID, UCOLUMN, VALUE) VALUES (@UserID, @ConfigurationID, @UColumn, @Value)
+            INSERT INTO [dbo].[USERCONFIGURATION] (USERID, CONFIGURATIONID, UCOLUMN, VALUE) VALUES (@UserID, @ConfigurationID, @UColumn, @Value)
             END").Execute();
         }
     }
