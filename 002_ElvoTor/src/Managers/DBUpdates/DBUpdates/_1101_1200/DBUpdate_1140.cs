@@ -33,8 +33,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// groups, then electronic keys, because group and key entries are compared with the
         /// key-line entry of the same key line, and electronic keys copy from their key group's
         /// entry. Every decision reads the access records loaded at the start of each system.
-        /// Records created or rewritten during the pass are not added back to that list, so later
-        /// keys in the same system still see the stored state from before the pass.
+        /// Records rewritten during the pass are not added back to that list, so later keys in the
+        /// same system still see the stored state from before the pass. Newly created records are
+        /// added to it.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
@@ -1065,6 +1066,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 IDatabaseCommand param4 = cmd.AddParameter(DBParameterNames.GetAccessFirstIndex, DatabaseParameterFieldType.Integer, NewAccess.FirstIndex);
                 IDatabaseCommand param9 = cmd.AddParameter(DBParameterNames.GetAccessData, DatabaseParameterFieldType.ByteArray, DBAccessTypeToByte(NewAccess.AccessesData));
                 int rows = cmd.Execute();
+                KeyLinesAccesses.Add(NewAccess);
             }
             else
             {
