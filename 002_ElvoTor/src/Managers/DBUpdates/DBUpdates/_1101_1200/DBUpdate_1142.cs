@@ -26,9 +26,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         }
 
         /// <summary>
-        /// Loads all data for a system before any rewrite. The in-memory accesses list is never
-        /// refreshed afterwards, so rows created during this run are not seen by later lookups in
-        /// the same system.
+        /// Loads all data for a system before any rewrite. Rows created during this run are added
+        /// to the in-memory accesses list so later lookups in the same system see them; updated
+        /// rows are not refreshed there.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
@@ -901,6 +901,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     .AddParameter(A.ceea64791dee361c5b7534bf29ad4f5c5.c50d40d0451b360a72778ea9a32cae137(88771), DatabaseParameterFieldType.Integer, accesses.FirstIndex)
                     .AddParameter(A.ceea64791dee361c5b7534bf29ad4f5c5.c50d40d0451b360a72778ea9a32cae137(88792), DatabaseParameterFieldType.ByteArray, ToByteArray(accesses.AccessesData))
                     .Execute();
+                allAccesses.Add(accesses);
             }
             else
             {
