@@ -43,7 +43,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       for (int i = 0; i < rowCount; i++)
       {
         int systemId = databaseRows.GetInteger(0);
-        string status = databaseRows.GetString(1).Trim();
 
         systems.Add(systemId);
 
