@@ -30,7 +30,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         public override void Execute(IDatabaseConnection connection)
         {
             // The column is nullable, so existing systems keep NULL until a save writes it.
-            connection.CreateQuery(@"alter table aes_systems
+            connection.CreateQuery(@"alter table aesSystems
 add KCommonUpdateKey int null;").Execute();
         }
     }
@@ -554,8 +554,8 @@ end").Execute();
         public override void Execute(IDatabaseConnection connection)
         {
             // The index is declared unique on ID, the same column the table already constrains as
-            // unique. It refers to the table through the schema-qualified name.
-            connection.CreateQuery(@"create unique index [IX_RevalidatedKeysNotifications_ID] on [revalidatedKeysNotifications].[RevalidatedKeysNotifications]([ID]);").Execute();
+            // unique. It refers to the table by the unqualified name it was created with in 2075.
+            connection.CreateQuery(@"create unique index [IX_RevalidatedKeysNotifications_ID] on [revalidatedKeysNotifications]([ID]);").Execute();
         }
     }
 
