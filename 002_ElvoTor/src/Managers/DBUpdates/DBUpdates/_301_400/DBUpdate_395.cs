@@ -70,7 +70,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
             // Drop/Delete whole tables
             int deleteUser = connection.CreateQuery(@"DELETE FROM `users`").Execute();
             int deletePerson = connection.CreateQuery(@"DELETE FROM `persons`").Execute();
-            int deleteDspPerson = connection.CreateQuery(@"DELETE FROM `dspPersons`").Execute();
             int deleteSession = connection.CreateQuery(@"DELETE FROM `sessions`").Execute();
 
             // Get systems
@@ -97,7 +96,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                 int systemSerial = systems[systemIndexer];
                 // The doorAccessSetting values are read sorted ascending. That fixes the order in
                 // which new user IDs are handed out and makes the in-place rewrites below safe.
-                IDatabaseRows usersInSystemIDRows = connection.CreateQuery(@"SELECT DISTINCT `doorAccessSetting` FROM `persons` WHERE `system_serial` = " + systemSerial.ToString() + " ORDER BY `doorAccessSetting`").ExecuteQuery();
+                IDatabaseRows usersInSystemIDRows = connection.CreateQuery(@"SELECT DISTINCT `doorAccessSetting` FROM `dspPersons` WHERE `system_serial` = " + systemSerial.ToString() + " ORDER BY `doorAccessSetting`").ExecuteQuery();
                 int rowCountUserIDs = usersInSystemIDRows.CountRows();
                 List<int> systemsUsersList = new List<int>();
                 for (int i = 0; i < rowCountUserIDs; i++)
@@ -275,7 +274,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                             updatedIDsDict.Add(id, newId);
                         }
 
-                        int updatePersonQuery = connection.CreateQuery(@"UPDATE `dspPersons` SET `ID` = " + newId.ToString() + " AND `system_serial` = " + systemSerial.ToString() + " WHERE `ID` = " + id.ToString())
+                        int updatePersonQuery = connection.CreateQuery(@"UPDATE `dspPersons` SET `ID` = " + newId.ToString() + " WHERE `ID` = " + id.ToString() + " AND `system_serial` = " + systemSerial.ToString())
                             .Execute();
 
                         allEmployeesInSystemQuery.NextRow();
