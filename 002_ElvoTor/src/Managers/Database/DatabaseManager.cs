@@ -126,10 +126,13 @@ namespace ElvoTor.Managers.Database
           using (IDatabaseConnection connection = GenerateMasterDatabaseConnection(true))
           {
             DatabaseConnectionInformation dbConnectionInfo = GetDatabaseConnectionInfo();
-            // When the retry succeeds, the server name is saved as "SAED". The setter writes it to
+            // When the retry succeeds on server ".", the server name is saved as "SAED". The setter writes it to
             // the connection file, so later connections use it directly.
-            DatabaseConnectionInformation newDbConnectionInfo = new DatabaseConnectionInformation("SAED", dbConnectionInfo.DatabaseName.GetData(), dbConnectionInfo.Username.GetData(), dbConnectionInfo.Password.GetData(), dbConnectionInfo.Port.GetData());
-            this.DatabaseConnectionInformation = newDbConnectionInfo;
+            if (dbConnectionInfo.ServerName.GetData() == ".")
+            {
+              DatabaseConnectionInformation newDbConnectionInfo = new DatabaseConnectionInformation("SAED", dbConnectionInfo.DatabaseName.GetData(), dbConnectionInfo.Username.GetData(), dbConnectionInfo.Password.GetData(), dbConnectionInfo.Port.GetData());
+              this.DatabaseConnectionInformation = newDbConnectionInfo;
+            }
             exists = true;
           }
         }
@@ -551,9 +554,9 @@ namespace ElvoTor.Managers.Database
       }
 
 
-      // Integrated Security is always set. With it true, SqlClient uses Windows authentication,
-      // and any User Id and Password added below are ignored.
-      connectionString += "Integrated Security = True;";
+      // Windows authentication is used only when no user name is given; otherwise the User Id
+      // and Password added below are used.
+      connectionString += String.IsNullOrEmpty(username) ? "Integrated Security = True;" : "Integrated Security = False;";
 
       if (!String.IsNullOrEmpty(databaseName))
       {
