@@ -304,12 +304,12 @@ namespace ElvoTor.Managers.Languages
 
         public bool TextNotFound(string text)
         {
-            // True only when both the "-*" marker and the file mask text occur in the string; a
-            // missing text without the mask counts as found.
+            // True only when the string begins with the "-*" marker that the indexer puts before a
+            // missing key.
             if (text.IndexOf("-*") == -1)
                 return false;
 
-            if (text.IndexOf(LocationFileNameTypes.MASK_LANGUAGE) == -1)
+            if (!text.StartsWith("-*", StringComparison.Ordinal))
                 return false;
 
             return true;
