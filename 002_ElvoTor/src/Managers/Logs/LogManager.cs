@@ -320,9 +320,8 @@ namespace ElvoTor.Managers.Logs
             {
                 LogTechnical("Read Available Disk Mass Memory Space");
 
-                // The second argument is passed as the query and the first as the WMI scope, since
-                // the constructor takes the scope first.
-                ManagementObjectSearcher dataSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDisk", "Select CompressionMethod from Win32_LogicalDisk");
+                // The query runs against the default WMI scope and returns every logical disk.
+                ManagementObjectSearcher dataSearcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDisk");
 
                 foreach (ManagementObject info in dataSearcher.Get())
                 {
