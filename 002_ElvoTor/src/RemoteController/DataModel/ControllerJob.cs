@@ -46,8 +46,7 @@ namespace ElvoTor.RemoteController.DataModel
             FCode = fCode;
             GR = group;
             UID = uid;
-            // The extraData argument is not stored; ExtraData always starts empty.
-            ExtraData = "";
+            ExtraData = extraData;
             Status = status;
             TransactionID = transactionID;
             ExecutedDateTime = executedDateTime;
