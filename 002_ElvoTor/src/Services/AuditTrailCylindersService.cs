@@ -223,6 +223,7 @@ namespace ElvoTor.Services
                 // Zero marks no cylinder loaded, matching Reset; DataLoaded stays false so the
                 // next access retries.
                 _loadedCylinderId = 0;
+                throw;
             }
             finally
             {
