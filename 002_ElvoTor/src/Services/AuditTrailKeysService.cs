@@ -226,6 +226,8 @@ namespace ElvoTor.Services
             {
                 // Zero is the same "no key loaded" value that Reset uses.
                 _loadedElectronicKeyId = 0;
+                ClearEntities();
+                throw;
             }
             finally
             {
