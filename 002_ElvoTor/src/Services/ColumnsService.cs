@@ -180,10 +180,10 @@ namespace ElvoTor.Services
 
             LogManager.LogTechnical(StringHelper.COLUMNSSERVICE_NOTEXIST);
 
-            //Save and return available columns for the specified section
-            _userColumns.Add(section, availableColumns.Fields);
+            //Load and cache the user columns, then return the remaining available columns for the specified section
+            GetColumnsByUser(section, idSystem, idUser);
 
-            return availableColumns;
+            return GetAvailableColumnsByUser(section, idSystem, idUser);
         }
 
         /// <summary>
