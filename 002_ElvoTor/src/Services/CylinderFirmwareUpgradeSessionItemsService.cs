@@ -126,6 +126,9 @@ namespace ElvoTor.Services
             catch
             {
                 _loadedSessionID = 0;
+                DataLoaded = false;
+                ClearEntities();
+                throw;
             }
             finally
             {
