@@ -41,6 +41,7 @@ namespace ElvoTor.Services
 
         private List<CylinderListItemAdapter> _cylinderListFull;
         private bool _showAllStatuses;
+        private bool _listReloaded;
 
         public CylinderListService() : base(ListEntityType.CylinderList)
         {
@@ -63,8 +64,9 @@ namespace ElvoTor.Services
 
         /// <summary>
         /// Loads the data once unless DataLoaded was cleared. The visible list is only rebuilt when
-        /// showAll differs from the last call or reset is true. Otherwise the current Entities are
-        /// returned unchanged, apart from the sort of the working list.
+        /// showAll differs from the last call, reset is true or the data was reloaded since the
+        /// last rebuild. Otherwise the current Entities are returned unchanged, apart from the sort
+        /// of the working list.
         /// </summary>
         public ObservableCollection<CylinderListItemAdapter> GetCylinderListBySystem(int idSystem, bool showAll, bool reset)
         {
@@ -80,7 +82,7 @@ namespace ElvoTor.Services
                 resetList = true;
             }
             _showAllStatuses = showAll;
-            if (resetList == false && reset)
+            if (resetList == false && (reset || _listReloaded))
             {
                 resetList = true;
             }
@@ -96,6 +98,7 @@ namespace ElvoTor.Services
             // _cylinderListFilteredAux instead of Entities.
             if (resetList && _listCylinderDataMode == CylinderListDataMode.Normal)
             {
+                _listReloaded = false;
                 if (!_showAllStatuses)
                 {
                     // Matches are collected first and removed after the scan, so removing rows
@@ -181,7 +184,7 @@ namespace ElvoTor.Services
                             if (_cylinderListFull[i].NodeState == ListNodeState.Opened)
                             {
                                 ObservableCollection<Cylinder> cylinders = CylindersService.GetCylindersByCylinderGroup(((CylinderListItemCylinderGroupAdapter)_cylinderListFull[i]).UnderlyingCylinderGroup);
-                                int cylinderGroupIndex = GetIndexByDataMode((CylinderListItemCylinderGroupAdapter)_cylinderListFull[i]);
+                                int cylinderGroupIndex = i;
                                 int count = cylinders.Count;
                                 for ( int j = 0; j < count; j++)
                                 {
@@ -338,9 +341,9 @@ namespace ElvoTor.Services
         }
 
         /// <summary>
-        /// Ungrouped cylinders are appended to both the working list and Entities at the same
-        /// index, keeping the two aligned at the end. Grouped cylinders get no row. The return
-        /// value is the adapter of the last cylinder in the input, or null when the input is empty.
+        /// Ungrouped cylinders are appended to the end of both the working list and Entities.
+        /// Grouped cylinders get no row. The return value is the adapter of the last cylinder in the
+        /// input, or null when the input is empty.
         /// </summary>
         public CylinderListItemCylinderAdapter CreateMultipleCylinder(List<Cylinder> cylinders)
         {
@@ -351,10 +354,8 @@ namespace ElvoTor.Services
                 if (cyl.IDCylinderGroup == 0)
                 {
                     CylinderListItemCylinderAdapter newCylinder = new CylinderListItemCylinderAdapter(cyl);
-                    // Inserting at Count is an append, so the new row's index is Count - 1
-                    // afterwards.
                     _cylinderListFull.Insert(_cylinderListFull.Count, newCylinder);
-                    InsertEntity(_cylinderListFull.Count - 1, newCylinder);
+                    InsertEntity(Entities.Count, newCylinder);
                     lastCylinder = newCylinder;
                 }
                 else
@@ -863,6 +864,7 @@ namespace ElvoTor.Services
                 
                 LogManager.LogTechnical(LanguageResourcesXLIFF.Data_Load_Finish);
                 DataLoaded = true;
+                _listReloaded = true;
             }
             finally
             {
