@@ -396,8 +396,8 @@ namespace ElvoTor.Services {
         {
 
             // With forceReload true, the entities and indexes are cleared inside the reload. With
-            // false, only the entity list is cleared here, and the two indexes are rebuilt on the
-            // next load.
+            // false, the entity list and both indexes are cleared here, and rebuilt on the next
+            // load.
             DataLoaded = false;
             if (forceReload == true)
             {
@@ -406,6 +406,8 @@ namespace ElvoTor.Services {
             else
             {
                 ClearEntities();
+                _cylindersByAccessesIndex.Clear();
+                _cylindersByCylinderGroup.Clear();
             }
         }
 
