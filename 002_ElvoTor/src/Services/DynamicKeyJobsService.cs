@@ -334,10 +334,9 @@ namespace ElvoTor.Services
             Transceiver.DeleteJob(job);
 
             RemoveEntity(job);
-            // This is decreased for every deleted job, even audit trail jobs that were never
-            // counted. The key can therefore drop out of the count while it still has counted
-            // jobs.
-            DecreaseCountersWithJobs(job.ElectronicKey);
+            // This is decreased only for jobs that were counted. Automatic audit trail reads are
+            // skipped, as they are when the job is created or loaded.
+            if (job.Reason != JobReason.ReadAuditTrail || !job.ElectronicKey.AutomaticAT) DecreaseCountersWithJobs(job.ElectronicKey);
 
             LogManager.LogTechnical("DynamicKeyJobsService.DeleteJob END");
 
