@@ -75,10 +75,13 @@ namespace ElvoTor.Services
                 LoadEventsAccessChangeByElement(idSystem, elementType, idElement);
             }
 
-            // Set even when the load failed, so a later call for the same element skips the reload
-            // and returns the (possibly empty) list.
-            _loadedElementType = elementType;
-            _loadedElementId = idElement;
+            // Set only when the load succeeded, so a later call for the same element after a
+            // failed load tries the reload again.
+            if (DataLoaded)
+            {
+                _loadedElementType = elementType;
+                _loadedElementId = idElement;
+            }
 
             return Entities;
         }
