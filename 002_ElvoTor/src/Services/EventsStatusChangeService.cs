@@ -73,10 +73,13 @@ namespace ElvoTor.Services
                 LoadEventsStatusChangeByElement(idSystem, elementType, idElement);
             }
 
-            // Stored even after a failed load, so repeat calls for the same element do not
-            // refetch.
-            _loadedElementType = elementType;
-            _loadedElementId = idElement;
+            // Stored only after a successful load, so repeat calls for the same element retry
+            // a failed load.
+            if (DataLoaded)
+            {
+                _loadedElementType = elementType;
+                _loadedElementId = idElement;
+            }
 
             return Entities;
         }
