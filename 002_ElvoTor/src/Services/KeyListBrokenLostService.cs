@@ -192,20 +192,21 @@ namespace ElvoTor.Services
 
                 KeyGroup keyGroup = keyGroupAdapter.UnderlyingKeyGroup;
 
-                // Counting scans the base list while GetIndex returns the group's position in
-                // Entities in Normal mode, so the two lists must have the same order for the right
-                // rows to be removed.
+                // Counting scans the same list that GetIndex searched: Entities in Normal mode and
+                // the base list in Filtered mode.
                 int insertionIndex = GetIndex(keyGroupAdapter);
 
                 int k = insertionIndex + 1;
                 int removedItems = 0;
 
-                int electronicKeysQty = baseList.Count;
+                ObservableCollection<KeyListItemAdapter> countList = dataMode == KeyListDataMode.Normal ? Entities : baseList;
+
+                int electronicKeysQty = countList.Count;
 
                 // Element children are numerable
                 while (k < electronicKeysQty)
                 {
-                    if (baseList[k].ID.ItemType != KeyListItemType.ElectronicKey)
+                    if (countList[k].ID.ItemType != KeyListItemType.ElectronicKey)
                     {
                         break;
                     }
