@@ -315,8 +315,8 @@ namespace ElvoTor.Services
                 var adapter = _filteredItems.FirstOrDefault(e => e.ID.ID == electronicKey.ID && e.ID.ItemType == KeyListItemType.ElectronicKey && e.DeviceType == electronicKey.DeviceType);
                 var adapterItem = new KeyListItemElectronicKeyAdapter(electronicKey);
 
-                var result = _filteredItems.Remove(adapter);
-                _filteredItems.Add(adapterItem);
+                var index = _filteredItems.IndexOf(adapter);
+                _filteredItems[index] = adapterItem;
             }
 
             // Update key in the list when it was changed.
@@ -332,8 +332,8 @@ namespace ElvoTor.Services
                 var adapter2 = _filteredItems.First(e => e.ID.ID == mechanicalKey.ID && e.ID.ItemType == KeyListItemType.MechanicalKey);
                 var adapterItem = new KeyListItemMechanicalKeyAdapter(mechanicalKey);
 
-                var result = _filteredItems.Remove(adapter2);
-                _filteredItems.Add(adapterItem);
+                var index = _filteredItems.IndexOf(adapter2);
+                _filteredItems[index] = adapterItem;
             }
         }
 
