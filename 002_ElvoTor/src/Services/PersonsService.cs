@@ -215,6 +215,9 @@ namespace ElvoTor.Services
                 ObservableCollection<Person> persons = Transceiver.GetPersonsBySystem(idSystem);
                 int count = persons.Count;
                 ClearEntities();
+                _NumberToPersonDictionary.Clear();
+                _Visitors.Clear();
+                FilteredPersons.Clear();
 
                 for (int i = 0; i < count; i++)
                 {
