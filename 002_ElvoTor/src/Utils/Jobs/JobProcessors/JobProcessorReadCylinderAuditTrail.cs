@@ -120,7 +120,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
 
 
                         // The 24-byte layout has SysLogMaxSize at offset 10, so the current sizes
-                        // start at 12; FAT current sits at 20, skipping 18. Offset 8 is not read.
+                        // start at 12; FAT current sits at 18. Offsets 8 and 20 are not read.
                         if (res2.Data.Length == 24)
                         {
                             // New cryptobox with lockchart version
@@ -132,7 +132,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                             cylinderListSizes.LOAKCurrentSize = GetWordFromData(res2.Data, 12);
                             cylinderListSizes.LOUKCurrentSize = GetWordFromData(res2.Data, 14);
                             cylinderListSizes.NATCurrentSize = GetWordFromData(res2.Data, 16);
-                            cylinderListSizes.FATCurrentSize = GetWordFromData(res2.Data, 20);
+                            cylinderListSizes.FATCurrentSize = GetWordFromData(res2.Data, 18);
                         }
                         else
                         {
