@@ -1487,9 +1487,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 }
 
 
-                // More than one cylinder is deleted under a progress view that can be cancelled.
+                // The selected cylinders are deleted under a progress view that can be cancelled.
                 // Groups are deleted after that, one by one.
-                if (cylinderList.Count > 1)
+                if (cylinderList.Count > 0)
                 {
 
                     ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.DeleteCylinderElements, LanguageManager[(int)LABELS.VIEW_PROGRESS_WAIT_PROCESS_MESSAGE], false,
