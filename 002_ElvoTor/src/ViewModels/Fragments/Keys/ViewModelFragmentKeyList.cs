@@ -470,8 +470,8 @@ namespace ElvoTor.ViewModels.Fragments.Keys
         /// </summary>
         public override async void OnResetSearch()
         {
-            // Setting this flag makes OnBeforeSearch null the source data and makes the next
-            // filtered refresh a forced reload.
+            // Setting this flag makes OnBeforeSearch null the source data while the reset reload
+            // runs. It is cleared once that reload is done.
             _isValidSystemCard = true;
 
             await Task.Delay(5);
@@ -481,6 +481,8 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 await RefreshDataItems(true);
                 SearchContext.SetSourceData(DataItems);
             });
+
+            _isValidSystemCard = false;
 
             await Task.Delay(10);
             
@@ -1742,6 +1744,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
             // swallowed and the walk restarts on the next pass.
             while (_changingNode)
             {
+                identifedNodeOpen = false;
                 try
                 {
                     foreach (object item in DataItems)
