@@ -102,8 +102,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 for (int i = 0; i < keyListItems.Count; i++)
                     flippedKeyRows.Add(keyListItems[i]);
                 Changed(StringTable.Get(42233));
-                // Requires at least one key item, because an empty list throws here.
-                selectedFlippedKeyRow = flippedKeyRows[0];
+                // With no key items, no row is selected.
+                selectedFlippedKeyRow = flippedKeyRows.Count > 0 ? flippedKeyRows[0] : null;
                 Changed(StringTable.Get(42264));
             }
             else
@@ -112,7 +112,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 for (int i = 0; i < keyListItems.Count; i++)
                     keyRows.Add(keyListItems[i]);
                 Changed(StringTable.Get(42316));
-                selectedKeyRow = keyRows[0];
+                selectedKeyRow = keyRows.Count > 0 ? keyRows[0] : null;
                 Changed(StringTable.Get(42343));
             }
 
@@ -122,15 +122,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         }
 
         /// <summary>
-        /// Runs as the progress view's action. Requires a non-empty key list, because the first
-        /// item supplies the system ID.
+        /// Runs as the progress view's action. The first item supplies the system ID.
         /// </summary>
         public async void OpenAllNodes()
         {
             List<KeyListItemAdapter> items = keyListItems.ToList();
             // Key lines are counted from the list, groups from the service for that system. For
             // example, 12 key lines and 3 groups give a total of 15, shown as 1/15 up to 15/15.
-            int total = items.FindAll(item => item.ID.ItemType == KeyListItemType.KeyLine).Count + KeyGroupsService.GetKeyGroupsBySystem(keyListItems[0].IDSystem).Count;
+            int total = items.FindAll(item => item.ID.ItemType == KeyListItemType.KeyLine).Count + (keyListItems.Count > 0 ? KeyGroupsService.GetKeyGroupsBySystem(keyListItems[0].IDSystem).Count : 0);
             int current = 0;
             IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
             progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.OpenNodes, 0, total, 0);
@@ -196,12 +195,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // been announced.
             if (LockchartController.Flipped)
             {
-                selectedFlippedKeyRow = flippedKeyRows[0];
+                selectedFlippedKeyRow = flippedKeyRows.Count > 0 ? flippedKeyRows[0] : null;
                 Changed(StringTable.Get(42264));
             }
             else
             {
-                selectedKeyRow = keyRows[0];
+                selectedKeyRow = keyRows.Count > 0 ? keyRows[0] : null;
                 Changed(StringTable.Get(42343));
             }
 
