@@ -234,7 +234,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                                 // the current selection. Any other parent is shown opened.
                                 if (this.CurrentSelectionItemCloseId == id)
                                 {
-                                    if (this.CurrentSelectionItem == type && !this.CurrentSelectionItemIsToClose)
+                                    if (this.CurrentSelectionItem != type || !this.CurrentSelectionItemIsToClose)
                                     {
                                         this.DataListSelectedItems[d].NodeState = ListNodeState.Opened;
                                     }
