@@ -178,7 +178,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Select the updated key again by ID from the refreshed header. If the search
-                // filtered it out, fall back to the first header entry, and this throws if the
+                // filtered it out, fall back to the first header entry, or to no selection if the
                 // header is empty.
                 if(keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID)) != null)
                 {
@@ -186,7 +186,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718[0];
+                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718.FirstOrDefault();
                 }
 
                 if(selectedCylinder != null)
@@ -197,9 +197,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    // With no previous selection, take the first cylinder. This throws when the
-                    // cylinder list is empty.
-                    c77135b452739a68958ef882529993493 = CylindersList[0];
+                    // With no previous selection, take the first cylinder, if any.
+                    c77135b452739a68958ef882529993493 = CylindersList.FirstOrDefault();
                 }
         
                 // Raise the notifications only after both selections and the header are final, so
@@ -251,9 +250,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    // Falling back to index 0 throws if the vertical header is empty after the
-                    // search.
-                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100[0];
+                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100.FirstOrDefault();
                 }
 
                 if(selectedCylinder != null)
@@ -263,7 +260,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = CylindersList[0];
+                    cb102207f72ca719e94714848b8f1ab14 = CylindersList.FirstOrDefault();
                 }
 
                 Changed("SelectedHorizontalItem");
