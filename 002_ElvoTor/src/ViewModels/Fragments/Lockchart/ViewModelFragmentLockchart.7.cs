@@ -85,7 +85,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             else
             {
                 newCyl = new CylinderListItemCylinderAdapter(inMessage.Cylinder);
-                newCyl.ID.ItemType = CylinderListItemType.CylinderGrouped;
+                newCyl.ID.ItemType = CylinderListItemType.Cylinder;
             }
             // An adapter with IDSystem 0 leaves the chart untouched. No data mode change, search
             // or selection change happens.
@@ -150,7 +150,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100[0];
+                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100.FirstOrDefault();
                 }
                 if (currentKey != null)
                 {
@@ -160,7 +160,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = Temp[0];
+                    cb102207f72ca719e94714848b8f1ab14 = Temp.FirstOrDefault();
                 }
                 // The selection fields were written directly, so the bindings are told here.
                 Changed("SelectedVerticalItem");
@@ -203,7 +203,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718[0];
+                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718.FirstOrDefault();
                 }
                 if (currentCyl != null)
                 {
@@ -211,7 +211,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    c77135b452739a68958ef882529993493 = Temp[0];
+                    c77135b452739a68958ef882529993493 = Temp.FirstOrDefault();
                 }
                 Changed("SelectedHorizontalItem");
                 Changed("SelectedVerticalItem");
