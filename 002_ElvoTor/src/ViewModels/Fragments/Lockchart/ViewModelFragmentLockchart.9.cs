@@ -179,8 +179,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             {
                                 GetParentOjectAndAddToCollectionByObjectId(KeyListItemType.KeyGroup, ElectronicKeyAdapter.UnderlyingElectronicKey.IDKeyGroup, records);
 
-                                if (_expandedItemID != ElectronicKeyAdapter.UnderlyingElectronicKey.IDKeyGroup)
-                                    records.Add(KeyListItems[x]);
+                                records.Add(KeyListItems[x]);
                             }
                             else
                             {
