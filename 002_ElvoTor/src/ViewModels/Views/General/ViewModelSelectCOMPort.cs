@@ -119,13 +119,12 @@ namespace ElvoTor.ViewModels.Views.General
 
             Configuration config = ServiceLocator.Current.GetService<IConfigurationService>().GetConfiguration();
             // The saved value is the short port name, e.g. "COM3", while the list holds full
-            // device names, so an exact Contains on the list usually fails and the first port is
-            // selected instead.
+            // device names, so the list entry containing the saved name is selected.
             if (config.Other.LastCOMPort != "")
             {
-                if (this.PortList.Contains(config.Other.LastCOMPort))
+                if (this.PortList.Exists(c => c.Contains(config.Other.LastCOMPort)))
                 {
-                    this.SelectedPort = this.PortList.Find(c => c.Contains(config.Other.LastCOMPort));
+                    this.SelectedPort = this.PortList.Find(c => c.Contains("(" + config.Other.LastCOMPort + ")")) ?? this.PortList.Find(c => c.Contains(config.Other.LastCOMPort));
                     return;
                 }
             }
