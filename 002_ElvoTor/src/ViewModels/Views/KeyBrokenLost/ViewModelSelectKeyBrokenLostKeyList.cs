@@ -420,6 +420,8 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
             // caught and restarted on the next pass.
             while (_NowDetecting)
             {
+                keySearching = false;
+
                 try
                 {
                     foreach (var item in DataItems)
