@@ -16,6 +16,7 @@ using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Configuration.Sub;
+using ElvoTor.DataModel.SubModel.Cylinders;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
@@ -177,6 +178,27 @@ namespace ElvoTor.Tests
             Record.Exception(() => jobList.SendJobsCommand.Execute(null));
             RunAfterTheDialogs("FinishSendCylinderTasksToCKey", selected);
             Assert.Equal(plannedJobs, Get<IParameterManager>().GetParameter<SendJobsToCKeyResultParameter>().JobsSentToCKey);
+        }
+
+        [Fact]
+        public void JobThatDoesNotFitItsCylinderSidesListIsKeptBackAlsoAfterASideOfUnknownListSizes()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = OpenDemoLockchart();
+            KeyListItemElectronicKeyAdapter key = lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().First(item => item.DeviceType != KeyDeviceType.DynamicKey);
+            Click(lockchart, key, "Main door", LockchartAccessSide.B);
+            Click(lockchart, key, "Main door", LockchartAccessSide.A);
+            // Side A, checked first, has list sizes never read; side B's LOAK has no free slot left.
+            Get<ICylindersService>().GetCylindersBySystem(system.ID).Single(c => c.Name == "Main door").ListSizesB = new CylinderListSizes(3, 10, 0, 0, 0, 0) { LOAKCurrentSize = 1 };
+            ViewModelJobList jobList = OpenCylinderJobList();
+            jobList.SelectAllCommand.Execute(null);
+            ObservableCollection<Job> selected = new ObservableCollection<Job>(jobList.Items.Where(job => job.Selected));
+
+            Record.Exception(() => jobList.SendJobsCommand.Execute(null));
+            RunAfterTheDialogs("FinishSendCylinderTasksToCKey", selected);
+
+            Assert.Equal(1, Get<IParameterManager>().GetParameter<SendJobsToCKeyResultParameter>().JobsNotEnoughListSizeLOAK);
+            Assert.Equal(JobStatus.Planned, Get<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single(job => job.CylinderSide == LockchartAccessSide.B).Status);
         }
 
         [Fact]
