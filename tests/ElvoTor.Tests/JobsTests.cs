@@ -288,6 +288,22 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void OverdueKeysCheckGoesPastAHandedOutCKeyWithoutHandOutAndTellsOfTheNewNotice()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            Configuration configuration = Get<IConfigurationService>().Configuration;
+            configuration.Notifications.NotifyOverdueKeys = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            Get<ICKeysService>().CreateCKey(new CKey { IDSystem = system.ID, ID = 40, Type = CKeyType.Normal, Status = CKeyStatus.HandedOut, CLIQGroup = 1, CLIQUID = 40 });
+            List<object> told = Received<OverdueKeysNewNotificationsMessage>();
+
+            Get<IOverdueKeysNotificationsActions>().CheckForOverdueKeys(system.ID);
+
+            Assert.Single(Get<IOverdueKeysNotificationsService>().GetOverdueKeysNotificationsBySystem(system.ID));
+            Assert.Single(told);
+        }
+
+        [Fact]
         public void VisitorCreatedWithoutNumberTakesTheNextFreeVisitorNumber()
         {
             NewPerson(1, "V7", PersonType.Employee);
