@@ -156,5 +156,18 @@ namespace ElvoTor.Tests
 
             Assert.Throws<CLIQAPIACKUnknownCommandCodeException>(() => cliqAPI.Time.SetKeyValidity(CLIQAPIPDPort.Key, KeyValidityMode.Never, null, null));
         }
+
+        [Fact]
+        public void CommunicationTransactionStaysMarkedWhenAnEarlierDisposedOneIsFinalized()
+        {
+            ((System.Action)(() => new CLIQAPICommunicationTransaction().Dispose()))();
+
+            using (new CLIQAPICommunicationTransaction())
+            {
+                System.GC.Collect();
+                System.GC.WaitForPendingFinalizers();
+                Assert.True(CLIQAPICommunicationTransaction.InTransaction);
+            }
+        }
     }
 }
