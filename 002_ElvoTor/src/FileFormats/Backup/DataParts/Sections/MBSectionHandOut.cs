@@ -63,11 +63,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			PersonType = (byte)handOut.PersonType;
 			// Every time, including the hand-in time, uses the same format so the three ParseExact
 			// calls in SaveData accept them.
-			HandOutDateTime = handOut.HandOutDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
-			HandInDateTime = handOut.HandInDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+			HandOutDateTime = handOut.HandOutDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
+			HandInDateTime = handOut.HandInDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
 			IDUser = handOut.IDUser;
 			HandOutText = handOut.HandOutText;
-			CreationDateTime = handOut.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+			CreationDateTime = handOut.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
 			IDHandIn = handOut.IDHandIn;
 		}
 
