@@ -36,7 +36,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDHandOut = handIn.IDHandOut;
 			HandInText = handIn.HandInText;
 			// Formatted with the shared format so SaveData can read it back with ParseExact.
-			CreationDateTime = handIn.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+			CreationDateTime = handIn.CreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
