@@ -55,9 +55,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDEvent = eventInfo.IDEvent;
 			ElementType = (byte)eventInfo.ID.ElementType;
 			IDElement = eventInfo.ID.IDElement;
-			// ToString here uses the current culture while restore parses with the invariant
-			// culture, so the pattern must not depend on culture-specific separators or names.
-			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+			StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 			IDKeyHolder = eventInfo.IDKeyHolder;
