@@ -49,7 +49,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			IDElement = eventInfo.ID.IDElement;
 			// Must match the pattern ParseExact uses on restore, or the backup cannot be read
 			// back.
-			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+			ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 			ElementStatus = eventInfo.ElementStatus;
 			IDCKey = eventInfo.IDCKey;
 		}
