@@ -234,7 +234,7 @@ public class MBSectionConfiguration : MBDataPart
         BackupRemindersScheduleData = HexadecimalUtils.ByteArrayToHexadecimal(new BackupReminderUtils().ConfigurationBackupReminderWeekToBytes(configuration.BackupReminders));
         // Written with a fixed format constant rather than the current culture, so the value reads
         // back the same on machines with other regional settings.
-        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat);
+        LastBackupRemindersGeneratedDateTime = configuration.Notifications.LastBackupRemindersGeneratedDateTime.ToString(ElvoTor.DataModel.DateFormatter.CreationDateTimeFormat, CultureInfo.InvariantCulture);
 
         AutomaticallyDeleteAuditTrails = configuration.Retention.AutomaticallyDeleteAudiTrails;
         DaysToResetAuditTrail = configuration.Retention.DaysToResetAuditTrail;
