@@ -5,6 +5,7 @@ using System.Linq;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.AppFlow;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
@@ -15,6 +16,8 @@ using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Translations;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.MigrateImportRestore;
 using ElvoTor.Types.Others;
 using ElvoTor.Utils.DependencyInjection;
@@ -154,6 +157,26 @@ namespace ElvoTor.Tests
             Assert.Equal(new DateTime(2024, 3, 5, 14, 7, 9), person.CreationDateTime);
             // The backup holds no controller: the system's is the blank one of the demo mode.
             Assert.Equal(restored.ID, Get<IControllersService>().GetControllerBySystem(restored.ID).IDSystem);
+        }
+
+        [Fact]
+        public void FullBackup_LoadedAsDemoData_KeepsThePlannedSwitchAuditTrailJobsSetting()
+        {
+            SystemData demo = DemoModeTests.StartOnTheDemoData();
+            Cylinder office = Get<ICylindersService>().GetCylindersBySystem(demo.ID).Single(c => c.Name == "Office");
+            // What the cylinder's audit trail switch plans once its dialog is answered.
+            Get<IJobActions>().CreateCylinderJob(office, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, LockchartAccessSide.A, new JobExtraDataSwitchAuditTrail(true).Serialize());
+            MBContext backup = new MBContext() { BackupType = ManagerBackupType.Full };
+            backup.GetFullBackupContent();
+            string fileName = WriteFullBackup(backup, "secret");
+
+            DemoModeTests.StartDemoMode();
+            Assert.Equal(MBImportResult.OK, new FMBImporter().LoadDemoData(fileName, new ProtectedString("secret")));
+
+            Job job = Get<ICylinderJobsService>().GetCylinderJobsBySystem(demo.ID).Single(j => j.Reason == JobReason.SwitchAuditTrail);
+            JobExtraDataSwitchAuditTrail setting = new JobExtraDataSwitchAuditTrail();
+            setting.Deserialize(job.ExtraData);
+            Assert.True(setting.EnableAuditTrail);
         }
 
         [Fact]
