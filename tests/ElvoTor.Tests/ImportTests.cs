@@ -313,6 +313,23 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void ImportXML_OfANewSystemLeavesTheKeyLineCounterAboveTheKeyLinesAfterItsCylinderCutting()
+        {
+            DemoModeTests.StartOnTheDemoData();
+            XMLImporter importer = new XMLImporter() { InsertedCKey = ServiceLocator.Current.GetService<ICLIQAPIActions>().GetElementIdentity(CLIQAPIPDPort.SystemKey) };
+            string fileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            File.WriteAllText(fileName, "<lockingSystem exportVersion=\"2\"><mksInfo><mksName>246812</mksName></mksInfo><keyCuttings>" +
+                "<keyCutting id=\"CylinderSystemCode\"><name>C</name></keyCutting><keyCutting id=\"KC1\"><name>Staff line</name></keyCutting></keyCuttings></lockingSystem>");
+            // What the import of a new system runs in its progress view (WPF).
+            typeof(XMLImporter).GetMethod("SaveSystemData", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, new object[] { importer.ParseFile(fileName, XMLImportMode.FirstImport) });
+
+            int imported = ServiceLocator.Current.GetService<ISystemsService>().GetSystemInDatabaseBySystemNumber("246812").ID;
+            // The counter gives the ID of the next key line made in the program or by an extension.
+            int nextID = ServiceLocator.Current.GetService<ISystemCountersTransceiver>().GetSystemCountersBySystem(imported).NextIDKeyLine;
+            Assert.DoesNotContain(nextID, ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem(imported).Select(k => k.ID));
+        }
+
+        [Fact]
         public void ExportXML_WritesTheSystemAsTheXMLImporterReadsIt()
         {
             ISystemsService systemsService = ServiceLocator.Current.GetService<ISystemsService>();
