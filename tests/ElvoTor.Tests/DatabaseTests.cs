@@ -295,8 +295,8 @@ namespace ElvoTor.Tests
             }
 
             string[] connectionStrings = Regex.Matches(written(), "Data Source[^\r\n]*").Cast<Match>().Select(match => match.Value).OrderBy(value => value.Length).ToArray();
-            Assert.Equal("Data Source = 127.0.0.1;Integrated Security = True;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
-            Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = True;", connectionStrings[1]);
+            Assert.Equal("Data Source = 127.0.0.1;Integrated Security = False;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
+            Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = False;", connectionStrings[1]);
         }
 
         [Fact]
