@@ -348,6 +348,41 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void KeyGroupOfAKeyLineWithNoAccessesGetsItsRecordAfterTheKeyLines()
+        {
+            DataTable systems = new DataTable();
+            systems.Columns.Add("ID", typeof(int));
+            systems.Columns.Add("SystemNumber", typeof(string));
+            systems.Rows.Add(1, "1");
+            DataTable keyLines = RowsOf<KeyLineFieldIndexer>(row => row["ID"] = 3);
+            DataTable keyGroups = RowsOf<KeyGroupFieldIndexer>(row => { row["ID"] = 6; row["IDKeyLine"] = 3; });
+            DataTable cylinders = RowsOf<CylinderFieldIndexer>(row => { row["ID"] = 8; row["AccessesIndex"] = 1; row["Type"] = (byte)CylinderType.EM; row["ListSizesA"] = row["ListSizesB"] = new byte[24]; });
+            RecordingConnection connection = new RecordingConnection
+            {
+                Results = text => text.StartsWith("SELECT") ? systems : text.EndsWith("GetKeyLinesBySystem") ? keyLines : text.EndsWith("GetKeyGroupsBySystem") ? keyGroups : text.EndsWith("GetCylindersBySystem") ? cylinders : RowsOf<AccessesFieldIndexer>()
+            };
+
+            new DBUpdate_1140().Execute(connection);
+
+            Assert.Equal(new[] { "CreateAccesses 3", "CreateAccesses 6" }, connection.Executed.Select(command => command.Key.Substring(command.Key.LastIndexOf('.') + 1) + " " + command.Value["idKey"]));
+        }
+
+        [Fact]
+        public void EachExistingSystemGetsOneController()
+        {
+            DataTable systems = new DataTable();
+            systems.Columns.Add("SystemId", typeof(int));
+            systems.Rows.Add(1);
+            systems.Rows.Add(2);
+            List<string> run = new List<string>();
+            RecordingConnection connection = new RecordingConnection { Results = text => { run.Add(text); return text.StartsWith("SELECT") ? systems : new DataTable(); } };
+
+            new DBUpdate_2008().Execute(connection);
+
+            Assert.Equal(2, run.Count(text => text.EndsWith("CreateController")));
+        }
+
+        [Fact]
         public void PendingDBUpdatesAboveTheHighestAppliedAreAppliedInOrder()
         {
             AppliedUpToDatabaseManager databaseManager = new AppliedUpToDatabaseManager(2097);
