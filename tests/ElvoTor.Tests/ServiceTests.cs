@@ -291,6 +291,27 @@ namespace ElvoTor.Tests
             Assert.Equal(CylinderListItemType.CylinderGrouped, active[2].ID.ItemType);
             Assert.DoesNotContain(Get<ICylinderListService>().GetCylinderListBySystem(IDSystem, true, false), item => item.ID.ItemType == CylinderListItemType.CylinderGrouped);
         }
+
+        [Fact]
+        public void CylinderListHidingInactiveCylindersHidesThemAfterAReloadAndTakesCylindersCreatedTogether()
+        {
+            ICylindersService cylindersService = Get<ICylindersService>();
+            Get<ICylinderGroupsService>().DataLoaded = true;
+            cylindersService.DataLoaded = true;
+            cylindersService.CreateCylinder(NewCylinder(1, 0, CylinderStatus.Installed));
+            cylindersService.CreateCylinder(NewCylinder(2, 0, CylinderStatus.Broken));
+            ICylinderListService cylinderListService = Get<ICylinderListService>();
+            cylinderListService.GetCylinderListBySystem(IDSystem, false, true);
+
+            cylinderListService.Reset(IDSystem, false);
+            ObservableCollection<CylinderListItemAdapter> active = cylinderListService.GetCylinderListBySystem(IDSystem, false, false);
+            Assert.Equal(new[] { 1 }, IDsOf(active));
+
+            Cylinder created = NewCylinder(3, 0, CylinderStatus.InStock);
+            cylindersService.CreateCylinder(created);
+            cylinderListService.CreateMultipleCylinder(new List<Cylinder> { created });
+            Assert.Equal(new[] { 1, 3 }, IDsOf(active));
+        }
         [Fact]
         public void BrokenLostKeyListOffersTheKeyLinesGroupsHoldingAnotherUsableKey()
         {
