@@ -33,7 +33,7 @@ namespace ElvoTor.Actions
                         ElectronicKey electronicKey = electronicKeysService.GetElectronicKeyByCLIQOIdentity(idCurrentSystem, updatedKey.Group, updatedKey.UID);
                         // The key is written only when the controller's timestamp differs, so
                         // unchanged keys cause no update.
-                        if (updatedKey.UpdatedDateTime != electronicKey.LastRemoteUpdate)
+                        if (electronicKey != null && updatedKey.UpdatedDateTime != electronicKey.LastRemoteUpdate)
                         {
                             electronicKey.LastRemoteUpdate = updatedKey.UpdatedDateTime;
                             new UpdateElectronicKeyCommand().Execute(electronicKey);
