@@ -295,8 +295,8 @@ namespace ElvoTor.Tests
             }
 
             string[] connectionStrings = Regex.Matches(written(), "Data Source[^\r\n]*").Cast<Match>().Select(match => match.Value).OrderBy(value => value.Length).ToArray();
-            Assert.Equal("Data Source = 127.0.0.1;Integrated Security = True;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
-            Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = True;", connectionStrings[1]);
+            Assert.Equal("Data Source = 127.0.0.1;Integrated Security = False;Initial Catalog = master;User Id = sa;MultipleActiveResultSets = True;Connection Timeout = 120; ", connectionStrings[0]);
+            Assert.StartsWith($"Data Source = 127.0.0.1,{port};Integrated Security = False;", connectionStrings[1]);
         }
 
         [Fact]
@@ -345,6 +345,41 @@ namespace ElvoTor.Tests
 
             Assert.Equal(new[] { "CreateAccesses 3", "UpdateAccesses 4" }, connection.Executed.Select(command => command.Key.Substring(command.Key.LastIndexOf('.') + 1) + " " + command.Value["idKey"]));
             Assert.All(connection.Executed, command => Assert.Equal(new byte[] { (byte)AccessType.OFF, (byte)AccessType.Disabled }, command.Value["accessesData"]));
+        }
+
+        [Fact]
+        public void KeyGroupOfAKeyLineWithNoAccessesGetsItsRecordAfterTheKeyLines()
+        {
+            DataTable systems = new DataTable();
+            systems.Columns.Add("ID", typeof(int));
+            systems.Columns.Add("SystemNumber", typeof(string));
+            systems.Rows.Add(1, "1");
+            DataTable keyLines = RowsOf<KeyLineFieldIndexer>(row => row["ID"] = 3);
+            DataTable keyGroups = RowsOf<KeyGroupFieldIndexer>(row => { row["ID"] = 6; row["IDKeyLine"] = 3; });
+            DataTable cylinders = RowsOf<CylinderFieldIndexer>(row => { row["ID"] = 8; row["AccessesIndex"] = 1; row["Type"] = (byte)CylinderType.EM; row["ListSizesA"] = row["ListSizesB"] = new byte[24]; });
+            RecordingConnection connection = new RecordingConnection
+            {
+                Results = text => text.StartsWith("SELECT") ? systems : text.EndsWith("GetKeyLinesBySystem") ? keyLines : text.EndsWith("GetKeyGroupsBySystem") ? keyGroups : text.EndsWith("GetCylindersBySystem") ? cylinders : RowsOf<AccessesFieldIndexer>()
+            };
+
+            new DBUpdate_1140().Execute(connection);
+
+            Assert.Equal(new[] { "CreateAccesses 3", "CreateAccesses 6" }, connection.Executed.Select(command => command.Key.Substring(command.Key.LastIndexOf('.') + 1) + " " + command.Value["idKey"]));
+        }
+
+        [Fact]
+        public void EachExistingSystemGetsOneController()
+        {
+            DataTable systems = new DataTable();
+            systems.Columns.Add("SystemId", typeof(int));
+            systems.Rows.Add(1);
+            systems.Rows.Add(2);
+            List<string> run = new List<string>();
+            RecordingConnection connection = new RecordingConnection { Results = text => { run.Add(text); return text.StartsWith("SELECT") ? systems : new DataTable(); } };
+
+            new DBUpdate_2008().Execute(connection);
+
+            Assert.Equal(2, run.Count(text => text.EndsWith("CreateController")));
         }
 
         [Fact]

@@ -16,6 +16,7 @@ using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Configuration;
 using ElvoTor.DataModel.SubModel.Configuration.Sub;
+using ElvoTor.DataModel.SubModel.Cylinders;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
@@ -180,6 +181,27 @@ namespace ElvoTor.Tests
         }
 
         [Fact]
+        public void JobThatDoesNotFitItsCylinderSidesListIsKeptBackAlsoAfterASideOfUnknownListSizes()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            ViewModelFragmentLockchart lockchart = OpenDemoLockchart();
+            KeyListItemElectronicKeyAdapter key = lockchart.VerticalItems.OfType<KeyListItemElectronicKeyAdapter>().First(item => item.DeviceType != KeyDeviceType.DynamicKey);
+            Click(lockchart, key, "Main door", LockchartAccessSide.B);
+            Click(lockchart, key, "Main door", LockchartAccessSide.A);
+            // Side A, checked first, has list sizes never read; side B's LOAK has no free slot left.
+            Get<ICylindersService>().GetCylindersBySystem(system.ID).Single(c => c.Name == "Main door").ListSizesB = new CylinderListSizes(3, 10, 0, 0, 0, 0) { LOAKCurrentSize = 1 };
+            ViewModelJobList jobList = OpenCylinderJobList();
+            jobList.SelectAllCommand.Execute(null);
+            ObservableCollection<Job> selected = new ObservableCollection<Job>(jobList.Items.Where(job => job.Selected));
+
+            Record.Exception(() => jobList.SendJobsCommand.Execute(null));
+            RunAfterTheDialogs("FinishSendCylinderTasksToCKey", selected);
+
+            Assert.Equal(1, Get<IParameterManager>().GetParameter<SendJobsToCKeyResultParameter>().JobsNotEnoughListSizeLOAK);
+            Assert.Equal(JobStatus.Planned, Get<ICylinderJobsService>().GetCylinderJobsBySystem(system.ID).Single(job => job.CylinderSide == LockchartAccessSide.B).Status);
+        }
+
+        [Fact]
         public void CylinderDeletedWithAPlannedJobTakesItSoTheJobListReloadsWithoutIt()
         {
             SystemData system = DemoModeTests.StartOnTheDemoData();
@@ -263,6 +285,22 @@ namespace ElvoTor.Tests
             Record.Exception(() => actions.DeactivateEmployee(employee));
 
             Assert.Null(Get<IOverdueEmployeesNotificationsService>().GetOverdueEmployeeNotificationByIDEmployee(IDSystem, 1));
+        }
+
+        [Fact]
+        public void OverdueKeysCheckGoesPastAHandedOutCKeyWithoutHandOutAndTellsOfTheNewNotice()
+        {
+            SystemData system = DemoModeTests.StartOnTheDemoData();
+            Configuration configuration = Get<IConfigurationService>().Configuration;
+            configuration.Notifications.NotifyOverdueKeys = true;
+            Get<IConfigurationService>().UpdateConfiguration(configuration);
+            Get<ICKeysService>().CreateCKey(new CKey { IDSystem = system.ID, ID = 40, Type = CKeyType.Normal, Status = CKeyStatus.HandedOut, CLIQGroup = 1, CLIQUID = 40 });
+            List<object> told = Received<OverdueKeysNewNotificationsMessage>();
+
+            Get<IOverdueKeysNotificationsActions>().CheckForOverdueKeys(system.ID);
+
+            Assert.Single(Get<IOverdueKeysNotificationsService>().GetOverdueKeysNotificationsBySystem(system.ID));
+            Assert.Single(told);
         }
 
         [Fact]
