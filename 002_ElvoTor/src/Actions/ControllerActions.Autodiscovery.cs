@@ -89,12 +89,12 @@ namespace ElvoTor.Actions
 
                     // The list is replaced before each network so that only hosts that answered on
                     // this range are tried as controllers.
-                    ca5b3a07bf302298f5ec5ff90a4273c16 = new List<string>();
+                    respondingHosts = new List<string>();
                     LogManager.LogRemote("Clients: " + start);
                     // The event starts at one so it cannot reach zero while pings are still being
                     // queued. Each SendAsync adds one count first, and the Signal after the loop
                     // drops that starting count.
-                    c47439516559788ee3165bfcf0aca1a84 = new CountdownEvent(1);
+                    pendingPings = new CountdownEvent(1);
 
                     for (uint ip = range[0]; ip <= range[1]; ip++)
                     {
@@ -104,7 +104,7 @@ namespace ElvoTor.Actions
                         string ipAddress = networkUtils.ToIPAddress(ip).ToString();
                         Ping pingSender = new Ping();
                         pingSender.PingCompleted += Ping_Process_OnCompleted;
-                        c47439516559788ee3165bfcf0aca1a84.AddCount();
+                        pendingPings.AddCount();
                         // The address string doubles as the user token, so the completion handler
                         // gets the address that was pinged. The timeout is 1000 ms per ping.
                         pingSender.SendAsync(ipAddress.ToString(), 1000, ipAddress.ToString());
@@ -113,23 +113,23 @@ namespace ElvoTor.Actions
                     // Releasing the starting count only here makes the Wait below return once
                     // every queued ping has been counted down, or after 60 seconds. Neither result
                     // is checked, so the scan goes on with whatever replies were recorded by then.
-                    bool signalled = c47439516559788ee3165bfcf0aca1a84.Signal();
-                    bool done = c47439516559788ee3165bfcf0aca1a84.Wait(60000);
+                    bool signalled = pendingPings.Signal();
+                    bool done = pendingPings.Wait(60000);
 
-                    LogManager.LogRemote("Discovered: " + ca5b3a07bf302298f5ec5ff90a4273c16.Count() + " " + "clients running controllers.");
-                    progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_CONNECT_CLIQBASE"], 0, ca5b3a07bf302298f5ec5ff90a4273c16.Count, 0);
+                    LogManager.LogRemote("Discovered: " + respondingHosts.Count() + " " + "clients running controllers.");
+                    progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_CONNECT_CLIQBASE"], 0, respondingHosts.Count, 0);
 
-                    for (int j = 0; j < ca5b3a07bf302298f5ec5ff90a4273c16.Count; j++)
+                    for (int j = 0; j < respondingHosts.Count; j++)
                     {
                         progressActions.CancelIfNeeded(ViewProgressTaskIDs.ScanNetwork);
-                        progressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, ca5b3a07bf302298f5ec5ff90a4273c16.Count, j);
+                        progressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, respondingHosts.Count, j);
                         // Hosts are tried in order and the first one that accepts autodiscovery
                         // wins. Its address is stored as the connection parameter and no further
                         // hosts or networks are scanned.
-                        bFound = await controllersService.AutodiscoverControllerAsync(IPAddress.Parse(ca5b3a07bf302298f5ec5ff90a4273c16[j]));
+                        bFound = await controllersService.AutodiscoverControllerAsync(IPAddress.Parse(respondingHosts[j]));
                         if (bFound)
                         {
-                            ParameterManager.AddParameter(new ControllerConnectionInformationParameter(ca5b3a07bf302298f5ec5ff90a4273c16[j], true));
+                            ParameterManager.AddParameter(new ControllerConnectionInformationParameter(respondingHosts[j], true));
                             break;
                         }
 
@@ -167,9 +167,9 @@ namespace ElvoTor.Actions
                     int length = (int)(range[1] - range[0]);
                     progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_SCAN"] + ": " + start, 0, length, 0);
 
-                    ca5b3a07bf302298f5ec5ff90a4273c16 = new List<string>();
+                    respondingHosts = new List<string>();
                     LogManager.LogRemote("Clients: " + start);
-                    c47439516559788ee3165bfcf0aca1a84 = new CountdownEvent(1);
+                    pendingPings = new CountdownEvent(1);
 
                     for (uint ip = range[0]; ip <= range[1]; ip++)
                     {
@@ -183,26 +183,26 @@ namespace ElvoTor.Actions
                         string ipAddress = network.ToIPAddress(ip).ToString();
                         Ping pingSender = new Ping();
                         pingSender.PingCompleted += Ping_Process_OnCompleted;
-                        c47439516559788ee3165bfcf0aca1a84.AddCount();
+                        pendingPings.AddCount();
                         pingSender.SendAsync(ipAddress.ToString(), 1000, ipAddress.ToString());
                     }
 
-                    bool signalled = c47439516559788ee3165bfcf0aca1a84.Signal();
-                    bool done = c47439516559788ee3165bfcf0aca1a84.Wait(60000);
+                    bool signalled = pendingPings.Signal();
+                    bool done = pendingPings.Wait(60000);
 
 #pragma warning disable CA1416
-                    LogManager.LogRemote("Discovered: " + ca5b3a07bf302298f5ec5ff90a4273c16.Count() + " " + "clients running controllers.");
+                    LogManager.LogRemote("Discovered: " + respondingHosts.Count() + " " + "clients running controllers.");
 #pragma warning restore CA1416
-                    progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_CONNECT_CLIQBASE"], 0, ca5b3a07bf302298f5ec5ff90a4273c16.Count, 0);
+                    progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_CONNECT_CLIQBASE"], 0, respondingHosts.Count, 0);
 
-                    for (int j = 0; j < ca5b3a07bf302298f5ec5ff90a4273c16.Count; j++)
+                    for (int j = 0; j < respondingHosts.Count; j++)
                     {
                         progressActions.CancelIfNeeded(ViewProgressTaskIDs.ScanNetwork);
-                        progressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, ca5b3a07bf302298f5ec5ff90a4273c16.Count, j);
-                        bFound = await controllersService.AutodiscoverControllerAsync(IPAddress.Parse(ca5b3a07bf302298f5ec5ff90a4273c16[j]));
+                        progressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, respondingHosts.Count, j);
+                        bFound = await controllersService.AutodiscoverControllerAsync(IPAddress.Parse(respondingHosts[j]));
                         if (bFound)
                         {
-                            ParameterManager.AddParameter(new ControllerConnectionInformationParameter(ca5b3a07bf302298f5ec5ff90a4273c16[j], true));
+                            ParameterManager.AddParameter(new ControllerConnectionInformationParameter(respondingHosts[j], true));
                             break;
                         }
 

@@ -37,28 +37,28 @@ namespace ElvoTor.Actions
 {
     public partial class ControllerActions : ActionsBase, IControllerActions
     {
-        private static List<string> ca5b3a07bf302298f5ec5ff90a4273c16;
+        private static List<string> respondingHosts;
 
-        private static CountdownEvent c47439516559788ee3165bfcf0aca1a84;
+        private static CountdownEvent pendingPings;
 
         /// <summary>
-        /// Only a reply with Success status adds the controller ID. The Signal call runs for every
+        /// Only a reply with Success status adds the pinged address. The Signal call runs for every
         /// completed ping, successful or not, so the countdown is decremented once per ping.
         /// </summary>
         private static void Ping_Process_OnCompleted(object sender, PingCompletedEventArgs e)
         {
             var pingCompletedEventArgs = e;
-            var remoteControllerID = (string) pingCompletedEventArgs.UserState;
+            var pingedAddress = (string) pingCompletedEventArgs.UserState;
 
             if (pingCompletedEventArgs.Reply != null)
             {
                 if (pingCompletedEventArgs.Reply.Status == IPStatus.Success)
                 {
-                    ca5b3a07bf302298f5ec5ff90a4273c16.Add(remoteControllerID);
+                    respondingHosts.Add(pingedAddress);
                 }
             }
 
-            var obsoleteBool = c47439516559788ee3165bfcf0aca1a84.Signal();
+            var obsoleteBool = pendingPings.Signal();
         }
 
         private CLIQAPIFCode ConvertRemoteDeviceTypeToCLIQAPIFCode(Types.RemotePDs.RemotePDType remotePDType)
