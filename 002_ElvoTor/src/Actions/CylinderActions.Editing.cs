@@ -67,7 +67,7 @@ namespace ElvoTor.Actions
 
                 // Pending jobs block the operation outright, while planned jobs below only need
                 // the user's decision, so this check has to come first.
-                if (c7efa1b284cfd04a581e815ee51b06da6.AreTherePendingJobsForCylinder(cylinder.IDSystem, cylinder.ID, null))
+                if (CylinderJobsService.AreTherePendingJobsForCylinder(cylinder.IDSystem, cylinder.ID, null))
                 {
                     LogManager.LogTechnical("There are pending jobs for this cylinder, operation canceled!");
                     MessageDialogManager.ShowInformation(LanguageManager["CylinderHasPendingJobs"]);
@@ -76,7 +76,7 @@ namespace ElvoTor.Actions
 
                 bool delete = false;
 
-                if (c7efa1b284cfd04a581e815ee51b06da6.AreTherePlannedJobsForCylinder(cylinder.IDSystem, cylinder.ID, null))
+                if (CylinderJobsService.AreTherePlannedJobsForCylinder(cylinder.IDSystem, cylinder.ID, null))
                 {
                     // Yes means the planned jobs are removed along with the status change. No
                     // keeps them and still marks the cylinder as lost. Cancel ends the whole

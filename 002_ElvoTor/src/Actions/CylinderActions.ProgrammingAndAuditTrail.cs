@@ -140,7 +140,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("ReadAuditTrail started");
             // Check if there is already a running job
-            if (c7efa1b284cfd04a581e815ee51b06da6.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(x => x.Status == JobStatus.Running).Count > 0)
+            if (CylinderJobsService.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(x => x.Status == JobStatus.Running).Count > 0)
             {
                 MessageDialogManager.ShowInformation(LanguageManager[LanguageKeyDefinitions.Message_RunningJobFound]);
                 return;

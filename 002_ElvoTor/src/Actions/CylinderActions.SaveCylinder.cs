@@ -156,7 +156,7 @@ namespace ElvoTor.Actions
                     string text = LanguageManager[LanguageKeys.UpdatingPositions];
                     string displayText = string.Format(text, progressValue, maxValue);
 
-                    c80da91718b8b1b86ec01eea3147239ef.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, displayText, 0, maxValue, progressValue);
+                    ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, displayText, 0, maxValue, progressValue);
 
                     if (movedCylinders.Count > 0)
                     {
@@ -168,7 +168,7 @@ namespace ElvoTor.Actions
                     {
                         progressValue++;
                         displayText = string.Format(text, progressValue, maxValue);
-                        c80da91718b8b1b86ec01eea3147239ef.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, displayText, 0, maxValue, progressValue);
+                        ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, displayText, 0, maxValue, progressValue);
                         cylindersService.UpdateCylinder(movedCylinders[cCount]);
                     }
 
@@ -206,7 +206,7 @@ namespace ElvoTor.Actions
                             ObservableCollection<Accesses> allAccesses = accessesService.GetAccessesBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                             int allAccessesCount = allAccesses.Count;
 
-                            c80da91718b8b1b86ec01eea3147239ef.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder, LanguageManager[LanguageKeys.UpdatingAccesses], "");
+                            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder, LanguageManager[LanguageKeys.UpdatingAccesses], "");
 
                             for (int accessesCount = 0; accessesCount < allAccessesCount; accessesCount++)
                             {
@@ -230,7 +230,7 @@ namespace ElvoTor.Actions
                     {
                         if (oldCylinderGroup.ID != 0) //dann gibt es die alte CylinderGroup schon in der Datenbank und alle Zugänge dieser Schließanlage müssen nun auf die alte CylinderGroup überprüft werden
                         {
-                            c80da91718b8b1b86ec01eea3147239ef.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder, LanguageManager[LanguageKeys.UpdatingAccesses], "");
+                            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder, LanguageManager[LanguageKeys.UpdatingAccesses], "");
 
                             ObservableCollection<Accesses> allAccesses = accessesService.GetAccessesBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                             int allAccessesCount = allAccesses.Count;
@@ -281,13 +281,13 @@ namespace ElvoTor.Actions
 
                 // Closes the view for UpdateCylinder, although the position progress above was
                 // reported under UpdateCylinderGroup.
-                c80da91718b8b1b86ec01eea3147239ef.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
             }
             catch (Exception e)
             {
                 // Errors are handed to the progress view under UpdateCylinder and are not rethrown
                 // from here.
-                c80da91718b8b1b86ec01eea3147239ef.ThrowProgressException(ViewProgressTaskIDs.UpdateCylinder, e);
+                ProgressViewActions.ThrowProgressException(ViewProgressTaskIDs.UpdateCylinder, e);
             }
         }
 

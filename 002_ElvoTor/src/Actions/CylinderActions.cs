@@ -68,22 +68,6 @@ namespace ElvoTor.Actions
         private ICylinderJobsService cylinderJobsService;
 
         /// <summary>
-        /// Service to manage the cylinders jobs.
-        /// </summary>
-        private ICylinderJobsService c7efa1b284cfd04a581e815ee51b06da6
-        {
-            get { return CylinderJobsService; }
-        }
-
-        /// <summary>
-        /// Actions to the view managing the application progress.
-        /// </summary>
-        private IProgressViewActions c80da91718b8b1b86ec01eea3147239ef
-        {
-            get { return ProgressViewActions; }
-        }
-
-        /// <summary>
         /// Constructor.
         /// </summary>
         public CylinderActions()
