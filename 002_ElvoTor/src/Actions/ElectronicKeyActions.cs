@@ -81,10 +81,10 @@ namespace ElvoTor.Actions
         /// The service is resolved from the ServiceLocator on first use and then cached for the
         /// lifetime of this instance. The three properties below work the same way.
         /// </summary>
-        private IProgressViewActions progressViewActions1 { get { if (progressViewActions == null) { progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>(); } return progressViewActions; } }
-        private ICKeysService cKeysService1 { get { if (cKeysService == null) { cKeysService = ServiceLocator.Current.GetService<ICKeysService>(); } return cKeysService; } }
-        private ICylindersService cylindersService1 { get { if (cylindersService == null) { cylindersService = ServiceLocator.Current.GetService<ICylindersService>(); } return cylindersService; } }
-        private IRemotePDsService remotePDsService1 { get { if (remotePDsService == null) { remotePDsService = ServiceLocator.Current.GetService<IRemotePDsService>(); } return remotePDsService; } }
+        private IProgressViewActions ProgressViewActions { get { if (progressViewActions == null) { progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>(); } return progressViewActions; } }
+        private ICKeysService CKeysService { get { if (cKeysService == null) { cKeysService = ServiceLocator.Current.GetService<ICKeysService>(); } return cKeysService; } }
+        private ICylindersService CylindersService { get { if (cylindersService == null) { cylindersService = ServiceLocator.Current.GetService<ICylindersService>(); } return cylindersService; } }
+        private IRemotePDsService RemotePDsService { get { if (remotePDsService == null) { remotePDsService = ServiceLocator.Current.GetService<IRemotePDsService>(); } return remotePDsService; } }
 
         #region Public Methods
 
@@ -584,7 +584,7 @@ namespace ElvoTor.Actions
 
                 // All status and access changes run inside the progress task. Events, logs and
                 // messages below are issued only after it returns.
-                progressViewActions1.ShowProgressView(
+                ProgressViewActions.ShowProgressView(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken,
                     LanguageManager["TitleMarkElectronicKeyAsBroken"],
                     false,
@@ -788,7 +788,7 @@ namespace ElvoTor.Actions
                     selectedCylinderLostListParameter = ParameterManager.GetParameter<SelectedKeyLostCylinderListParameter>();
                 }
 
-                progressViewActions1.ShowProgressView(
+                ProgressViewActions.ShowProgressView(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                     LanguageManager["TitleMarkElectronicKeyAsLost"],
                     false,
@@ -1202,7 +1202,7 @@ namespace ElvoTor.Actions
                     }
                 }
                 
-                progressViewActions1.ShowProgressView(
+                ProgressViewActions.ShowProgressView(
                     ViewProgressTasks.ViewProgressTaskIDs.CopyElectronicKey,
                     LanguageManager["TitleCopyElectronicKey"],
                     false,
@@ -1612,7 +1612,7 @@ namespace ElvoTor.Actions
                 // it.
                 using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
-                    progressViewActions1.SetProgressViewText(
+                    ProgressViewActions.SetProgressViewText(
                         ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                         LanguageManager["TextChangingElectronicKeyStatus"], "");
 
@@ -1634,7 +1634,7 @@ namespace ElvoTor.Actions
                     // fails.
                     if (keyToCopyAccesses != null && keyCanBeReachedFromPDToCopyAccesses && copyValidity)
                     {
-                        progressViewActions1.SetProgressViewText(
+                        ProgressViewActions.SetProgressViewText(
                             ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                             LanguageManager["TextInitializingElectronicKey"], "");
 
@@ -1682,7 +1682,7 @@ namespace ElvoTor.Actions
 
                         if (copySchedule)
                         {
-                            progressViewActions1.SetProgressViewText(
+                            ProgressViewActions.SetProgressViewText(
                                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                                 LanguageManager["TextCopyingSchedule"], "");
 
@@ -1763,14 +1763,14 @@ namespace ElvoTor.Actions
             catch (Exception ex)
             {
                 MessageDialogManager.ShowError(LanguageManager["TextThereWasAProblemMarkingElectronicKeyAsBroken"]);
-                progressViewActions1.ThrowProgressException(
+                ProgressViewActions.ThrowProgressException(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, ex);
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
             }
             finally
             {
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
             }
         }
@@ -1786,7 +1786,7 @@ namespace ElvoTor.Actions
             {
                 using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
-                    progressViewActions1.SetProgressViewText(
+                    ProgressViewActions.SetProgressViewText(
                         ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken,
                         LanguageManager["TextChangingElectronicKeyStatus"], "");
 
@@ -1809,7 +1809,7 @@ namespace ElvoTor.Actions
 
                     if (keyToCopyAccesses != null && keyCanBeReachedFromPDToCopyAccesses && copyValidity)
                     {
-                        progressViewActions1.SetProgressViewText(
+                        ProgressViewActions.SetProgressViewText(
                          ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken,
                          LanguageManager["TextInitializingElectronicKey"], "");
 
@@ -1860,7 +1860,7 @@ namespace ElvoTor.Actions
 
                         if (copySchedule)
                         {
-                            progressViewActions1.SetProgressViewText(
+                            ProgressViewActions.SetProgressViewText(
                                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken,
                                 LanguageManager["TextCopyingSchedule"], "");
 
@@ -1933,14 +1933,14 @@ namespace ElvoTor.Actions
             catch (Exception ex)
             {
                 MessageDialogManager.ShowError(LanguageManager["TextThereWasAProblemMarkingElectronicKeyAsBroken"]);
-                progressViewActions1.ThrowProgressException(
+                ProgressViewActions.ThrowProgressException(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken, ex);
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken);
             }
             finally
             {
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                     ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsBroken);
             }
         }
@@ -1949,7 +1949,7 @@ namespace ElvoTor.Actions
             ElectronicKey sourceKey, 
             ElectronicKey targetKey)
         {
-            progressViewActions1.SetProgressViewText(
+            ProgressViewActions.SetProgressViewText(
                 ViewProgressTasks.ViewProgressTaskIDs.CopyElectronicKey,
                 LanguageManager["TextInitializingElectronicKey"], "");
             
@@ -2145,7 +2145,7 @@ namespace ElvoTor.Actions
                 // block.
                 MessageManager.Process<StartSavingAuditTrailsMessage>(new StartSavingAuditTrailsMessage());
 
-                progressViewActions1.SetProgressViewBarMode(
+                ProgressViewActions.SetProgressViewBarMode(
                        ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail,
                        true, true);
 
@@ -2155,7 +2155,7 @@ namespace ElvoTor.Actions
                     ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, auditTrailFilter,
                     () => 
                     {
-                        if (progressViewActions1.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
+                        if (ProgressViewActions.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
                         {
                             return true;
                         }
@@ -2167,7 +2167,7 @@ namespace ElvoTor.Actions
                 // requested.
                 if (auditTrailItems == null)
                 {
-                    if (progressViewActions1.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
+                    if (ProgressViewActions.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
                     {
                         LogManager.LogTechnical("ActionsElectronicKeys.ReadElectronicKeyAuditTrailTask.CancelDetected.Begin");
 
@@ -2181,11 +2181,11 @@ namespace ElvoTor.Actions
 
                 int length = modelItems.Count;
 
-                progressViewActions1.SetProgressViewBarMode(
+                ProgressViewActions.SetProgressViewBarMode(
                        ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail,
                        true, false);
 
-                progressViewActions1.SetProgressViewProgressBarData(
+                ProgressViewActions.SetProgressViewProgressBarData(
                         ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail,
                         1, length, 0);
 
@@ -2200,12 +2200,12 @@ namespace ElvoTor.Actions
                     LogManager.LogTechnical("ElectronicKeyActions.ReadAuditTrail.CreateAuditTrails.Insert: Start");
                     for (int index = 0; index < length; index++)
                     {
-                        progressViewActions1.CancelIfNeeded(
+                        ProgressViewActions.CancelIfNeeded(
                             ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail);
 
                         // Progress reads "index+1 of length". For example, the 5th of 20 items
                         // shows 5/20.
-                        progressViewActions1.SetProgressViewTextAndProgressBarData(
+                        ProgressViewActions.SetProgressViewTextAndProgressBarData(
                                 ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail,
                                 string.Format(textSavingAuditTrail, (index + 1).ToString(), length.ToString()),
                                 1, length, index + 1);
@@ -2231,7 +2231,7 @@ namespace ElvoTor.Actions
 
                 MessageDialogManager.ShowInformation(LanguageManager["TextReadAuditTrailWasCanceled"]);
 
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                          ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
             catch (Exception ex)
@@ -2240,21 +2240,21 @@ namespace ElvoTor.Actions
 
                 MessageDialogManager.ShowError(LanguageManager["TextAnUnexceptedErrorOccurredDuringReadAuditTrail"]);
 
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                          ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
             finally
             {
                 MessageManager.Process<FinishSavingAuditTrailsMessage>(new FinishSavingAuditTrailsMessage());
 
-                progressViewActions1.CloseViewProgress(
+                ProgressViewActions.CloseViewProgress(
                          ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
         }
 
         private bool progressViewCancelChecker()
         {
-            if (progressViewActions1.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
+            if (ProgressViewActions.IsCancelRequested(ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail))
             {
                 return true;
             }
@@ -2293,7 +2293,7 @@ namespace ElvoTor.Actions
             {
                 keyAuditTrail.IDCylinder = 0;
 
-                var cKeyReference = cKeysService1.GetCKeyByCLIQOIdentity(
+                var cKeyReference = CKeysService.GetCKeyByCLIQOIdentity(
                     electronicKey.IDSystem,
                     auditTrailEvent.Group, auditTrailEvent.UID);
 
@@ -2323,7 +2323,7 @@ namespace ElvoTor.Actions
             {
                 keyAuditTrail.IDCKey = 0;
                 keyAuditTrail.IDCylinder = 0;
-                var remotePD = remotePDsService1.GetRemotePDByGRUID(
+                var remotePD = RemotePDsService.GetRemotePDByGRUID(
                     electronicKey.IDSystem,
                     auditTrailEvent.Group, auditTrailEvent.UID);
 
@@ -2337,7 +2337,7 @@ namespace ElvoTor.Actions
                 keyAuditTrail.IDCKey = 0;
                 keyAuditTrail.IDRemotePD = 0;
 
-                var cylinder = cylindersService1.GetCylinderByCLIQIdentity(
+                var cylinder = CylindersService.GetCylinderByCLIQIdentity(
                     electronicKey.IDSystem,
                     auditTrailEvent.Group, auditTrailEvent.UID);
 
@@ -2572,7 +2572,7 @@ namespace ElvoTor.Actions
 
         private void IssueKeyLost(ElectronicKey electronicKey, ObservableCollection<KeyLostAffectedCylinderItem> cylinderKeyLostList)
         {
-            progressViewActions1.SetProgressViewBarMode(
+            ProgressViewActions.SetProgressViewBarMode(
                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 true, false);
 
@@ -2582,18 +2582,18 @@ namespace ElvoTor.Actions
 
             var lockchartTranstion = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
 
-            progressViewActions1.SetProgressViewText(
+            ProgressViewActions.SetProgressViewText(
                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 string.Format(text, 0, cylinderLostCount), "");
 
-            progressViewActions1.SetProgressViewProgressBarData(
+            ProgressViewActions.SetProgressViewProgressBarData(
                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,0, cylinderLostCount, 0);
 
             for (int index = 0; index < cylinderLostCount; index++)
             {
                 var lostCylinder = cylinderKeyLostList[index];
 
-                progressViewActions1.SetProgressViewTextAndProgressBarData(
+                ProgressViewActions.SetProgressViewTextAndProgressBarData(
                                 ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost,
                                 string.Format(text, (index + 1), cylinderLostCount), 
                                 0, cylinderLostCount, index + 1);
@@ -2775,7 +2775,7 @@ namespace ElvoTor.Actions
 
             if (copySchedule)
             {
-                progressViewActions1.SetProgressViewText(
+                ProgressViewActions.SetProgressViewText(
                     ViewProgressTasks.ViewProgressTaskIDs.CopyElectronicKey,
                     LanguageManager["TextCopyingSchedule"], "");
 
@@ -2932,7 +2932,7 @@ namespace ElvoTor.Actions
             targetKey.UseSchedule = sourceKey.UseSchedule;
 
             //Close the progress view
-            progressViewActions1.CloseViewProgress(ViewProgressTasks.ViewProgressTaskIDs.CopyElectronicKey);
+            ProgressViewActions.CloseViewProgress(ViewProgressTasks.ViewProgressTaskIDs.CopyElectronicKey);
         }
 
         #endregion
