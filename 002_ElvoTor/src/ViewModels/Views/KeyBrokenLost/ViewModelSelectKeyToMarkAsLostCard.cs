@@ -117,7 +117,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                 {
                     // Created on first access, so every command that reads its data context works
                     // on the same fragment instance.
-                    _FragmentKeys = new FragmentKeysInPossessionList(BizTypeFieldLanguageKeysInPossessionPersonKeysInPossessionListBiz.Keys);
+                    _FragmentKeys = new FragmentKeysInPossessionList(KeysInPossessionListFragmentIDs.Keys);
                 }
 
                 return _FragmentKeys;
