@@ -34,8 +34,8 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                 // Resetting the cached key and announcing CKey as well keeps bindings on the key
                 // in step with the new id.
                 _CKey = null;
-                this.Changed(M.CylinderFirmwareUpgradeSession_IDCKey);
-                this.Changed(M.CylinderFirmwareUpgradeSession_CKey);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSession_IDCKey);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSession_CKey);
             }
         }
 
@@ -70,7 +70,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _SessionDateTime = value;
-                this.Changed(M.CylinderFirmwareUpgradeSession_SessionDateTime);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSession_SessionDateTime);
             }
         }
 

@@ -32,7 +32,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _IDSession = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_IDSession);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_IDSession);
             }
         }
 
@@ -52,8 +52,8 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                 // Clears the cached cylinder so the next read resolves the new id. Both the id and
                 // Cylinder are announced, so bindings to either one refresh.
                 _Cylinder = null;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_IDCylinder);
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_Cylinder);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_IDCylinder);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_Cylinder);
             }
         }
 
@@ -85,7 +85,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _Side = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_Side);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_Side);
             }
         }
 
@@ -106,7 +106,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _Command = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_Command);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_Command);
             }
         }
 
@@ -123,7 +123,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _CommandResult = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_CommandResult);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_CommandResult);
             }
         }
 
@@ -140,7 +140,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
                     return;
 
                 _ActiveFirmware = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_ActiveFirmware);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_ActiveFirmware);
             }
         }
 
@@ -160,7 +160,7 @@ namespace ElvoTor.DataModel.CylinderFirmwareUpgrade
             set
             {
                 _FirmwareVersion = value;
-                this.Changed(M.CylinderFirmwareUpgradeSessionItem_FirmwareVersion);
+                this.Changed(PropertyNames.CylinderFirmwareUpgradeSessionItem_FirmwareVersion);
             }
         }
 

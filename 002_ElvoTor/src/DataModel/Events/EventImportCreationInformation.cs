@@ -31,7 +31,7 @@ namespace ElvoTor.DataModel.Events
                     return;
 
                 _IDEvent = value;
-                this.Changed(M.EventImportCreationInformation_IDEvent);
+                this.Changed(PropertyNames.EventImportCreationInformation_IDEvent);
             }
         }
 
@@ -45,7 +45,7 @@ namespace ElvoTor.DataModel.Events
                     return;
 
                 _ImportCreationDateTime = value;
-                this.Changed(M.EventImportCreationInformation_ImportCreationDateTime);
+                this.Changed(PropertyNames.EventImportCreationInformation_ImportCreationDateTime);
             }
         }
 
@@ -65,7 +65,7 @@ namespace ElvoTor.DataModel.Events
                 // its user.
                 _CKey = null;
                 _CKeyUser = null;
-                this.Changed(M.EventImportCreationInformation_IDCKey);
+                this.Changed(PropertyNames.EventImportCreationInformation_IDCKey);
             }
         }
 
@@ -164,7 +164,7 @@ namespace ElvoTor.DataModel.Events
                     return;
 
                 _ElementStatus = value;
-                this.Changed(M.EventImportCreationInformation_ElementStatus);
+                this.Changed(PropertyNames.EventImportCreationInformation_ElementStatus);
             }
         }
 

@@ -4,7 +4,7 @@ namespace ElvoTor.Utils
     /// Names of the data model's properties, as their change notifications announce them:
     /// Class_Property holds "Property".
     /// </summary>
-    public static class M
+    public static class PropertyNames
     {
         public const string CylinderFirmwareUpgradeSessionItem_ActiveFirmware = "ActiveFirmware";
         public const string CylinderFirmwareUpgradeSessionItem_Command = "Command";
