@@ -169,7 +169,7 @@ namespace WPFInstaller.Managers.Installation
                         MessageManager.Send(new InstallActionStartedMessage(InstallStepType.Uninstall));
                     }
 
-                    // A false result from the removal at step 89 is passed in and is never reset
+                    // A false result from the update's removal above is passed in and is never reset
                     // to true. So a failed removal during an update keeps the final result false.
                     result = executeBatFile(install, uninstall, result, appInstalled, uninstallParameters, installParameters, path2, parameters, path);
                 }
