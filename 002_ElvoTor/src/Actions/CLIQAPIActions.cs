@@ -121,7 +121,7 @@ namespace ElvoTor.Actions
                 return false;
             // This differs from IsMasterOrSubMasterCKeyInserted only here. UIDs of 32769 and above
             // are rejected, so 32768 passes and 32769 fails.
-            if (element.UID >= 32769)
+            if (element.UID >= CLIQ.CLIQObjects.FirstSubMasterCKeyUID.Value)
                 return false;
 
             return true;
