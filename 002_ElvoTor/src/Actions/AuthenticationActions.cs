@@ -1511,7 +1511,7 @@ namespace ElvoTor.Actions
                 return false;
             }
 
-            if (cKeyElementIdentity.UID >= (int)FirstSubMasterCKeyUID.Value)
+            if (cKeyElementIdentity.UID >= FirstSubMasterCKeyUID.Value)
             {
                 return false;
             }
@@ -2538,7 +2538,7 @@ namespace ElvoTor.Actions
                     return false;
                 }
 
-                if (cliqOIdentity.UID >= (int)FirstSubMasterCKeyUID.Value)
+                if (cliqOIdentity.UID >= FirstSubMasterCKeyUID.Value)
                 {
                     return false;
                 }

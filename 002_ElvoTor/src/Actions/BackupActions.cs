@@ -99,7 +99,7 @@ namespace ElvoTor.Actions
                 return;
             }
             //Exporter
-            MBExportResult exportResult = ((IFMBExporter)new FMBExporter()).Export(filename, password);
+            MBExportResult exportResult = new FMBExporter().Export(filename, password);
             LogManager.LogTechnical("DoBackup -> ExportResult = " + exportResult.ToString());                        
             if (exportResult == MBExportResult.Cancelled)
             {
@@ -165,7 +165,7 @@ namespace ElvoTor.Actions
                 LanguageManager.LoadLanguage(currentLanguage);
             }
             //Exporter
-            MBExportResult exportResult = ((ISMBExporter)new SMBExporter()).Export(filename, ProgramContext.Current.System.CurrentSystem.ID);
+            MBExportResult exportResult = new SMBExporter().Export(filename, ProgramContext.Current.System.CurrentSystem.ID);
             LogManager.LogTechnical("DoBackup -> ExportResult = " + exportResult.ToString());
             // An automatic run shows no dialogs at all, and it also skips removing the reminder
             // notification and writing the business log, even when the export succeeded.
@@ -224,7 +224,7 @@ namespace ElvoTor.Actions
                 return new MigrateImportRestoreResult(MigrateImportRestoreOperation.Restore, false, false);
             }            
             //Import
-            MBImportResult importResult = ((IFMBImporter)new FMBImporter()).Import(filenameToImport, password);
+            MBImportResult importResult = new FMBImporter().Import(filenameToImport, password);
             LogManager.LogTechnical("RestoreFullBackup -> importResult = " + importResult.ToString());
             if (importResult == MBImportResult.Cancelled)
             {

@@ -172,7 +172,7 @@ namespace ElvoTor.Actions
                     int cylindersSize = cylinders.Count;
                     for (var i = 0; i < cylindersSize; i++)
                     {
-                        Cylinder cylinder = (Cylinder)cylinders[i];
+                        Cylinder cylinder = cylinders[i];
                         AccessTypes accessTypes = cylinderAccesses.GetAccess(cylinder.AccessesIndex);
 
                         for (var j = 1; j <= 2; j++)
@@ -432,7 +432,7 @@ namespace ElvoTor.Actions
                 {
                     deliveryCount = deliveryCount + 1;
 
-                    KeyAdvancedScheduleSlot keyAdvancedScheduleSlot = (KeyAdvancedScheduleSlot)advancedSchedule.Slots[i];
+                    KeyAdvancedScheduleSlot keyAdvancedScheduleSlot = advancedSchedule.Slots[i];
 
                     // Slot numbers are 1-based. Convert.ToByte throws OverflowException above 255,
                     // so a slot index of 255 or more fails the whole job.

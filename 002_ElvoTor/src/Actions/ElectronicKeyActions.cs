@@ -632,8 +632,8 @@ namespace ElvoTor.Actions
                                 ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                                 ProgramContext.Current.System.CurrentSystem.SystemNumber, //Key System
                                 FCode.FromCLIQAPIFCode(electronicKey.CLIQFCode).ToLogBusiness(),
-                                (int)electronicKey.BRISANIAGroup,
-                                (int)electronicKey.CLIQUID),
+                                electronicKey.BRISANIAGroup,
+                                electronicKey.CLIQUID),
                             "Electronic key set as broken"));
 
                 MessageDialogManager.ShowInformation(LanguageManager["TextKeyHasBeenMarkedAsBroken"]);
@@ -833,8 +833,8 @@ namespace ElvoTor.Actions
                                 ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                                 ProgramContext.Current.System.CurrentSystem.SystemNumber, //Key System
                                 FCode.FromCLIQAPIFCode(electronicKey.CLIQFCode).ToLogBusiness(),
-                                (int)electronicKey.BRISANIAGroup,
-                                (int)electronicKey.CLIQUID),
+                                electronicKey.BRISANIAGroup,
+                                electronicKey.CLIQUID),
                             "Electronic key set as lost"));
 
                 MessageDialogManager.ShowInformation(LanguageManager["TextKeyHasBeenMarkedAsLost"]);
@@ -1012,8 +1012,8 @@ namespace ElvoTor.Actions
                                 ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                                 ProgramContext.Current.System.CurrentSystem.SystemNumber, //System Key
                                 FCode.FromCLIQAPIFCode(electronicKey.CLIQFCode).ToLogBusiness(),
-                                (int)electronicKey.BRISANIAGroup,
-                                (int)electronicKey.CLIQUID),
+                                electronicKey.BRISANIAGroup,
+                                electronicKey.CLIQUID),
                             "Electronic key returned to system"));
 
                 MessageDialogManager.ShowInformation(LanguageManager["TextKeyReturnedToSystem"]);
@@ -1220,8 +1220,8 @@ namespace ElvoTor.Actions
                             ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                             ProgramContext.Current.System.CurrentSystem.SystemNumber, //System Key
                             FCode.FromCLIQAPIFCode(sourceKey.CLIQFCode).ToLogBusiness(),
-                            (int)sourceKey.BRISANIAGroup,
-                            (int)sourceKey.CLIQUID),
+                            sourceKey.BRISANIAGroup,
+                            sourceKey.CLIQUID),
                         "Electronic key copied"));
 
                 // The final message depends on reachability. A target that was not in the port

@@ -194,7 +194,7 @@ namespace ElvoTor.StyleSelectors
                         // grid.
                         if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container) != null)
                         {
-                            if (((CustomControls.CustomRadGridView)CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container)).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
+                            if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
                                 return (Style)Application.Current.FindResource("ProhibitedRow");
                         }
 
@@ -206,7 +206,7 @@ namespace ElvoTor.StyleSelectors
                         // plain variant is used.
                         if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container) != null)
                         {
-                            if (((CustomControls.CustomRadGridView)CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container)).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
+                            if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
                                 return (Style)Application.Current.FindResource("InfoRow1");
                         }
 
@@ -217,7 +217,7 @@ namespace ElvoTor.StyleSelectors
                 {
                     if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container) != null)
                     {
-                        if (((CustomControls.CustomRadGridView)CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container)).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
+                        if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
                             return (Style)Application.Current.FindResource("BoldInfoRow1");
                     }
 
@@ -229,7 +229,7 @@ namespace ElvoTor.StyleSelectors
                     {
                         if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container) != null)
                         {
-                            if (((CustomControls.CustomRadGridView)CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container)).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
+                            if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
                                 return (Style)Application.Current.FindResource("ProhibitedRow");
                         }
 
@@ -239,7 +239,7 @@ namespace ElvoTor.StyleSelectors
                     {
                         if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container) != null)
                         {
-                            if (((CustomControls.CustomRadGridView)CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container)).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
+                            if (CustomControls.VisualTreeHelperExt.TryFindParent<CustomControls.CustomRadGridView>(container).DataContext is ViewModels.Fragments.Lockchart.ViewModelFragmentLockchart)
                                 return (Style)Application.Current.FindResource("AssOrderedRow");
                         }
 

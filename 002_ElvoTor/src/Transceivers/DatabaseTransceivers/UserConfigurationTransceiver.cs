@@ -50,8 +50,8 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     cmd.AddParameter("lockchartShowOnlyElectronic", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowOnlyElectronic);
                     cmd.AddParameter("personListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.PersonListShowAll);
                     cmd.AddParameter("remoteListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.RemoteListShowAll);
-                    cmd.AddParameter("lockchartShowStates", DatabaseParameterFieldType.Integer, (int)userConfiguration.Lists.LockchartShowStates);
-                    cmd.AddParameter("lockchartShowStructure", DatabaseParameterFieldType.Integer, (int)userConfiguration.Lists.LockchartShowStructure);
+                    cmd.AddParameter("lockchartShowStates", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStates);
+                    cmd.AddParameter("lockchartShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStructure);
 
                     int numRows = cmd.Execute();
                     if (numRows != 1)
@@ -127,8 +127,8 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     cmd.AddParameter("lockchartShowOnlyElectronic", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowOnlyElectronic);
                     cmd.AddParameter("personListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.PersonListShowAll);
                     cmd.AddParameter("remoteListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.RemoteListShowAll);
-                    cmd.AddParameter("lockchartShowStates", DatabaseParameterFieldType.Integer, (int)userConfiguration.Lists.LockchartShowStates);
-                    cmd.AddParameter("lockchartShowStructure", DatabaseParameterFieldType.Integer, (int)userConfiguration.Lists.LockchartShowStructure);
+                    cmd.AddParameter("lockchartShowStates", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStates);
+                    cmd.AddParameter("lockchartShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStructure);
 
                     int numRows = cmd.Execute();
                     if (numRows != 1)

@@ -1815,7 +1815,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
             if (auxCylinder is CylinderListItemCylinderGroupedAdapter)
             {
-                var cylinderItemGrouped = (DataItems.First(c => c.ID.ID == ((CylinderListItemCylinderAdapter)auxCylinder).UnderlyingCylinder.IDCylinderGroup && c.Type == CylinderListItemTypeType.G));
+                var cylinderItemGrouped = (DataItems.First(c => c.ID.ID == auxCylinder.UnderlyingCylinder.IDCylinderGroup && c.Type == CylinderListItemTypeType.G));
                 CylinderListService.UpdateCylinderGroup((CylinderListItemCylinderGroupAdapter)cylinderItemGrouped);
             }
 

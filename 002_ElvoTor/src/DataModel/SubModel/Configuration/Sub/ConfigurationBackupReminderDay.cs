@@ -47,7 +47,7 @@ namespace ElvoTor.DataModel.SubModel.Configuration.Sub
                 // Resolved on first use rather than in the constructor, so the service locator
                 // must be ready before the first change.
                 if (_MessageManager == null)
-                    _MessageManager = (IMessageManager)ServiceLocator.Current.GetService<IMessageManager>();
+                    _MessageManager = ServiceLocator.Current.GetService<IMessageManager>();
                 return _MessageManager;
             }
         }
