@@ -2015,7 +2015,7 @@ namespace ElvoTor.Actions
             // Prepare view parameters.
             ParameterManager.AddParameter(new ShowTypePINParameter(systemNumber, isApproverUser, cKeyMarking));
             // Show type PIN or PUL view.
-            ViewTypePIN viewResult = ViewManager.ShowViewDialog<ViewTypePIN>("VIEW_NAME_TYPE_PIN");
+            ViewManager.ShowViewDialog<ViewTypePIN>("VIEW_NAME_TYPE_PIN");
             // Check view result.
             if (ParameterManager.ExistsParameter<AuthenticationResultParameter>() == false)
             {
@@ -2155,7 +2155,7 @@ namespace ElvoTor.Actions
                 LogManager.LogTechnical("Show Login ViewCKey.");
 
                 // Show view login CKey.
-                ViewNewLogin viewResult = ViewManager.ShowViewDialog<ViewNewLogin>("VIEW_NAME_LOGIN");
+                ViewManager.ShowViewDialog<ViewNewLogin>("VIEW_NAME_LOGIN");
                 // Check view result.
                 if (ParameterManager.ExistsParameter<AuthenticationResultParameter>() == false)
                 {
@@ -2271,7 +2271,7 @@ namespace ElvoTor.Actions
             LogManager.LogTechnical("Show login view for self User login.");
 
             // Show login CKey view.
-            ViewUserLogin viewResult = ViewManager.ShowViewDialog<ViewUserLogin>("VIEW_NAME_LOGIN");
+            ViewManager.ShowViewDialog<ViewUserLogin>("VIEW_NAME_LOGIN");
             // Check view result.
             if (ParameterManager.ExistsParameter<AuthenticationCredentialsResultParameter>() == false)
             {

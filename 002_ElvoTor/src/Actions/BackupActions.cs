@@ -291,7 +291,7 @@ namespace ElvoTor.Actions
                 // Check if there is a support code
                 if(MessageDialogManager.ShowInformation(String.Format(LanguageManager[TDefaultValues.SHOWSUPPORT], systemNumber), HiddenShortcut.Support) == MessageDialogButtonType.Hidden)
                 {
-                    ViewSupportCode viewSupportCode = ViewManager.ShowViewDialog<ViewSupportCode>(KeysView.KEY_VIEW_SUPPORTCODE);
+                    ViewManager.ShowViewDialog<ViewSupportCode>(KeysView.KEY_VIEW_SUPPORTCODE);
                     // The support code dialog leaves its result in a parameter. If no parameter
                     // exists, the dialog was dismissed; if it exists but is not Correct, the code
                     // was wrong. Both cases abort.

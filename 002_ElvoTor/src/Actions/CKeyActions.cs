@@ -46,7 +46,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("CKeyActions.ShowContextMenu");
 
-            var viewContextMenuCKey = ViewManager.ShowViewDialog<ViewContextMenuCKey>("CKeyContextMenuTitleText");
+            ViewManager.ShowViewDialog<ViewContextMenuCKey>("CKeyContextMenuTitleText");
         }
 
         // ----------------------------------------------------------------
@@ -55,14 +55,14 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("CKeyActions.ShowCard");
 
-            var viewCKeyCard = ViewManager.ShowViewDialog<ViewCKeyCard>("CKeyCardTitleText");
+            ViewManager.ShowViewDialog<ViewCKeyCard>("CKeyCardTitleText");
         }
 
         // ----------------------------------------------------------------
 
         public void ShowLockchart()
         {
-            var viewLockchartCKeys = ViewManager.ShowViewDialog<ViewLockchartCKeys>("LockchartCKeysTitleText");
+            ViewManager.ShowViewDialog<ViewLockchartCKeys>("LockchartCKeysTitleText");
         }
 
         // ----------------------------------------------------------------
@@ -134,7 +134,7 @@ namespace ElvoTor.Actions
             {
                 LogManager.LogTechnical("ViewCKeyActions.ShowResetPIN.SetPINData");
 
-                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>("ResetCKeyPINText");
+                ViewManager.ShowViewDialog<ViewResetCKeyPIN>("ResetCKeyPINText");
 
                 // The dialog adds the parameter only when the user confirms. If it is absent, the
                 // user cancelled, and the method returns false without touching the key.
@@ -336,7 +336,7 @@ namespace ElvoTor.Actions
             {
                 LogManager.LogTechnical("ViewCKeyActions.ShowResetPIN.SetPINData");
 
-                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>("ResetCKeyPINText");
+                ViewManager.ShowViewDialog<ViewResetCKeyPIN>("ResetCKeyPINText");
 
                 if (!ParameterManager.ExistsParameter<ResetCKeyPINParameter>())
                 {

@@ -53,7 +53,7 @@ namespace ElvoTor.Actions
             // be registered before the view is shown.
             ParameterManager.AddParameter(new ColumnsSectionParameter(section,fieldsAfected));
             // This blocks until the column selection dialog closes. The view returned is not used.
-            var view = ViewManager.ShowViewDialog<ViewSelectColumns>("");
+            ViewManager.ShowViewDialog<ViewSelectColumns>("");
         }
 
         public void UpdateColumns(ColumnsDataModel columns, int idSystem, int idUser)

@@ -19,7 +19,7 @@ namespace ElvoTor.Actions
             // Passed before the dialog opens, so the view model can read it.
             ParameterManager.AddParameter(new ConfirmationWordParameter(word));
 
-            ViewConfirmationWord viewConfirmationWord = ViewManager.ShowViewDialog<ViewConfirmationWord>(ViewModels.Views.General.ViewModelConfirmationWord.VIEW_ID);
+            ViewManager.ShowViewDialog<ViewConfirmationWord>(ViewModels.Views.General.ViewModelConfirmationWord.VIEW_ID);
 
             if (ParameterManager.ExistsParameter<ConfirmationWordResultParameter>())
             {

@@ -182,7 +182,7 @@ namespace ElvoTor.Actions
             if (!new CylinderUtils().IsSingle(cylinder))
             {
                 ParameterManager.AddParameter(new SetupReportOptionsParameter(cylinder));
-                ViewSelectReportOptions reportOptionsView = ViewManager.ShowViewDialog<ViewSelectReportOptions>("Selecionar opções do relatório");
+                ViewManager.ShowViewDialog<ViewSelectReportOptions>("Selecionar opções do relatório");
                 // The options dialog leaves a ReportOptionsParameter only when the user confirms.
                 // If it is missing, the dialog was cancelled and no report is made.
                 if (!ParameterManager.ExistsParameter<ReportOptionsParameter>())

@@ -91,7 +91,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("CylinderGroupActions - ShowCard");
 
-            ViewCylinderGroupCard viewCylinderGroupCard = ViewManager.ShowViewDialog<ViewCylinderGroupCard>("");
+            ViewManager.ShowViewDialog<ViewCylinderGroupCard>("");
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("CylinderGroupActions - ShowContextMenu");
 
-            ViewContextMenuCylinderGroup viewContextMenuCylinderGroup = ViewManager.ShowViewDialog<ViewContextMenuCylinderGroup>("");
+            ViewManager.ShowViewDialog<ViewContextMenuCylinderGroup>("");
         }
 
         #endregion View Functions

@@ -97,14 +97,14 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("ElectronicKeyActions.ShowContextMenu: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewContextMenuElectronicKey>("WindowContextMenuElectronicKey");
+            ViewManager.ShowViewDialog<ViewContextMenuElectronicKey>("WindowContextMenuElectronicKey");
         }
 
         public void ShowCard()
         {
             LogManager.LogTechnical("ElectronicKeyActions.ShowCard: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewElectronicKeyCard>("WindowElectronicKeyCard");
+            ViewManager.ShowViewDialog<ViewElectronicKeyCard>("WindowElectronicKeyCard");
         }
 
         public void ShowKeyScheduleCard()
@@ -187,21 +187,21 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("ElectronicKeyActions.ShowKeyValidityCard: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewElectronicKeyValidityCard>("WindowElectronicKeyValidityCard");
+            ViewManager.ShowViewDialog<ViewElectronicKeyValidityCard>("WindowElectronicKeyValidityCard");
         }
 
         public void ShowRevalidationSettings()
         {
             LogManager.LogTechnical("ElectronicKeyActions.ShowRevalidationSettings: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewElectronicKeyRevalidationSettings>("WindowElectronicKeyRevalidationSettings");
+            ViewManager.ShowViewDialog<ViewElectronicKeyRevalidationSettings>("WindowElectronicKeyRevalidationSettings");
         }
 
         public void ShowKeySyncTimeCard()
         {
             LogManager.LogTechnical("ElectronicKeyActions.ShowKeySyncTimeCard: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewElectronicKeySyncTimeCard>("WindowElectronicKeySyncTimeCard");
+            ViewManager.ShowViewDialog<ViewElectronicKeySyncTimeCard>("WindowElectronicKeySyncTimeCard");
         }
 
         public void ShowSwitchAuditTrailCard()
@@ -214,7 +214,7 @@ namespace ElvoTor.Actions
 
             ParameterManager.AddParameter(parameter);
 
-            var ret = ViewManager.ShowViewDialog<ViewSwitchKeyAuditTrail>("WindowSwitchKeyAuditTrail");
+            ViewManager.ShowViewDialog<ViewSwitchKeyAuditTrail>("WindowSwitchKeyAuditTrail");
         }
 
         public void ShowEventLogsCard(
@@ -224,7 +224,7 @@ namespace ElvoTor.Actions
 
             LogManager.LogTechnical("ElectronicKeyActions.ShowEventLogsCard: Start");
 
-            var ret = ViewManager.ShowViewDialog<ViewEventLogs>("WindowEventLogs");
+            ViewManager.ShowViewDialog<ViewEventLogs>("WindowEventLogs");
         }
 
         public void RemoveDynamicAccesses(
@@ -263,7 +263,7 @@ namespace ElvoTor.Actions
             ParameterManager.AddParameter(
                 new SetupReportOptionsParameter(electronicKey));
 
-            var result = ViewManager.ShowViewDialog<ViewSelectReportOptions>(
+            ViewManager.ShowViewDialog<ViewSelectReportOptions>(
                 "WindowSelectReportOptions");
 
             // The options view adds this parameter only on confirm, so its absence means the user
@@ -1042,7 +1042,7 @@ namespace ElvoTor.Actions
             if (!ParameterManager.ExistsParameter<AuditTrailOptionsParameter>())
             {
                 LogManager.LogTechnical("ActionsElectronicKeys.ViewAuditTrail: ViewSelectAuditTrailOptions");
-                var selectOptionsResult = ViewManager.ShowViewDialog<ViewSelectAuditTrailOptions>("WindowSelectAuditTrailOptions");
+                ViewManager.ShowViewDialog<ViewSelectAuditTrailOptions>("WindowSelectAuditTrailOptions");
 
                 if (!ParameterManager.ExistsParameter<AuditTrailOptionsParameter>())
                 {
@@ -1053,7 +1053,7 @@ namespace ElvoTor.Actions
             ParameterManager.AddParameter(new KeyAuditTrailKeyParameter(electronicKey));
 
             LogManager.LogTechnical("ActionsElectronicKeys.ViewAuditTrail: ViewKeyAuditTrail");
-            var ret = ViewManager.ShowViewDialog<ViewKeyAuditTrailList>("WindowKeyAuditTrailList");
+            ViewManager.ShowViewDialog<ViewKeyAuditTrailList>("WindowKeyAuditTrailList");
         }
 
         public bool CopyElectronicKey(ElectronicKey sourceKey)

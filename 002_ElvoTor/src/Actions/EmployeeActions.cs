@@ -20,13 +20,13 @@ namespace ElvoTor.Actions
         public void ShowContextMenu()
         {
             LogManager.LogTechnical("Logger.LogMessage");
-            var test = ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewContextMenuEmployee>("View");
+            ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewContextMenuEmployee>("View");
         }
 
         public void ShowCard()
         {
             LogManager.LogTechnical("Logger.LogMessage");
-            var test = ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewEmployeeCard>("View");
+            ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewEmployeeCard>("View");
         }
 
         public void ShowNewCard()
@@ -35,7 +35,7 @@ namespace ElvoTor.Actions
             // The new employee is passed as a parameter before the dialog opens, so the card shows
             // it as a new record.
             ParameterManager.AddParameter(new ElvoTor.Parameters.Cards.ShowNewEmployeeCardParameter(this.CreateNewEmployee()));
-            var test = ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewEmployeeCard>("View");
+            ViewManager.ShowViewDialog<ElvoTor.Views.Persons.ViewEmployeeCard>("View");
         }
 
         /// <summary>

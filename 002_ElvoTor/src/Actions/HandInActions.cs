@@ -410,7 +410,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("Start");
 
-            ViewSelectHandInCKeyList viewSelectHandInCKeyList = ViewManager.ShowViewDialog<ViewSelectHandInCKeyList>(LanguageGroupType.TITLE_SELECT_CKEY_HAND_IN);
+            ViewManager.ShowViewDialog<ViewSelectHandInCKeyList>(LanguageGroupType.TITLE_SELECT_CKEY_HAND_IN);
         }
 
         /// <summary>
@@ -470,7 +470,7 @@ namespace ElvoTor.Actions
             //Parameters
             ParameterManager.AddParameter(new ShowSelectHandOutInTextTemplateParameter(HandOutInTextTemplateType.HandIn));
 
-            ViewSelectHandOutInTextTemplateList viewSelectHandOutTextTemplateList = ViewManager.ShowViewDialog<ViewSelectHandOutInTextTemplateList>(LanguageGroupType.TITLE_HANDOUTIN_LETTER_TEMPLATES_SELECT);
+            ViewManager.ShowViewDialog<ViewSelectHandOutInTextTemplateList>(LanguageGroupType.TITLE_HANDOUTIN_LETTER_TEMPLATES_SELECT);
         }
 
         #endregion

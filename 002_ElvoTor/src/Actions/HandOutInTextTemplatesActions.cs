@@ -44,7 +44,7 @@ namespace ElvoTor.Actions
             // parameter is added before the dialog is shown.
             ParameterManager.AddParameter(new ShowCardParameter(handOutTextTemplate));
 
-            ViewHandOutInTextTemplateCard viewHandOutInTextTemplateCard = ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
+            ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
         }
 
         public void ShowHandInTextTemplateCard(HandOutInTextTemplate handInTextTemplate)
@@ -53,7 +53,7 @@ namespace ElvoTor.Actions
 
             ParameterManager.AddParameter(new ShowCardParameter(handInTextTemplate));
 
-            ViewHandOutInTextTemplateCard viewHandOutInTextTemplateCard = ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
+            ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
         }
 
         public void ShowNewHandOutTextTemplateCard()
@@ -67,7 +67,7 @@ namespace ElvoTor.Actions
 
             ParameterManager.AddParameter(new ShowNewHandOutTextTemplateCardParameter(newOption));
 
-            ViewHandOutInTextTemplateCard viewHandOutInTextTemplateCard = ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
+            ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
         }
 
         public void ShowNewHandInTextTemplateCard()
@@ -81,7 +81,7 @@ namespace ElvoTor.Actions
 
             ParameterManager.AddParameter(new ShowNewHandOutTextTemplateCardParameter(newOption));
 
-            ViewHandOutInTextTemplateCard viewHandOutTextTemplateCard = ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
+            ViewManager.ShowViewDialog<ViewHandOutInTextTemplateCard>("ViewHandOutInTextTemplateCard");
         }
 
         /// <summary>

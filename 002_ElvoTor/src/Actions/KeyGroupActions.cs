@@ -52,7 +52,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical($"Process '{KnownKeysLog.ContextMenu.KeyGroupsContextMenu}"); 
 
-            var result = ViewManager.ShowViewDialog<ViewContextMenuKeyGroup>($"Key group context menu");
+            ViewManager.ShowViewDialog<ViewContextMenuKeyGroup>($"Key group context menu");
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical($"Process '{KnownKeysLog.Cards.KeyGroupCard}"); 
 
-            var result = ViewManager.ShowViewDialog<ViewKeyGroupCard>($"Key group card");
+            ViewManager.ShowViewDialog<ViewKeyGroupCard>($"Key group card");
         }
         #endregion
 

@@ -44,7 +44,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical($"Process '{KnownKeysLog.ContextMenu.KeyLinesContextMenu}"); 
 
-            var result = ViewManager.ShowViewDialog<ViewContextMenuKeyLine>($"Key line context menu");
+            ViewManager.ShowViewDialog<ViewContextMenuKeyLine>($"Key line context menu");
         }
 
         /// <summary>
@@ -54,7 +54,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical($"Process '{KnownKeysLog.Cards.KeyLineCard}"); 
 
-            var result = ViewManager.ShowViewDialog<ViewKeyLineCard>($"Key line card");
+            ViewManager.ShowViewDialog<ViewKeyLineCard>($"Key line card");
         }
 
         /// <summary>

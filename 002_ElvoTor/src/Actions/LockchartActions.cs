@@ -114,7 +114,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowListSettings(ColumnsSection columnsSection, Dictionary<PropertyInfo, ObservableCollection<string>> fieldsAffected)
         {
-            ViewSelectKeysOrCylinders v = ViewManager.ShowViewDialog<ViewSelectKeysOrCylinders>(StaticTexts.ViewSelectKeysCylindersTitle);
+            ViewManager.ShowViewDialog<ViewSelectKeysOrCylinders>(StaticTexts.ViewSelectKeysCylindersTitle);
             if (!ParameterManager.ExistsParameter<SelectionKeysOrCylindersParameter>()) { return; }
 
             SelectionKeysOrCylindersParameter selectionKeysOrCylinders = ParameterManager.GetParameter<SelectionKeysOrCylindersParameter>();
@@ -154,12 +154,12 @@ namespace ElvoTor.Actions
         }
         public void ShowJobList()
         {
-            ViewJobList v = ViewManager.ShowViewDialog<ViewJobList>(StaticTexts.ViewJobListTitle);
+            ViewManager.ShowViewDialog<ViewJobList>(StaticTexts.ViewJobListTitle);
         }
 
         public void ShowReportSettings()
         {
-            ViewLockchartReportSettings v = ViewManager.ShowViewDialog<ViewLockchartReportSettings>(StaticTexts.ViewLockchartDynamicKeysAccessReportSettings);
+            ViewManager.ShowViewDialog<ViewLockchartReportSettings>(StaticTexts.ViewLockchartDynamicKeysAccessReportSettings);
             if (!ParameterManager.ExistsParameter<LockchartReportResultParameter>()) { return; }
 
             ReportManager.GenerateLockchartReport();

@@ -42,7 +42,7 @@ namespace ElvoTor.Actions
         public void ShowContextMenu()
         {
             LogManager.LogTechnical("MechanicalKeyActions.ShowContextMenu");
-            Views.Keys.ViewContextMenuMechanicalKey contextMenu = ViewManager.ShowViewDialog<Views.Keys.ViewContextMenuMechanicalKey>("ViewContextMenuMechanicalKey");
+            ViewManager.ShowViewDialog<Views.Keys.ViewContextMenuMechanicalKey>("ViewContextMenuMechanicalKey");
         }
 
         #endregion
@@ -52,7 +52,7 @@ namespace ElvoTor.Actions
         public void ShowCard()
         {
             LogManager.LogTechnical("MechanicalKeyActions.ShowCard");
-            Views.Keys.ViewMechanicalKeyCard viewMechanicalKeyCard = ViewManager.ShowViewDialog<Views.Keys.ViewMechanicalKeyCard>("ViewMechanicalKeyCard");
+            ViewManager.ShowViewDialog<Views.Keys.ViewMechanicalKeyCard>("ViewMechanicalKeyCard");
         }
 
         #endregion
@@ -63,7 +63,7 @@ namespace ElvoTor.Actions
         {
             ParameterManager.AddParameter(new Parameters.Events.ShowEventLogsParameter(MechanicalKey));
             LogManager.LogTechnical("MechaniccalKeyActions.ShowEventLogsCard");
-            Views.Events.ViewEventLogs viewEventLogs = ViewManager.ShowViewDialog<Views.Events.ViewEventLogs>("ViewEventLogs");
+            ViewManager.ShowViewDialog<Views.Events.ViewEventLogs>("ViewEventLogs");
         }
         #endregion
 
@@ -662,7 +662,7 @@ namespace ElvoTor.Actions
         public void ShowMechanicalKeyAccessCylinderListReport(DataModel.MechanicalKey mechanicalKey)
         {
             ParameterManager.AddParameter(new SetupReportOptionsParameter(mechanicalKey));
-            Views.Reports.ViewSelectReportOptions viewSelectReportOptions = ViewManager.ShowViewDialog<Views.Reports.ViewSelectReportOptions>("ViewSelectReportOptions");
+            ViewManager.ShowViewDialog<Views.Reports.ViewSelectReportOptions>("ViewSelectReportOptions");
             if (!ParameterManager.ExistsParameter<ReportOptionsParameter>())
                 return;
             ReportOptionsParameter reportOptionsParameter = ParameterManager.GetParameter<ReportOptionsParameter>();

@@ -31,7 +31,7 @@ namespace ElvoTor.Actions
             int i = 0;
             do
             {
-                var filePasswordView = ViewManager.ShowViewDialog<ViewTypePassword>(ViewsIDs.MigrateImportRestore.MigrateImportRestoreViewsIDs.TypePassword);
+                ViewManager.ShowViewDialog<ViewTypePassword>(ViewsIDs.MigrateImportRestore.MigrateImportRestoreViewsIDs.TypePassword);
 
                 // The dialog leaves its answer as a GetSetPasswordParameter; if none exists, the
                 // loop ends at once and returns false without using the remaining attempts.
@@ -71,7 +71,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("Get Backup File Password for Encrypted Backup");
 
-            var filePasswordView = ViewManager.ShowViewDialog<ViewTypePassword>(ViewsIDs.MigrateImportRestore.MigrateImportRestoreViewsIDs.TypePassword);
+            ViewManager.ShowViewDialog<ViewTypePassword>(ViewsIDs.MigrateImportRestore.MigrateImportRestoreViewsIDs.TypePassword);
 
             if (!ParameterManager.ExistsParameter<GetSetPasswordParameter>())
             {

@@ -38,7 +38,7 @@ namespace ElvoTor.Actions
    
             LogManager.LogTechnical("Load remote pd card");
 
-            var cardRemotePD = ViewManager.ShowViewDialog<ViewRemotePDCard>("ViewRemotePDCard");
+            ViewManager.ShowViewDialog<ViewRemotePDCard>("ViewRemotePDCard");
 
         }
 
@@ -46,7 +46,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("Load ContextMenuRemotePD card");
 
-            var cardContextMenuRemotePD = ViewManager.ShowViewDialog<ViewContextMenuRemotePD>("ViewContextMenuRemotePD");
+            ViewManager.ShowViewDialog<ViewContextMenuRemotePD>("ViewContextMenuRemotePD");
         }
 
         /// <summary>

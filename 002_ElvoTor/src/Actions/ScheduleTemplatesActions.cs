@@ -56,7 +56,7 @@ namespace ElvoTor.Actions
             // one.
             ParameterManager.AddParameter(new ShowCardParameter(scheduleTemplate));
 
-            var cardScheduleTemplate = ViewManager.ShowViewDialog<ViewScheduleTemplateCard>("ViewScheduleTemplateCard");
+            ViewManager.ShowViewDialog<ViewScheduleTemplateCard>("ViewScheduleTemplateCard");
         }
 
         public void ShowNewScheduleTemplateCard()
@@ -64,7 +64,7 @@ namespace ElvoTor.Actions
             
             LogManager.LogTechnical("Open New ScheduleTemplatecard");
 
-            var cardScheduleTemplate = ViewManager.ShowViewDialog<ViewScheduleTemplateCard>("ViewScheduleTemplateCard");
+            ViewManager.ShowViewDialog<ViewScheduleTemplateCard>("ViewScheduleTemplateCard");
         }
 
 
@@ -72,7 +72,7 @@ namespace ElvoTor.Actions
         {           
             LogManager.LogTechnical("Open ScheduleTemplate selection");
 
-            var selectScheduleTemplateList = ViewManager.ShowViewDialog<ViewSelectScheduleTemplateList>("SelectRightProfileList");
+            ViewManager.ShowViewDialog<ViewSelectScheduleTemplateList>("SelectRightProfileList");
         }
 
         public void DeleteScheduleTemplate(ScheduleTemplate scheduleTemplate)

@@ -19,7 +19,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogTechnical("Showing Splash Screen");
 
-            var splashView = ViewManager.ShowViewDialog<ViewSplash>(ViewsIDs.General.GeneralViewsIDs.SECViewSplash);
+            ViewManager.ShowViewDialog<ViewSplash>(ViewsIDs.General.GeneralViewsIDs.SECViewSplash);
 
             // A missing result parameter is reported as SplashResult.Error, so callers always get
             // a value back.

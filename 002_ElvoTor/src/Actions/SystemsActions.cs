@@ -92,7 +92,7 @@ namespace ElvoTor.Actions
             LogManager.LogTechnical(Resources.Actions_Middle_01__Systems_SystemsActions_ShowCard_Started_Method);
 
             // Mostramos la vista siguiente de forma modal 
-            ViewSystemCard viewSystemCard = ViewManager.ShowViewDialog<ViewSystemCard>(Resources.Actions_Middle_02__ViewBase_ViewSystemCardName);
+            ViewManager.ShowViewDialog<ViewSystemCard>(Resources.Actions_Middle_02__ViewBase_ViewSystemCardName);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace ElvoTor.Actions
             LogManager.LogTechnical(Resources.Actions_Middle_01__Systems_SystemsActions_ShowSystemCardList_Started_Method);
 
             // Mostramos la vista siguiente de forma modal 
-            ViewSystemList viewSystemList = ViewManager.ShowViewDialog<ViewSystemList>(Resources.Actions_Down_03__ViewBase_ViewSystemListName);
+            ViewManager.ShowViewDialog<ViewSystemList>(Resources.Actions_Down_03__ViewBase_ViewSystemListName);
         }
 
         /// <summary>

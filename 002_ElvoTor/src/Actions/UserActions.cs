@@ -34,13 +34,13 @@ namespace ElvoTor.Actions
         public void ShowContextMenu()
         {
             LogManager.LogTechnical("ContextMenuUser");
-            ViewContextMenuUser userContextMenuDialog = ViewManager.ShowViewDialog<ViewContextMenuUser>("View Context Menu User");           
+            ViewManager.ShowViewDialog<ViewContextMenuUser>("View Context Menu User");           
         }
 
         public void ShowCard()
         {
             LogManager.LogTechnical("ViewBarcodes");
-            ViewUserCard userCardDialog = ViewManager.ShowViewDialog<ViewUserCard>("Print Barcodes");
+            ViewManager.ShowViewDialog<ViewUserCard>("Print Barcodes");
 
         }
 
@@ -341,14 +341,14 @@ namespace ElvoTor.Actions
         public void ShowSetPassword()
         {
             LogManager.LogTechnical("ShowSetPassword");
-            ViewSetPassword setPassword = ViewManager.ShowViewDialog<ViewSetPassword>(strings.UI_SET_PASSWORD_CAPTION_TXT);
+            ViewManager.ShowViewDialog<ViewSetPassword>(strings.UI_SET_PASSWORD_CAPTION_TXT);
 
         }
 
         public void ShowSetUserRights()
         {
             LogManager.LogTechnical("ShowSetUserRights");
-            ViewSetUserRights setUserRightsDialog = ViewManager.ShowViewDialog<ViewSetUserRights>("Set User Rights");
+            ViewManager.ShowViewDialog<ViewSetUserRights>("Set User Rights");
 
         }
         

@@ -436,7 +436,7 @@ namespace WPFInstaller.Managers.Installation
         {
             string path = "";
 
-            var confirmationModel = ServiceLocator.Current.GetService<IViewManager>().ShowViewDialog<ViewSelectInstallLocation>("Selecciona la ruta de instalación");
+            ServiceLocator.Current.GetService<IViewManager>().ShowViewDialog<ViewSelectInstallLocation>("Selecciona la ruta de instalación");
             // A missing result parameter means no folder was chosen, and "" is returned. Install
             // treats "" as a failure.
             if (ParameterManager.ExistsParameter<SelectedPathResultParameter>())

@@ -1011,7 +1011,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                     return;
                 }
 
-                ViewNewKeyLineCard view = ViewManager.ShowViewDialog<ViewNewKeyLineCard>(Properties.Resources.TITLE_NEW_BUTTON);
+                ViewManager.ShowViewDialog<ViewNewKeyLineCard>(Properties.Resources.TITLE_NEW_BUTTON);
             }
             finally
             {
@@ -1061,7 +1061,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 // The chosen key line reaches the dialog through the parameter manager, so it must
                 // be added before the dialog is shown.
                 ParameterManager.AddParameter(new SetupNewMechanicalKeyParameter(((KeyListItemKeyLineAdapter)SelectedItem).UnderlyingKeyLine.ID));
-                ViewNewMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MECHANICAL_KEY);
+                ViewManager.ShowViewDialog<ViewNewMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MECHANICAL_KEY);
             }
             finally
             {
@@ -1100,7 +1100,7 @@ namespace ElvoTor.ViewModels.Fragments.Keys
                 }
 
                 ParameterManager.AddParameter(new SetupNewMechanicalKeyParameter(((KeyListItemKeyLineAdapter)SelectedItem).UnderlyingKeyLine.ID));
-                ViewNewMultipleMechanicalKeyCard view = ViewManager.ShowViewDialog<ViewNewMultipleMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MULTIPLE_MECHANICAL_KEY);
+                ViewManager.ShowViewDialog<ViewNewMultipleMechanicalKeyCard>(Properties.Resources.TITLE_NEW_MULTIPLE_MECHANICAL_KEY);
             }
             finally
             {
