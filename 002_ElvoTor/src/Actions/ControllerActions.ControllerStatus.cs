@@ -271,8 +271,6 @@ namespace ElvoTor.Actions
             LogManager.LogRemote("START_SYNC_INSERT_KEY");
 
             IControllersService controllerService = ServiceLocator.Current.GetService<IControllersService>();
-            IRemotePDsService remotePDService = ServiceLocator.Current.GetService<IRemotePDsService>();
-            ICLIQAPI cliqapiService = ServiceLocator.Current.GetService<ICLIQAPI>();
 
             var controller = controllerService.GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 

@@ -355,8 +355,6 @@ namespace ElvoTor.Actions
         /// </summary>
         private List<byte[]> GenerateCLIQAPIValidityCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
         {
-            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
-
             List<byte[]> result = new List<byte[]>();
 
             var dynamicKey = dynamicKeyJob.ElectronicKey;
@@ -485,8 +483,6 @@ namespace ElvoTor.Actions
             /* Utilizar o extra data do job para informar a */
             /* quantidade de registros de acess trail */
             /* ------------------------------------------------------------- */
-
-            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
 
             List<byte[]> result = new List<byte[]>();
 

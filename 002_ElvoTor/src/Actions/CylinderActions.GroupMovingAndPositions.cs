@@ -434,8 +434,6 @@ namespace ElvoTor.Actions
         /// </summary>
         private bool DeleteCylinder(Cylinder cylinder)
         {
-            IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-
             try
             {
                 LogManager.LogTechnical($"CylinderActions.DeleteCylinder");

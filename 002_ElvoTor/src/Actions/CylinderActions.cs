@@ -329,7 +329,6 @@ namespace ElvoTor.Actions
         /// </summary>        
         public void MarkAsBroken(Cylinder cylinder)
         {
-            var cylinderJobService = ServiceLocator.Current.GetService<ICylinderJobsService>();
             try
             {
                LogManager.LogTechnical("Start mark cylinder as broken.");

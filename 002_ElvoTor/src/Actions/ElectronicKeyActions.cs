@@ -2921,8 +2921,6 @@ namespace ElvoTor.Actions
             bool copySchedule,
             bool keyCanBeReachedFromPDToCopyAccesses)
         {
-            var electronicKeyService = ServiceLocator.Current.GetService<IElectronicKeysService>();
-
             targetKey.ValidityMode = sourceKey.ValidityMode;
             targetKey.ValidityTo = sourceKey.ValidityTo;
             targetKey.ValidityFrom = sourceKey.ValidityFrom;

@@ -488,7 +488,6 @@ namespace ElvoTor.Actions
         public bool CleanDynamicAccesses(ElectronicKey electronicKey)
         {
             LogManager.LogTechnical("Start");
-            ICLIQAPIActions brisaniaAPIActions = ServiceLocator.Current.GetService<ICLIQAPIActions>();
 
             LogManager.LogTechnical("Get key access");
 

@@ -1177,7 +1177,6 @@ namespace ElvoTor.Actions
 
             LockchartAccessesElectronicKeyForCylinderEditModeTransition accessesElectronicKeyForCylinderTransition = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
 
-            ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
             IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
 
             try

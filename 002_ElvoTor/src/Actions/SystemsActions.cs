@@ -467,7 +467,6 @@ namespace ElvoTor.Actions
             LogManager.LogTechnical(Resources.Actions_Middle_02__Systems_SystemsActions_ImportSystemExtension_Started_Method);
 
             // Instancia las acciones locales necesarias
-            ILocalPDActions localPDActions = ServiceLocator.Current.GetService<ILocalPDActions>();
             IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
             ICLIQAPIActions cliqAPIActions = ServiceLocator.Current.GetService<ICLIQAPIActions>();
             IMigrationImportRestoreActions migrationImportRestoreActions = ServiceLocator.Current.GetService<IMigrationImportRestoreActions>();
@@ -753,7 +752,6 @@ namespace ElvoTor.Actions
             ILocalPDActions localPDActions = ServiceLocator.Current.GetService<ILocalPDActions>();
             IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
             ICLIQAPIActions cliqAPIActions = ServiceLocator.Current.GetService<ICLIQAPIActions>();
-            IMigrationImportRestoreActions migrationImportRestoreActions = ServiceLocator.Current.GetService<IMigrationImportRestoreActions>();
             IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
             ICLIQLicenseManager licenseManager = ServiceLocator.Current.GetService<ICLIQLicenseManager>();
 

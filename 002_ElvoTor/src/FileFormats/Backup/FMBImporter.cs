@@ -358,7 +358,6 @@ namespace ElvoTor.FileFormats.Backup
 		/// </summary>
 		private void LoadDemoDataContent(string filePath, CSUtils.Security.ProtectedString password)
 		{
-			CSServices.IConfigurationService configurationService = CSUtils.DependencyInjection.ServiceLocator.Current.GetService<CSServices.IConfigurationService>();
 			FileStream fileStream = null;
 			try
 			{

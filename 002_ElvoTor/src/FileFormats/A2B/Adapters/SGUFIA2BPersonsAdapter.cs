@@ -60,7 +60,6 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             if (count == 0) count = AdapterContext.ImportedData.Persons.Count;
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, count, 0);
 
-            ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
             ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
 
             MigratePhoneType migratePhoneType = MigratePhoneType.None;

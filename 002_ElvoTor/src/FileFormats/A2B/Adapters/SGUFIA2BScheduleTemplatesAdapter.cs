@@ -69,7 +69,6 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
                 // We log the import operation
                 AdapterContext.ImportedScheduleTemplates++;
-                ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
             }
         }
         private object GetStandardScheduleDataFrom(SGUFISectionExtSchedules_1_0 sectionScheduleTemplate, ref ScheduleTemplate scheduleTemplate)

@@ -189,8 +189,6 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
             CLIQDateTime cliqDateTime = new CLIQDateTime();
             ICKeysService cKeysService = ServiceLocator.Current.GetService<ICKeysService>();
             IElectronicKeysService electronicKeyService = ServiceLocator.Current.GetService<IElectronicKeysService>();
-            IUsersService usersService = ServiceLocator.Current.GetService<IUsersService>();
-            IPersonsService personsService = ServiceLocator.Current.GetService<IPersonsService>();
 
             JobExtraDataAuditTrailFilter dataFilter = new JobExtraDataAuditTrailFilter();
             dataFilter.Deserialize(extraData);

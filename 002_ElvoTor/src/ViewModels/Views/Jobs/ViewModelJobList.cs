@@ -371,7 +371,6 @@ namespace ElvoTor.ViewModels.Views.Jobs
 
             m_CapacityFeedbackNeeded = true;
 
-            var cliqAPI = ServiceLocator.Current.GetService<ICLIQAPI>();
             // The capacity is a fixed value and nothing counts as used, so the shown total comes
             // only from the selected tasks.
             MaxNumTasks = 1500;

@@ -1292,8 +1292,6 @@ return 0;").ExecuteQuery();
 
             wallPDKeys.Close();
 
-            IBackwardsStorageManager backwardsStorageManager = ServiceLocator.Current.GetService<IBackwardsStorageManager>();
-
             // For each collected key code, loads the matching remotePDs rows and switches NFC ones
             // to RemoteDC. The loop runs to the row count read earlier, which equals the number of
             // codes stored in wallPDKeysCode.
