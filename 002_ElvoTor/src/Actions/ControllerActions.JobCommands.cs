@@ -375,8 +375,6 @@ namespace ElvoTor.Actions
         /// </summary>
         private List<byte[]> GenerateCLIQAPIScheduleCommand(Job dynamicKeyJob, DateTime deliveryTime, ProtectedBytes electronicKeySecret, ref int messageNumber)
         {
-            ICLIQAPI cliqAPIProxy = ServiceLocator.Current.GetService<ICLIQAPI>();
-
             List<byte[]> result = new List<byte[]>();
 
             var dynamicKey = dynamicKeyJob.ElectronicKey;
