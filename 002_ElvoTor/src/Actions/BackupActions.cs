@@ -369,7 +369,7 @@ namespace ElvoTor.Actions
                         if (!ServiceLocator.Current.GetService<ILicenseActions>().IsCompatibleLicenseWithMKS(systemNumber))
                         {
                             // Request license file
-                            MessageDialogButtonType btn = MessageDialogManager.ShowInformation_Select(LanguageManager[TDefaultValues.SUPPORTADVICE_5]);
+                            MessageDialogManager.ShowInformation_Select(LanguageManager[TDefaultValues.SUPPORTADVICE_5]);
                             // The Select dialog's result is not checked. Cancelling the license
                             // file dialog is what aborts the restore.
                             string licenseFile = FileDialogManager.ShowLicenseOpenDialog();

@@ -18,12 +18,12 @@ namespace ElvoTor.Actions
         {
             // The configured AA code is narrowed to a byte; a value above 255 is truncated rather
             // than rejected.
-            var result = await ServiceLocator.Current.GetService<IControllersService>().LockControllerConfirmedAsync((byte)ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
+            await ServiceLocator.Current.GetService<IControllersService>().LockControllerConfirmedAsync((byte)ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
         }
 
         private async void ProcessControllerVersionAsync()
         {
-            var result = await UpdateControllerSoftwareIfNeeded(false);
+            await UpdateControllerSoftwareIfNeeded(false);
         }
     }
 }

@@ -58,7 +58,7 @@ namespace ElvoTor.Actions
                 }
             }
 
-            var obsoleteBool = pendingPings.Signal();
+            pendingPings.Signal();
         }
 
         private CLIQAPIFCode ConvertRemoteDeviceTypeToCLIQAPIFCode(Types.RemotePDs.RemotePDType remotePDType)

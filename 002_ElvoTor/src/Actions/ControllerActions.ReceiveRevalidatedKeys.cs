@@ -67,7 +67,7 @@ namespace ElvoTor.Actions
 
 				// The report is confirmed by its transaction ID after the notifications are
 				// stored, including when it contains no keys.
-				bool result = await ConfirmRevalidatedKeysAsync(information.TransactionID);
+				await ConfirmRevalidatedKeysAsync(information.TransactionID);
 			}
 		}
 	}

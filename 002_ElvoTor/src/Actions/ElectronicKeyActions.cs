@@ -2598,7 +2598,7 @@ namespace ElvoTor.Actions
                                 string.Format(text, (index + 1), cylinderLostCount), 
                                 0, cylinderLostCount, index + 1);
 
-                bool transitionResult = lockchartTranstion.Transition(
+                lockchartTranstion.Transition(
                     lostCylinder.Cylinder, electronicKey, 
                     lostCylinder.CylinderSide, false);
             }
@@ -2633,7 +2633,7 @@ namespace ElvoTor.Actions
 
                 if (singleUtils.IsSingle(cylinder))
                 {
-                    bool transitionResult = lockchartTranstion.Transition(
+                    lockchartTranstion.Transition(
                         cylinder,
                         Types.Lockchart.LockchartAccessSide.Both,
                         electronicKey, keyToCopyAccesses,
@@ -2649,7 +2649,7 @@ namespace ElvoTor.Actions
                             lockchartAccessSide = Types.Lockchart.LockchartAccessSide.B;
                         }
 
-                        bool transitionResult = lockchartTranstion.Transition(
+                        lockchartTranstion.Transition(
                             cylinder,
                             lockchartAccessSide,
                             electronicKey, keyToCopyAccesses,

@@ -706,7 +706,7 @@ namespace ElvoTor.Actions
         private void ApplyAccessTypeByKeyLine(KeyLine keyLine, Cylinder cylinder)
         {
             LockchartAccessesTransitionManagerManuallyElements lockchartAccessesTransitionManagerManuallyElements = new LockchartAccessesTransitionManagerManuallyElements();
-            bool result = lockchartAccessesTransitionManagerManuallyElements.Transition(cylinder, keyLine);
+            lockchartAccessesTransitionManagerManuallyElements.Transition(cylinder, keyLine);
         }
 
         private void ApplyAccessTypeByElectronicKey(bool editModeKeysSelected, ElectronicKey electronicKey, Cylinder cylinder, LockchartAccessSide accessSide, ref bool messageShowed)
@@ -714,7 +714,7 @@ namespace ElvoTor.Actions
             if (editModeKeysSelected)
             {
                 LockchartAccessesDynamicKeyForKeyJobModeTransition lockchartAccessesDynamicKeyForKeyJobModeTransition = new LockchartAccessesDynamicKeyForKeyJobModeTransition();
-                bool result = lockchartAccessesDynamicKeyForKeyJobModeTransition.Transition(cylinder, electronicKey, accessSide, true);
+                lockchartAccessesDynamicKeyForKeyJobModeTransition.Transition(cylinder, electronicKey, accessSide, true);
                 bool messageShowedCurrent = !AreAccessesComplete(cylinder, accessSide, electronicKey);
                 if (!messageShowed)
                 {
@@ -724,7 +724,7 @@ namespace ElvoTor.Actions
             else
             {
                 LockchartAccessesElectronicKeyForCylinderEditModeTransition lockchartAccessesElectronicKeyForCylinderEditModeTransition = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
-                bool result = lockchartAccessesElectronicKeyForCylinderEditModeTransition.Transition(cylinder, electronicKey, accessSide, true);
+                lockchartAccessesElectronicKeyForCylinderEditModeTransition.Transition(cylinder, electronicKey, accessSide, true);
                 bool messageShowedCurrent = !AreAccessesComplete(cylinder, accessSide, electronicKey);
                 if (!messageShowed)
                 {
@@ -736,7 +736,7 @@ namespace ElvoTor.Actions
         private void ApplyAccessTypeByKeyGroup(KeyGroup keyGroup, Cylinder cylinder, LockchartAccessSide accessSide, ref bool messageShowed)
         {
             LockchartAccessesKeyGroupForCylinderEditModeTransition lockchartAccessesKeyGroupForCylinderEditModeTransition = new LockchartAccessesKeyGroupForCylinderEditModeTransition();
-            bool result = lockchartAccessesKeyGroupForCylinderEditModeTransition.Transition(cylinder, keyGroup, accessSide, true);
+            lockchartAccessesKeyGroupForCylinderEditModeTransition.Transition(cylinder, keyGroup, accessSide, true);
             bool messageShowedCurrent = !AreAccessesComplete(cylinder, accessSide, null, true);
             if (!messageShowed)
             {

@@ -232,7 +232,7 @@ namespace ElvoTor.Actions
         {
             if (_tokenDictionary.TryGetValue(viewId, out CancellationTokenSource oldToken))
             {
-                var removed = _tokenDictionary.Remove(viewId);
+                _tokenDictionary.Remove(viewId);
                 oldToken?.Dispose();
             }
             _tokenDictionary.Add(viewId, tokenSource);

@@ -417,7 +417,7 @@ namespace ElvoTor.Services
             if (cylinderGroupAdapterToDelete.ID != null)
             {
                 RemoveEntity(cylinderGroupAdapterToDelete);
-                bool result = _cylinderListFull.Remove(cylinderGroupAdapterToDelete);
+                _cylinderListFull.Remove(cylinderGroupAdapterToDelete);
             }
         }
 

@@ -141,7 +141,7 @@ namespace ElvoTor.Services {
             }
             //operate the removing
             Transceiver.DeleteHandOutInTextTemplate(handOutInTextTemplate.ID);
-            bool result = Entities.Remove(handOutInTextTemplate);
+            Entities.Remove(handOutInTextTemplate);
             // Forces a reload after the delete. The Remove above works by reference, so the reload
             // is what keeps the list correct when the caller passes a different instance.
             DataLoaded = false;

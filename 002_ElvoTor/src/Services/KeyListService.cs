@@ -365,7 +365,7 @@ namespace ElvoTor.Services
                 }
             }
             RemoveEntity(adapterToDelete);
-            var result = _filteredItems.Remove(keyLineAdapter);
+            _filteredItems.Remove(keyLineAdapter);
         }
 
         public void SetItems(ObservableCollection<KeyListItemAdapter> keyListItems)

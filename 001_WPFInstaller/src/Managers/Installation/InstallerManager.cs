@@ -333,7 +333,7 @@ namespace WPFInstaller.Managers.Installation
                     p.StartInfo.Arguments = installParameters + " " + path2 + " \"" + path + "\"";
                 }
 
-                bool started = p.Start();
+                p.Start();
 
                 // This blocks the calling thread until msiexec exits, so the exit code can be read
                 // below.
@@ -492,7 +492,7 @@ namespace WPFInstaller.Managers.Installation
         {
             foreach (FileInfo fileInfo in source.GetFiles())
             {
-                FileInfo fileInfo1 = fileInfo.CopyTo(System.IO.Path.Combine(destination.FullName, fileInfo.Name), true);
+                fileInfo.CopyTo(System.IO.Path.Combine(destination.FullName, fileInfo.Name), true);
             }
             foreach (DirectoryInfo directoryInfo1 in source.GetDirectories())
             {

@@ -329,7 +329,7 @@ namespace ElvoTor.CLIQApi.Utils
             }
             finally
             {
-                bool result = ManualResetEvent.Set();
+                ManualResetEvent.Set();
             }
         }
         #endregion

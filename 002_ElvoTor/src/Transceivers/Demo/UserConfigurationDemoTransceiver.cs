@@ -55,7 +55,7 @@ namespace ElvoTor.Transceivers.Demo
         public void DeleteUserConfiguration(int idSystem, int idUser)
         {
             // Removing a user with no configuration is silently ignored.
-            bool b = mUserConfigurationsList.Remove(idUser);
+            mUserConfigurationsList.Remove(idUser);
         }
 
         public void DeleteUserConfigurationBySystem(int idSystem)

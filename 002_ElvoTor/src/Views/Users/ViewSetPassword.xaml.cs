@@ -41,7 +41,7 @@ namespace ElvoTor.Views.Users
         private void ViewTypePIN_Loaded(object sender, RoutedEventArgs e)
         {
             // The result of Activate is not used; only the focus change matters.
-            bool activated = Activate();
+            Activate();
         }
 
         public override void Dispose()

@@ -388,7 +388,7 @@ namespace WPFInstaller.ViewModels.Views.General
                 string path = InstallerManager.FindCurrentPath(Resources.WPFNavigation, Resources.WPFNavigation, Registry.LocalMachine);
                 // The executable name is joined to the path by plain concatenation, with no
                 // separator added here.
-                Process proc = Process.Start(path + Resources.WPFNavigationEXE);
+                Process.Start(path + Resources.WPFNavigationEXE);
             }
             new CloseViewCommand().Execute(obj);
         }

@@ -104,7 +104,7 @@ namespace ElvoTor.Managers.MessageDialogs.DataModel {
 				throw new System.ArgumentException();
 			}
 
-			var added = _ButtonTypes.Add(buttonType);
+			_ButtonTypes.Add(buttonType);
 			_Buttons.Add(new MessageDialogButton(buttonType));
 		}
 

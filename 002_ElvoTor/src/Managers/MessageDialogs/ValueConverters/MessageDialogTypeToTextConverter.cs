@@ -19,7 +19,7 @@ namespace ElvoTor.Managers.MessageDialogs.ValueConverters {
 			// resolved when nothing was registered earlier.
 			get {
 				if (ServiceLocator.Current.GetService<ILanguageManager>() == null) {
-					var languageManager = ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
+					ServiceLocator.Current.RegisterService<ILanguageManager>(new LanguageManager());
 				}
 
 				// Reads the service again so the instance returned is whatever the locator now

@@ -520,7 +520,7 @@ namespace ElvoTor.Utils.Lockchart.Base
             // transitions run. Each result is ignored.
             for(int i = 0, j = electronicKeys.Count; i < j; i++)
             {
-                var result = transition.Transition(cylinder, side, electronicKeys[i], jobReason, false);
+                transition.Transition(cylinder, side, electronicKeys[i], jobReason, false);
             }
             return true;
         }
@@ -587,7 +587,7 @@ namespace ElvoTor.Utils.Lockchart.Base
             ObservableCollection<ElectronicKey> electronicKeys = ElectronicKeysService.GetElectronicKeysByKeyGroup(keyGroup);
             for (int i = 0, j = electronicKeys.Count; i < j; i++)
             {
-                var result = transition.Transition(cylinder, side, electronicKeys[i], jobReason, true);
+                transition.Transition(cylinder, side, electronicKeys[i], jobReason, true);
             }
             return true;
         }

@@ -555,7 +555,7 @@ namespace ElvoTor.ViewModels.Fragments.Schedule
                 return;
             }
 
-            bool delete = KeyAdvancedSchedule.Slots.Remove(SelectedItem);
+            KeyAdvancedSchedule.Slots.Remove(SelectedItem);
         }
         #endregion
 

@@ -77,7 +77,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             dataModel.DateTime = System.DateTime.ParseExact(this.DateTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             dataModel.Command = this.Command;
             dataModel.CommandResult = this.CommandResult;
-            var result = AuditTrailCylindersTransceiver.CreateAuditTrailItem(dataModel);
+            AuditTrailCylindersTransceiver.CreateAuditTrailItem(dataModel);
         }
 
         /*
@@ -97,7 +97,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             dataModel.CommandResult = this.CommandResult;
             // Demo data goes through the service instead of the transceiver; the result is not
             // checked.
-            var result = AuditTrailCylindersService.CreateDemoAuditTrailItem(dataModel);
+            AuditTrailCylindersService.CreateDemoAuditTrailItem(dataModel);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             item.Command = Command;
             item.CommandResult = CommandResult;
 
-            ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysTransceiver.CreateAuditTrailItem(item);
+            AuditTrailKeysTransceiver.CreateAuditTrailItem(item);
         }
 
         /// <summary>
@@ -104,7 +104,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             item.Command = Command;
             item.CommandResult = CommandResult;
 
-            ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem newItem = AuditTrailKeysService.CreateDemoAuditTrailItem(item);
+            AuditTrailKeysService.CreateDemoAuditTrailItem(item);
         }
 
         #endregion Public Methods

@@ -59,7 +59,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             dataModel.ReminderDateTime = System.DateTime.ParseExact(this.ReminderDateTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             // The byte is cast back to the enum without a range check.
             dataModel.Status = (NotificationStatus)this.Status;
-            var result = BackupReminderNotificationsTransceiver.CreateBackupReminderNotification(dataModel);
+            BackupReminderNotificationsTransceiver.CreateBackupReminderNotification(dataModel);
         }
 
         /*
@@ -72,7 +72,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             dataModel.ID = this.ID;
             dataModel.ReminderDateTime = System.DateTime.ParseExact(this.ReminderDateTime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             dataModel.Status = (NotificationStatus)this.Status;
-            var result = BackupReminderNotificationsService.CreateBackupReminderNotification(dataModel);
+            BackupReminderNotificationsService.CreateBackupReminderNotification(dataModel);
         }
     }
 }

@@ -98,7 +98,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             item.FirmwareVersion.Minor = FirmwareVersionMinor;
             item.FirmwareVersion.Stamp = FirmwareVersionStamp;
 
-            CylinderFirmwareUpgradeSessionItem newItem = CylinderFirmwareUpgradeSessionItemsTransceiver.CreateCylinderFirmwareUpgradeSessionItem(item);
+            CylinderFirmwareUpgradeSessionItemsTransceiver.CreateCylinderFirmwareUpgradeSessionItem(item);
         }
 
         #endregion Public Methods

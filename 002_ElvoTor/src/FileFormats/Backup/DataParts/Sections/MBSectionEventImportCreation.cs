@@ -68,7 +68,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 
-			var createdEvent = EventsTransceiver.CreateImportCreationEvent(eventInfo);
+			EventsTransceiver.CreateImportCreationEvent(eventInfo);
 		}
 
 		public void SaveDemoData(MBContext context, int idSystem)
@@ -81,7 +81,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			eventInfo.ElementStatus = ElementStatus;
 			eventInfo.IDCKey = IDCKey;
 
-			var createdEvent = EventsImportCreationService.CreateDemoEvent(eventInfo);
+			EventsImportCreationService.CreateDemoEvent(eventInfo);
 		}
 
 		#endregion

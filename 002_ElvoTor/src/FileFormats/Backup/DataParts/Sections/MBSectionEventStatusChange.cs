@@ -80,7 +80,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			eventInfo.IDKeyHolder = IDKeyHolder;
 			eventInfo.Comments = Comments;
 
-			var createdEvent = EventsTransceiver.CreateStatusChangeEvent(eventInfo);
+			EventsTransceiver.CreateStatusChangeEvent(eventInfo);
 		}
 
 		/// <summary>
@@ -99,7 +99,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			eventInfo.IDKeyHolder = IDKeyHolder;
 			eventInfo.Comments = Comments;
 
-			var createdEvent = EventsStatusChangeService.CreateDemoEvent(eventInfo);
+			EventsStatusChangeService.CreateDemoEvent(eventInfo);
 		}
 
 		#endregion

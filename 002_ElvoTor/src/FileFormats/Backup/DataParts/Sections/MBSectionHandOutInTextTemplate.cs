@@ -58,7 +58,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			template.Name = Name;
 			template.TemplateType = (ElvoTor.Types.Configuration.HandOutInTextTemplateType)Type;
 			template.TemplateText = TemplateText;
-			var createdGroup = HandOutInTextTemplatesService.CreateHandOutInTextTemplate(template);
+			HandOutInTextTemplatesService.CreateHandOutInTextTemplate(template);
 		}
 	}
 }

@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
 
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
-            int numRowsAffected = connection.CreateQuery(@"DROP INDEX [idx_pid_group_id_cylinders] ON [dbo].[ELECTRONICCYLINDERS]").Execute();
+            connection.CreateQuery(@"DROP INDEX [idx_pid_group_id_cylinders] ON [dbo].[ELECTRONICCYLINDERS]").Execute();
         }
     }
 }

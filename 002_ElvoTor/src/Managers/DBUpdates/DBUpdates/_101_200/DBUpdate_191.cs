@@ -18,7 +18,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Create the stored procedure [counters].[UpdateCounters]
-            int numRowsAffected = connection.CreateQuery(@"CREATE PROCEDURE [counters].[UpdateCounters]
+            connection.CreateQuery(@"CREATE PROCEDURE [counters].[UpdateCounters]
             (@SystemCounter int,
             @KeyCounter int)
             AS

@@ -18,7 +18,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Update stored procedure [systems].[GetSystemVersionByMKS]
-            int numRowsAffected = connection.CreateQuery(@"
+            connection.CreateQuery(@"
             CREATE OR ALTER   PROCEDURE [systems].[GetSystemVersionByMKS]
                 @MasterKeySerial int
             AS

@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Drop index AESSYSTEMKEYS_IND_IDSYSTEMKEY for the table AES_SystemKeys
-            int numRowsAffected = connection.CreateQuery(@"
+            connection.CreateQuery(@"
             DROP INDEX [AESSYSTEMKEYS_IND_IDSYSTEMKEY] ON [dbo].[AES_SYSTEMKEYS]").Execute();
         }
     }

@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Create index AESSYSTEMKEYS_IND_IDSYSTEM_IDSYSTEMKEY for the table AES_SystemKeys
-            int numRowsAffected = connection.CreateQuery(@"
+            connection.CreateQuery(@"
             CREATE NONCLUSTERED INDEX [AESSYSTEMKEYS_IND_IDSYSTEM_IDSYSTEMKEY]
             ON [dbo].[AES_SYSTEMKEYS] ([IDSYSTEM], [IDSYSTEMKEY])").Execute();
         }

@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Criar schema [userConfiguration]
-            int numRowsAffected = connection.CreateQuery(@"
+            connection.CreateQuery(@"
             CREATE SCHEMA [userConfiguration]").Execute();
         }
     }

@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Criar Tabela UserConfiguration
-            int numRowsAffected = connection.CreateQuery(@"CREATE TABLE [dbo].[USERCONFIGURATION] (
+            connection.CreateQuery(@"CREATE TABLE [dbo].[USERCONFIGURATION] (
             [USERID] int NOT NULL,
             [CONFIGURATIONID] varchar(255) COLLATE SQL_Latin1_General_CP1_CI_AS NOT NULL,
             [UCOLUMN] int NOT NULL DEFAULT ((1)),

@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Criar Index IDX_USERCONFIGURATION_USERID_CONFIGURATIONID_UCOLUMN
-            int numRowsAffected = connection.CreateQuery(@"CREATE NONCLUSTERED INDEX [IDX_USERCONFIGURATION_USERID_CONFIGURATIONID_UCOLUMN]
+            connection.CreateQuery(@"CREATE NONCLUSTERED INDEX [IDX_USERCONFIGURATION_USERID_CONFIGURATIONID_UCOLUMN]
             ON [dbo].[USERCONFIGURATION] ([USERID], [CONFIGURATIONID], [UCOLUMN])").Execute();
         }
     }

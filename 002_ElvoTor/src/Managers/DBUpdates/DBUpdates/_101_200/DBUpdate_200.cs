@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // Criar Stored Procedure [userConfiguration].[CreateUserConfiguration]
-            int numRowsAffected = connection.CreateQuery(@"CREATE PROCEDURE [userConfiguration].[CreateUserConfiguration]
+            connection.CreateQuery(@"CREATE PROCEDURE [userConfiguration].[CreateUserConfiguration]
                 @UserID int,
                 @ConfigurationID varchar(255),
                 @UColumn int,

@@ -30,7 +30,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       // The table is created in the [programming] schema with a nonclustered primary key. The
       // foreign key means SystemId must reference an existing row in [programming].[system], and
       // that system cannot be deleted while controllers point to it.
-      int rowsAffected = connection.CreateQuery("CREATE TABLE [programming].[controllers](" +
+      connection.CreateQuery("CREATE TABLE [programming].[controllers](" +
         "[ControllerId] INT IDENTITY(1,1) NOT NULL,[Marking] NVARCHAR(80),[SystemId] INT NOT NULL,[Name] NVARCHAR(50) NOT NULL,[IPAddress] NVARCHAR(20),[Port] NVARCHAR(5),CONSTRAINT[PKControllerId] PRIMARY KEY NONCLUSTERED" +
         "(" +
         "[ControllerId] ASC" +

@@ -29,7 +29,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
     {
       // SQL Server does not index foreign key columns automatically. This index serves the lookups
       // and deletes by SystemId.
-      int rowsAffected = connection.CreateQuery("CREATE INDEX [IDX_ControllersSystemId] ON [programming].[controllers]([SystemId])").Execute();
+      connection.CreateQuery("CREATE INDEX [IDX_ControllersSystemId] ON [programming].[controllers]([SystemId])").Execute();
     }
 
     #endregion

@@ -30,7 +30,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
     {
       // CREATE SCHEMA must be alone in its batch, and it fails if the schema already exists. That
       // is why it is a separate numbered update.
-      int rowsAffected = connection.CreateQuery("CREATE SCHEMA [controllers]").Execute();
+      connection.CreateQuery("CREATE SCHEMA [controllers]").Execute();
     }
 
     #endregion

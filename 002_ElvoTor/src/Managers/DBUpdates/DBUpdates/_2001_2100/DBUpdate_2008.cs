@@ -63,14 +63,14 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         // iterations.
         IDatabaseCommand databaseCommand = connection.CreateCommand(StoredProcedureNames.Controllers.CreateController);
 
-        IDatabaseCommand id = databaseCommand.AddParameter("SystemId", DatabaseParameterFieldType.Integer, systemId);
-        IDatabaseCommand zero = databaseCommand.AddParameter("Id", DatabaseParameterFieldType.Integer, 1);
-        IDatabaseCommand name = databaseCommand.AddParameter("Name", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Name, "CLIQ Connect");
-        IDatabaseCommand marking = databaseCommand.AddParameter("Marking", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Marking, "");
-        IDatabaseCommand ipaddress = databaseCommand.AddParameter("IPAddress", DatabaseParameterFieldType.String, DataModelSizes.Controllers.IPAddress, "");
+        databaseCommand.AddParameter("SystemId", DatabaseParameterFieldType.Integer, systemId);
+        databaseCommand.AddParameter("Id", DatabaseParameterFieldType.Integer, 1);
+        databaseCommand.AddParameter("Name", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Name, "CLIQ Connect");
+        databaseCommand.AddParameter("Marking", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Marking, "");
+        databaseCommand.AddParameter("IPAddress", DatabaseParameterFieldType.String, DataModelSizes.Controllers.IPAddress, "");
         // The defaults are an empty marking and IP address, and port "52100", stored as a string
         // to match the NVARCHAR column.
-        IDatabaseCommand port = databaseCommand.AddParameter("Port", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Port, "52100");
+        databaseCommand.AddParameter("Port", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Port, "52100");
 
         // CreateController returns the new id as a result set, so it is run as a query and the
         // reader is closed immediately to release the connection for the next call.

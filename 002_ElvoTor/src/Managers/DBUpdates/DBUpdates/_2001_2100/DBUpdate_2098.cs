@@ -29,7 +29,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
     {
       // The new column is NOT NULL, so it needs the DEFAULT for existing configuration rows to be
       // filled with 1. Update 2100 later overwrites every row with 0.
-      int rowsAffected = connection.CreateQuery("ALTER TABLE [configuration].[configuration] ADD [DefaultLockchartEditMode] INT NOT NULL DEFAULT(1)").Execute();
+      connection.CreateQuery("ALTER TABLE [configuration].[configuration] ADD [DefaultLockchartEditMode] INT NOT NULL DEFAULT(1)").Execute();
     }
 
     #endregion

@@ -61,7 +61,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       stringBuilder.Append("END");
       // CREATE PROCEDURE must be the only statement in its batch, so each procedure is executed on
       // its own.
-      int rowsAffected = connection.CreateQuery(stringBuilder.ToString()).Execute();
+      connection.CreateQuery(stringBuilder.ToString()).Execute();
 
       stringBuilder.Clear();
       // All sizes come from DataModelSizes. Stray spaces inside the parentheses, as in "( 5)", are

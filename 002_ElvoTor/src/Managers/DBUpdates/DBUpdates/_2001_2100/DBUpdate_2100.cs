@@ -31,7 +31,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
     {
       // There is no WHERE clause, so every configuration row is set to 0. This must run after 2098
       // has added the column.
-      int rowsAffected = connection.CreateQuery("UPDATE [configuration].[configuration] SET [DefaultLockchartEditMode] = 0").Execute();
+      connection.CreateQuery("UPDATE [configuration].[configuration] SET [DefaultLockchartEditMode] = 0").Execute();
     }
 
     #endregion

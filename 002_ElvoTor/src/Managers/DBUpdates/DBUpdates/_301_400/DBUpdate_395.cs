@@ -130,7 +130,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                             .AddParameter("@ID_employee", DatabaseParameterFieldType.Integer, user.IDEmployee)
                             .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                             .AddParameter("@id", DatabaseParameterFieldType.Integer, lastUser);
-                        int addUser = addUserQuery.Execute();
+                        addUserQuery.Execute();
                     }
                     else
                     {
@@ -158,7 +158,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                         .AddParameter("@doorAccessSetting", DatabaseParameterFieldType.Integer, newUserID)
                         .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                         .AddParameter("@old_doorAccessSetting", DatabaseParameterFieldType.Integer, userID);
-                    int updatePerson = insertPersonQuery.Execute();
+                    insertPersonQuery.Execute();
                 }
 
                 rowCountUserIDs = systemsUsersList.Count;
@@ -173,7 +173,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                         .AddParameter("@doorAccessSetting", DatabaseParameterFieldType.Integer, newUserID)
                         .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                         .AddParameter("@old_doorAccessSetting", DatabaseParameterFieldType.Integer, userID);
-                    int updateDspPersons = updateDspPersonsQuery.Execute();
+                    updateDspPersonsQuery.Execute();
                 }
 
                 // Get related persons and dsp persons
@@ -211,30 +211,30 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                     // the INSERT names every column and every parameter must be bound.
                     if (person.EmployeeValidDateTime.HasValue)
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@employeeValidDateTime", DatabaseParameterFieldType.DateTime, person.EmployeeValidDateTime.Value);
+                        addPersonQuery.AddParameter("@employeeValidDateTime", DatabaseParameterFieldType.DateTime, person.EmployeeValidDateTime.Value);
                     }
                     else
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@employeeValidDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
+                        addPersonQuery.AddParameter("@employeeValidDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
                     }
                     addPersonQuery.AddParameter("@idUser", DatabaseParameterFieldType.Integer, person.IDUser);
                     if (person.VisitorInDateTime.HasValue)
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@visitorInDateTime", DatabaseParameterFieldType.DateTime, person.VisitorInDateTime);
+                        addPersonQuery.AddParameter("@visitorInDateTime", DatabaseParameterFieldType.DateTime, person.VisitorInDateTime);
                     }
                     else
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@visitorInDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
+                        addPersonQuery.AddParameter("@visitorInDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
                     }
                     if (person.VisitorOutDateTime.HasValue)
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@visitorOutDateTime", DatabaseParameterFieldType.DateTime, person.VisitorOutDateTime);
+                        addPersonQuery.AddParameter("@visitorOutDateTime", DatabaseParameterFieldType.DateTime, person.VisitorOutDateTime);
                     }
                     else
                     {
-                        IDatabaseQuery nullable = addPersonQuery.AddParameter("@visitorOutDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
+                        addPersonQuery.AddParameter("@visitorOutDateTime", DatabaseParameterFieldType.DateTime, DateTime.MinValue);
                     }
-                    int addPerson = addPersonQuery.AddParameter("@addressStreet", DatabaseParameterFieldType.String, person.AddressStreet)
+                    addPersonQuery.AddParameter("@addressStreet", DatabaseParameterFieldType.String, person.AddressStreet)
                         .AddParameter("@addressCity", DatabaseParameterFieldType.String, person.AddressCity)
                         .AddParameter("@addressZipCode", DatabaseParameterFieldType.String, person.AddressZipCode)
                         .AddParameter("@addressState", DatabaseParameterFieldType.String, person.AddressState)
@@ -302,7 +302,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                             // With UPDATE IGNORE, MySQL skips a row instead of failing the
                             // statement when the new ID would break a unique key. Such a row keeps
                             // its old ID.
-                            int updatePersonQuery = connection.CreateQuery(@"UPDATE IGNORE `dspPersons` SET `ID` = @newID WHERE `system_serial` = @system_serial AND `ID` = @id")
+                            connection.CreateQuery(@"UPDATE IGNORE `dspPersons` SET `ID` = @newID WHERE `system_serial` = @system_serial AND `ID` = @id")
                                 .AddParameter("@newID", DatabaseParameterFieldType.Integer, newId)
                                 .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                                 .AddParameter("@id", DatabaseParameterFieldType.Integer, id)
@@ -332,7 +332,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                             // All rows sharing this secondaryID are updated in one statement.
                             // Repeated values in the result only repeat an update that no longer
                             // matches, apart from rows held back by IGNORE.
-                            int updatePersonQuery = connection.CreateQuery(@"UPDATE IGNORE `dspPersons` SET `secondaryID` = @personID WHERE `system_serial` = @system_serial AND `secondaryID` = @secondaryID")
+                            connection.CreateQuery(@"UPDATE IGNORE `dspPersons` SET `secondaryID` = @personID WHERE `system_serial` = @system_serial AND `secondaryID` = @secondaryID")
                                 .AddParameter("@personID", DatabaseParameterFieldType.Integer, newPersonID)
                                 .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                                 .AddParameter("@secondaryID", DatabaseParameterFieldType.Integer, secondaryID)
@@ -356,7 +356,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
 
                     // With IGNORE, a pin whose new personID would collide with a unique key is
                     // skipped and keeps its old value.
-                    int updatePinQuery = connection.CreateQuery(@"UPDATE IGNORE `acmPins` SET `personID` = @newPersonID WHERE `system_serial` = @system_serial AND `personID` = @oldPersonID")
+                    connection.CreateQuery(@"UPDATE IGNORE `acmPins` SET `personID` = @newPersonID WHERE `system_serial` = @system_serial AND `personID` = @oldPersonID")
                         .AddParameter("@newPersonID", DatabaseParameterFieldType.Integer, newPersonID)
                         .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                         .AddParameter("@oldPersonID", DatabaseParameterFieldType.Integer, personID)
@@ -380,7 +380,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
                         // and is rewritten to 0.
                         bool update = updatedUserIDDict.TryGetValue(userID, out int newUserID);
 
-                        int updatePinUserQuery = connection.CreateQuery(@"UPDATE `acmPins` SET `doorAccessSetting` = @doorAccessSetting WHERE `system_serial` = @system_serial AND `doorAccessSetting` = @old_doorAccessSetting")
+                        connection.CreateQuery(@"UPDATE `acmPins` SET `doorAccessSetting` = @doorAccessSetting WHERE `system_serial` = @system_serial AND `doorAccessSetting` = @old_doorAccessSetting")
                             .AddParameter("@doorAccessSetting", DatabaseParameterFieldType.Integer, newUserID)
                             .AddParameter("@system_serial", DatabaseParameterFieldType.Integer, systemSerial)
                             .AddParameter("@old_doorAccessSetting", DatabaseParameterFieldType.Integer, userID)
