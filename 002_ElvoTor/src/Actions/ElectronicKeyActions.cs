@@ -301,8 +301,6 @@ namespace ElvoTor.Actions
             var accessesService = ServiceLocator.Current
                 .GetService<IAccessesService>();
 
-            var cylinderUtils = new CylinderUtils();
-
             var lockchartAccessesUtils = new LockchartAccessesUtils();
 
             var cylinderAccesses = new ObservableCollection<CylinderAccessItem>();
@@ -386,8 +384,6 @@ namespace ElvoTor.Actions
 
             var accessesService = ServiceLocator.Current
                 .GetService<IAccessesService>();
-
-            var cylinderUtils = new CylinderUtils();
 
             var lockchartAccessesUtils = new LockchartAccessesUtils();
 
@@ -2015,8 +2011,6 @@ namespace ElvoTor.Actions
 
                 createUpdateValidityJob = false;
             }
-
-            var keyScheduleUtils = new KeyScheduleUtils();
 
             var jobActions = ServiceLocator.Current.GetService<IJobActions>();
 

@@ -76,7 +76,6 @@ namespace ElvoTor.Actions
         {
             ICylindersService mCylindersService = ServiceLocator.Current.GetService<ICylindersService>();
             IAccessesService mAccessesService = ServiceLocator.Current.GetService<IAccessesService>();
-            CylinderUtils mCylinderUtils = new CylinderUtils();
             LockchartAccessesUtils mLockchartAccessesUtils = new LockchartAccessesUtils();
             ObservableCollection<CylinderAccessItem> cylinderAccesses = new ObservableCollection<CylinderAccessItem>();
 

@@ -471,7 +471,6 @@ namespace ElvoTor.Actions
         {
             ICylindersService iCylinders = ServiceLocator.Current.GetService<ICylindersService>();
             IAccessesService iAccesses = ServiceLocator.Current.GetService<IAccessesService>();
-            CylinderUtils cylinderUtils = new CylinderUtils();
             LockchartAccessesUtils lockchartAccessesUtils = new LockchartAccessesUtils();
             ObservableCollection<CylinderAccessItem> cylinderAccessItems = new ObservableCollection<CylinderAccessItem>();
             try
@@ -677,7 +676,6 @@ namespace ElvoTor.Actions
         {
             ICylindersService iCylinders = ServiceLocator.Current.GetService<ICylindersService>();
             IAccessesService iAccesses = ServiceLocator.Current.GetService<IAccessesService>();
-            CylinderUtils cylinderUtils = new CylinderUtils();
             LockchartAccessesUtils lockchartAccessesUtils = new LockchartAccessesUtils();
             ObservableCollection<CylinderAccessItem> cylinderAccessItems = new ObservableCollection<CylinderAccessItem>();
             try

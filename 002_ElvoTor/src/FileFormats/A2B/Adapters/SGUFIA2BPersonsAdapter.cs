@@ -52,8 +52,6 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         /// </summary>
         public void Save()
         {
-            SGUFIAdapterConverters sUFIAdapterConverters = new SGUFIAdapterConverters();
-
             // PersonBySystem drives the loop when it has entries; otherwise every entry of Persons
             // is imported. The progress bar maximum uses the same count.
             int count = AdapterContext.ImportedData.PersonBySystem.Count;

@@ -37,9 +37,6 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // We get the license manager
             ICLIQLicenseManager licenseManager = ServiceLocator.Current.GetService<ICLIQLicenseManager>();
 
-            // We instantiate the adapter converters
-            SGUFIAdapterConverters converters = new SGUFIAdapterConverters();
-
             // Information to import
             int numberOfRemotePDs = AdapterContext.ImportedData.RemotePDs.Count;
             // A count equal to the licence maximum is allowed. Above it, the whole import stops

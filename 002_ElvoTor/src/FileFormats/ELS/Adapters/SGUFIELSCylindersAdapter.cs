@@ -537,8 +537,6 @@ namespace ElvoTor.FileFormats.ELS.Adapters
         {
             LogManager.LogTechnical("Updating cylinders from ELS file ...");
 
-            SGUFIAdapterConverters converters = new SGUFIAdapterConverters();
-
             ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
 
             ICylinderGroupsService cylinderGroupsService = ServiceLocator.Current.GetService<ICylinderGroupsService>();

@@ -40,7 +40,6 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 			LogManager.LogTechnical("Save");
 			ICLIQLicenseManager licenseManager = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ICLIQLicenseManager>();
 			
-			SGUFIAdapterConverters converters = new SGUFIAdapterConverters();
 			int allrows = AdapterContext.ImportedData.RemotePDs.Count;
 			
 			// Save checks the whole file count against the licence limit up front. Unlike Update,
@@ -144,7 +143,6 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 			LogManager.LogTechnical("Update");
 			ICLIQLicenseManager licenseManager = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ICLIQLicenseManager>();
 
-			SGUFIAdapterConverters converters = new SGUFIAdapterConverters();
 			var remotePDsService = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<IRemotePDsService>();
 			int allrows = AdapterContext.ImportedData.RemotePDs.Count;
 

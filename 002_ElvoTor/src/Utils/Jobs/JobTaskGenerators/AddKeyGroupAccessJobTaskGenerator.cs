@@ -93,8 +93,6 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
         {
             IElectronicKeysService electronicKeysService = ServiceLocator.Current.GetService<IElectronicKeysService>();
             IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
-            CylinderUtils cylinderUtils = new CylinderUtils();
-            LockchartAccessesUtils lockchartAccessesUtils = new LockchartAccessesUtils();
 
             var keys = electronicKeysService.GetElectronicKeysByKeyGroup(keyGroup);
 

@@ -45,7 +45,6 @@ GROUP BY[CancellationInfoID]").ExecuteQuery();
 
             IBackwardsStorageManager backwardsStorateManager = ServiceLocator.Current.GetService<IBackwardsStorageManager>();
 
-            ListSizesUtils listSizeUtils = new ListSizesUtils();
             for (int i = 0; i < numRows; i++)
             {
 
