@@ -113,8 +113,8 @@ namespace ElvoTor.Actions
                     // Releasing the starting count only here makes the Wait below return once
                     // every queued ping has been counted down, or after 60 seconds. Neither result
                     // is checked, so the scan goes on with whatever replies were recorded by then.
-                    bool signalled = pendingPings.Signal();
-                    bool done = pendingPings.Wait(60000);
+                    pendingPings.Signal();
+                    pendingPings.Wait(60000);
 
                     LogManager.LogRemote("Discovered: " + respondingHosts.Count() + " " + "clients running controllers.");
                     progressActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["MESSAGE_TCPIP_CONNECT_CLIQBASE"], 0, respondingHosts.Count, 0);
@@ -187,8 +187,8 @@ namespace ElvoTor.Actions
                         pingSender.SendAsync(ipAddress.ToString(), 1000, ipAddress.ToString());
                     }
 
-                    bool signalled = pendingPings.Signal();
-                    bool done = pendingPings.Wait(60000);
+                    pendingPings.Signal();
+                    pendingPings.Wait(60000);
 
 #pragma warning disable CA1416
                     LogManager.LogRemote("Discovered: " + respondingHosts.Count() + " " + "clients running controllers.");

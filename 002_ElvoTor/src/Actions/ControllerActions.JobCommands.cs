@@ -47,12 +47,11 @@ namespace ElvoTor.Actions
         /// </summary>
         private static void Ping_Process_OnCompleted(object sender, PingCompletedEventArgs e)
         {
-            var pingCompletedEventArgs = e;
-            var pingedAddress = (string) pingCompletedEventArgs.UserState;
+            var pingedAddress = (string) e.UserState;
 
-            if (pingCompletedEventArgs.Reply != null)
+            if (e.Reply != null)
             {
-                if (pingCompletedEventArgs.Reply.Status == IPStatus.Success)
+                if (e.Reply.Status == IPStatus.Success)
                 {
                     respondingHosts.Add(pingedAddress);
                 }
