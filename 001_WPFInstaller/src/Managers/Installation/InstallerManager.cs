@@ -100,8 +100,8 @@ namespace WPFInstaller.Managers.Installation
                         LogManager.LogTechnical(
                                "Uninstalled the previous installation.");
 
-                        // After the old version is removed, switch to the bundled installer path
-                        // and plain "/Q", so the call at 153 runs the install branch.
+                        // After the old version is removed, the install call below takes the bundled
+                        // installer path.
                         path2 = sourceDir + @"\certificado.exe";
                         uninstallParameters = "/Q";
                     }
