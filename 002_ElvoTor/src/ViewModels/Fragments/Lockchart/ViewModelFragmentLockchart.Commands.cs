@@ -183,16 +183,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // and raises change notifications for both lists.
                 if (!(obj is bool))
                 {
-                    if (cf3814bfc014ea164044eb37c5da84718.Count > 0)
+                    if (verticalItems.Count > 0)
                     {
-                        this.cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718[0];
+                        this.selectedVerticalItem = verticalItems[0];
                     }
-                    if (ce4ae198e0139e77459cfd70768181100.Count > 0)
+                    if (horizontalItems.Count > 0)
                     {
-                        this.c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100[0];
+                        this.selectedHorizontalItem = horizontalItems[0];
                     }
-                    this.Changed(() => c1c0463b75d5c7d2f83407876d98ca0c5);
-                    this.Changed(() => c47078af8d7f8d5407faeafc6f8f0e30b);
+                    this.Changed(() => keyListItems);
+                    this.Changed(() => cylinderListItems);
                 }
             }
         }
@@ -220,11 +220,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void ExecuteOpenCloseKeyNodesCommand(object obj)
         {
             bool open = true;
-            for (int i = 0; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+            for (int i = 0; i < keyListItems.Count; i++)
             {
-                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyLine)
+                if (keyListItems[i].ID.ItemType == KeyListItemType.KeyLine)
                 {
-                    if (((KeyListItemKeyLineAdapter)c1c0463b75d5c7d2f83407876d98ca0c5[i]).NodeState == ListNodeState.Opened)
+                    if (((KeyListItemKeyLineAdapter)keyListItems[i]).NodeState == ListNodeState.Opened)
                     {
                         open = false;
                         break;
@@ -249,14 +249,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private async void ExecuteOpenKeyNodesCommand(object obj)
         {
             List<Task> tasks = new List<Task>();
-            for (int i = 0; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+            for (int i = 0; i < keyListItems.Count; i++)
             {
-                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyLine)
+                if (keyListItems[i].ID.ItemType == KeyListItemType.KeyLine)
                 {
                     tasks.Add
                     (KeyListLockchartService.SetNodeStateKeyLine(
                             true,
-                            (KeyListItemKeyLineAdapter)c1c0463b75d5c7d2f83407876d98ca0c5[i]
+                            (KeyListItemKeyLineAdapter)keyListItems[i]
                             )
                     );
                     tasks.Add
@@ -279,14 +279,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private async void ExecuteCloseKeyNodesCommand(object obj)
         {
             List<Task> tasks = new List<Task>();
-            for (int i = 0; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+            for (int i = 0; i < keyListItems.Count; i++)
             {
-                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyLine)
+                if (keyListItems[i].ID.ItemType == KeyListItemType.KeyLine)
                 {
                     tasks.Add
                    (KeyListLockchartService.SetNodeStateKeyLine(
                            false,
-                           (KeyListItemKeyLineAdapter)c1c0463b75d5c7d2f83407876d98ca0c5[i]
+                           (KeyListItemKeyLineAdapter)keyListItems[i]
                            )
                    );
                     tasks.Add
@@ -307,11 +307,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void ExecuteOpenCloseCylinderNodesCommand(object obj)
         {
             bool open = true;
-            for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+            for (int i = 0; i < cylinderListItems.Count; i++)
             {
-                if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                if (cylinderListItems[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                 {
-                    if (c47078af8d7f8d5407faeafc6f8f0e30b[i].NodeState == ListNodeState.Opened)
+                    if (cylinderListItems[i].NodeState == ListNodeState.Opened)
                     {
                         open = false;
                         break;
@@ -335,14 +335,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private async void ExecuteOpenCylinderNodesCommand(object obj)
         {
             List<Task> tasks = new List<Task>();
-            for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+            for (int i = 0; i < cylinderListItems.Count; i++)
             {
-                if(c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                if(cylinderListItems[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                 {
                     tasks.Add
                        (CylinderListLockchartService.SetNodeStateCylinderGroup(
                                true,
-                               (CylinderListItemKeyLineAdapter)c47078af8d7f8d5407faeafc6f8f0e30b[i]
+                               (CylinderListItemKeyLineAdapter)cylinderListItems[i]
                                )
                        );
                     tasks.Add
@@ -359,14 +359,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private async void ExecuteCloseCylinderNodesCommand(object obj)
         {
             List<Task> tasks = new List<Task>();
-            for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+            for (int i = 0; i < cylinderListItems.Count; i++)
             {
-                if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                if (cylinderListItems[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                 {
                     tasks.Add
                        (CylinderListLockchartService.SetNodeStateCylinderGroup(
                                false,
-                               (CylinderListItemKeyLineAdapter)c47078af8d7f8d5407faeafc6f8f0e30b[i]
+                               (CylinderListItemKeyLineAdapter)cylinderListItems[i]
                                )
                        );
                     tasks.Add
@@ -417,14 +417,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private async void ExecuteCloseCylinderGroupCommand()
         {
             List<Task> tasks = new List<Task>();
-            for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+            for (int i = 0; i < cylinderListItems.Count; i++)
             {
-                if (CheckCylinderTypeIfCloseable(c47078af8d7f8d5407faeafc6f8f0e30b[i]) || CheckCylinderTypeIfCloseable(otherCylinderListItems[i]))
+                if (CheckCylinderTypeIfCloseable(cylinderListItems[i]) || CheckCylinderTypeIfCloseable(otherCylinderListItems[i]))
                 {
                     tasks.Add
                        (CylinderListLockchartService.SetNodeStateCylinderGroup(
                                false,
-                               (CylinderListItemKeyLineAdapter)c47078af8d7f8d5407faeafc6f8f0e30b[i]
+                               (CylinderListItemKeyLineAdapter)cylinderListItems[i]
                                )
                        );
                     tasks.Add

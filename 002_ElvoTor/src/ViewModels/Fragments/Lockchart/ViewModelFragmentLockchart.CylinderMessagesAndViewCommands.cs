@@ -94,24 +94,24 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 return;
             }
 
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             ObservableCollection<KeyListItemAdapter> Temp = new ObservableCollection<KeyListItemAdapter>();
             SetSalesMode(false);
 
             // When not flipped, cylinders are the horizontal axis, backed by
-            // ce4ae198e0139e77459cfd70768181100 with selection c77135b452739a68958ef882529993493.
+            // horizontalItems with selection selectedHorizontalItem.
             // The flipped branch mirrors this on the vertical fields.
-            if (cdc1018f283f75e2080bce423150b19d9.Flipped == false)
+            if (lockchartController.Flipped == false)
             {
                 // The bound collection is copied out, patched and then cleared and refilled.
                 // Observers see one reset followed by one add per item, not a single replace.
                 ObservableCollection<CylinderListItemAdapter> cylListTemp = new ObservableCollection<CylinderListItemAdapter>();
 
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
 
-                    cylListTemp.Add(ce4ae198e0139e77459cfd70768181100[i] as CylinderListItemAdapter);
+                    cylListTemp.Add(horizontalItems[i] as CylinderListItemAdapter);
                 }
                 // A cylinder that is not in the shown list, for example one hidden by a filter,
                 // causes no change and no new search.
@@ -120,10 +120,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     return;
                 }
                 cylListTemp[cylListTemp.IndexOf(cylListTemp.FirstOrDefault(x => x.ID.ID == inMessage.Cylinder.ID))] = newCyl;
-                ce4ae198e0139e77459cfd70768181100.Clear();
+                horizontalItems.Clear();
                 for (int i = 0; i < cylListTemp.Count; i++)
                 {
-                    ce4ae198e0139e77459cfd70768181100.Add(cylListTemp[i]);
+                    horizontalItems.Add(cylListTemp[i]);
                 }
 
                 // The key selection is read before the search reruns, so a key can be chosen again
@@ -134,33 +134,33 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // The list is copied again because the search has just run over it. Selection is
                 // chosen from this copy, not from the pre-search one.
                 cylListTemp.Clear();
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
-                    cylListTemp.Add(ce4ae198e0139e77459cfd70768181100[i] as CylinderListItemAdapter);
+                    cylListTemp.Add(horizontalItems[i] as CylinderListItemAdapter);
                 }
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    Temp.Add(cf3814bfc014ea164044eb37c5da84718[i] as KeyListItemAdapter);
+                    Temp.Add(verticalItems[i] as KeyListItemAdapter);
                 }
                 // This takes the first cylinder whose IDSystem differs from the updated
                 // cylinder's. If every row shares that system, the first row is taken.
                 if (cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem) != null)
                 {
-                    c77135b452739a68958ef882529993493 = cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem);
+                    selectedHorizontalItem = cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem);
                 }
                 else
                 {
-                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100.FirstOrDefault();
+                    selectedHorizontalItem = horizontalItems.FirstOrDefault();
                 }
                 if (currentKey != null)
                 {
                     // This is the first key with the same IDSystem as the previous selection. It
                     // is null when no key matches.
-                    cb102207f72ca719e94714848b8f1ab14 = Temp.FirstOrDefault(x => x.IDSystem == currentKey.IDSystem);
+                    selectedVerticalItem = Temp.FirstOrDefault(x => x.IDSystem == currentKey.IDSystem);
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = Temp.FirstOrDefault();
+                    selectedVerticalItem = Temp.FirstOrDefault();
                 }
                 // The selection fields were written directly, so the bindings are told here.
                 Changed("SelectedVerticalItem");
@@ -170,48 +170,48 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             else
             {
                 ObservableCollection<CylinderListItemAdapter> cylListTemp = new ObservableCollection<CylinderListItemAdapter>();
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    cylListTemp.Add(cf3814bfc014ea164044eb37c5da84718[i] as CylinderListItemAdapter);
+                    cylListTemp.Add(verticalItems[i] as CylinderListItemAdapter);
                 }
                 if (cylListTemp.FirstOrDefault(x => x.ID.ID == inMessage.Cylinder.ID) == null)
                 {
                     return;
                 }
                 cylListTemp[cylListTemp.IndexOf(cylListTemp.FirstOrDefault(x => x.ID.ID == inMessage.Cylinder.ID))] = newCyl;
-                cf3814bfc014ea164044eb37c5da84718.Clear();
+                verticalItems.Clear();
                 for (int i = 0; i < cylListTemp.Count; i++)
                 {
-                    cf3814bfc014ea164044eb37c5da84718.Add(cylListTemp[i]);
+                    verticalItems.Add(cylListTemp[i]);
                 }
 
                 KeyListItemAdapter currentCyl = (KeyListItemAdapter)SelectedHorizontalItem;
                 SearchButtonCommand.Execute(null);
 
                 cylListTemp.Clear();
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    cylListTemp.Add(cf3814bfc014ea164044eb37c5da84718[i] as CylinderListItemAdapter);
+                    cylListTemp.Add(verticalItems[i] as CylinderListItemAdapter);
                 }
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
-                    Temp.Add(ce4ae198e0139e77459cfd70768181100[i] as KeyListItemAdapter);
+                    Temp.Add(horizontalItems[i] as KeyListItemAdapter);
                 }
                 if (cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem) != null)
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem);
+                    selectedVerticalItem = cylListTemp.FirstOrDefault(x => x.IDSystem != inMessage.Cylinder.IDSystem);
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718.FirstOrDefault();
+                    selectedVerticalItem = verticalItems.FirstOrDefault();
                 }
                 if (currentCyl != null)
                 {
-                    c77135b452739a68958ef882529993493 = Temp.FirstOrDefault(x => x.IDSystem == currentCyl.IDSystem);
+                    selectedHorizontalItem = Temp.FirstOrDefault(x => x.IDSystem == currentCyl.IDSystem);
                 }
                 else
                 {
-                    c77135b452739a68958ef882529993493 = Temp.FirstOrDefault();
+                    selectedHorizontalItem = Temp.FirstOrDefault();
                 }
                 Changed("SelectedHorizontalItem");
                 Changed("SelectedVerticalItem");
@@ -221,7 +221,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void Receive(CylinderUpdatedForLockchartMessage inMessage)
         {
             cdf2ed666207d139dade003f4248be423 = true;
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             // A non-zero IDOldCylinderGroup means the cylinder was in a group, so it is updated as
             // a grouped entry. 0 means it had no group.
@@ -242,20 +242,20 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // Each editing handler switches the current list to Normal data mode before changing
             // it, and ends with a full refresh.
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
             CylinderListItemCylinderAdapter newCylinder = new CylinderListItemCylinderAdapter(inMessage.Cylinder);
             CylinderListLockchartService.CreateCylinder(newCylinder);
             Receive(new RefreshCylinderListLockchartMessage());
         }
         private void Receive(CylinderDeletedMessage inMessage)
         {
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
             CylinderListLockchartService.DeleteCylinder(inMessage.Cylinder);
             Receive(new RefreshCylinderListLockchartMessage());
         }
         private void Receive(MultipleCylinderCreatedMessage inMessage)
         {
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
             CylinderListItemAdapter newCylinder = CylinderListLockchartService.CreateMultipleCylinder(inMessage.Cylinders);
             // Only a grouped result needs its group row updated. The group row is searched on the
             // cylinder axis, which is vertical when flipped and horizontal otherwise.
@@ -307,26 +307,26 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             ca09ac7f592f617823b1e0c7274b35e59 = inMessage.Closed;
             // The list is reloaded for the current system with the selected filter states and
             // structure, so the edited item may be absent.
-            c47078af8d7f8d5407faeafc6f8f0e30b = CylinderListLockchartService.GetCylinderListBySystem(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, this.SelectedFilterStates, true, SelectedFilterStructure);
+            cylinderListItems = CylinderListLockchartService.GetCylinderListBySystem(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, this.SelectedFilterStates, true, SelectedFilterStructure);
             
-            if (cdc1018f283f75e2080bce423150b19d9.Flipped == false)
+            if (lockchartController.Flipped == false)
             {
                 // The old position is taken before the collection is replaced. It is -1 when the
                 // previous selection is not in the list.
-                oldIndex = ce4ae198e0139e77459cfd70768181100.IndexOf(c77135b452739a68958ef882529993493);
-                ce4ae198e0139e77459cfd70768181100 = new ObservableCollection<object>();
+                oldIndex = horizontalItems.IndexOf(selectedHorizontalItem);
+                horizontalItems = new ObservableCollection<object>();
 
-                for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+                for (int i = 0; i < cylinderListItems.Count; i++)
                 {
-                    ce4ae198e0139e77459cfd70768181100.Add(c47078af8d7f8d5407faeafc6f8f0e30b[i]);
+                    horizontalItems.Add(cylinderListItems[i]);
 
                     // A non-zero IDCylGroup asks for that group's row to be selected. Only
                     // CylinderGroup rows count, and if several match, the last one wins.
                     if (inMessage.IDCylGroup != 0)
                     {
-                        if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ID == inMessage.IDCylGroup)
+                        if (cylinderListItems[i].ID.ID == inMessage.IDCylGroup)
                         {
-                            if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                            if (cylinderListItems[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                             {
                                 cylGroupindex = i;
                             }
@@ -336,13 +336,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // The position is clamped to the new list. For example, an old index of 7 with 5
                 // rows becomes 4, and -1 becomes 0. On an empty list it is left as it is and the
                 // selection becomes null.
-                if (ce4ae198e0139e77459cfd70768181100.Count > 0)
+                if (horizontalItems.Count > 0)
                 {
                     if (oldIndex > 0)
                     {
-                        if (oldIndex >= ce4ae198e0139e77459cfd70768181100.Count)
+                        if (oldIndex >= horizontalItems.Count)
                         {
-                            oldIndex = ce4ae198e0139e77459cfd70768181100.Count - 1;
+                            oldIndex = horizontalItems.Count - 1;
                         }
                     }
                     if (oldIndex < 0)
@@ -358,38 +358,38 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 c24fb4ffbbb0623edfa1ef40cfa711ef5 = oldIndex;
                 // The search source is replaced before c904099d4d959b25d594037705ad0436e is
                 // cleared.
-                SearchContext2.SetSourceData(c47078af8d7f8d5407faeafc6f8f0e30b);
+                SearchContext2.SetSourceData(cylinderListItems);
                 c904099d4d959b25d594037705ad0436e = false;
-                c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100.Count > 0 ? ce4ae198e0139e77459cfd70768181100[oldIndex] : null;
+                selectedHorizontalItem = horizontalItems.Count > 0 ? horizontalItems[oldIndex] : null;
                 Changed("SelectedHorizontalItem");
             }
             else
             {
-                oldIndex = cf3814bfc014ea164044eb37c5da84718.IndexOf(cb102207f72ca719e94714848b8f1ab14);
-                cf3814bfc014ea164044eb37c5da84718 = new ObservableCollection<object>();
+                oldIndex = verticalItems.IndexOf(selectedVerticalItem);
+                verticalItems = new ObservableCollection<object>();
 
-                for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+                for (int i = 0; i < cylinderListItems.Count; i++)
                 {
-                    cf3814bfc014ea164044eb37c5da84718.Add(c47078af8d7f8d5407faeafc6f8f0e30b[i]);
+                    verticalItems.Add(cylinderListItems[i]);
 
                     if (inMessage.IDCylGroup != 0)
                     {
-                        if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ID == inMessage.IDCylGroup)
+                        if (cylinderListItems[i].ID.ID == inMessage.IDCylGroup)
                         {
-                            if (c47078af8d7f8d5407faeafc6f8f0e30b[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                            if (cylinderListItems[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                             {
                                 cylGroupindex = i;
                             }
                         }
                     }
                 }
-                if (cf3814bfc014ea164044eb37c5da84718.Count > 0)
+                if (verticalItems.Count > 0)
                 {
                     if (oldIndex > 0)
                     {
-                        if (oldIndex >= cf3814bfc014ea164044eb37c5da84718.Count)
+                        if (oldIndex >= verticalItems.Count)
                         {
-                            oldIndex = cf3814bfc014ea164044eb37c5da84718.Count - 1;
+                            oldIndex = verticalItems.Count - 1;
                         }
                     }
                     if (oldIndex < 0)
@@ -402,9 +402,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     oldIndex = cylGroupindex;
                 }
                 c24fb4ffbbb0623edfa1ef40cfa711ef5 = oldIndex;
-                SearchContext2.SetSourceData(c47078af8d7f8d5407faeafc6f8f0e30b);
+                SearchContext2.SetSourceData(cylinderListItems);
                 c904099d4d959b25d594037705ad0436e = false;
-                cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718.Count > 0 ? cf3814bfc014ea164044eb37c5da84718[oldIndex] : null;
+                selectedVerticalItem = verticalItems.Count > 0 ? verticalItems[oldIndex] : null;
                 Changed("SelectedVerticalItem");
             }
             // The search is reset after every refresh, whichever axis holds the cylinders.

@@ -42,11 +42,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // Build a new collection instead of clearing the old one, so that the
                 // "VerticalData" notification below makes bindings re-read a new instance in the
                 // new cylinder order.
-                ce4ae198e0139e77459cfd70768181100 = new ObservableCollection<object>();
+                horizontalItems = new ObservableCollection<object>();
 
-                for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+                for (int i = 0; i < cylinderListItems.Count; i++)
                 {
-                    ce4ae198e0139e77459cfd70768181100.Add(c47078af8d7f8d5407faeafc6f8f0e30b[i]);
+                    horizontalItems.Add(cylinderListItems[i]);
                 }
 
                 Changed("VerticalData");
@@ -55,11 +55,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             {
                 // In flipped mode the cylinders sit on the horizontal axis, so the same copy goes
                 // to the horizontal data.
-                cf3814bfc014ea164044eb37c5da84718 = new ObservableCollection<object>();
+                verticalItems = new ObservableCollection<object>();
 
-                for (int i = 0; i < c47078af8d7f8d5407faeafc6f8f0e30b.Count; i++)
+                for (int i = 0; i < cylinderListItems.Count; i++)
                 {
-                    cf3814bfc014ea164044eb37c5da84718.Add(c47078af8d7f8d5407faeafc6f8f0e30b[i]);
+                    verticalItems.Add(cylinderListItems[i]);
                 }
 
                 Changed("HorizontalData");
@@ -89,7 +89,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // This is reset to 0 on every key or group update, before the data mode returns to
             // Normal.
             c8745825ad0ca2671eeaa38522dfb9560 = 0;
-            KeyListLockchartService.SetDataMode(c1c0463b75d5c7d2f83407876d98ca0c5, Types.Keys.KeyListDataMode.Normal);
+            KeyListLockchartService.SetDataMode(keyListItems, Types.Keys.KeyListDataMode.Normal);
 
             KeyListItemKeyGroupAdapter keyGroup = new KeyListItemKeyGroupAdapter(message.KeyGroup);
             KeyListLockchartService.UpdateEntity(keyGroup, KeyListItemType.KeyGroup);
@@ -114,7 +114,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // leaves it true.
             cc2afd1c9d62befd04e6a48e73d3f6187 = true;
 
-            KeyListLockchartService.SetDataMode(c1c0463b75d5c7d2f83407876d98ca0c5, Types.Keys.KeyListDataMode.Normal);
+            KeyListLockchartService.SetDataMode(keyListItems, Types.Keys.KeyListDataMode.Normal);
             KeyListItemElectronicKeyAdapter keyGroup = new KeyListItemElectronicKeyAdapter(message.ElectronicKey);
 
             KeyListLockchartService.UpdateEntity(keyGroup, KeyListItemType.ElectronicKey);
@@ -135,13 +135,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void UpdateLockChartAsync(KeyListItemAdapter updated)
         {
             System.Collections.ObjectModel.ObservableCollection<CylinderListItemAdapter> CylindersList = new System.Collections.ObjectModel.ObservableCollection<CylinderListItemAdapter>();
-            if (!cdc1018f283f75e2080bce423150b19d9.Flipped)
+            if (!lockchartController.Flipped)
             {
                 //CONVERT DATA FROM HORIZONTAL HEADER
                 ObservableCollection<KeyListItemAdapter> keyList = new ObservableCollection<KeyListItemAdapter>();
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    keyList.Add(cf3814bfc014ea164044eb37c5da84718[i] as KeyListItemAdapter);
+                    keyList.Add(verticalItems[i] as KeyListItemAdapter);
                 }
                 // If the updated key is not in the horizontal header, the chart is left as it is,
                 // including the selection and the search state.
@@ -152,10 +152,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 // Clear and refill the same collection instance rather than assigning a new one,
                 // so anything holding a reference sees the change.
-                cf3814bfc014ea164044eb37c5da84718.Clear();
+                verticalItems.Clear();
                 for (int i = 0; i < keyList.Count; i++)
                 {
-                    cf3814bfc014ea164044eb37c5da84718.Add(keyList[i]);
+                    verticalItems.Add(keyList[i]);
                 }
 
                 // Keep the selected cylinder before the search runs, because the search can
@@ -166,15 +166,15 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // Read the header again after the search, because the search may have rebuilt or
                 // refiltered it.
                 keyList.Clear();
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    keyList.Add(cf3814bfc014ea164044eb37c5da84718[i] as KeyListItemAdapter);
+                    keyList.Add(verticalItems[i] as KeyListItemAdapter);
                 }
 
 
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
-                    CylindersList.Add(ce4ae198e0139e77459cfd70768181100[i] as CylinderListItemAdapter);
+                    CylindersList.Add(horizontalItems[i] as CylinderListItemAdapter);
                 }
 
                 // Select the updated key again by ID from the refreshed header. If the search
@@ -182,23 +182,23 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // header is empty.
                 if(keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID)) != null)
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID));
+                    selectedVerticalItem = keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID));
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718.FirstOrDefault();
+                    selectedVerticalItem = verticalItems.FirstOrDefault();
                 }
 
                 if(selectedCylinder != null)
                 {
                     // Match by ID, because the search can create new cylinder instances. If the
                     // cylinder is no longer listed, the selection becomes null.
-                    c77135b452739a68958ef882529993493 = CylindersList.FirstOrDefault(x => x.ID.Equals(selectedCylinder.ID));
+                    selectedHorizontalItem = CylindersList.FirstOrDefault(x => x.ID.Equals(selectedCylinder.ID));
                 }
                 else
                 {
                     // With no previous selection, take the first cylinder, if any.
-                    c77135b452739a68958ef882529993493 = CylindersList.FirstOrDefault();
+                    selectedHorizontalItem = CylindersList.FirstOrDefault();
                 }
         
                 // Raise the notifications only after both selections and the header are final, so
@@ -213,17 +213,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 ObservableCollection<KeyListItemAdapter> keyList = new ObservableCollection<KeyListItemAdapter>();
                 // This mirrors the branch above with the axes swapped: keys on the vertical header
                 // and cylinders on the horizontal one.
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
-                    keyList.Add(ce4ae198e0139e77459cfd70768181100[i] as KeyListItemAdapter);
+                    keyList.Add(horizontalItems[i] as KeyListItemAdapter);
                 }
                 if (keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID)) == null) return;
                 keyList[keyList.IndexOf(keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID)))] = updated;
 
-                ce4ae198e0139e77459cfd70768181100.Clear();
+                horizontalItems.Clear();
                 for (int i = 0; i < keyList.Count; i++)
                 {
-                    ce4ae198e0139e77459cfd70768181100.Add(keyList[i]);
+                    horizontalItems.Add(keyList[i]);
                 }
 
                 // In flipped mode the cylinder selection is the vertical item.
@@ -231,36 +231,36 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 SearchButtonCommand.Execute(null); //refresh the lockchart -- not quite! because the selected cylinder doesn't want to refresh
 
                 keyList.Clear();
-                for (int i = 0; i < ce4ae198e0139e77459cfd70768181100.Count; i++)
+                for (int i = 0; i < horizontalItems.Count; i++)
                 {
-                    keyList.Add(ce4ae198e0139e77459cfd70768181100[i] as KeyListItemAdapter);
+                    keyList.Add(horizontalItems[i] as KeyListItemAdapter);
                 }
 
 
-                for (int i = 0; i < cf3814bfc014ea164044eb37c5da84718.Count; i++)
+                for (int i = 0; i < verticalItems.Count; i++)
                 {
-                    CylindersList.Add(cf3814bfc014ea164044eb37c5da84718[i] as CylinderListItemAdapter);
+                    CylindersList.Add(verticalItems[i] as CylinderListItemAdapter);
                 }
 
                 // After the search the updated key is looked up again by ID, for the same reason
                 // as in the unflipped branch.
                 if (keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID)) != null)
                 {
-                    c77135b452739a68958ef882529993493 = keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID));
+                    selectedHorizontalItem = keyList.FirstOrDefault(x => (x as KeyListItemAdapter).ID.Equals(updated.ID));
                 }
                 else
                 {
-                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100.FirstOrDefault();
+                    selectedHorizontalItem = horizontalItems.FirstOrDefault();
                 }
 
                 if(selectedCylinder != null)
                 {
                     // The selection can become null if the cylinder is not in the refreshed list.
-                    cb102207f72ca719e94714848b8f1ab14 = CylindersList.FirstOrDefault(x => x.ID.Equals(selectedCylinder.ID));
+                    selectedVerticalItem = CylindersList.FirstOrDefault(x => x.ID.Equals(selectedCylinder.ID));
                 }
                 else
                 {
-                    cb102207f72ca719e94714848b8f1ab14 = CylindersList.FirstOrDefault();
+                    selectedVerticalItem = CylindersList.FirstOrDefault();
                 }
 
                 Changed("SelectedHorizontalItem");

@@ -80,10 +80,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         public ElvoTor.CustomControls.Interfaces.ILockchartController LockchartController
         {
-            get { return this.cdc1018f283f75e2080bce423150b19d9; }
+            get { return this.lockchartController; }
             set
             {
-                this.cdc1018f283f75e2080bce423150b19d9 = value;
+                this.lockchartController = value;
 
                 if (value != null)
                 {
@@ -108,8 +108,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // in the orientation the user last saved.
                         this.LockchartController.SetInitialFlippedState(this.UserConfigurationService.UserConfiguration.Lockchart.Flipped);
 
-                        this.SearchContext1.SetSourceData(this.c1c0463b75d5c7d2f83407876d98ca0c5);
-                        this.SearchContext2.SetSourceData(this.c47078af8d7f8d5407faeafc6f8f0e30b);
+                        this.SearchContext1.SetSourceData(this.keyListItems);
+                        this.SearchContext2.SetSourceData(this.cylinderListItems);
 
                         // Reading the cylinder out of the programming device is guarded by its own
                         // flag, so it happens at most once per view model instance, even across
@@ -682,12 +682,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             c8745825ad0ca2671eeaa38522dfb9560 = 0;
             // The key list data mode returns to Normal before the key search completes, and the
             // search context then gets the full list again.
-            this.KeyListLockchartService.SetDataMode(this.c1c0463b75d5c7d2f83407876d98ca0c5, KeyListDataMode.Normal);
+            this.KeyListLockchartService.SetDataMode(this.keyListItems, KeyListDataMode.Normal);
 
             // In 2.8.0 we decided to not clear selections
 
             this.KeySearchDone(true);
-            this.SearchContext1.SetSourceData(this.c1c0463b75d5c7d2f83407876d98ca0c5);
+            this.SearchContext1.SetSourceData(this.keyListItems);
         }
 
         public override void OnResetSearch(ResetSearchEventArgs<CylinderListItemAdapter> e)
@@ -699,7 +699,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // In 2.8.0 we decided to not clear selections
 
             this.CylinderSearchDone(true);
-            this.SearchContext2.SetSourceData(this.c47078af8d7f8d5407faeafc6f8f0e30b);
+            this.SearchContext2.SetSourceData(this.cylinderListItems);
         }
 
         /// <summary>

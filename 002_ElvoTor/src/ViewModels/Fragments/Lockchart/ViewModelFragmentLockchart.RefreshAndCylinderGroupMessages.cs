@@ -71,26 +71,26 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             #region Lines and Groups       
             var selectedItem = message.KeyListItemAdapter;
 
-            c1c0463b75d5c7d2f83407876d98ca0c5 = KeyListLockchartService.GetKeyListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, false, SelectedFilterStructure);
+            keyListItems = KeyListLockchartService.GetKeyListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, false, SelectedFilterStructure);
 
             int newLockchartSelectedIndex = message.IndexToSelect;
             if (selectedItem != null)
             {
                 ObservableCollection<object> collectionByDirection = new ObservableCollection<object>();
 
-                if (!cdc1018f283f75e2080bce423150b19d9.Flipped)
+                if (!lockchartController.Flipped)
                 {
-                    collectionByDirection = cf3814bfc014ea164044eb37c5da84718;
+                    collectionByDirection = verticalItems;
                 }
                 else
                 {
-                    collectionByDirection = ce4ae198e0139e77459cfd70768181100;
+                    collectionByDirection = horizontalItems;
                 }
 
                 // The position is taken from the freshly loaded full list, not from the visible
                 // collection. If the item is not found this gives -1, and the loops below then
                 // start at index 0.
-                newLockchartSelectedIndex = c1c0463b75d5c7d2f83407876d98ca0c5.IndexOf(selectedItem);
+                newLockchartSelectedIndex = keyListItems.IndexOf(selectedItem);
 
                 switch (c61ea788bb9e8881dad9e5847b7a10526)
                 {
@@ -102,14 +102,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // at the next key line, so only this line's rows are shown.
                         if (!c35f85327ce22049eb21d45a6aa19cf8e) // Opening
                         {
-                            for (int i = newLockchartSelectedIndex + 1; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+                            for (int i = newLockchartSelectedIndex + 1; i < keyListItems.Count; i++)
                             {
-                                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyLine)
+                                if (keyListItems[i].ID.ItemType == KeyListItemType.KeyLine)
                                 {
                                     break;
                                 }
 
-                                collectionByDirection.Insert(i, c1c0463b75d5c7d2f83407876d98ca0c5[i]);
+                                collectionByDirection.Insert(i, keyListItems[i]);
                             }
                         }
                         else // Closing
@@ -146,14 +146,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // groups stay collapsed.
                         if (!c35f85327ce22049eb21d45a6aa19cf8e) // Opening
                         {
-                            for (int i = newLockchartSelectedIndex + 1; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+                            for (int i = newLockchartSelectedIndex + 1; i < keyListItems.Count; i++)
                             {
-                                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyLine || c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == KeyListItemType.KeyGroup)
+                                if (keyListItems[i].ID.ItemType == KeyListItemType.KeyLine || keyListItems[i].ID.ItemType == KeyListItemType.KeyGroup)
                                 {
                                     break;
                                 }
 
-                                collectionByDirection.Insert(i, c1c0463b75d5c7d2f83407876d98ca0c5[i]);
+                                collectionByDirection.Insert(i, keyListItems[i]);
                             }
                         }
                         else // Closing
@@ -209,12 +209,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 // The index is looked up again after the inserts and removals, because the
                 // selected item may have moved within the visible collection.
-                if (!cdc1018f283f75e2080bce423150b19d9.Flipped)
+                if (!lockchartController.Flipped)
                 {
                     if (!ca8ae8f992099fc95e25be48ffd07cba8)
                     {
-                        newLockchartSelectedIndex = cf3814bfc014ea164044eb37c5da84718.IndexOf(selectedItem);
-                        SelectedVerticalItem = cf3814bfc014ea164044eb37c5da84718[newLockchartSelectedIndex];
+                        newLockchartSelectedIndex = verticalItems.IndexOf(selectedItem);
+                        SelectedVerticalItem = verticalItems[newLockchartSelectedIndex];
                         Changed(() => LockchartEdgeLocksbitter);
                     }
                 }
@@ -222,17 +222,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 {
                     if (!ca8ae8f992099fc95e25be48ffd07cba8)
                     {
-                        newLockchartSelectedIndex = ce4ae198e0139e77459cfd70768181100.IndexOf(selectedItem);
-                        SelectedHorizontalItem = ce4ae198e0139e77459cfd70768181100[newLockchartSelectedIndex];
+                        newLockchartSelectedIndex = horizontalItems.IndexOf(selectedItem);
+                        SelectedHorizontalItem = horizontalItems[newLockchartSelectedIndex];
                         Changed(() => LockchartEdgeLocksbitter);
                     }
                 }
             }
             else
             {
-                if (!cdc1018f283f75e2080bce423150b19d9.Flipped)
+                if (!lockchartController.Flipped)
                 {
-                    ObservableCollection<KeyListItemAdapter> collection = new ObservableCollection<KeyListItemAdapter>(cf3814bfc014ea164044eb37c5da84718.OfType<KeyListItemAdapter>());
+                    ObservableCollection<KeyListItemAdapter> collection = new ObservableCollection<KeyListItemAdapter>(verticalItems.OfType<KeyListItemAdapter>());
 
                     // The grid is rebuilt only when the message carries a key. It also needs
                     // either ca8ae8f992099fc95e25be48ffd07cba8 to be false or the key to be
@@ -241,18 +241,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         (ca8ae8f992099fc95e25be48ffd07cba8 && collection.ToList().Find(item => item.ID.ID == message.ElectronicKey.ID &&
                                                                           item.ID.ItemType == message.ElectronicKey.ItemType) == null)))
                     {
-                        cf3814bfc014ea164044eb37c5da84718.Clear();
+                        verticalItems.Clear();
 
-                        for (int i = 0; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+                        for (int i = 0; i < keyListItems.Count; i++)
                         {
-                            cf3814bfc014ea164044eb37c5da84718.Add(c1c0463b75d5c7d2f83407876d98ca0c5[i]);
+                            verticalItems.Add(keyListItems[i]);
 
                             // Here IndexToSelect is compared with an item ID rather than used as a
                             // position. A row is selected only when both the ID and the
                             // KeyListItemType match.
-                            if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ID == message.IndexToSelect)
+                            if (keyListItems[i].ID.ID == message.IndexToSelect)
                             {
-                                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == message.KeyListItemType)
+                                if (keyListItems[i].ID.ItemType == message.KeyListItemType)
                                 {
                                     newLockchartSelectedIndex = i;
                                 }
@@ -266,20 +266,20 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // The search text is cleared and the search source is reset to the new
                         // full list, so that search results point at the rebuilt rows.
                         ClearTextButtonCommand.Execute(false);
-                        SearchContext1.SetSourceData(c1c0463b75d5c7d2f83407876d98ca0c5);
+                        SearchContext1.SetSourceData(keyListItems);
 
                         c61ea788bb9e8881dad9e5847b7a10526 = KeyListItemType.None;
 
                         // The selection is set only when the rebuilt list is non-empty and the
                         // index is in range. Otherwise the index that came with the message is
                         // left unused.
-                        if (cf3814bfc014ea164044eb37c5da84718.Count > 0)
+                        if (verticalItems.Count > 0)
                         {
-                            if (newLockchartSelectedIndex < cf3814bfc014ea164044eb37c5da84718.Count)
+                            if (newLockchartSelectedIndex < verticalItems.Count)
                             {
                                 if (!ca8ae8f992099fc95e25be48ffd07cba8)
                                 {
-                                    cb102207f72ca719e94714848b8f1ab14 = cf3814bfc014ea164044eb37c5da84718[newLockchartSelectedIndex];
+                                    selectedVerticalItem = verticalItems[newLockchartSelectedIndex];
                                 }                                   
                             }
                         }
@@ -289,7 +289,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
                 else
                 {
-                    ObservableCollection<KeyListItemAdapter> collection = new ObservableCollection<KeyListItemAdapter>(ce4ae198e0139e77459cfd70768181100.OfType<KeyListItemAdapter>());
+                    ObservableCollection<KeyListItemAdapter> collection = new ObservableCollection<KeyListItemAdapter>(horizontalItems.OfType<KeyListItemAdapter>());
 
                     // This is the same rebuild rule as for the vertical layout, applied to the
                     // horizontal collection used when the grid is flipped.
@@ -297,15 +297,15 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                        (ca8ae8f992099fc95e25be48ffd07cba8 && collection.ToList().Find(item => item.ID.ID == message.ElectronicKey.ID &&
                                                                          item.ID.ItemType == message.ElectronicKey.ItemType) == null)))
                     {
-                        ce4ae198e0139e77459cfd70768181100.Clear();
+                        horizontalItems.Clear();
 
-                        for (int i = 0; i < c1c0463b75d5c7d2f83407876d98ca0c5.Count; i++)
+                        for (int i = 0; i < keyListItems.Count; i++)
                         {
-                            ce4ae198e0139e77459cfd70768181100.Add(c1c0463b75d5c7d2f83407876d98ca0c5[i]);
+                            horizontalItems.Add(keyListItems[i]);
 
-                            if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ID == message.IndexToSelect)
+                            if (keyListItems[i].ID.ID == message.IndexToSelect)
                             {
-                                if (c1c0463b75d5c7d2f83407876d98ca0c5[i].ID.ItemType == message.KeyListItemType)
+                                if (keyListItems[i].ID.ItemType == message.KeyListItemType)
                                 {
                                     newLockchartSelectedIndex = i;
                                 }
@@ -316,17 +316,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         c9cb2ce7e7bd4399fac1eb9abd7bd058b = false;
 
                         ClearTextButtonCommand.Execute(false);
-                        SearchContext1.SetSourceData(c1c0463b75d5c7d2f83407876d98ca0c5);
+                        SearchContext1.SetSourceData(keyListItems);
 
                         c61ea788bb9e8881dad9e5847b7a10526 = KeyListItemType.None;
 
-                        if (ce4ae198e0139e77459cfd70768181100.Count > 0)
+                        if (horizontalItems.Count > 0)
                         {
-                            if (newLockchartSelectedIndex < ce4ae198e0139e77459cfd70768181100.Count)
+                            if (newLockchartSelectedIndex < horizontalItems.Count)
                             {
                                 if (!ca8ae8f992099fc95e25be48ffd07cba8)
                                 {
-                                    c77135b452739a68958ef882529993493 = ce4ae198e0139e77459cfd70768181100[newLockchartSelectedIndex];
+                                    selectedHorizontalItem = horizontalItems[newLockchartSelectedIndex];
                                 }
                             }
                         }
@@ -437,7 +437,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // The cylinder list data mode is set back to normal before the group change is
             // applied. The grid is then reloaded through CylinderGroupRefresh.
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             CylinderListItemCylinderGroupAdapter itemAdapter = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
 
@@ -452,7 +452,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void CylinderGroupUpdated(CylinderGroupUpdatedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             CylinderListLockchartService.UpdateCylinderGroup(new CylinderListItemCylinderGroupAdapter(message.CylinderGroup));
 
@@ -465,7 +465,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void CylinderGroupDeleted(CylinderGroupDeletedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c47078af8d7f8d5407faeafc6f8f0e30b, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             CylinderListLockchartService.DeleteCylinderGroup(message.CylinderGroup);
 
