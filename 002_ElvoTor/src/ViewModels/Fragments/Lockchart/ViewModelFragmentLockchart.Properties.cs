@@ -130,15 +130,15 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         public double ZoomValue
         {
-            get { return ce8f2ad3576f56c128eafe696a3e96339; }
+            get { return zoomValue; }
             set
             {
-                if (ce8f2ad3576f56c128eafe696a3e96339 == value)
+                if (zoomValue == value)
                 {
                     return;
                 }
 
-                ce8f2ad3576f56c128eafe696a3e96339 = value;
+                zoomValue = value;
                 // The min/max method runs after the new value is stored and before ZoomTxt is
                 // raised, so the displayed text reflects the value after any adjustment the method
                 // makes.
@@ -156,13 +156,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c743de6c6b830f1b949ca46905a2d4551;
+                return editModeCylinders;
             }
             set
             {
                 // The inequality check also stops the recursion: when EditModeKeys sets this to
                 // false and it is already false, nothing happens.
-                if (value != c743de6c6b830f1b949ca46905a2d4551)
+                if (value != editModeCylinders)
                 {
                     // Reset tootip in case of change
                     if (value == true)
@@ -176,7 +176,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                    
                     // The backing field is written only after EditModeKeys has been cleared. While
                     // EditModeKeys runs its own setter, this field still holds the old value.
-                    c743de6c6b830f1b949ca46905a2d4551 = value;
+                    editModeCylinders = value;
 
                     Changed(nameof(EditModeCylinders));
                     Changed(nameof(ApplyDKChangesVisible));
@@ -192,11 +192,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c3aa4b7c7764556268bb524a26ce69a50;
+                return editModeKeys;
             }
             set
             {
-                if (value != c3aa4b7c7764556268bb524a26ce69a50)
+                if (value != editModeKeys)
                 {
                     // Reset tootip in case of change
                     if (value == true)
@@ -210,7 +210,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                     // This is written after the cylinder mode is cleared, which mirrors the order
                     // in EditModeCylinders.
-                    c3aa4b7c7764556268bb524a26ce69a50 = value;
+                    editModeKeys = value;
 
                     Changed(nameof(EditModeKeys));
                     Changed(nameof(ApplyDKChangesVisible));
@@ -224,10 +224,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         public string AutofillToolTip
         {
-            get { return c3db322d5330d145c5b159894709b36ac; }
+            get { return autofillToolTip; }
             set
             {
-                c3db322d5330d145c5b159894709b36ac = value;
+                autofillToolTip = value;
                 Changed(nameof(AutofillToolTip));
             }
         }
@@ -269,10 +269,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         public bool BlinkingEditMode
         {
-            get { return cd93a4439b2fc72b32f69584e3a488bd8; }
+            get { return blinkingEditMode; }
             set
             {
-                cd93a4439b2fc72b32f69584e3a488bd8 = value;
+                blinkingEditMode = value;
             }
         }
 
@@ -283,10 +283,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         public bool IsLowResolution
         {
-            get { return cf35225eee8143055caee386f3b8a7b70; }
+            get { return isLowResolution; }
             set
             {
-                cf35225eee8143055caee386f3b8a7b70 = value;
+                isLowResolution = value;
             }
         }
 
@@ -302,9 +302,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                if (this.c79aab7f909198e76d6fb3e37612dc4ca == null)
-                    this.c79aab7f909198e76d6fb3e37612dc4ca = new KeyDetector();
-                return this.c79aab7f909198e76d6fb3e37612dc4ca;
+                if (this.keyDetector == null)
+                    this.keyDetector = new KeyDetector();
+                return this.keyDetector;
             }
         }
 
@@ -338,7 +338,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return this.ccb4dee6396a79016db09b49c45111dd1;
+                return this.jobListElecKeyText;
             }
         }
 
@@ -346,7 +346,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return this.cbd85ae6ac677d3d0cbcb6c4d1b4951b7;
+                return this.jobListCylinderText;
             }
         }
 
@@ -354,7 +354,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return this.c000979128ec89218b379e852e1c0aa13;
+                return this.jobListElecKeyVisible;
             }
         }
 
@@ -362,7 +362,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return this.c50c114ffb4396188102dd934121526a5;
+                return this.jobListCylinderVisible;
             }
         }
         #endregion
@@ -371,26 +371,26 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         public string SelectedKeyText
         {
-            get { return this.c7ba137b7a4ce0fc437742d103eb9237c; }
-            set { this.c7ba137b7a4ce0fc437742d103eb9237c = value; }
+            get { return this.selectedKeyText; }
+            set { this.selectedKeyText = value; }
         }
 
         public string SelectedKeyHolderText
         {
-            get { return this.c6af876a5fec75005038bc726167859d8; }
+            get { return this.selectedKeyHolderText; }
             set
             {
-                this.c6af876a5fec75005038bc726167859d8 = value;
+                this.selectedKeyHolderText = value;
                 Changed(nameof(SelectedKeyHolderText));
             }
         }
 
         public string SelectedCylinderText
         {
-            get { return this.c2d3917f6a9161c90379994ce26960cd9; }
+            get { return this.selectedCylinderText; }
             set
             {
-                this.c2d3917f6a9161c90379994ce26960cd9 = value;
+                this.selectedCylinderText = value;
                 Changed(nameof(SelectedCylinderText));
             }
         }
@@ -399,11 +399,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c9a5794cb7ed5332a614bb48e9b667e48;
+                return topButtonsVisible;
             }
             set
             {
-                c9a5794cb7ed5332a614bb48e9b667e48 = value;
+                topButtonsVisible = value;
                 Changed(nameof(TopButtonsVisible));
             }
         }
@@ -546,7 +546,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             c80a146534ffb4632022c4cff9d492a1d = false;
             // The key detection status is captured fresh on each activation.
-            c9da1e35ce848df38d81d762ff87426c3 = KeyDetector.Detect().Status;
+            keyDetectorStatus = KeyDetector.Detect().Status;
 
             // Reset parameters when coming from events like "going to system settings".
 
