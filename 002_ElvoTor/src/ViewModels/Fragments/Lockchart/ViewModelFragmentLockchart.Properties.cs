@@ -421,16 +421,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c0424e8586bda678c8f33c6133078328f;
+                return filterTarget;
             }
         }
 
         public SelectionKeyCylinderType SelectedFilterTarget
         {
-            get { return this.cd3cc773e444a780831a4868f6c97d8d7; }
+            get { return this.selectedFilterTarget; }
             set
             {
-                this.cd3cc773e444a780831a4868f6c97d8d7 = value;
+                this.selectedFilterTarget = value;
                 Changed(nameof(SelectedFilterTarget));
                 // Check configuration values
                 int lockchartSettingShowStates = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStates;
@@ -445,7 +445,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 this.SelectedFilterStructure = SelectionStructure.BRISANIAStructure;
 
                 // Default filtering if no information for key:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Key)
                 {
                     if (lockchartSettingShowStates == 1 || lockchartSettingShowStates == 3)
                     {
@@ -454,7 +454,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Default filtering if no information for cylinder:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Cylinder)
                 {
                     if (lockchartSettingShowStates == 2 || lockchartSettingShowStates == 3)
                     {
@@ -463,7 +463,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Default filtering if no information for key:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Key)
                 {
                     if (lockchartSettingShowStructure == 1 || lockchartSettingShowStructure == 2 || lockchartSettingShowStructure == 7)
                     {
@@ -472,7 +472,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Default filtering if no information for key:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Key)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Key)
                 {
                     if (lockchartSettingShowStructure == 3 || lockchartSettingShowStructure == 5 || lockchartSettingShowStructure == 8)
                     {
@@ -481,7 +481,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Default filtering if no information for cylinder:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Cylinder)
                 {
                     if (lockchartSettingShowStructure == 4 || lockchartSettingShowStructure == 5 || lockchartSettingShowStructure == 7)
                     {
@@ -490,7 +490,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 // Default filtering if no information for cylinder:
-                if (this.cd3cc773e444a780831a4868f6c97d8d7 == SelectionKeyCylinderType.Cylinder)
+                if (this.selectedFilterTarget == SelectionKeyCylinderType.Cylinder)
                 {
                     if (lockchartSettingShowStructure == 2 || lockchartSettingShowStructure == 6 || lockchartSettingShowStructure == 8)
                     {
@@ -505,16 +505,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c85e7fd81c5ab86932e9bad31c74a532b;
+                return filterStates;
             }
         }
 
         public SelectionKeyCylinderStates SelectedFilterStates
         {
-            get { return this.cebb09266b63887adb7766ec3ec83f778; }
+            get { return this.selectedFilterStates; }
             set
             {
-                this.cebb09266b63887adb7766ec3ec83f778 = value;
+                this.selectedFilterStates = value;
                 Changed(nameof(SelectedFilterStates));
             }
         }
@@ -523,16 +523,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             get
             {
-                return c460d18506ec84d6f5f09ba1a845cc10f;
+                return filterStructure;
             }
         }
 
         public SelectionStructure SelectedFilterStructure
         {
-            get { return this.c349b619aa78f1088a7c507fafaecdae2; }
+            get { return this.selectedFilterStructure; }
             set
             {
-                this.c349b619aa78f1088a7c507fafaecdae2 = value;
+                this.selectedFilterStructure = value;
                 Changed(nameof(SelectedFilterStructure));
             }
         }
