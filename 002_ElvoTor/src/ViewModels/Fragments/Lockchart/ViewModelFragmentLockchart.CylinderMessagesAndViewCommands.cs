@@ -500,90 +500,90 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         public ICommand OnSplitterMovedCommand
         {
-            get { return ce0f223e889b4074afdf783e4bb670a51; }
+            get { return onSplitterMovedCommand; }
             set
             {
-                ce0f223e889b4074afdf783e4bb670a51 = value;
+                onSplitterMovedCommand = value;
             }
         }
         public ICommand VerticalColumnsChangedCommand
         {
-            get { return c5f3c37461abbd50bd5cd631d50f645e8; }
+            get { return verticalColumnsChangedCommand; }
             set
             {
-                c5f3c37461abbd50bd5cd631d50f645e8 = value;
+                verticalColumnsChangedCommand = value;
             }
         }
         public ICommand HorizontalColumnsChangedCommand
         {
-            get { return c5a06da17d0b92f406e40e78b0c72db73; }
+            get { return horizontalColumnsChangedCommand; }
             set
             {
-                c5a06da17d0b92f406e40e78b0c72db73 = value;
+                horizontalColumnsChangedCommand = value;
             }
         }
         public ICommand ExpandLegendCommand
         {
-            get { return cd7e24f9f521ca4246a8b63ad6c267e98; }
+            get { return expandLegendCommand; }
             set
             {
-                cd7e24f9f521ca4246a8b63ad6c267e98 = value;
+                expandLegendCommand = value;
             }
         }
         public ICommand CollapseExpandLegendCommand
         {
-            get { return cefa94748ce378972826aff11df6d594f; }
+            get { return collapseExpandLegendCommand; }
             set
             {
-                cefa94748ce378972826aff11df6d594f = value;
+                collapseExpandLegendCommand = value;
             }
         }
         public ICommand ShowSelectColumnsViewCommand
         {
-            get { return cf178827c1a10205cce7eda9ff072a6bc; }
+            get { return showSelectColumnsViewCommand; }
             set
             {
-                cf178827c1a10205cce7eda9ff072a6bc = value;
+                showSelectColumnsViewCommand = value;
             }
         }
         public ICommand FlipLockchartCommand
         {
-            get { return c73b6a7f1998286ce6ce6ae889df8cd08; }
+            get { return flipLockchartCommand; }
             set
             {
-                c73b6a7f1998286ce6ce6ae889df8cd08 = value;
+                flipLockchartCommand = value;
             }
         }
         public ICommand ScanKeyCommand
         {
-            get { return c7c00c6acff6cf818b07a1879ab70d4fa; }
+            get { return scanKeyCommand; }
             set
             {
-                c7c00c6acff6cf818b07a1879ab70d4fa = value;
+                scanKeyCommand = value;
             }
         }
         public ICommand JobListCommand
         {
-            get { return c122e36cc5a48f3ca6995479d407778d8; }
+            get { return jobListCommand; }
             set
             {
-                c122e36cc5a48f3ca6995479d407778d8 = value;
+                jobListCommand = value;
             }
         }
         public ICommand ShowReportCommand
         {
-            get { return c60e2460a894d5103a98fbe128c48610d; }
+            get { return showReportCommand; }
             set
             {
-                c60e2460a894d5103a98fbe128c48610d = value;
+                showReportCommand = value;
             }
         }
         public ICommand AutoFillAccessesCommand
         {
-            get { return ccef88e6a3403258bce3cb338603f60ae; }
+            get { return autoFillAccessesCommand; }
             set
             {
-                ccef88e6a3403258bce3cb338603f60ae = value;
+                autoFillAccessesCommand = value;
             }
         }
         #endregion
