@@ -87,12 +87,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 if (value != null)
                 {
-                    if (!this.c0941c9d36699093210fa4804ea96890b)
+                    if (!this.isLockchartControlInitialized)
                     {
                         // The flag is set before the initialization calls so that any re-entrant
                         // assignment of the controller during setup does not start initialization
                         // a second time.
-                        this.c0941c9d36699093210fa4804ea96890b = true;
+                        this.isLockchartControlInitialized = true;
 
                         this.InitializeLockchartControl();
 
@@ -114,10 +114,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // Reading the cylinder out of the programming device is guarded by its own
                         // flag, so it happens at most once per view model instance, even across
                         // controller changes.
-                        if (!this.cbee2603427e22f857a2e48b6a6c2ecef)
+                        if (!this.isCylinderReadOutOfProgrammingDevice)
                         {
                             this.ReadCylinderOutOfProgrammingDeviceDataHMI();
-                            this.cbee2603427e22f857a2e48b6a6c2ecef = true;
+                            this.isCylinderReadOutOfProgrammingDevice = true;
                         }
                     }
                 }

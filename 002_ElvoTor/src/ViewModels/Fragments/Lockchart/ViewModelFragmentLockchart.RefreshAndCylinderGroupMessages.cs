@@ -429,7 +429,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void BlinkingRectangle()
         {
             BlinkingEditMode = true;
-            c366e3f472ece5c538c10a27809c5369a.Start();
+            blinkingTimer.Start();
             Changed(() => SelectedCylinderControl);
         }
 
