@@ -677,7 +677,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // The flag marks the next search pass as a reset, so the before-search handler for
             // that list clears source data instead of applying the filtered list.
-            cfe6d7055f480e2a497911f5f955407f7 = true;
+            isAfterClearing = true;
 
             c8745825ad0ca2671eeaa38522dfb9560 = 0;
             // The key list data mode returns to Normal before the key search completes, and the
@@ -692,7 +692,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         public override void OnResetSearch(ResetSearchEventArgs<CylinderListItemAdapter> e)
         {
-            c3636c05a904b6bf4cc8d8d99c108e197 = true;
+            isCylinderAfterClearing = true;
 
             this.c24fb4ffbbb0623edfa1ef40cfa711ef5 = 0;
 
@@ -863,19 +863,19 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             // The full list is stored even when the search is a reset or empty, so it is always
             // available for the next search.
-            this.c1d4fe71c8d72c6346c349ed0471e7d4d = cl;
+            this.cylinderDataListSelectedItems = cl;
 
             // A searchDone is launched after the reset, so we need to evaluate if the search is reset or not
-            this.cbc484da1db82467a9d6e7c760e0e7308 = e.IsEmpty;
+            this.isCylinderSearchDataEmpty = e.IsEmpty;
 
             // Source data is set only for a real, non-empty search. A pending reset or an empty
             // query sets it to null, because a search-done pass follows the reset.
-            if (!this.c3636c05a904b6bf4cc8d8d99c108e197 && !this.cbc484da1db82467a9d6e7c760e0e7308)
+            if (!this.isCylinderAfterClearing && !this.isCylinderSearchDataEmpty)
             {
-                e.SourceData = this.c1d4fe71c8d72c6346c349ed0471e7d4d;
+                e.SourceData = this.cylinderDataListSelectedItems;
             }
 
-            if (this.c3636c05a904b6bf4cc8d8d99c108e197 || this.cbc484da1db82467a9d6e7c760e0e7308)
+            if (this.isCylinderAfterClearing || this.isCylinderSearchDataEmpty)
             {
                 e.SourceData = null;
             }
