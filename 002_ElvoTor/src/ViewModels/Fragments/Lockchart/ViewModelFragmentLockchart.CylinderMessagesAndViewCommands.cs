@@ -71,9 +71,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // A true flag is set only by the CylinderUpdatedForLockchartMessage handler. It makes
             // this handler drop exactly one message and clear the flag, because that handler has
             // already updated the service list and run a full refresh.
-            if (cdf2ed666207d139dade003f4248be423 == true)
+            if (skipNextCylinderUpdatedMessage == true)
             {
-                cdf2ed666207d139dade003f4248be423 = false;
+                skipNextCylinderUpdatedMessage = false;
                 return;
             }
             CylinderListItemAdapter newCyl = new CylinderListItemCylinderAdapter(new Cylinder());
@@ -220,7 +220,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         }
         private void Receive(CylinderUpdatedForLockchartMessage inMessage)
         {
-            cdf2ed666207d139dade003f4248be423 = true;
+            skipNextCylinderUpdatedMessage = true;
             CylinderListLockchartService.SetDataMode(cylinderListItems, CylinderListDataMode.Normal);
 
             // A non-zero IDOldCylinderGroup means the cylinder was in a group, so it is updated as
@@ -297,14 +297,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         }
         private void Receive(RefreshCylinderListLockchartMessage inMessage)
         {
-            // c904099d4d959b25d594037705ad0436e stays true until the search source has been
+            // isCylinderListRefreshing stays true until the search source has been
             // replaced below. c3377dc8f7db1f5a1c495f1dfa9577889 is only set here.
-            c904099d4d959b25d594037705ad0436e = true;
+            isCylinderListRefreshing = true;
             c3377dc8f7db1f5a1c495f1dfa9577889 = true;
             Int32 oldIndex = 0;
             Int32 cylGroupindex = -1;
-            c58bfccc1476e9b41cce45b06783e9363 = inMessage.IDCylGroup;
-            ca09ac7f592f617823b1e0c7274b35e59 = inMessage.Closed;
+            idCylGroup = inMessage.IDCylGroup;
+            isCylinderNodeClosed = inMessage.Closed;
             // The list is reloaded for the current system with the selected filter states and
             // structure, so the edited item may be absent.
             cylinderListItems = CylinderListLockchartService.GetCylinderListBySystem(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, this.SelectedFilterStates, true, SelectedFilterStructure);
@@ -355,11 +355,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 {
                     oldIndex = cylGroupindex;
                 }
-                c24fb4ffbbb0623edfa1ef40cfa711ef5 = oldIndex;
-                // The search source is replaced before c904099d4d959b25d594037705ad0436e is
+                cylinderIndexToSelect = oldIndex;
+                // The search source is replaced before isCylinderListRefreshing is
                 // cleared.
                 SearchContext2.SetSourceData(cylinderListItems);
-                c904099d4d959b25d594037705ad0436e = false;
+                isCylinderListRefreshing = false;
                 selectedHorizontalItem = horizontalItems.Count > 0 ? horizontalItems[oldIndex] : null;
                 Changed("SelectedHorizontalItem");
             }
@@ -401,9 +401,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 {
                     oldIndex = cylGroupindex;
                 }
-                c24fb4ffbbb0623edfa1ef40cfa711ef5 = oldIndex;
+                cylinderIndexToSelect = oldIndex;
                 SearchContext2.SetSourceData(cylinderListItems);
-                c904099d4d959b25d594037705ad0436e = false;
+                isCylinderListRefreshing = false;
                 selectedVerticalItem = verticalItems.Count > 0 ? verticalItems[oldIndex] : null;
                 Changed("SelectedVerticalItem");
             }

@@ -88,7 +88,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // This is reset to 0 on every key or group update, before the data mode returns to
             // Normal.
-            c8745825ad0ca2671eeaa38522dfb9560 = 0;
+            keyIndexToSelect = 0;
             KeyListLockchartService.SetDataMode(keyListItems, Types.Keys.KeyListDataMode.Normal);
 
             KeyListItemKeyGroupAdapter keyGroup = new KeyListItemKeyGroupAdapter(message.KeyGroup);
@@ -109,10 +109,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <param name="message">the message</param>
         private void ElectronicKeyUpdatedMessageEventMethod(ElectronicKeyUpdatedMessage message)
         {
-            c8745825ad0ca2671eeaa38522dfb9560 = 0;
+            keyIndexToSelect = 0;
             // This flag is true only while this handler runs. An exception before the reset below
             // leaves it true.
-            cc2afd1c9d62befd04e6a48e73d3f6187 = true;
+            isElectronicKeyUpdating = true;
 
             KeyListLockchartService.SetDataMode(keyListItems, Types.Keys.KeyListDataMode.Normal);
             KeyListItemElectronicKeyAdapter keyGroup = new KeyListItemElectronicKeyAdapter(message.ElectronicKey);
@@ -125,7 +125,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             UpdateLockChartAsync(keyGroup);
 
-            cc2afd1c9d62befd04e6a48e73d3f6187 = false;
+            isElectronicKeyUpdating = false;
         }
 
         /// <summary>

@@ -679,7 +679,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // that list clears source data instead of applying the filtered list.
             isAfterClearing = true;
 
-            c8745825ad0ca2671eeaa38522dfb9560 = 0;
+            keyIndexToSelect = 0;
             // The key list data mode returns to Normal before the key search completes, and the
             // search context then gets the full list again.
             this.KeyListLockchartService.SetDataMode(this.keyListItems, KeyListDataMode.Normal);
@@ -694,7 +694,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             isCylinderAfterClearing = true;
 
-            this.c24fb4ffbbb0623edfa1ef40cfa711ef5 = 0;
+            this.cylinderIndexToSelect = 0;
 
             // In 2.8.0 we decided to not clear selections
 

@@ -58,14 +58,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             if(c8173b9c1dc5258afcd7fb67c3eddc070)
                 return;
 
-            c9cb2ce7e7bd4399fac1eb9abd7bd058b = true;
+            isKeyListRefreshing = true;
             c90988bb2b8a13b8b4158f8ae57a0ecc0 = true;
-            c8745825ad0ca2671eeaa38522dfb9560 = -1;
-            c8745825ad0ca2671eeaa38522dfb9560 = message.IndexToSelect;
+            keyIndexToSelect = -1;
+            keyIndexToSelect = message.IndexToSelect;
 
-            c35f85327ce22049eb21d45a6aa19cf8e = message.Closed;
+            isKeyNodeClosed = message.Closed;
 
-            c61ea788bb9e8881dad9e5847b7a10526 = message.KeyListItemType;
+            keyListItemType = message.KeyListItemType;
             c66db5802056ff00ad9ce84571d788e77 = message.IndexToSelect;
 
             #region Lines and Groups       
@@ -92,7 +92,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // start at index 0.
                 newLockchartSelectedIndex = keyListItems.IndexOf(selectedItem);
 
-                switch (c61ea788bb9e8881dad9e5847b7a10526)
+                switch (keyListItemType)
                 {
                     case KeyListItemType.KeyLine:
 
@@ -100,7 +100,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // visible collection at the same index i. This relies on the visible rows
                         // up to the selected row matching the full list one for one. Copying stops
                         // at the next key line, so only this line's rows are shown.
-                        if (!c35f85327ce22049eb21d45a6aa19cf8e) // Opening
+                        if (!isKeyNodeClosed) // Opening
                         {
                             for (int i = newLockchartSelectedIndex + 1; i < keyListItems.Count; i++)
                             {
@@ -144,7 +144,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                         // A group opens only until the next key line or key group, so its sibling
                         // groups stay collapsed.
-                        if (!c35f85327ce22049eb21d45a6aa19cf8e) // Opening
+                        if (!isKeyNodeClosed) // Opening
                         {
                             for (int i = newLockchartSelectedIndex + 1; i < keyListItems.Count; i++)
                             {
@@ -204,8 +204,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     default:
                         break;
                 }
-                c9cb2ce7e7bd4399fac1eb9abd7bd058b = false;
-                c61ea788bb9e8881dad9e5847b7a10526 = KeyListItemType.None;
+                isKeyListRefreshing = false;
+                keyListItemType = KeyListItemType.None;
 
                 // The index is looked up again after the inserts and removals, because the
                 // selected item may have moved within the visible collection.
@@ -261,14 +261,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         }
 
                         Changed(() => LockchartTopFixed);
-                        c9cb2ce7e7bd4399fac1eb9abd7bd058b = false;
+                        isKeyListRefreshing = false;
 
                         // The search text is cleared and the search source is reset to the new
                         // full list, so that search results point at the rebuilt rows.
                         ClearTextButtonCommand.Execute(false);
                         SearchContext1.SetSourceData(keyListItems);
 
-                        c61ea788bb9e8881dad9e5847b7a10526 = KeyListItemType.None;
+                        keyListItemType = KeyListItemType.None;
 
                         // The selection is set only when the rebuilt list is non-empty and the
                         // index is in range. Otherwise the index that came with the message is
@@ -313,12 +313,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         }
 
                         Changed(() => LockchartEdgeLocksbitter);
-                        c9cb2ce7e7bd4399fac1eb9abd7bd058b = false;
+                        isKeyListRefreshing = false;
 
                         ClearTextButtonCommand.Execute(false);
                         SearchContext1.SetSourceData(keyListItems);
 
-                        c61ea788bb9e8881dad9e5847b7a10526 = KeyListItemType.None;
+                        keyListItemType = KeyListItemType.None;
 
                         if (horizontalItems.Count > 0)
                         {
@@ -335,7 +335,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     }
                 }
 
-                c9cb2ce7e7bd4399fac1eb9abd7bd058b = false;
+                isKeyListRefreshing = false;
             }
             #endregion
 
@@ -367,7 +367,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             if (c459640cac716fc3a0b59b6a6a7c8b1d4)
             {
-                c8745825ad0ca2671eeaa38522dfb9560 = 0;
+                keyIndexToSelect = 0;
             }
 
             if (result)
