@@ -304,13 +304,13 @@ namespace ElvoTor.Services.API
             // handle the null case.
             if (TimeZoneInfo.Local.SupportsDaylightSavingTime)
             {
-                c938e7185624cbaac69039c93f3e7ce84 = (new DSTUtils()).GetNextSummerTransition();
-                cbe4f21b6112294b22ca24720208def6a = (new DSTUtils()).GetNextWinterTransition();
+                _dstSummer = (new DSTUtils()).GetNextSummerTransition();
+                _dstWinter = (new DSTUtils()).GetNextWinterTransition();
             }
             else
             {
-                c938e7185624cbaac69039c93f3e7ce84 = null;
-                cbe4f21b6112294b22ca24720208def6a = null;
+                _dstSummer = null;
+                _dstWinter = null;
             }
         }
 
