@@ -121,6 +121,7 @@ namespace ElvoTor.Tests
             Assert.Equal(2, calls.Length);
             Assert.StartsWith("/uninstall /Q {", calls[0]);
             Assert.EndsWith("} /qn", calls[0]);
+            Assert.StartsWith("install /QN ", calls[1]);
             Assert.Contains("certificado.exe elvotorfolder", calls[1]);
         }
 
