@@ -152,6 +152,32 @@ namespace ElvoTor.Tests
 
             Assert.True(AccessOfKey(cylinder) == AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF));
             Assert.Empty(Get<ICylinderJobsService>().GetPlannedJobsByCylinder(cylinder, LockchartAccessSide.A));
+
+            Job syncJob = PlannedJob(cylinder, JobType.AuditTrail, JobReason.SynchronizeCOptions, LockchartAccessSide.B);
+            cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
+            new JobRemover().RemoveCylinderJob(syncJob);
+            Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+
+        [Fact]
+        public void ReprogramJobListsTheKeyGroupsAndTheirExceptionsAgainBeforeReadingTheListSizes()
+        {
+            Cylinder cylinder = CylinderAndKey(AccessTypes.GetEmpty());
+            KeyLine keyLine = new KeyLine { IDSystem = IDSystem, ID = 1 };
+            Get<IKeyLinesService>().CreateKeyLine(keyLine);
+            Get<IKeyGroupsService>().CreateKeyGroup(new KeyGroup { IDSystem = IDSystem, ID = 2, IDKeyLine = 1, BRISANIAGroup = 9, CLIQFCode = CLIQAPIFCode.DynamicKey });
+            Accesses groupAccesses = Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.KeyGroup, 2);
+            groupAccesses.SetAccess(cylinder.AccessesIndex, AccessTypes.Get(AccessType.ON, AccessType.OFF));
+            Get<IAccessesService>().UpdateAccesses(groupAccesses);
+            Get<IElectronicKeysService>().CreateElectronicKey(new ElectronicKey { ID = 6, IDSystem = IDSystem, IDKeyLine = 1, IDKeyGroup = 2, CLIQFCode = CLIQAPIFCode.DynamicKey, ProgrammedMode = CLIQAPIProgrammingMode.Functional, BRISANIAGroup = 9, CLIQUID = 10 });
+            Accesses keyAccesses = Get<IAccessesService>().CreateAccesses(IDSystem, AccessesKeyType.ElectronicKey, 6);
+            keyAccesses.SetAccess(cylinder.AccessesIndex, AccessTypes.Get(AccessType.OFF, AccessType.OFF));
+            Get<IAccessesService>().UpdateAccesses(keyAccesses);
+
+            List<CKeyTaskInformation> tasks = new JobTaskGenerator().GenerateJobTasks(PlannedJob(cylinder, JobType.Reprogram, JobReason.Reprogramming, LockchartAccessSide.A));
+
+            Assert.Equal(new[] { CKeyTaskType.DeleteKeyFromLOUK, CKeyTaskType.DeleteKeyFromLOAK, CKeyTaskType.AddKeyGroupToLOAK, CKeyTaskType.AddKeyToLOUK, CKeyTaskType.ReadListSizes }, tasks.Select(task => task.TaskType).ToArray());
+            Assert.Equal(10, ((CKeyTaskAddKeyToLOUK)tasks[3].Data).ElectronicKeyUID);
         }
 
         [Fact]

@@ -207,6 +207,8 @@ namespace ElvoTor.Tests
             Get<IUserConfigurationTransceiver>().CreateUserConfiguration(_system.ID, 1, new UserConfiguration());
             Get<ICKeysService>().CreateCKey(new CKey() { IDSystem = _system.ID, ID = 1, IDUser = 1, Type = CKeyType.Master });
             Person holder = NewEmployee("Lovelace");
+            holder.Title = "Countess";
+            Get<IPersonsService>().UpdatePerson(holder);
             NewEmployee("Byron");
             Get<IKeyLinesService>().CreateKeyLine(new KeyLine() { IDSystem = _system.ID, ID = 1, Name = "Line" });
             Get<IMechanicalKeysService>().CreateMechanicalKey(new MechanicalKey() { IDSystem = _system.ID, ID = 1, IDKeyLine = 1, IDKeyHolder = holder.ID });
@@ -238,6 +240,7 @@ namespace ElvoTor.Tests
             SystemData system = Get<ISystemsService>().GetSystems().Single();
             Assert.Equal("300400", system.SystemNumber);
             Assert.Equal(new[] { "Byron", "Lovelace" }, Get<IPersonsService>().GetPersonsBySystem(system.ID).Select(p => p.LastName).OrderBy(n => n));
+            Assert.Equal("Countess", Get<IPersonsService>().GetPersonsBySystem(system.ID).Single(p => p.LastName == "Lovelace").Title);
             Assert.Equal(holder.ID, Get<IMechanicalKeysService>().GetMechanicalKeysBySystem(system.ID).Single().IDKeyHolder);
             Assert.Equal(3, Get<IElectronicKeysService>().GetElectronicKeysBySystem(system.ID).Single().CLIQGroup);
             Assert.Equal(new[] { "Door", "Gate" }, Get<ICylindersService>().GetCylindersBySystem(system.ID).Select(c => c.Name));

@@ -26,6 +26,7 @@ using ElvoTor.FileFormats.XML.DataModel;
 using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.DataModel;
 using ElvoTor.Types.RemotePDs;
+using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.EncryptedFirmwares;
@@ -214,6 +215,7 @@ namespace ElvoTor.Tests
             new SGUFIA2BHandOutsAdapter(adapterContext).Save();
 
             Assert.Equal(1, adapterContext.ImportedScheduleTemplates);
+            Assert.Equal(ServiceLocator.Current.GetService<ILanguageManager>()["SGUFIAdapter_ScheduleTemplate_Name"] + " 4", ServiceLocator.Current.GetService<IScheduleTemplatesService>().GetScheduleTemplatesBySystem(IDSystem).Single().Name);
 
             Assert.Equal(FileFormatsImportIssueReason.InvalidElement, context.Issues.Issues.Single().Reason);
             Assert.Equal("5", context.Issues.Issues.Single().ElementIdentity);

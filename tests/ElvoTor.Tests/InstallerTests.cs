@@ -46,7 +46,7 @@ namespace ElvoTor.Tests
 
         /// <summary>
         /// Writes an uninstall entry the way the installer reads it: a subkey "<folder><product> - "
-        /// holding a value named DisplayVersion="<version>",<product>.
+        /// holding the value DisplayVersion = <version>.
         /// </summary>
         private void AddEntry(RegistryKey hive, string folder, string product, string version)
         {
@@ -54,7 +54,7 @@ namespace ElvoTor.Tests
 
             using (RegistryKey key = hive.CreateSubKey(name))
             {
-                key.SetValue("DisplayVersion=\"" + version + "\"," + product, "");
+                key.SetValue("DisplayVersion", version);
             }
 
             entries.Add(Tuple.Create(hive, name));

@@ -72,13 +72,13 @@ namespace ElvoTor.Actions
             // The same random bytes are both placed at the start of the plaintext and used as the
             // CBC initial vector below, so a new value is generated for every message.
             byte[] initialVector = new CLIQAPIRandomKeyGenerator().GenerateRandomKey(16); // Random 16 byte array of data encryption
-            byte[] accessRightsExtensionOIDbyte = Encoding.ASCII.GetBytes(certificateOID + "."); // "." is a separator between the 2 OID
+            byte[] accessRightsExtensionOIDbyte = Encoding.ASCII.GetBytes(accessRightsExtensionOID + "."); // "." is a separator between the 2 OID
             DateTime controllerCertificateExpiry = new DateTime(2150, 12, 31, 23, 59, 0); // this value cannot be put under this.notValidAfter directly , since in the APDU we have a timestamp
             // BitConverter writes in the machine's byte order, so the width and byte order of
             // these fields follow the return types of GetCLIQDate and GetCLIQTime.
             byte[] dateExpiration = BitConverter.GetBytes(clidate.GetCLIQDate(controllerCertificateExpiry));
             byte[] timeExpiration = BitConverter.GetBytes(clidate.GetCLIQTime(controllerCertificateExpiry));
-            byte[] certificateOIDByte = Encoding.ASCII.GetBytes("PLATFORM_OWNER_CERTIFICATE_OID"); // Oid of the certificates distributed by platform owner
+            byte[] certificateOIDByte = Encoding.ASCII.GetBytes(certificateOID); // Oid of the certificates distributed by platform owner
 
             // The order of these appends fixes the plaintext layout: IV, OID, expiry date, expiry
             // time, certificate OID. Reordering changes the message the controller receives.
@@ -181,10 +181,7 @@ namespace ElvoTor.Actions
 
             if (splittedIP[0] == "10")
             {
-                if (splittedIP[1] == "1")
-                {
-                    return true;
-                }
+                return true;
             }
 
             if(splittedIP[0] == "192")

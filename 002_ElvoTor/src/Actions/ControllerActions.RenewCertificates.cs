@@ -31,8 +31,7 @@ namespace ElvoTor.Actions
         /// Handles the three renewal kinds the controller reported, in a fixed order: wall devices,
         /// then the local management certificate, then the controller itself. Returns false if
         /// saving the new management certificate throws or any other exception escapes. In both
-        /// cases the success message is skipped and the paused timer and notifications are not
-        /// restarted here.
+        /// cases the failure message is shown and the paused timer and notifications are restarted.
         /// </summary>
         public async Task<bool> RenewCertificatesAsync(RestResult<ControllerStatus> lockControllerResult, Controller controller)
         {
@@ -44,8 +43,7 @@ namespace ElvoTor.Actions
             try
             {
                 // Connection monitoring and notifications stay paused while the controller's
-                // certificates change and it restarts. They are resumed only on the success path
-                // below.
+                // certificates change and it restarts. They are resumed when the renewal ends.
                 MessageManager.Send(new PauseConnectionStatusTimerRequestMessage());
                 ServiceLocator.Current.GetService<INotificationsManager>().Stop();
 
@@ -155,10 +153,9 @@ namespace ElvoTor.Actions
                             {
                                 LogManager.LogRemote("Exception: Saving of new CLM certificate failed.");
                                 LogManager.LogException(ex);
-                                // A failure here skips the controller-certificate step and the
-                                // success message. The monitoring timer and notifications stay
-                                // paused, and the progress view is left open.
-                                return false;
+                                // A failure here skips the controller-certificate step and ends
+                                // the renewal as failed below.
+                                throw;
                             }
                         }
 
@@ -218,6 +215,8 @@ namespace ElvoTor.Actions
                 LogManager.LogRemote("Exception: Renewal failed.");
 
                 MessageDialogManager.ShowInformation(LanguageManager["MsgCaption_NotifyRenewalResult_Failure"]);
+                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
+                ServiceLocator.Current.GetService<INotificationsManager>().Start();
 
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.RenewCertificates);
 

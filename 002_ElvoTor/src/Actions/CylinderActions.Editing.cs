@@ -267,7 +267,7 @@ namespace ElvoTor.Actions
 
             try
             {
-                using (DatabaseManager.GenerateAsyncTransactionScope())
+                using (var scope = DatabaseManager.GenerateAsyncTransactionScope())
                 {
                     var serviceCylinders = ServiceLocator.Current.GetService<ICylindersService>();
                     var serviceGroups = ServiceLocator.Current.GetService<ICylinderGroupsService>();
@@ -337,6 +337,8 @@ namespace ElvoTor.Actions
                         cylinder.Position = (serviceCylinders.GetCylindersBySystem(cylinder.IDSystem).Count) + (serviceGroups.CountCylinderGroups(cylinder.IDSystem));
                         UpdateCylinderInternally(cylinder, false, false);
                     }
+
+                    scope?.Complete();
                 }
 
                 LogManager.LogTechnical("CreateCylinder: Sending notification message");
@@ -490,9 +492,10 @@ namespace ElvoTor.Actions
         /// </summary>
         public void UpdateCylinder(Cylinder cylinder, bool isNewManually, bool statusChanged)
         {
-            using (DatabaseManager.GenerateTransactionScope())
+            using (var scope = DatabaseManager.GenerateTransactionScope())
             {
                 UpdateCylinderInternally(cylinder, isNewManually, statusChanged);
+                scope?.Complete();
             }
         }
 

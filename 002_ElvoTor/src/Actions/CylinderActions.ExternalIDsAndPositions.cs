@@ -218,7 +218,7 @@ namespace ElvoTor.Actions
                 if (!silent)
                 {
                     viewProgressActions.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
-                    MessageDialogManager.ShowInformation(LanguageManager[Enums.MSG_NOI_LOCKINGSYSTEM_NOTMANAGEDDOCS]);
+                    MessageDialogManager.ShowInformation(LanguageManager[Enums.MSG_FIXING_CYLINDER_EXTERNAL_IDS_DONE]);
                 }
             }
             catch (Exception e)
@@ -340,7 +340,7 @@ namespace ElvoTor.Actions
 
                 // Both passes and the first pair of Reset calls run inside one transaction scope.
                 // The final Reset calls and the dialog run after the scope is disposed.
-                using (DatabaseManager.GenerateTransactionScope())
+                using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
                     List<CylinderListItemAdapter> listWithNoSpaces = ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
@@ -425,6 +425,8 @@ namespace ElvoTor.Actions
                             }
                         }
                     }
+
+                    scope?.Complete();
                 }
 
                 cylinderGroupsService.Reset(ProgramContext.Current.System.CurrentSystem.ID, false);

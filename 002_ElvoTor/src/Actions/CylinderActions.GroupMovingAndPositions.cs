@@ -32,7 +32,7 @@ namespace ElvoTor.Actions
         {
             // All position writes for the swap run inside one transaction scope so the list is
             // rewritten as a unit.
-            using (DatabaseManager.GenerateTransactionScope())
+            using (var scope = DatabaseManager.GenerateTransactionScope())
             {
                 LogManager.LogTechnical("CylinderActions.MoveGroupUp.");
 
@@ -156,6 +156,8 @@ namespace ElvoTor.Actions
                 }
 
                 LogManager.LogTechnical("/CylinderActions.MoveGroupUp.");
+
+                scope?.Complete();
             }
         }
 
@@ -164,7 +166,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void MoveGroupDown(CylinderListItemAdapter cylinderGroupAdapter, bool showAll)
         {
-            using (DatabaseManager.GenerateTransactionScope())
+            using (var scope = DatabaseManager.GenerateTransactionScope())
             {
                 LogManager.LogTechnical("CylinderActions.MoveGroupDown.");
 
@@ -286,6 +288,8 @@ namespace ElvoTor.Actions
                 }
 
                 LogManager.LogTechnical("/CylinderActions.MoveGroupDown.");
+
+                scope?.Complete();
             }
         }
 

@@ -125,8 +125,7 @@ namespace ElvoTor.Actions
                     }
                 }
 
-                CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false);
-                return false;
+                return CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, requestedSide, false);
             }
             catch (Exception ex)
             {

@@ -90,9 +90,10 @@ namespace ElvoTor.Actions
             }
             catch (Exception)
             {
-                // On any exception only the update progress view is closed. Nothing is rethrown,
-                // so the caller sees no error.
+                // On any exception the update progress view is closed and the error goes on to
+                // the caller.
                 this.ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                throw;
             }
         }
 

@@ -169,9 +169,9 @@ namespace ElvoTor.Actions
                     if (cylinder.Type == CylinderType.ME || cylinder.Type == CylinderType._E)
                         lockchartSide = LockchartAccessSide.B;
 
-                    // The C-Key is checked against side A even when the job is planned for side B;
-                    // if the check fails, nothing is planned and no message is shown here.
-                    if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, false))
+                    // The C-Key is checked against the side the job is planned for; if the check
+                    // fails, nothing is planned.
+                    if (!CheckRelevantKeyForAccesses(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartSide, false))
                         return;
 
                     // The planned job is looked up per side, so an earlier switch request for the
@@ -185,7 +185,7 @@ namespace ElvoTor.Actions
                     // Deleting the previous job, creating the new one and marking the cylinder as
                     // planned run inside one database transaction scope, so these writes are meant
                     // to go through together.
-                    using (DatabaseManager.GenerateTransactionScope())
+                    using (var scope = DatabaseManager.GenerateTransactionScope())
                     {
                         if (switchAuditTrailJob != null)
                         {
@@ -196,6 +196,8 @@ namespace ElvoTor.Actions
                         ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(cylinder, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, lockchartSide, switchAuditTrailExtraData.Serialize());
                         cylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
                         ServiceLocator.Current.GetService<ICylindersService>().UpdateCylinder(cylinder);
+
+                        scope?.Complete();
                     }
 
                     // The log entity IDs carry only the side that was switched. Side A fills the
@@ -232,7 +234,7 @@ namespace ElvoTor.Actions
                     // Each Functional side is handled on its own, with its own C-Key check. A side
                     // that fails the check is skipped without a message while the other side may
                     // still be planned, so the cylinder can end up with one, two or no new jobs.
-                    using (DatabaseManager.GenerateTransactionScope())
+                    using (var scope = DatabaseManager.GenerateTransactionScope())
                     {
                         if (cylinder.ProgrammedModeA == CLIQAPIProgrammingMode.Functional)
                         {
@@ -299,6 +301,8 @@ namespace ElvoTor.Actions
                         // The cylinder is saved once, after both sides, so its planned status is
                         // written in the same scope as the jobs.
                         ServiceLocator.Current.GetService<ICylindersService>().UpdateCylinder(cylinder);
+
+                        scope?.Complete();
                     }
                     MessageManager.Send(new RefreshLockchartRequestMessage());
                     MessageDialogManager.ShowInformation(LanguageManager["Key_Switch_Audit_Trail_Changed"]);
@@ -380,7 +384,7 @@ namespace ElvoTor.Actions
 
                 BrokenLostNotesParameter parameter = ParameterManager.GetParameter<BrokenLostNotesParameter>();
 
-                using (DatabaseManager.GenerateTransactionScope())
+                using (var scope = DatabaseManager.GenerateTransactionScope())
                 {
 
                     // The status-change record and the cylinder's new Broken status are written in
@@ -407,7 +411,9 @@ namespace ElvoTor.Actions
                             LogManager.LogException(Ex);
                             MessageDialogManager.ShowError(LanguageManager["Cylinder_MarkAsBroken_ErrorDeletingPlannedJobs"]);
                         }
-                    }                   
+                    }
+
+                    scope?.Complete();
                 }
 
                 // The status event is generated outside the transaction scope, with the same notes

@@ -283,9 +283,10 @@ namespace ElvoTor.Services
             catch
             {
                 // The tracked element is forgotten on failure, so the next request for it does not
-                // count as already loaded.
+                // count as already loaded. The error goes on to the caller.
                 _loadedElementType = Types.Events.EventElementType.None;
                 _loadedElementId = 0;
+                throw;
             }
             finally
             {

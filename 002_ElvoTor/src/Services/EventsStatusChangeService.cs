@@ -207,8 +207,8 @@ namespace ElvoTor.Services
                 return;
             }
 
-            // On failure the partial list remains and DataLoaded stays false, so the next access
-            // retries.
+            // On failure the partial list remains, DataLoaded stays false so the next access
+            // retries, and the error goes on to the caller.
             try
             {
                 LoadingData = true;
@@ -233,6 +233,7 @@ namespace ElvoTor.Services
             {
                 _loadedElementType = Types.Events.EventElementType.None;
                 _loadedElementId = 0;
+                throw;
             }
             finally
             {

@@ -391,32 +391,21 @@ namespace WPFInstaller.Managers.Installation
             {
                 if (key != null)
                 {
-                    // Only value names are inspected, not value data. The name must contain both
-                    // the product and "Version".
+                    // Each matching subkey's DisplayVersion value is read.
                     foreach (string keyName in key.GetSubKeyNames().Where(_ => _.IndexOf(product + " - ", StringComparison.OrdinalIgnoreCase) != -1))
                     {
                         using (Microsoft.Win32.RegistryKey subKey = key.OpenSubKey(keyName))
                         {
                             if (subKey != null)
                             {
-                                foreach (string valueName in subKey.GetValueNames().Where(_ => _.IndexOf(product) != -1 && _.IndexOf("Version") != -1))
+                                foreach (string valueName in subKey.GetValueNames().Where(_ => _ == "DisplayVersion"))
                                 {
                                     if (valueName != null)
                                     {
-                                        // The value name is split on commas. For the part starting
-                                        // with "DisplayVersion", the text after the first '=' is
-                                        // kept without quotes. For example,
-                                        // DisplayVersion="1.2.3",X=y gives 1.2.3. The last match
-                                        // wins, and the incoming result is returned when nothing
-                                        // matches.
-                                        string[] values = valueName.Split(',');
-                                        foreach (string va in values)
-                                        {
-                                            if (va.IndexOf("DisplayVersion") == 0)
-                                            {
-                                                result = va.Split('=')[1].Replace("\"", "");
-                                            }
-                                        }
+                                        // The data of the DisplayVersion value is kept without
+                                        // quotes. The last match wins, and the incoming result is
+                                        // returned when nothing matches.
+                                        result = subKey.GetValue(valueName).ToString().Replace("\"", "");
                                     }
                                 }
                             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO.Ports;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Threading;
 
@@ -295,14 +296,20 @@ namespace ElvoTor.CLIQApi.Utils
         #region Async IO
 
         /// <summary>
-        /// offset plus count must lie within the last received chunk, otherwise Array.Copy throws
-        /// inside the task. Buffer is consumed here, so each received chunk can be read only once.
+        /// Waits until the bytes received since the last read reach offset plus count. Buffer is
+        /// consumed here, so the received bytes can be read only once.
         /// </summary>
         public Task<byte[]> ReadData(int offset, int count)
         {
             return Task.Factory.StartNew(() =>
             {
                 WaitEvent();
+                while ((_Buffer?.Length ?? 0) < offset + count)
+                {
+                    ManualResetEvent.Reset();
+                    if ((_Buffer?.Length ?? 0) < offset + count)
+                        WaitEvent();
+                }
                 // do transfer
                 byte[] appBuffer = new byte[count];
                 Array.Copy(Buffer, offset, appBuffer, 0, count);
@@ -312,9 +319,8 @@ namespace ElvoTor.CLIQApi.Utils
         }
 
         /// <summary>
-        /// Only the bytes available at this event are kept, and a later event overwrites them. A
-        /// reply split across several events leaves only its last piece. The event is set even if
-        /// the read throws.
+        /// The bytes available at this event are added to those not read yet, so a reply split
+        /// across several events is kept whole. The event is set even if the read throws.
         /// </summary>
         private void port_DataReceived(object sender, SerialDataReceivedEventArgs e)
         {
@@ -325,7 +331,7 @@ namespace ElvoTor.CLIQApi.Utils
 #pragma warning disable CS0219 // The variable 'bytes' is assigned but its value is never used
                 var bytes = serial.Read(data, 0, data.Length);
 #pragma warning restore CS0219 // The variable 'bytes' is assigned but its value is never used
-                Buffer = data;
+                Buffer = _Buffer == null ? data : _Buffer.Concat(data).ToArray();
             }
             finally
             {

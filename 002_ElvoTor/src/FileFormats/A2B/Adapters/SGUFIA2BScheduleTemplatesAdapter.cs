@@ -52,7 +52,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 currentID++;
 
                 // Name
-                newScheduleTemplate.Name = LanguageManager[""]+ " " + currentScheduleTemplate.PID;
+                newScheduleTemplate.Name = LanguageManager["SGUFIAdapter_ScheduleTemplate_Name"]+ " " + currentScheduleTemplate.PID;
 
                 // Programming Mode
                 newScheduleTemplate.ScheduleMode = KeyScheduleMode.Standard;

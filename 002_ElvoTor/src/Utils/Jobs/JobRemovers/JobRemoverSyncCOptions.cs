@@ -17,7 +17,7 @@ namespace ElvoTor.Utils.Jobs.JobRemovers
 {
 	/// <summary>
 	/// Cancels a COptions synchronization job for a cylinder. No cylinder data is restored; the job
-	/// is only removed from the cylinder transmission queue.
+	/// is removed from the cylinder transmission queue and the cylinder's job status follows.
 	/// </summary>
 	public class JobRemoverSyncCOptions : JobRemoverBase
 	{
@@ -34,6 +34,9 @@ namespace ElvoTor.Utils.Jobs.JobRemovers
 
             // Eliminamos el trabajo de la cola de transmisión...
             CylinderJobsService.DeleteJob(job);
+
+            // Reseteamos el estado del trabajo del cilindro...
+            ResetCylinderJobStatusIfNeeded(cylinder);
 		}
 	}
 }

@@ -90,7 +90,8 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
             }
 
             // With complete lists the sizes are written to the cylinder. Otherwise both lists are
-            // cleared instead and no size write is queued.
+            // cleared instead and no size write is queued. Either way the key groups and keys of
+            // every key line are then listed again.
             if (listsizes.HasCompleteLists())
             {
                 var cliqapilistsizes = new ListSizesUtils().CylinderListSizesToCLIQAPIWriteCylinderListSizes(listsizes);
@@ -110,6 +111,11 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
 
                 tasks.Add(new CKeyTaskInformation(CKeyTaskType.DeleteKeyFromLOAK, deleteFromLOAKTask));
             }
+
+            var keyLines = KeyLineService.GetKeyLinesBySystem(job.Cylinder.IDSystem);
+
+            for (int i = 0, count = keyLines.Count; i < count; i++)
+                tasks = AddKeyGroupTasksByKeyLine(job.Cylinder, lockgroup, lockuid, job.CylinderSide, keyLines[i], tasks);
 
             var readTask = new CKeyTaskReadCylinderListSizes(job.Cylinder.CLIQFCode, lockgroup, lockuid);
 

@@ -43,7 +43,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // The system comes from the job, not from the stored IDSystem, which is read but never
             // used here.
             var dataModel = new CKeyTask(job.IDSystem, this.IDJob, this.TaskMark);
-            CKeyTasksService.CreateCKeyTask(dataModel);
+            CKeyTasksTransceiver.CreateCKeyTask(dataModel);
         }
 
         /*

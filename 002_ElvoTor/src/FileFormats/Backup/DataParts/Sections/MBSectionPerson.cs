@@ -204,18 +204,17 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         }
 
         /// <summary>
-        /// Maps a stored numeric title code to the text of the current language; 0, unknown codes
-        /// and non-numeric titles all give an empty string.
+        /// Maps a stored numeric title code to the text of the current language; 0 and unknown
+        /// codes give an empty string, and a title that is not a number is kept as it is.
         /// </summary>
         string LocalizeTitle(string title)
         {
             // The language manager is fetched from the service locator on every call, so it must
             // be registered before any restore runs.
             ILanguageManager languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
-            string localizedTitle = "";
+            string localizedTitle = title;
             int titleParsed;
-            // Title text that is not a whole number, such as an already localized word, is not
-            // kept and becomes empty.
+            // Title text that is not a whole number, such as an already localized word, is kept.
             if (int.TryParse(title, out titleParsed))
             {
                 switch (titleParsed)
